@@ -1,0 +1,9 @@
+using System;
+
+[Obsolete("")]
+public class EvtGetNewsByLang : WWWMessage
+{
+    public EvtGetNewsByLang()
+    {
+    }
+}

@@ -1,0 +1,168 @@
+using System.Collections.Generic;
+using UnityEngine;
+using EmpireForce;
+
+/// <summary>
+/// Training panel: queues troop or spell training through the build scene manager and tracks
+/// press-and-hold taps on cards so repeated add or cancel can be driven by the tap intervals.
+/// </summary>
+public class TrainingUI : MonoBehaviour {
+	
+	protected enum ContinuesTapMode {
+		None,
+		AddTrain,
+		CancelTrain
+	};
+	
+	/// <summary>
+	/// One held press on a card; exactly one of mTrainCard or mTrainingCard is set, depending on
+	/// which constructor made it.
+	/// </summary>
+	protected class ContinuesTap {
+		public ContinuesTapMode		mContinuesTapMode;
+		public EFObjectID			mTappedId;
+		public float				mTappedTime;
+		public SoldierCard_Train	mTrainCard;
+		public TrainingSoldierCard	mTrainingCard;
+		
+		public ContinuesTap(ContinuesTapMode m, SoldierCard_Train c) {
+			mContinuesTapMode	= m;
+			mTappedId			= c.GetItemId();
+			mTappedTime			= Time.time;
+			mTrainCard			= c;
+			mTrainingCard		= null;
+		}
+		
+		public ContinuesTap(ContinuesTapMode m, TrainingSoldierCard c) {
+			mContinuesTapMode	= m;
+			mTappedId			= c.GetItemId();
+			mTappedTime			= Time.time;
+			mTrainCard			= null;
+			mTrainingCard		= c;
+		}
+	}
+	
+	public UILabel				m_TotalTime;
+	public UILabel				m_FinishNowDiamondCount;
+	public UIGrid				m_SoldierCardsRoot;
+	public TrainingSoldierCard	m_TrainingSoldierCardPrefab;
+	public SoldierCard_Train	m_SoldierCardPrefab;
+	
+	// Updating
+	public float				m_UpdateInterval;
+	
+	// Continues-Tap
+	public float				m_ContinuesTapInterval;
+	public float				m_ContinuesTapStartInterval;
+	
+	// Castle Capacity
+	public UILabel				m_CapacityTip;
+	
+	// Misc.
+	public UIDisabled2			m_FinishNowButton;
+	
+	protected float				mLastUpdateTime = 0.0f;
+	protected float				mLastContinuesTapCheckTime = 0.0f;
+	protected bool				mCanFinishNow = false;
+	protected List<TrainingSoldierCard>				mTrainingSoldierCards = new List<TrainingSoldierCard>();
+	protected List<TrainingSoldierCard>				mBufferSoldierCards = new List<TrainingSoldierCard>();
+	protected Dictionary<EFObjectID, SoldierCard_Train>	mSoldierCards = new Dictionary<EFObjectID, SoldierCard_Train>();
+	protected List<ContinuesTap>					mContinuesTaps;
+	
+	// Actions
+	public void OnTrain(EFObjectID id){
+		// While the gem prompt is opening or open, taps on cards are ignored so no training is
+		// queued behind it.
+		CocUIBase.State gemPromptState = XCGameManager.instance.gemPrompUI.UIState;
+		if(gemPromptState == CocUIBase.State.Opened || gemPromptState == CocUIBase.State.Opening) {
+			return;
+		}
+		
+		// Only the build scene can train; in any other active scene the tap does nothing.
+		XCBuildSceneManager sceneManager = (EFCamera.instance.activeSceneManager) as XCBuildSceneManager;
+		if(sceneManager != null) {
+			sceneManager.Train(id);
+			UpdateCardEnable(id);
+		}
+	}
+	
+	public void UpdateCardEnable(EFObjectID id)
+	{
+		int leftTrainCapacity = 0;
+		// Ids strictly between 800 and 807 (801 to 806) are checked against spell training
+		// capacity; every other id is checked against army training capacity.
+		if((int)id > 800 && (int)id < 807)
+		{
+			leftTrainCapacity = EFGameManager.instance.magicTrain.GetLeftTrainCapacity();
+			// Every card is refreshed with the same remaining capacity, not just the tapped one.
+			foreach(SoldierCard_Train trainingSoldierCard in mSoldierCards.Values)
+			{
+				trainingSoldierCard.UpdateEnable(leftTrainCapacity);
+			}
+		}
+		else
+		{
+			leftTrainCapacity = EFGameManager.instance.armyTrain.GetLeftTrainCapacity();
+			foreach(SoldierCard_Train trainingSoldierCard in mSoldierCards.Values)
+			{
+				trainingSoldierCard.UpdateEnable(leftTrainCapacity);
+			}
+		}
+	}
+	
+	public void OnCancelTrain(TrainingSoldierCard card) {
+		XCBuildSceneManager sceneManager = (EFCamera.instance.activeSceneManager) as XCBuildSceneManager;
+		if(sceneManager != null) {
+			sceneManager.CancelTrain(card);			
+			UpdateCardEnable(card.mId);
+		}
+	}
+	
+	public void OnBeginAddTrain(SoldierCard_Train card) {
+		// Each press adds a new entry even if one already exists for the same card.
+		mContinuesTaps.Add( new ContinuesTap(ContinuesTapMode.AddTrain, card) );
+	}
+	
+	public void OnEndAddTrain(EFObjectID id) {
+		// Ending a hold only sets the mode to None; entries stay in the list until
+		// StopContinuesTap clears it.
+		for(int i = 0; i != mContinuesTaps.Count; ++i) {
+			ContinuesTap c = mContinuesTaps[i];
+			if(c.mTappedId==id && c.mContinuesTapMode==ContinuesTapMode.AddTrain) { 
+				c.mContinuesTapMode=ContinuesTapMode.None;
+			}
+		}
+	}
+	
+	public void OnBeginCancelTrain(TrainingSoldierCard card) {
+		mContinuesTaps.Add( new ContinuesTap(ContinuesTapMode.CancelTrain, card) );
+	}	
+	
+	public void OnEndCancelTrain(EFObjectID id) {
+		for(int i = 0; i != mContinuesTaps.Count; ++i) {
+			ContinuesTap c = mContinuesTaps[i];
+			if(c.mTappedId==id && c.mContinuesTapMode==ContinuesTapMode.CancelTrain) {
+				c.mContinuesTapMode=ContinuesTapMode.None;
+			}
+		}
+	}
+	
+	// Updating
+	protected void ClearSoldierCards() {
+		foreach(KeyValuePair<EFObjectID, SoldierCard_Train> p in mSoldierCards) {
+			GameObject o = p.Value.gameObject;
+			// Deactivated before Destroy because Destroy takes effect at the end of the frame and
+			// the card would otherwise still show this frame.
+			o.SetActive(false);
+			Destroy(o);
+		}
+
+		mSoldierCards.Clear();
+	}
+	
+	// Misc.
+	public void StopContinuesTap() {
+		// Drops every pending hold at once, both add and cancel.
+		mContinuesTaps.Clear();
+	}
+}
