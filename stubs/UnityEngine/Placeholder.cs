@@ -1,1 +1,1 @@
-// placeholder
+namespace UnityEngine { class Placeholder { } }
