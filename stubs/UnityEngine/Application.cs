@@ -1,0 +1,18 @@
+// Stands in for the Unity engine's Application.
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static bool isPlaying
+        {
+            get { return true; }
+        }
+
+        public static void Quit()
+        {
+            Host.QuitRequested = true;
+        }
+    }
+}

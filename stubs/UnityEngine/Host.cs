@@ -1,0 +1,64 @@
+// Stands in for the Unity player itself: what the start program and the tests use to drive the engine stand-in.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Host
+    {
+        // Called after SceneManager.LoadScene with the scene's name; creates what the scene would hold.
+        public static Action<string> SceneLoaded;
+
+        // Every Debug message, with its level prefix.
+        public static readonly List<string> Log = new List<string>();
+
+        // Set by Application.Quit.
+        public static bool QuitRequested;
+
+        public static void Frame()
+        {
+            Engine.Frame();
+        }
+
+        public static void Run(int frames)
+        {
+            for (int i = 0; i < frames; i++)
+                Engine.Frame();
+        }
+
+        public static bool RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition())
+                    return true;
+                Engine.Frame();
+            }
+            return condition();
+        }
+
+        public static void RunSeconds(float simulatedSeconds)
+        {
+            float end = Time.time + simulatedSeconds;
+            while (Time.time < end)
+                Engine.Frame();
+        }
+
+        public static void Reset(bool keepPlayerPrefs)
+        {
+            Engine.Reset();
+            Resources.ClearCache();
+            Time.Reset();
+            Random.InitState(0);
+            if (!keepPlayerPrefs)
+                PlayerPrefs.DeleteAll();
+            QuitRequested = false;
+            Log.Clear();
+        }
+
+        public static GameObject CreateSceneObject(string name, params Type[] components)
+        {
+            return Engine.CreateSceneObject(name, components);
+        }
+    }
+}
