@@ -7,23 +7,45 @@ namespace UnityEngine
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[] { new Material((Shader)null) };
+        bool m_OwnMaterial;
 
+        // Like Unity, the first read gives this renderer its own copy of the shared material.
         public Material material
         {
-            get { return m_Materials[0]; }
-            set { m_Materials[0] = value; }
+            get
+            {
+                if (!m_OwnMaterial && m_Materials[0] != null)
+                {
+                    m_Materials[0] = new Material(m_Materials[0]);
+                    m_OwnMaterial = true;
+                }
+                return m_Materials[0];
+            }
+            set
+            {
+                m_Materials[0] = value;
+                m_OwnMaterial = true;
+            }
         }
 
         public Material sharedMaterial
         {
             get { return m_Materials[0]; }
-            set { m_Materials[0] = value; }
+            set
+            {
+                m_Materials[0] = value;
+                m_OwnMaterial = false;
+            }
         }
 
         public Material[] sharedMaterials
         {
             get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value.Length > 0 ? (Material[])value.Clone() : new Material[] { null }; }
+            set
+            {
+                m_Materials = value.Length > 0 ? (Material[])value.Clone() : new Material[] { null };
+                m_OwnMaterial = false;
+            }
         }
     }
 
@@ -72,6 +94,20 @@ namespace UnityEngine
         public Material(Shader shader)
         {
             this.shader = shader;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            foreach (KeyValuePair<string, Texture> kv in source.m_Textures)
+                m_Textures[kv.Key] = kv.Value;
+            foreach (KeyValuePair<int, float> kv in source.m_Floats)
+                m_Floats[kv.Key] = kv.Value;
+            foreach (KeyValuePair<string, Vector2> kv in source.m_Offsets)
+                m_Offsets[kv.Key] = kv.Value;
+            foreach (KeyValuePair<string, Vector2> kv in source.m_Scales)
+                m_Scales[kv.Key] = kv.Value;
         }
 
         Material() : this((Shader)null)

@@ -125,6 +125,13 @@ namespace UnityEngine
             localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
         }
 
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+
         // ---- children ----
 
         public int childCount
