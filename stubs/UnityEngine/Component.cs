@@ -20,7 +20,7 @@ namespace UnityEngine
 
         public override string name
         {
-            get { return base.name; }
+            get { return m_GameObject != null ? m_GameObject.name : base.name; }
             set
             {
                 if (m_GameObject != null)
@@ -28,11 +28,6 @@ namespace UnityEngine
                 else
                     base.name = value;
             }
-        }
-
-        internal void SetNameOnly(string value)
-        {
-            base.name = value;
         }
 
         public string tag

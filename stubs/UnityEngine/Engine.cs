@@ -136,7 +136,6 @@ namespace UnityEngine
                 return go.transform;
             c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
-            c.SetNameOnly(go.name);
             go.m_Components.Add(c);
             AddRequired(go, type);
             if (placeholderDepth > 0)

@@ -35,21 +35,9 @@ namespace UnityEngine
             m_IsAsset = asset;
             m_Transform = new Transform();
             m_Transform.m_GameObject = this;
-            m_Transform.name = name;
             m_Components.Add(m_Transform);
             if (!asset)
                 Engine.s_GameObjects.Add(this);
-        }
-
-        public override string name
-        {
-            get { return base.name; }
-            set
-            {
-                base.name = value;
-                for (int i = 0; i < m_Components.Count; i++)
-                    m_Components[i].SetNameOnly(value);
-            }
         }
 
         public Transform transform

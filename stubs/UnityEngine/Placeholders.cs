@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     internal static class Placeholders
     {
-        const int k_MaxDepth = 4;
+        const int k_MaxDepth = 3;
         const BindingFlags k_Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
         internal static void Fill(Component c, int depth)
@@ -22,6 +22,9 @@ namespace UnityEngine
                 {
                     FieldInfo f = fields[i];
                     if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType))
+                        continue;
+                    // a field of the holder's own kind points back up (owner, parent), not at a new part
+                    if (depth > 1 && f.FieldType.IsAssignableFrom(c.GetType()))
                         continue;
                     Object current = f.GetValue(c) as Object;
                     if (!ReferenceEquals(current, null))
