@@ -111,6 +111,8 @@ namespace UnityEngine
         internal static bool SendMessageTo(GameObject go, string name, object arg)
         {
             bool received = false;
+            if (!go.activeInHierarchy)
+                return false;
             Component[] cs = go.m_Components.ToArray();
             for (int i = 0; i < cs.Length; i++)
             {

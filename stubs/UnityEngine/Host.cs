@@ -39,8 +39,9 @@ namespace UnityEngine
 
         public static void RunSeconds(float simulatedSeconds)
         {
-            float end = Time.time + simulatedSeconds;
-            while (Time.time < end)
+            // by unscaled time, so a paused game (timeScale 0) still ends
+            float end = Time.unscaledTime + simulatedSeconds;
+            while (Time.unscaledTime < end)
                 Engine.Frame();
         }
 
@@ -53,7 +54,6 @@ namespace UnityEngine
             if (!keepPlayerPrefs)
                 PlayerPrefs.DeleteAll();
             QuitRequested = false;
-            Log.Clear();
         }
 
         public static GameObject CreateSceneObject(string name, params Type[] components)

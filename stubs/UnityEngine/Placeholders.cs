@@ -21,8 +21,15 @@ namespace UnityEngine
                 for (int i = 0; i < fields.Length; i++)
                 {
                     FieldInfo f = fields[i];
-                    if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType))
+                    if (!IsSerialized(f))
                         continue;
+                    if (!typeof(Object).IsAssignableFrom(f.FieldType))
+                    {
+                        // the Inspector never leaves a string, array or list null
+                        if (f.GetValue(c) == null)
+                            f.SetValue(c, Empty(f.FieldType));
+                        continue;
+                    }
                     // a field of the holder's own kind points back up (owner, parent), not at a new part
                     if (depth > 1 && f.FieldType.IsAssignableFrom(c.GetType()))
                         continue;
@@ -43,6 +50,17 @@ namespace UnityEngine
             if (f.IsDefined(typeof(HideInInspector), true))
                 return false;
             return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+        }
+
+        static object Empty(Type type)
+        {
+            if (type == typeof(string))
+                return "";
+            if (type.IsArray)
+                return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                return Activator.CreateInstance(type);
+            return null;
         }
 
         static Object Make(Type type, string name, Transform parent, int depth)
