@@ -139,7 +139,7 @@ namespace UnityEngine
             c = (Component)Activator.CreateInstance(type, true);
             c.m_GameObject = go;
             go.m_Components.Add(c);
-            AddRequired(go, type);
+            AddRequired(go, type, placeholderDepth);
             if (placeholderDepth > 0)
                 Placeholders.Fill(c, placeholderDepth);
             if (go.activeInHierarchy && !go.m_IsAsset)
@@ -147,7 +147,7 @@ namespace UnityEngine
             return c;
         }
 
-        static void AddRequired(GameObject go, Type type)
+        static void AddRequired(GameObject go, Type type, int placeholderDepth)
         {
             object[] attrs = type.GetCustomAttributes(typeof(RequireComponent), true);
             for (int i = 0; i < attrs.Length; i++)
@@ -156,7 +156,7 @@ namespace UnityEngine
                 Type[] req = new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 };
                 for (int r = 0; r < req.Length; r++)
                     if (req[r] != null && go.GetComponent(req[r]) == null && !req[r].IsAbstract)
-                        AddComponent(go, req[r], 0);
+                        AddComponent(go, req[r], placeholderDepth);
             }
         }
 
@@ -455,6 +455,7 @@ namespace UnityEngine
                 }
                 if (cur is WaitForSeconds)
                     co.m_WaitUntil = Time.time + ((WaitForSeconds)cur).m_Seconds;
+                // null (next frame) waits on the coroutine itself; Ready treats it like any other value
                 co.m_Wait = cur ?? co;
                 return;
             }
