@@ -1,6 +1,4 @@
 // Stands in for the Unity engine's Application.
-using System.IO;
-
 namespace UnityEngine
 {
     public static class Application
