@@ -1,0 +1,346 @@
+// Stand-in for the game's server (and later the sign-in and order servers): HTTP on 127.0.0.1 at a
+// free port, players kept in memory. The client posts each message as a JSON object with its
+// api_name, and its session in the EF-U / EF-T headers; each API answers from what is stored here.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+
+public static class GameServer
+{
+    public const string kSessionHeader = "EF-U";
+    public const string kSessionNoHeader = "EF-T";
+
+    /// <summary>Guards every table below; the server thread and tests both use them.</summary>
+    public static readonly object Sync = new object();
+
+    public static readonly Dictionary<string, GameServerPlayer> Players = new Dictionary<string, GameServerPlayer>();
+    /// <summary>Gift codes and the gems each grants; a player may redeem a code once.</summary>
+    public static readonly Dictionary<string, int> GiftCodes = new Dictionary<string, int>();
+    /// <summary>Accepted client md5 per client version.</summary>
+    public static readonly Dictionary<string, string> ClientMd5 = new Dictionary<string, string>();
+    /// <summary>Union ranking rewards: first tier, and the tier that counts ten times.</summary>
+    public static readonly List<int> UnionReward = new List<int>();
+    public static readonly List<int> UnionReward10 = new List<int>();
+    /// <summary>Seconds added to this machine's clock to make the server's clock.</summary>
+    public static long ClockOffset;
+
+    private static HttpListener sListener;
+    private static Thread sThread;
+    private static string sBaseUrl;
+    private static int sNextUid = 100000;
+
+    public static long Now
+    {
+        get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Interlocked.Read(ref ClockOffset); }
+    }
+
+    /// <summary>Starts once and returns the base URL (the same one on later calls).</summary>
+    public static string Start()
+    {
+        lock (Sync)
+        {
+            if (sListener != null)
+            {
+                return sBaseUrl;
+            }
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            sBaseUrl = "http://127.0.0.1:" + port;
+            sListener = new HttpListener();
+            sListener.Prefixes.Add(sBaseUrl + "/");
+            sListener.Start();
+            HttpListener listener = sListener;
+            sThread = new Thread(() => Serve(listener));
+            sThread.IsBackground = true;
+            sThread.Start();
+            return sBaseUrl;
+        }
+    }
+
+    public static void Stop()
+    {
+        HttpListener listener;
+        lock (Sync)
+        {
+            listener = sListener;
+            sListener = null;
+        }
+        if (listener != null)
+        {
+            listener.Close();
+        }
+    }
+
+    public static GameServerPlayer FindByDevice(string deviceId)
+    {
+        lock (Sync)
+        {
+            foreach (GameServerPlayer p in Players.Values)
+            {
+                if (p.DeviceId == deviceId)
+                {
+                    return p;
+                }
+            }
+            return null;
+        }
+    }
+
+    private static void Serve(HttpListener listener)
+    {
+        while (true)
+        {
+            HttpListenerContext ctx;
+            try
+            {
+                ctx = listener.GetContext();
+            }
+            catch (Exception)
+            {
+                return;
+            }
+            try
+            {
+                Handle(ctx);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("GameServer: " + e);
+                Reply(ctx, 500, "text/plain", e.Message);
+            }
+        }
+    }
+
+    private static void Handle(HttpListenerContext ctx)
+    {
+        string body;
+        using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+        {
+            body = reader.ReadToEnd();
+        }
+        if (ctx.Request.Url.AbsolutePath != "/api")
+        {
+            Reply(ctx, 404, "text/plain", "no such path");
+            return;
+        }
+        JsonElement req;
+        try
+        {
+            req = JsonDocument.Parse(body).RootElement;
+        }
+        catch (JsonException)
+        {
+            Reply(ctx, 400, "text/plain", "not JSON");
+            return;
+        }
+        string api = Str(req, "api_name");
+        Dictionary<string, object> res;
+        lock (Sync)
+        {
+            GameServerPlayer player = null;
+            string session = ctx.Request.Headers[kSessionHeader];
+            if (!string.IsNullOrEmpty(session))
+            {
+                player = BySession(session, ctx.Request.Headers[kSessionNoHeader]);
+            }
+            if (player == null && !NeedsNoPlayer(api))
+            {
+                Reply(ctx, 401, "text/plain", "unknown session");
+                return;
+            }
+            res = Answer(api, req, player);
+        }
+        if (res == null)
+        {
+            Reply(ctx, 404, "text/plain", "unknown api " + api);
+            return;
+        }
+        Reply(ctx, 200, "application/json", JsonSerializer.Serialize(res));
+    }
+
+    private static bool NeedsNoPlayer(string api)
+    {
+        return api == "api.loginDevice" || api == "api.getServerTS" || api == "api.checkClientFile";
+    }
+
+    private static GameServerPlayer BySession(string session, string sessionNo)
+    {
+        foreach (GameServerPlayer p in Players.Values)
+        {
+            if (p.Session == session && p.SessionNo.ToString() == sessionNo)
+            {
+                return p;
+            }
+        }
+        return null;
+    }
+
+    private static Dictionary<string, object> Answer(string api, JsonElement req, GameServerPlayer player)
+    {
+        Dictionary<string, object> res = new Dictionary<string, object>();
+        switch (api)
+        {
+        case "api.loginDevice":
+            player = FindByDevice(Str(req, "device_id"));
+            if (player == null)
+            {
+                player = new GameServerPlayer();
+                player.Uid = (sNextUid++).ToString();
+                player.DeviceId = Str(req, "device_id");
+                Players[player.Uid] = player;
+            }
+            player.SiteId = Int(req, "site_id");
+            player.ServerId = Int(req, "server_id");
+            player.Session = Guid.NewGuid().ToString("N");
+            player.SessionNo++;
+            player.Online = true;
+            res["login"] = 0;
+            res["code"] = 0;
+            res["t"] = player.SessionNo;
+            res["u"] = player.Session;
+            res["uid"] = player.Uid;
+            res["nickname"] = player.Nickname;
+            return res;
+        case "api.getServerTS":
+            res["server_ts"] = Now;
+            return res;
+        case "api.checkClientFile":
+            string md5;
+            bool known = ClientMd5.TryGetValue(Str(req, "client_version"), out md5);
+            res["check_res"] = (known && md5 != Str(req, "client_md5")) ? "error" : "ok";
+            return res;
+        case "api.postHeartBeat":
+            player.Heartbeats++;
+            player.Online = true;
+            res["code"] = 0;
+            return res;
+        case "api.offline":
+            player.Online = false;
+            res["code"] = 0;
+            return res;
+        case "api.logLevelUp":
+            player.LevelLog.Add(new int[] { Int(req, "old_lv"), Int(req, "new_lv") });
+            player.Level = Int(req, "new_lv");
+            res["code"] = 0;
+            return res;
+        case "invite.getGift":
+            string code = Str(req, "gift_code");
+            int gem;
+            if (code == null || !GiftCodes.TryGetValue(code, out gem))
+            {
+                res["code"] = -1;
+            }
+            else if (player.UsedGiftCodes.Contains(code))
+            {
+                res["code"] = -2;
+            }
+            else
+            {
+                player.UsedGiftCodes.Add(code);
+                player.Gem += gem;
+                res["code"] = 0;
+                res["gem"] = player.Gem;
+            }
+            return res;
+        case "event.getUnionReward":
+            res["code"] = 0;
+            res["reward"] = new List<int>(UnionReward);
+            res["reward_10"] = new List<int>(UnionReward10);
+            res["player_count"] = Players.Count;
+            return res;
+        case "union.updateMemberResponsibility":
+            GameServerPlayer member;
+            if (Players.TryGetValue(Str(req, "member_uid") ?? "", out member) && player.UnionId != "-1" && member.UnionId == player.UnionId)
+            {
+                member.UnionRole = Int(req, "rsp_val");
+                res["code"] = 0;
+            }
+            else
+            {
+                res["code"] = -1;
+            }
+            return res;
+        case "union.updateSoldierVol":
+            player.SoldierVolCur = Int(req, "cur_vol");
+            player.SoldierVolTotal = Int(req, "total_vol");
+            res["code"] = 0;
+            return res;
+        case "message.sendUnionMessage":
+            // An invitation into the sender's union, kept in the receiver's mail.
+            GameServerPlayer receiver;
+            int error = 0;
+            if (player.UnionId == "-1")
+            {
+                error = 1;
+            }
+            else if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver))
+            {
+                error = 2;
+            }
+            else if (receiver.UnionId != "-1")
+            {
+                error = 3;
+            }
+            else
+            {
+                Dictionary<string, object> mail = new Dictionary<string, object>();
+                mail["msg_type"] = 4;
+                mail["msg_guid"] = Guid.NewGuid().ToString("N");
+                mail["sent_ts"] = Now;
+                mail["send_id"] = player.Uid;
+                mail["send_name"] = player.Nickname;
+                mail["union_id"] = player.UnionId;
+                receiver.Messages.Add(mail);
+            }
+            res["ret"] = error == 0;
+            res["code_error"] = error;
+            return res;
+        default:
+            return null;
+        }
+    }
+
+    private static string Str(JsonElement req, string name)
+    {
+        JsonElement v;
+        if (req.ValueKind != JsonValueKind.Object || !req.TryGetProperty(name, out v))
+        {
+            return null;
+        }
+        return v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText();
+    }
+
+    private static int Int(JsonElement req, string name)
+    {
+        string s = Str(req, name);
+        double d;
+        if (s != null && double.TryParse(s, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+        {
+            return (int)d;
+        }
+        return 0;
+    }
+
+    private static void Reply(HttpListenerContext ctx, int status, string type, string text)
+    {
+        try
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = type + "; charset=utf-8";
+            ctx.Response.ContentLength64 = bytes.Length;
+            ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            ctx.Response.Close();
+        }
+        catch (Exception)
+        {
+        }
+    }
+}
