@@ -1,0 +1,120 @@
+using UnityEngine;
+
+/// <summary>
+/// A hero's skill. Init takes the hero, finds the skill's trigger (TriggerBase on the same object)
+/// and reads the predefined data. When the trigger fires (ConfirmTrigger) the hero queues the
+/// skill; the hero's skill animation calls Trigger at mTriggerTime and Reset once it has ended
+/// (mTotalTime).
+/// </summary>
+public class EFSkill : MonoBehaviour
+{
+    protected Hero mHero;
+    protected TriggerBase mTrigger;
+    protected WorseFloat mTriggerTime = 0f;
+    protected WorseFloat mTotalTime = 1f;
+    protected int mTriggerCount;
+
+    public float triggerTime
+    {
+        get { return mTriggerTime; }
+    }
+
+    public float totalTime
+    {
+        get { return mTotalTime; }
+    }
+
+    public int triggerCount
+    {
+        get { return mTriggerCount; }
+    }
+
+    public Hero hero
+    {
+        get { return mHero; }
+    }
+
+    public virtual void Init(Hero hero)
+    {
+        mHero = hero;
+        mTriggerCount = 0;
+        mTrigger = GetComponent<TriggerBase>();
+        if (mTrigger != null)
+        {
+            mTrigger.Init(this);
+        }
+        InitWithPredefinedData();
+        // The skill animation cannot end before the skill's hit.
+        if ((float)mTotalTime < (float)mTriggerTime)
+        {
+            mTotalTime = (float)mTriggerTime;
+        }
+    }
+
+    /// <summary>
+    /// Reads trigger time, total time and the effect values at the hero's level.
+    /// </summary>
+    protected virtual void InitWithPredefinedData()
+    {
+        HeroBasePredefinedData data = EFUtility.GetHeroPreData().GetData(mHero.objectID);
+        if (data != null)
+        {
+            mTotalTime = (float)data.attackInterval;
+        }
+    }
+
+    /// <summary>
+    /// Steps the trigger (a time trigger counts here).
+    /// </summary>
+    public virtual void UpdateLogic()
+    {
+        if (mTrigger != null && mHero != null && mHero.State != EFStateID.STATE_Destroy)
+        {
+            mTrigger.UpdateLogic();
+        }
+    }
+
+    /// <summary>
+    /// The trigger fired: the hero casts the skill after its current attack.
+    /// </summary>
+    public void ConfirmTrigger()
+    {
+        if (mHero == null || mHero.State == EFStateID.STATE_Destroy)
+        {
+            return;
+        }
+        if (mHero.State == EFStateID.STATE_Attack)
+        {
+            mHero.useSkill = true;
+        }
+        else
+        {
+            mHero.TrigSkill();
+        }
+    }
+
+    /// <summary>
+    /// The skill's hit moment. Subclasses add the effect after this; it turns the hero toward its
+    /// target so the effect leaves in the hero's facing.
+    /// </summary>
+    public virtual void Trigger()
+    {
+        mTriggerCount++;
+        EFObject target = mHero.target;
+        if (target != null && mHero.anim != null)
+        {
+            mHero.anim.DirectChange(target.transform.position - mHero.transform.position);
+        }
+    }
+
+    /// <summary>
+    /// The skill animation is over: the trigger may fire again.
+    /// </summary>
+    public virtual void Reset()
+    {
+        if (mTrigger != null)
+        {
+            mTrigger.Reset();
+        }
+    }
+}

@@ -1,0 +1,323 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// A training queue: troops (Training.Army, in the barracks, stored in the camps) or spells
+/// (Training.Magic, in the temple). Queued units (trainList) train one after the other; what does
+/// not fit the queue waits in the buffer. A finished unit goes to the player's storage while the
+/// storage has room. Each change is also queued for the server (EFGameManager.AddToTrainData) with
+/// the slot it concerns.
+/// </summary>
+public abstract class Training
+{
+    /// <summary>
+    /// One queue slot: a kind and how many of it.
+    /// </summary>
+    public class Slot
+    {
+        public Guid slotID;
+        public EFObjectID id;
+        public int num;
+
+        public Slot(EFObjectID id, int num)
+        {
+            slotID = Guid.NewGuid();
+            this.id = id;
+            this.num = num;
+        }
+    }
+
+    // How much housing the queue itself takes at most, and how many slots it has.
+    public const int TRAIN_CAPACITY = 75;
+    public const int TRAIN_SLOTS = 8;
+
+    protected List<Slot> mTrainList = new List<Slot>();
+    protected List<Slot> mBufferList = new List<Slot>();
+    // Seconds the first unit of the queue has trained.
+    protected float mTimer;
+
+    public List<Slot> trainList
+    {
+        get { return mTrainList; }
+    }
+
+    public List<Slot> bufferList
+    {
+        get { return mBufferList; }
+    }
+
+    protected abstract TrainingData Storage { get; }
+
+    protected abstract int HousingSpace(EFObjectID id);
+
+    protected abstract int TrainingTime(EFObjectID id);
+
+    protected abstract ArmyDataEx2.DataType AddType { get; }
+
+    protected abstract ArmyDataEx2.DataType AddBufferType { get; }
+
+    protected abstract ArmyDataEx2.DataType ToStorageType { get; }
+
+    /// <summary>
+    /// The housing the stored units take.
+    /// </summary>
+    public int GetCurStorageCapacity()
+    {
+        int total = 0;
+        foreach (ArmyData army in Storage.storageList)
+        {
+            total += army.num * HousingSpace((EFObjectID)army.avatar_id);
+        }
+        return total;
+    }
+
+    /// <summary>
+    /// The housing the storage offers.
+    /// </summary>
+    public abstract int GetMaxStorageCapacity();
+
+    int QueuedHousing(List<Slot> list)
+    {
+        int total = 0;
+        foreach (Slot slot in list)
+        {
+            total += slot.num * HousingSpace(slot.id);
+        }
+        return total;
+    }
+
+    /// <summary>
+    /// Housing still free in the queue.
+    /// </summary>
+    public int GetLeftTrainCapacity()
+    {
+        int left = TRAIN_CAPACITY - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
+        return left < 0 ? 0 : left;
+    }
+
+    public int GetTrainListPos(Guid slotID)
+    {
+        for (int i = 0; i < mTrainList.Count; i++)
+        {
+            if (mTrainList[i].slotID == slotID)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    public int GetBufferListPos(Guid slotID)
+    {
+        for (int i = 0; i < mBufferList.Count; i++)
+        {
+            if (mBufferList[i].slotID == slotID)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// Drops the slots that ran empty (kept until their positions were sent to the server).
+    /// </summary>
+    public void ClearEmptyInList()
+    {
+        mTrainList.RemoveAll(IsEmpty);
+        mBufferList.RemoveAll(IsEmpty);
+    }
+
+    static bool IsEmpty(Slot slot)
+    {
+        return slot.num <= 0;
+    }
+
+    /// <summary>
+    /// Queues units of a kind: into the queue while it has room, the rest into the buffer. False
+    /// when neither has room.
+    /// </summary>
+    public bool Add(EFObjectID id, int num)
+    {
+        int space = HousingSpace(id);
+        if (GetLeftTrainCapacity() < space * num)
+        {
+            return false;
+        }
+
+        List<Slot> list = mTrainList.Count < TRAIN_SLOTS ? mTrainList : mBufferList;
+        ArmyDataEx2.DataType type = list == mTrainList ? AddType : AddBufferType;
+        Slot last = list.Count > 0 ? list[list.Count - 1] : null;
+        if (last != null && last.id == id && last.num > 0)
+        {
+            last.num += num;
+        }
+        else
+        {
+            last = new Slot(id, num);
+            list.Add(last);
+        }
+        EFGameManager.instance.AddToTrainData(id, type, last.slotID, num);
+        return true;
+    }
+
+    /// <summary>
+    /// Trains on for this frame: the first unit of the queue finishes after its training time and
+    /// goes to the storage, if the storage has room for it.
+    /// </summary>
+    public void UpdateTrain()
+    {
+        Slot head = null;
+        foreach (Slot slot in mTrainList)
+        {
+            if (slot.num > 0)
+            {
+                head = slot;
+                break;
+            }
+        }
+        if (head == null)
+        {
+            MoveBufferToTrain();
+            mTimer = 0f;
+            return;
+        }
+
+        if (GetCurStorageCapacity() + HousingSpace(head.id) > GetMaxStorageCapacity())
+        {
+            // Waits (fully trained) until there is room.
+            return;
+        }
+
+        mTimer += Time.deltaTime;
+        if (mTimer < TrainingTime(head.id))
+        {
+            return;
+        }
+
+        mTimer = 0f;
+        head.num--;
+        Storage.AddStorage(head.id, 1);
+        EFGameManager.instance.AddToTrainData(head.id, ToStorageType, head.slotID, 1);
+        MoveBufferToTrain();
+    }
+
+    void MoveBufferToTrain()
+    {
+        while (mBufferList.Count > 0 && mTrainList.Count < TRAIN_SLOTS)
+        {
+            Slot slot = mBufferList[0];
+            mBufferList.RemoveAt(0);
+            if (slot.num > 0)
+            {
+                mTrainList.Add(slot);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The barracks' queue of troops; they are stored in the camps.
+    /// </summary>
+    public class Army : Training
+    {
+        protected override TrainingData Storage
+        {
+            get { return XCPlayerManager.instance.mArmyData; }
+        }
+
+        protected override int HousingSpace(EFObjectID id)
+        {
+            AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
+            return pre != null && pre.housingSpace > 0 ? pre.housingSpace : 1;
+        }
+
+        protected override int TrainingTime(EFObjectID id)
+        {
+            AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
+            return pre != null ? pre.trainingTime : 0;
+        }
+
+        protected override ArmyDataEx2.DataType AddType
+        {
+            get { return ArmyDataEx2.DataType.AddToTrain; }
+        }
+
+        protected override ArmyDataEx2.DataType AddBufferType
+        {
+            get { return ArmyDataEx2.DataType.AddToTrainBuf; }
+        }
+
+        protected override ArmyDataEx2.DataType ToStorageType
+        {
+            get { return ArmyDataEx2.DataType.TrainToStorage; }
+        }
+
+        public override int GetMaxStorageCapacity()
+        {
+            int total = 0;
+            foreach (MilitaryCamp camp in EFCamera.instance.buildSceneManager.militaryCampList)
+            {
+                if (!(camp is EmpireCastle))
+                {
+                    total += camp.housingSpace;
+                }
+            }
+            return total;
+        }
+    }
+
+    /// <summary>
+    /// The temple's queue of spells.
+    /// </summary>
+    public class Magic : Training
+    {
+        protected override TrainingData Storage
+        {
+            get { return XCPlayerManager.instance.mMagicData; }
+        }
+
+        protected override int HousingSpace(EFObjectID id)
+        {
+            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
+            return pre != null && pre.housingSpace > 0 ? pre.housingSpace : 1;
+        }
+
+        protected override int TrainingTime(EFObjectID id)
+        {
+            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
+            return pre != null ? pre.trainingDur : 0;
+        }
+
+        protected override ArmyDataEx2.DataType AddType
+        {
+            get { return ArmyDataEx2.DataType.AddToTemple; }
+        }
+
+        protected override ArmyDataEx2.DataType AddBufferType
+        {
+            get { return ArmyDataEx2.DataType.AddToTempleBuf; }
+        }
+
+        protected override ArmyDataEx2.DataType ToStorageType
+        {
+            get { return ArmyDataEx2.DataType.TempleToStorage; }
+        }
+
+        /// <summary>
+        /// The temple holds as many spells as its level's capacity.
+        /// </summary>
+        public override int GetMaxStorageCapacity()
+        {
+            int total = 0;
+            foreach (EFBuilding temple in EFCamera.instance.buildSceneManager.buildings.Values)
+            {
+                if (temple != null && temple.objectID == EFObjectID.BID_Temple && temple.GetUpgradeData() != null)
+                {
+                    total += temple.GetUpgradeData().capacity;
+                }
+            }
+            return total;
+        }
+    }
+}

@@ -1,0 +1,322 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The player's own city (MODE_Build). Besides the city it keeps the player's resources
+/// (ChangeResource, HasEnoughResource, which offers the gem exchange when short) and the army: the
+/// trained troops stand in the camps, and GetMilitary lists what can go to battle.
+/// </summary>
+public class XCBuildSceneManager : XCLowLimitSceneManager
+{
+    protected override PlayerData CityOwner()
+    {
+        return XCPlayerManager.instance.Player;
+    }
+
+    public override void OnCreate(List<ObjectData> initData)
+    {
+        base.OnCreate(initData);
+        AssignArmyToCamps();
+        RefreshStorages();
+    }
+
+    #region Army
+    /// <summary>
+    /// Queues one unit of a troop (spell ids 801 to 806 in the temple), paid with its training
+    /// cost; a full queue or a short purse refuses it.
+    /// </summary>
+    public void Train(EFObjectID id)
+    {
+        bool magic = (int)id > 800 && (int)id < 807;
+        Training train = magic ? EFGameManager.instance.magicTrain : EFGameManager.instance.armyTrain;
+        Resource resource;
+        int cost;
+        if (magic)
+        {
+            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
+            if (pre == null)
+            {
+                return;
+            }
+            resource = pre.trainingResource;
+            int level = Mathf.Clamp(XCPlayerManager.instance.Player.GetMagicLevel(id) - 1, 0, pre.upgradeData.Length - 1);
+            cost = pre.upgradeData[level].trainingPrice;
+        }
+        else
+        {
+            AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
+            if (pre == null)
+            {
+                return;
+            }
+            resource = pre.trainingResource;
+            int level = Mathf.Clamp(XCPlayerManager.instance.Player.GetSoldierLevel(id) - 1, 0, pre.upgradeData.Length - 1);
+            cost = pre.upgradeData[level].trainingPrice;
+        }
+
+        if (train.GetLeftTrainCapacity() <= 0 || !HasEnoughResource(resource, -cost))
+        {
+            return;
+        }
+        if (train.Add(id, 1))
+        {
+            ChangeResource(resource, -cost, true);
+        }
+    }
+
+    /// <summary>
+    /// Spreads the trained troops over the camps (as many as each houses) and shows them there.
+    /// </summary>
+    public void AssignArmyToCamps()
+    {
+        foreach (MilitaryCamp camp in mMilitaryCampList)
+        {
+            camp.militaryList.Clear();
+        }
+        if (mMilitaryCampList.Count == 0)
+        {
+            return;
+        }
+
+        AvatarPredefinedData avatarData = EFUtility.GetAvatarPredefinedData();
+        int campIndex = 0;
+        foreach (ArmyData stored in XCPlayerManager.instance.mArmyData.storageList)
+        {
+            AvatarBasePredefinedData pre = avatarData.GetData((EFObjectID)stored.avatar_id);
+            int space = pre != null && pre.housingSpace > 0 ? pre.housingSpace : 1;
+            for (int i = 0; i < stored.num; i++)
+            {
+                // The next camp with room, or the last one when all are full.
+                int tries = 0;
+                while (tries < mMilitaryCampList.Count &&
+                       mMilitaryCampList[campIndex].curHoursed + space > mMilitaryCampList[campIndex].housingSpace)
+                {
+                    campIndex = (campIndex + 1) % mMilitaryCampList.Count;
+                    tries++;
+                }
+                AddToCamp(mMilitaryCampList[campIndex], stored.avatar_id, stored.level, 1);
+            }
+        }
+        foreach (MilitaryCamp camp in mMilitaryCampList)
+        {
+            camp.Reset();
+        }
+    }
+
+    static void AddToCamp(MilitaryCamp camp, int avatarID, int level, int num)
+    {
+        foreach (ArmyData army in camp.militaryList)
+        {
+            if (army.avatar_id == avatarID && army.level == level)
+            {
+                army.num += num;
+                return;
+            }
+        }
+        ArmyData data = new ArmyData();
+        data.avatar_id = avatarID;
+        data.level = level;
+        data.num = num;
+        camp.militaryList.Add(data);
+    }
+
+    /// <summary>
+    /// What the player can send into a battle: each trained troop kind with its count, and each
+    /// hero with HP left (one each).
+    /// </summary>
+    public Dictionary<EFObjectID, WorseInt> GetMilitary()
+    {
+        Dictionary<EFObjectID, WorseInt> military = new Dictionary<EFObjectID, WorseInt>();
+        foreach (ArmyData stored in XCPlayerManager.instance.mArmyData.storageList)
+        {
+            if (stored.num <= 0)
+            {
+                continue;
+            }
+            EFObjectID id = (EFObjectID)stored.avatar_id;
+            WorseInt num;
+            if (military.TryGetValue(id, out num))
+            {
+                military[id] = (int)num + stored.num;
+            }
+            else
+            {
+                military.Add(id, stored.num);
+            }
+        }
+        foreach (HeroData hero in XCPlayerManager.instance.Player.heroDict.Values)
+        {
+            EFObjectID id = (EFObjectID)hero.objectID;
+            if ((int)hero.hp > 0 && !military.ContainsKey(id))
+            {
+                military.Add(id, 1);
+            }
+        }
+        return military;
+    }
+
+    /// <summary>
+    /// Whether the player has any troop or hero to attack with.
+    /// </summary>
+    public bool HasArmy
+    {
+        get { return GetMilitary().Count > 0; }
+    }
+
+    /// <summary>
+    /// One troop of a kind went to battle: it leaves its camp.
+    /// </summary>
+    public void DestroyArmy(EFObjectID id)
+    {
+        foreach (MilitaryCamp camp in mMilitaryCampList)
+        {
+            for (int i = 0; i < camp.militaryList.Count; i++)
+            {
+                ArmyData army = camp.militaryList[i];
+                if (army.avatar_id != (int)id)
+                {
+                    continue;
+                }
+                army.num--;
+                if (army.num <= 0)
+                {
+                    camp.militaryList.RemoveAt(i);
+                }
+                if (mIsActive)
+                {
+                    camp.Reset();
+                }
+                return;
+            }
+        }
+    }
+    #endregion
+
+    #region Resource
+    static int GetResource(PlayerData player, Resource resource)
+    {
+        switch (resource)
+        {
+            case Resource.RESOURCE_Gold:
+                return player.GetGold();
+            case Resource.RESOURCE_Food:
+                return player.GetFood();
+            default:
+                return player.GetGem();
+        }
+    }
+
+    /// <summary>
+    /// Whether the player can pay (delta negative) or receive the amount. Short of gold or food, the
+    /// gem prompt offers the missing amount for gems; short of gems, a tip says so.
+    /// </summary>
+    public bool HasEnoughResource(Resource resource, int delta)
+    {
+        PlayerData player = XCPlayerManager.instance.Player;
+        int have = GetResource(player, resource);
+        if (have + delta >= 0)
+        {
+            return true;
+        }
+
+        if (resource == Resource.RESOURCE_Diamond)
+        {
+            EFGlobal.instance.popupTips.PushTip(COCLocalization.L.SCM_NOTENOUGHDIOMAND);
+        }
+        else
+        {
+            XCGameManager.instance.gemPrompUI.ExchangeResource(resource, -(have + delta));
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Adds (or takes) gold or food, as far as the storages hold it, and shows it in the
+    /// storages.
+    /// </summary>
+    public void ChangeResource(Resource resource, int delta, bool updateUI)
+    {
+        PlayerData player = XCPlayerManager.instance.Player;
+        switch (resource)
+        {
+            case Resource.RESOURCE_Gold:
+                if (delta > 0)
+                {
+                    delta = Mathf.Min(delta, Mathf.Max(0, player.GetGoldMax() - player.GetGold()));
+                }
+                player.AddGold(delta);
+                break;
+            case Resource.RESOURCE_Food:
+                if (delta > 0)
+                {
+                    delta = Mathf.Min(delta, Mathf.Max(0, player.GetFoodMax() - player.GetFood()));
+                }
+                player.AddFood(delta);
+                break;
+            default:
+                player.AddGem(delta, 0);
+                break;
+        }
+        if (updateUI)
+        {
+            RefreshStorages();
+        }
+    }
+
+    /// <summary>
+    /// Spends (or adds) gems for a reason (EFUtility.EXR), counted per reason for the server.
+    /// </summary>
+    public void ChangeResource(Resource resource, int delta, int reason)
+    {
+        if (resource != Resource.RESOURCE_Diamond)
+        {
+            ChangeResource(resource, delta, true);
+            return;
+        }
+        XCPlayerManager.instance.Player.AddGem(delta, reason);
+    }
+
+    /// <summary>
+    /// The storages of the city show the player's gold and food.
+    /// </summary>
+    public void RefreshStorages()
+    {
+        if (!mIsActive)
+        {
+            return;
+        }
+        PlayerData player = XCPlayerManager.instance.Player;
+        AssignStorages(Resource.RESOURCE_Gold, player.GetGold());
+        AssignStorages(Resource.RESOURCE_Food, player.GetFood());
+    }
+
+    void AssignStorages(Resource resource, int total)
+    {
+        int left = total;
+        if (mTownCenter != null)
+        {
+            int inCenter = Mathf.Min(left, mTownCenter.storageCapacity);
+            if (resource == Resource.RESOURCE_Gold)
+            {
+                mTownCenter.curStoredGold = inCenter;
+            }
+            else
+            {
+                mTownCenter.curStoredFood = inCenter;
+            }
+            left -= inCenter;
+        }
+        foreach (EFBuilding building in mDictResource.Values)
+        {
+            ResourceGarage garage = building as ResourceGarage;
+            if (garage == null || garage.resource != resource)
+            {
+                continue;
+            }
+            int put = Mathf.Min(left, garage.totalStorageCapacity);
+            garage.curStorageCapacity = put;
+            left -= put;
+        }
+    }
+    #endregion
+}
