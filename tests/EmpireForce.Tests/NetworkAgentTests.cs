@@ -65,7 +65,7 @@ public class NetworkAgentTests
         // The second beat is due an interval after the reply to the first (OnHeartBeatReturn);
         // without it, three intervals later.
         float start = Time.time;
-        Host.RunUntil(() => GameServer.FindByDevice("hb-device") != null && GameServer.FindByDevice("hb-device").Heartbeats >= 2, 100000);
+        Host.RunUntil(() => GameServer.FindByDevice("hb-device") != null && GameServer.FindByDevice("hb-device").Heartbeats >= 2, 3000);
         Assert.Equal(2, GameServer.FindByDevice("hb-device").Heartbeats);
         Assert.True(Time.time - start < 3 * WorseAgent.kHeartBeatInterval);
 
