@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_DestroyLater = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, MethodInfo[]> s_Methods = new Dictionary<string, MethodInfo[]>();
         static string s_PendingScene;
+        static readonly List<string[]> s_NativeMessages = new List<string[]>();
         static float s_FixedAccumulator;
 
         const BindingFlags k_Instance = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -515,6 +516,34 @@ namespace UnityEngine
                     Finish(list[i]);
         }
 
+        // ---- messages from native code ----
+
+        // What native (Java) code sends with UnitySendMessage: delivered at the start of the next frame to the
+        // GameObject of that name, with one string argument.
+        internal static void QueueNativeMessage(string objectName, string methodName, string message)
+        {
+            lock (s_NativeMessages)
+                s_NativeMessages.Add(new string[] { objectName, methodName, message });
+        }
+
+        static void DeliverNativeMessages()
+        {
+            string[][] list;
+            lock (s_NativeMessages)
+            {
+                list = s_NativeMessages.ToArray();
+                s_NativeMessages.Clear();
+            }
+            for (int i = 0; i < list.Length; i++)
+            {
+                GameObject go = FindGameObject(list[i][0]);
+                if (go == null)
+                    Debug.LogWarning("UnitySendMessage: object " + list[i][0] + " not found!");
+                else
+                    go.SendMessage(list[i][1], list[i][2], SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
         // ---- the frame ----
 
         static bool Runs(MonoBehaviour b)
@@ -563,6 +592,7 @@ namespace UnityEngine
         {
             Time.BeginFrame();
 
+            DeliverNativeMessages();
             CallStarts(Behaviours());
             s_FixedAccumulator += Time.deltaTime;
             while (s_FixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
@@ -613,6 +643,8 @@ namespace UnityEngine
             s_DestroyNow.Clear();
             s_DestroyLater.Clear();
             s_FixedAccumulator = 0f;
+            lock (s_NativeMessages)
+                s_NativeMessages.Clear();
         }
 
         // ---- Instantiate ----

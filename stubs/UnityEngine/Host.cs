@@ -54,6 +54,14 @@ namespace UnityEngine
             if (!keepPlayerPrefs)
                 PlayerPrefs.DeleteAll();
             QuitRequested = false;
+            Input.Reset();
+            AndroidHost.Reset();
+        }
+
+        // Fingers on the screen and whether a key or button is held, from the next frame on.
+        public static void SetInput(int touchCount, bool anyKey)
+        {
+            Input.Set(touchCount, anyKey);
         }
 
         public static GameObject CreateSceneObject(string name, params Type[] components)
