@@ -1,4 +1,4 @@
-// Stand-in for the game's server (and later the sign-in and order servers): HTTP on 127.0.0.1 at a
+// Stand-in for the game's server, the platform's sign-in (OpenId) server and the order server: HTTP on 127.0.0.1 at a
 // free port, players kept in memory. The client posts each message as a JSON object with its
 // api_name, and its session in the EF-U / EF-T headers; each API answers from what is stored here.
 using System;
@@ -26,6 +26,10 @@ public static class GameServer
     /// <summary>Union ranking rewards: first tier, and the tier that counts ten times.</summary>
     public static readonly List<int> UnionReward = new List<int>();
     public static readonly List<int> UnionReward10 = new List<int>();
+    /// <summary>Platform sessions the SDK stand-in was given, per platform uid.</summary>
+    public static readonly Dictionary<string, string> SdkSessions = new Dictionary<string, string>();
+    /// <summary>Payment orders by order number: the posted form.</summary>
+    public static readonly Dictionary<int, Dictionary<string, string>> Orders = new Dictionary<int, Dictionary<string, string>>();
     /// <summary>Seconds added to this machine's clock to make the server's clock.</summary>
     public static long ClockOffset;
 
@@ -125,8 +129,21 @@ public static class GameServer
         {
             body = reader.ReadToEnd();
         }
-        if (ctx.Request.Url.AbsolutePath != "/api")
+        string path = ctx.Request.Url.AbsolutePath;
+        if (path != "/api")
         {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (string pair in body.Split('&', StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = pair.Split('=', 2);
+                form[WebUtility.UrlDecode(kv[0])] = kv.Length > 1 ? WebUtility.UrlDecode(kv[1]) : "";
+            }
+            string text = AnswerForm(path, form);
+            if (text != null)
+            {
+                Reply(ctx, 200, path == "/openid" ? "application/json" : "text/plain", text);
+                return;
+            }
             Reply(ctx, 404, "text/plain", "no such path");
             return;
         }
@@ -163,6 +180,40 @@ public static class GameServer
             return;
         }
         Reply(ctx, 200, "application/json", JsonSerializer.Serialize(res));
+    }
+
+    /// <summary>The platform's servers: sign-in of the SDK, the session check, and payment orders.</summary>
+    private static string AnswerForm(string path, Dictionary<string, string> form)
+    {
+        string uid, session;
+        form.TryGetValue("uid", out uid);
+        lock (Sync)
+        {
+            switch (path)
+            {
+            case "/sdk/login":
+                if (string.IsNullOrEmpty(uid))
+                {
+                    return null;
+                }
+                session = Guid.NewGuid().ToString("N");
+                SdkSessions[uid] = session;
+                return session;
+            case "/openid":
+                bool ok = uid != null && form.TryGetValue("session", out session) && SdkSessions.TryGetValue(uid, out string issued) && issued == session;
+                return ok ? "{\"ret\":\"ok\"}" : "{\"ret\":\"fail\"}";
+            case "/order":
+                if (string.IsNullOrEmpty(uid) || !Players.ContainsKey(uid))
+                {
+                    return "error";
+                }
+                int orderNo = Orders.Count + 1;
+                Orders[orderNo] = form;
+                return orderNo.ToString();
+            default:
+                return null;
+            }
+        }
     }
 
     private static bool NeedsNoPlayer(string api)
