@@ -55,7 +55,6 @@ namespace UnityEngine
                 PlayerPrefs.DeleteAll();
             QuitRequested = false;
             Input.Reset();
-            AndroidHost.Reset();
         }
 
         // Fingers on the screen and whether a key or button is held, from the next frame on.
