@@ -192,7 +192,7 @@ public class AchievementBasePreData
 	}
 }
 
-public class AchievementPreData : ScriptableObject
+public partial class AchievementPreData : ScriptableObject
 {
 	public AchievementBasePreData[] data;
     Dictionary<int, AchievementBasePreData> mDictAchievementPreData = null;

@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// One level of IceBallPredefinedData; the chance of a level is probability + (level - 1) * upProbability.
+/// </summary>
+[Serializable]
+public class IceBallUpgradePredefinedData
+{
+	public float attackRange;	// 攻击范围
+	public int attackCount;		// 冰球个数
+	public float probability;	// 触发概率(%)
+	public float upProbability;	// 概率递升
+}

@@ -1,0 +1,5 @@
+// The namespace EZ.COC.Geometry, imported by ResearchUI. Nothing of it is used by the
+// game code that is kept, so it is declared empty for the using to resolve.
+namespace EZ.COC.Geometry
+{
+}
