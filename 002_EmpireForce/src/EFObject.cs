@@ -113,15 +113,17 @@ public class EFObject : AbstractLogicBehaviour
         mData = data;
         mObjectID = (EFObjectID)data.objectID;
         mLevel = (int)data.level;
-        if (data is AvatarData)
-        {
-            mFriend = (data as AvatarData).friend;
-        }
+        mFriend = data is AvatarData && (data as AvatarData).friend;
 
         SetPosition(data.leftTopPos);
 
         InitWithPredefinedData();
         mCurHP = (int)mTotalHP;
+        if (data is AvatarData)
+        {
+            // Through the property, so a subclass sets up what its side needs (enemy health bar).
+            friend = mFriend;
+        }
 
         mStateMachine = CreateStateMachine();
         mCurState = EFStateID.STATE_None;

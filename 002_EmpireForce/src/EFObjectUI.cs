@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -16,6 +17,9 @@ public class EFObjectUI : MonoBehaviour
         public ObjectUIType type;
         public GameObject ui;
     }
+
+    // The operate hints on screen (OperateHint shows one per object at a time).
+    protected static List<EFObjectUI> sUIHintList = new List<EFObjectUI>();
 
     protected ObjectUI mObjectUI;
     protected bool mActiveNextFrame;

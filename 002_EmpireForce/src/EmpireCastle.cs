@@ -9,6 +9,43 @@ public class EmpireCastle : MilitaryCamp
 {
     protected List<ArmyData> mToSend;
 
+    public delegate void CastleFullEventHandler();
+    // Told when the castle is full again after its troops were shown (ViewUI's request panel).
+    public CastleFullEventHandler castleFullEventHandler;
+
+    // Server time of the last troop request, and the seconds before the next may be sent.
+    public int lastRequestTime;
+    public int requestInterval = 1200;
+
+    public bool fullHoused
+    {
+        get { return housingSpace > 0 && curHoursed >= housingSpace; }
+    }
+
+    /// <summary>
+    /// Removes the hint over the castle (asking to request troops).
+    /// </summary>
+    public void ClearHint()
+    {
+        OperateHint hint = GetComponent<OperateHint>();
+        if (hint != null)
+        {
+            hint.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Shows the troops, and tells the request panel when the castle is full.
+    /// </summary>
+    public override void Reset()
+    {
+        base.Reset();
+        if (fullHoused && castleFullEventHandler != null)
+        {
+            castleFullEventHandler();
+        }
+    }
+
     public override ObjectType objectType
     {
         get { return mData is AvatarData ? ObjectType.OT_Avatar : ObjectType.OT_Building; }

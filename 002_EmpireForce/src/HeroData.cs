@@ -14,6 +14,8 @@ public class HeroData : AvatarData
     public int exp;
     public WorseInt recoverStartTime = 0;
     public int defencePos = -1;
+    // The position being edited in the layout editor, sent with api.setLayout.
+    public int defenceEditPos = -1;
     public int PvPPos = -1;
     public int PvPFormID;
     public bool IsDirty;
@@ -35,6 +37,7 @@ public class HeroData : AvatarData
         exp = data.exp;
         recoverStartTime = (int)data.recoverStartTime;
         defencePos = data.defencePos;
+        defenceEditPos = data.defenceEditPos;
         PvPPos = data.PvPPos;
         PvPFormID = data.PvPFormID;
         IsDirty = data.IsDirty;

@@ -43,7 +43,7 @@ public class MilitaryCamp : EFBuilding
     /// Makes the troops of militaryList stand around the camp (one unit per troop), replacing
     /// those shown before.
     /// </summary>
-    public void Reset()
+    public virtual void Reset()
     {
         XCSceneManager scene = EFCamera.instance.activeSceneManager;
         foreach (EFObject shown in mShownArmy)

@@ -40,6 +40,30 @@ public class XCHighLimitSceneManger : XCSceneManager
         get { return mDamagePercent; }
     }
 
+    /// <summary>
+    /// The stars won so far (0 to 3).
+    /// </summary>
+    public int star
+    {
+        get { return mBattleStar; }
+    }
+
+    /// <summary>
+    /// The share of the city destroyed, in percent.
+    /// </summary>
+    public int overallDamageRatio
+    {
+        get { return mDamagePercent; }
+    }
+
+    /// <summary>
+    /// What the defender's shield is measured by (api.beAttackedShield): the destroyed percent.
+    /// </summary>
+    public int score
+    {
+        get { return mDamagePercent; }
+    }
+
     public override void Enter()
     {
         base.Enter();
@@ -297,14 +321,6 @@ public class XCHighLimitSceneManger : XCSceneManager
     protected virtual void UpdateDamagePercent(int percent)
     {
         mDamagePercent = percent;
-    }
-
-    /// <summary>
-    /// Pays for and starts the search of another opponent.
-    /// </summary>
-    public virtual void FindOpponent()
-    {
-        EFGameManager.instance.SearchNextOpponet();
     }
 
     /// <summary>

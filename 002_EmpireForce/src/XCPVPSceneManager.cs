@@ -23,6 +23,13 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
         get { return mPlayerWin; }
     }
 
+    /// <summary>
+    /// The heroes come with InitHeroBattle, at their PvP positions.
+    /// </summary>
+    protected override void CreateCityHeroes()
+    {
+    }
+
     public override void Clear()
     {
         base.Clear();

@@ -32,6 +32,7 @@ public class XCSceneManager : MonoBehaviour
 
     protected TownCenter mTownCenter;
     protected EmpireCastle mEmpireCastle;
+    protected Shrine mShrine;
 
     protected List<ILogicObject> mLogicObjects = new List<ILogicObject>();
     protected int refUID_Avatar = AVATAR_UID_MIN;
@@ -51,6 +52,11 @@ public class XCSceneManager : MonoBehaviour
     public EmpireCastle empireCastle
     {
         get { return mEmpireCastle; }
+    }
+
+    public Shrine shrine
+    {
+        get { return mShrine; }
     }
 
     public List<MilitaryCamp> militaryCampList
@@ -158,6 +164,7 @@ public class XCSceneManager : MonoBehaviour
         mLogicObjects.Clear();
         mTownCenter = null;
         mEmpireCastle = null;
+        mShrine = null;
         refUID_Avatar = AVATAR_UID_MIN;
         refUID_Building = 1;
     }
@@ -172,6 +179,64 @@ public class XCSceneManager : MonoBehaviour
         {
             OnCreate(data);
         }
+        CreateCityHeroes();
+    }
+
+    /// <summary>
+    /// Places the city owner's heroes: those with a defence position stand there (the first one at
+    /// the rally point), the others at the shrine. In a fight they defend the city.
+    /// </summary>
+    protected virtual void CreateCityHeroes()
+    {
+        if (mOpponentData == null)
+        {
+            return;
+        }
+        List<HeroData> heroes = new List<HeroData>(mOpponentData.heroDict.Values);
+        heroes.Sort(CompareHeroID);
+        RallyPoint rallyPoint = null;
+        foreach (EFObject obj in GetBuilding(EFObjectID.BID_RallyPoint))
+        {
+            rallyPoint = obj as RallyPoint;
+            break;
+        }
+
+        foreach (HeroData heroData in heroes)
+        {
+            int pos = heroData.defencePos;
+            if (pos < 0)
+            {
+                if (mShrine == null || this is XCHighLimitSceneManger)
+                {
+                    continue;
+                }
+                MapPos cell = new MapPos(mShrine.mapPos.x * MapPos.MICRO_PER_MACRO + mShrine.heroDict.Count,
+                                         mShrine.mapPos.y * MapPos.MICRO_PER_MACRO);
+                pos = EFUtility.TwoDimenToOneDimen(cell, ObjectType.OT_Avatar);
+            }
+            HeroData data = new HeroData(heroData);
+            // At home the heroes are the player's own; in a fight they defend against him.
+            data.friend = !(this is XCHighLimitSceneManger);
+            data.leftTopPos = pos;
+            Hero hero = OnCreate(data) as Hero;
+            if (hero == null)
+            {
+                continue;
+            }
+            if (heroData.defencePos >= 0 && rallyPoint != null && rallyPoint.hero == null)
+            {
+                rallyPoint.hero = hero;
+            }
+            else if (heroData.defencePos < 0 && mShrine != null)
+            {
+                mShrine.heroDict[(EFObjectID)heroData.objectID] = hero;
+            }
+        }
+    }
+
+    static int CompareHeroID(HeroData a, HeroData b)
+    {
+        return a.objectID.CompareTo(b.objectID);
     }
 
     /// <summary>
@@ -251,6 +316,10 @@ public class XCSceneManager : MonoBehaviour
         {
             mTownCenter = building as TownCenter;
         }
+        if (building is Shrine)
+        {
+            mShrine = building as Shrine;
+        }
         if (building is EmpireCastle)
         {
             mEmpireCastle = building as EmpireCastle;
@@ -315,6 +384,20 @@ public class XCSceneManager : MonoBehaviour
                 return typeof(ResourceGarage);
             case EFObjectID.BID_SmallCastle:
                 return typeof(EmpireCastle);
+            case EFObjectID.BID_RallyPoint:
+                return typeof(RallyPoint);
+        }
+        if (value >= 100 && value <= 113)
+        {
+            return typeof(EFNatural);
+        }
+        if (EFUtility.GetDecorationPreData().GetData(id) != null)
+        {
+            return typeof(EFDecoration);
+        }
+        if (id == NamedID("BID_Shrine"))
+        {
+            return typeof(Shrine);
         }
         if (id == NamedID("BID_TownCenter"))
         {
@@ -672,6 +755,14 @@ public class XCSceneManager : MonoBehaviour
         }
     }
     #endregion
+
+    /// <summary>
+    /// Starts the search of another opponent (a battle scene charges for it first).
+    /// </summary>
+    public virtual void FindOpponent()
+    {
+        EFGameManager.instance.SearchNextOpponet();
+    }
 
     #region Input
     protected EFObject mSelectedObject;
