@@ -283,6 +283,12 @@ public class Army : EFAvatar
     {
         mTarget = null;
         base.StateDestory(senderID);
+        // A fallen attacker counts toward the end of the battle.
+        XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+        if (battle != null && mFriend)
+        {
+            battle.SoldierDead(mUID);
+        }
     }
 
     #region FightTips

@@ -59,6 +59,10 @@ public abstract class Training
 
     protected abstract ArmyDataEx2.DataType ToStorageType { get; }
 
+    protected abstract ArmyDataEx2.DataType RemoveType { get; }
+
+    protected abstract ArmyDataEx2.DataType RemoveBufferType { get; }
+
     /// <summary>
     /// The housing the stored units take.
     /// </summary>
@@ -163,6 +167,35 @@ public abstract class Training
     }
 
     /// <summary>
+    /// Takes units out of a slot (queue or buffer). False when the slot has none.
+    /// </summary>
+    public bool Remove(Guid slotID, int num)
+    {
+        int pos = GetTrainListPos(slotID);
+        List<Slot> list = mTrainList;
+        ArmyDataEx2.DataType type = RemoveType;
+        if (pos < 0)
+        {
+            pos = GetBufferListPos(slotID);
+            list = mBufferList;
+            type = RemoveBufferType;
+        }
+        if (pos < 0 || list[pos].num < num)
+        {
+            return false;
+        }
+        Slot slot = list[pos];
+        slot.num -= num;
+        if (pos == 0 && list == mTrainList && slot.num == 0)
+        {
+            mTimer = 0f;
+        }
+        // Empty slots stay until their position was sent (ClearEmptyInList).
+        EFGameManager.instance.AddToTrainData(slot.id, type, slot.slotID, num);
+        return true;
+    }
+
+    /// <summary>
     /// Trains on for this frame: the first unit of the queue finishes after its training time and
     /// goes to the storage, if the storage has room for it.
     /// </summary>
@@ -253,6 +286,16 @@ public abstract class Training
             get { return ArmyDataEx2.DataType.TrainToStorage; }
         }
 
+        protected override ArmyDataEx2.DataType RemoveType
+        {
+            get { return ArmyDataEx2.DataType.RemoveFromTrain; }
+        }
+
+        protected override ArmyDataEx2.DataType RemoveBufferType
+        {
+            get { return ArmyDataEx2.DataType.RemoveFromTrainBuf; }
+        }
+
         public override int GetMaxStorageCapacity()
         {
             int total = 0;
@@ -302,6 +345,16 @@ public abstract class Training
         protected override ArmyDataEx2.DataType ToStorageType
         {
             get { return ArmyDataEx2.DataType.TempleToStorage; }
+        }
+
+        protected override ArmyDataEx2.DataType RemoveType
+        {
+            get { return ArmyDataEx2.DataType.RemoveFromTemple; }
+        }
+
+        protected override ArmyDataEx2.DataType RemoveBufferType
+        {
+            get { return ArmyDataEx2.DataType.RemoveFromTempleBuf; }
         }
 
         /// <summary>

@@ -31,27 +31,9 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         Training train = magic ? EFGameManager.instance.magicTrain : EFGameManager.instance.armyTrain;
         Resource resource;
         int cost;
-        if (magic)
+        if (!GetTrainingCost(id, out resource, out cost))
         {
-            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
-            if (pre == null)
-            {
-                return;
-            }
-            resource = pre.trainingResource;
-            int level = Mathf.Clamp(XCPlayerManager.instance.Player.GetMagicLevel(id) - 1, 0, pre.upgradeData.Length - 1);
-            cost = pre.upgradeData[level].trainingPrice;
-        }
-        else
-        {
-            AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
-            if (pre == null)
-            {
-                return;
-            }
-            resource = pre.trainingResource;
-            int level = Mathf.Clamp(XCPlayerManager.instance.Player.GetSoldierLevel(id) - 1, 0, pre.upgradeData.Length - 1);
-            cost = pre.upgradeData[level].trainingPrice;
+            return;
         }
 
         if (train.GetLeftTrainCapacity() <= 0 || !HasEnoughResource(resource, -cost))
@@ -101,6 +83,151 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         {
             camp.Reset();
         }
+    }
+
+    /// <summary>
+    /// Takes a queued unit out of the training queue again and gives its cost back.
+    /// </summary>
+    public void CancelTrain(TrainingSoldierCard card)
+    {
+        bool magic = (int)card.mId > 800 && (int)card.mId < 807;
+        Training train = magic ? EFGameManager.instance.magicTrain : EFGameManager.instance.armyTrain;
+        Resource resource;
+        int cost;
+        if (!GetTrainingCost(card.mId, out resource, out cost))
+        {
+            return;
+        }
+        if (train.Remove(card.mSlotID, 1))
+        {
+            ChangeResource(resource, cost, true);
+        }
+    }
+
+    bool GetTrainingCost(EFObjectID id, out Resource resource, out int cost)
+    {
+        resource = Resource.RESOURCE_Gold;
+        cost = 0;
+        if ((int)id > 800 && (int)id < 807)
+        {
+            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
+            if (pre == null)
+            {
+                return false;
+            }
+            resource = pre.trainingResource;
+            int level = Mathf.Clamp(XCPlayerManager.instance.Player.GetMagicLevel(id) - 1, 0, pre.upgradeData.Length - 1);
+            cost = pre.upgradeData[level].trainingPrice;
+            return true;
+        }
+        AvatarBasePredefinedData avatar = EFUtility.GetAvatarPredefinedData().GetData(id);
+        if (avatar == null)
+        {
+            return false;
+        }
+        resource = avatar.trainingResource;
+        int index = Mathf.Clamp(XCPlayerManager.instance.Player.GetSoldierLevel(id) - 1, 0, avatar.upgradeData.Length - 1);
+        cost = avatar.upgradeData[index].trainingPrice;
+        return true;
+    }
+
+    /// <summary>
+    /// The barracks of the highest level (null without barracks).
+    /// </summary>
+    public Barracks GetHighestLevelBarrack()
+    {
+        Barracks best = null;
+        foreach (EFObject obj in GetBuilding(EFObjectID.BID_Barracks))
+        {
+            Barracks barracks = obj as Barracks;
+            if (barracks != null && (best == null || barracks.level > best.level))
+            {
+                best = barracks;
+            }
+        }
+        return best;
+    }
+
+    protected Laboratory GetLaboratory()
+    {
+        foreach (EFObject obj in GetBuilding(EFObjectID.BID_Laboratory))
+        {
+            if (obj is Laboratory)
+            {
+                return obj as Laboratory;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Starts the research of a troop's or spell's next level in the laboratory, paid with its
+    /// upgrade cost.
+    /// </summary>
+    public void Research(EFObjectID id)
+    {
+        Laboratory lab = GetLaboratory();
+        if (lab == null || lab.isResearch)
+        {
+            return;
+        }
+
+        Resource resource;
+        int cost;
+        int seconds;
+        PlayerData player = XCPlayerManager.instance.Player;
+        if ((int)id > 800 && (int)id < 807)
+        {
+            TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
+            int next = player.GetMagicLevel(id);
+            if (pre == null || next >= pre.upgradeData.Length)
+            {
+                return;
+            }
+            TempleUpgradeData up = pre.upgradeData[next];
+            resource = pre.upgradeResource;
+            cost = up.upgradeCost;
+            seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
+        }
+        else
+        {
+            AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
+            int next = player.GetSoldierLevel(id);
+            if (pre == null || next >= pre.upgradeData.Length)
+            {
+                return;
+            }
+            AvatarUpgradePredefinedData up = pre.upgradeData[next];
+            resource = pre.upgradeResource;
+            cost = up.upgradeCost;
+            seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
+        }
+
+        if (!HasEnoughResource(resource, -cost))
+        {
+            return;
+        }
+        ChangeResource(resource, -cost, true);
+        lab.StartResearch(id, seconds);
+    }
+
+    /// <summary>
+    /// Ends the running research at once for gems (by the time left).
+    /// </summary>
+    public void FinishNow_Research()
+    {
+        Laboratory lab = GetLaboratory();
+        if (lab == null || !lab.isResearch)
+        {
+            return;
+        }
+        int gem = EFUtility.ConvertTimeToGem(lab.researchLeftTime);
+        if (!HasEnoughResource(Resource.RESOURCE_Diamond, -gem))
+        {
+            return;
+        }
+        ChangeResource(Resource.RESOURCE_Diamond, -gem, 0);
+        lab.FinishNow();
     }
 
     static void AddToCamp(MilitaryCamp camp, int avatarID, int level, int num)

@@ -386,6 +386,10 @@ public class XCSceneManager : MonoBehaviour
                 return typeof(EmpireCastle);
             case EFObjectID.BID_RallyPoint:
                 return typeof(RallyPoint);
+            case EFObjectID.BID_Laboratory:
+                return typeof(Laboratory);
+            case EFObjectID.BID_Barracks:
+                return typeof(Barracks);
         }
         if (value >= 100 && value <= 113)
         {
