@@ -1,0 +1,122 @@
+using UnityEngine;
+
+/// <summary>
+/// The game scene's camera. It owns the scene managers, one per kind of scene, and switches the
+/// active one with the game mode; it tells the game when its view moves over the sea.
+/// </summary>
+public class EFCamera : MonoBehaviour
+{
+    public static EFCamera instance;
+
+    public delegate void PlaySeaMusic(bool play);
+    public PlaySeaMusic playSeaMusic;
+
+    // Wired in the scene.
+    public XCBuildSceneManager buildSceneManager;
+    public XCBattleSceneManager battleSceneManager;
+    public XCReplaySceneManager replaySceneManager;
+    public XCPVPSceneManager pvpSceneManager;
+    public XCFriendSceneManager friendSceneManager;
+
+    [System.NonSerialized]
+    public XCSceneManager activeSceneManager;
+
+    private GameMode mGameMode = GameMode.MODE_Build;
+    private bool mOverSea = false;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+        SetGameMode(mGameMode);
+    }
+
+
+    /// <summary>
+    /// Shows the scene of mode and hides the others. Battles and city battles play in the battle
+    /// scene, PvP, war and the formation editor in the PvP scene.
+    /// </summary>
+    public void SetGameMode(GameMode mode)
+    {
+        mGameMode = mode;
+        XCSceneManager next = SceneManagerOf(mode);
+        XCSceneManager last = activeSceneManager;
+        if (last != next)
+        {
+            // Messages still held for the scene being left never reach the next one.
+            MessageRouter.instance.Clear();
+            if (last != null)
+                last.Exit();
+        }
+        SetSceneActive(buildSceneManager, buildSceneManager == next);
+        SetSceneActive(battleSceneManager, battleSceneManager == next);
+        SetSceneActive(replaySceneManager, replaySceneManager == next);
+        SetSceneActive(pvpSceneManager, pvpSceneManager == next);
+        SetSceneActive(friendSceneManager, friendSceneManager == next);
+        activeSceneManager = next;
+        if (last != next && next != null)
+            next.Enter();
+        if (XCGameManager.instance != null)
+            XCGameManager.instance.currentMode = mode;
+    }
+
+    XCSceneManager SceneManagerOf(GameMode mode)
+    {
+        switch (mode)
+        {
+            case GameMode.MODE_Battle:
+            case GameMode.MODE_CITY_Battle:
+                return battleSceneManager;
+            case GameMode.MODE_Replay:
+                return replaySceneManager;
+            case GameMode.MODE_PVP:
+            case GameMode.MODE_WAR:
+            case GameMode.MODE_FORMEDIT:
+                return pvpSceneManager;
+            case GameMode.MODE_Friend:
+                return friendSceneManager;
+            default:
+                return buildSceneManager;
+        }
+    }
+
+    static void SetSceneActive(XCSceneManager scene, bool active)
+    {
+        if (scene != null && scene.gameObject.activeSelf != active)
+            scene.gameObject.SetActive(active);
+    }
+
+    /// <summary>
+    /// The ground point in the middle of the view lies off the map (the sea around the island)
+    /// or on it; the game is told each time that changes, in the home city only.
+    /// </summary>
+    void LateUpdate()
+    {
+        if (playSeaMusic == null)
+            return;
+        bool overSea = false;
+        if (mGameMode == GameMode.MODE_Build)
+        {
+            MapPos pos = EFUtility.WorldPosToMapPos(GroundCenter(), ObjectType.OT_Building);
+            overSea = pos.x < 0 || pos.y < 0 || pos.x >= MapPos.MACRO_SIZE || pos.y >= MapPos.MACRO_SIZE;
+        }
+        if (overSea != mOverSea)
+        {
+            mOverSea = overSea;
+            playSeaMusic(overSea);
+        }
+    }
+
+    Vector3 GroundCenter()
+    {
+        Vector3 p = transform.position;
+        Vector3 f = transform.forward;
+        // Where the view ray meets the ground plane y = 0; straight below when it looks level.
+        if (f.y < -0.0001f)
+            return p + f * (-p.y / f.y);
+        return new Vector3(p.x, 0f, p.z);
+    }
+}

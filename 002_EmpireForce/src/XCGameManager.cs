@@ -1,0 +1,163 @@
+using UnityEngine;
+using EmpireForce;
+
+/// <summary>
+/// Switches the game scene between its modes (home city, battle, city battle, PvP, war, replay,
+/// formation editor): the screens of each mode are shown or hidden here, the server side of the
+/// switch is EFGameManager's, the scene side EFCamera's.
+/// </summary>
+public class XCGameManager : MonoBehaviour
+{
+    public static XCGameManager instance;
+
+    [System.NonSerialized]
+    public GameMode currentMode = GameMode.MODE_Build;
+
+    // The map number the formation editor works on.
+    [System.NonSerialized]
+    public int FormMapNo = 0;
+
+    // Screens, wired in the scene.
+    public BuildUI buildUI;
+    public CommomUI commomUI;
+    public BattleUI battleUI;
+    public CityBattleUI cityBattleUI;
+    public BattleUI ReplayUI;
+    public GemPromptBox gemPrompUI;
+    public GameObject FastLogUI;
+    public GameObject tutorialRoot;
+    public GameObject snowEffect;
+    public GameObject rainEffect;
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    void Start()
+    {
+        if (EFGameManager.instance != null)
+            EFGameManager.instance.changeModeCompleteDelegate += OnChangeModeComplete;
+        ConfigData config = XCSaveDataManager.instance.configData;
+        SetSnowEffect(config.snowFlag != 0);
+        SetRainEffect(config.rainFlag != 0);
+        ShowScreensOf(GameMode.MODE_Build);
+    }
+
+    void OnDestroy()
+    {
+        if (EFGameManager.instance != null)
+            EFGameManager.instance.changeModeCompleteDelegate -= OnChangeModeComplete;
+        if (instance == this)
+            instance = null;
+    }
+
+    /// <summary>
+    /// The home city is ready for the player (name given): the tutorial's guides show while the
+    /// player is in the tutorial.
+    /// </summary>
+    public void StartTutorial()
+    {
+        if (tutorialRoot != null)
+            tutorialRoot.SetActive(TutRoot.sTutorialMode);
+        ShowScreensOf(currentMode);
+    }
+
+    public void SetSnowEffect(bool on)
+    {
+        if (snowEffect != null)
+            snowEffect.SetActive(on && currentMode == GameMode.MODE_Build);
+    }
+
+    public void SetRainEffect(bool on)
+    {
+        if (rainEffect != null)
+            rainEffect.SetActive(on && currentMode == GameMode.MODE_Build);
+    }
+
+    public void BuildToBattle()
+    {
+        ChangeMode(GameMode.MODE_Battle);
+    }
+
+    public void BuildToCityBattle()
+    {
+        ChangeMode(GameMode.MODE_CITY_Battle);
+    }
+
+    public void BuildToPVPBattle()
+    {
+        ChangeMode(GameMode.MODE_PVP);
+    }
+
+    public void BuildToWarBattle()
+    {
+        ChangeMode(GameMode.MODE_WAR);
+    }
+
+    public void BuildToReplay()
+    {
+        ChangeMode(GameMode.MODE_Replay);
+    }
+
+    public void BuildToFormEdit(int mapNo)
+    {
+        FormMapNo = mapNo;
+        ChangeMode(GameMode.MODE_FORMEDIT);
+    }
+
+    public void BattleToBuild()
+    {
+        ChangeMode(GameMode.MODE_Build);
+    }
+
+    public void WarBattleToBuild()
+    {
+        ChangeMode(GameMode.MODE_Build);
+    }
+
+    /// <summary>
+    /// Answer of the "no battle log" dialog: back home whatever was pressed.
+    /// </summary>
+    public void ReplayToBuild(bool ret)
+    {
+        ChangeMode(GameMode.MODE_Build);
+    }
+
+    void ChangeMode(GameMode mode)
+    {
+        EFGameManager.instance.ChangeGameMode(mode);
+    }
+
+    /// <summary>
+    /// The new mode's scene and data are there: its screens replace the old ones and the cloud
+    /// opens.
+    /// </summary>
+    void OnChangeModeComplete(GameMode mode)
+    {
+        ShowScreensOf(mode);
+        ConfigData config = XCSaveDataManager.instance.configData;
+        SetSnowEffect(config.snowFlag != 0);
+        SetRainEffect(config.rainFlag != 0);
+        if (CloudFadeUI.instance != null)
+            CloudFadeUI.instance.FadeOut();
+    }
+
+    void ShowScreensOf(GameMode mode)
+    {
+        bool home = mode == GameMode.MODE_Build;
+        SetActive(buildUI, home);
+        SetActive(commomUI, home);
+        SetActive(battleUI, mode == GameMode.MODE_Battle);
+        SetActive(cityBattleUI, mode == GameMode.MODE_CITY_Battle);
+        SetActive(ReplayUI, mode == GameMode.MODE_Replay);
+        if (!home && FastLogUI != null)
+            FastLogUI.SetActive(false);
+    }
+
+    static void SetActive(Component c, bool active)
+    {
+        if (c != null && c.gameObject.activeSelf != active)
+            c.gameObject.SetActive(active);
+    }
+}

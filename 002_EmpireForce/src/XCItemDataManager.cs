@@ -1,0 +1,172 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using EmpireForce;
+
+/// <summary>
+/// The player's items (equipment, recall and skill items, potions) and heroes as the server
+/// reports them; item lists arrive as [{item_guid, item_code, stack, level, position}].
+/// </summary>
+public class XCItemDataManager
+{
+    /// <summary>
+    /// What the player owns: the bag and the heroes.
+    /// </summary>
+    public class SelfItemData
+    {
+        public List<Item> items = new List<Item>();
+        public List<HeroData> heros = new List<HeroData>();
+
+        public Item getItemByGuid(string guid)
+        {
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (items[i].item_guid == guid)
+                    return items[i];
+            }
+            return null;
+        }
+    }
+
+    private static XCItemDataManager _instance;
+    public static XCItemDataManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+                _instance = new XCItemDataManager();
+            return _instance;
+        }
+    }
+
+    public SelfItemData SelfData = new SelfItemData();
+
+    /// <summary>
+    /// Items of a reply (an array of item objects; null or anything else gives none).
+    /// </summary>
+    public List<Item> deserializeItems(object data)
+    {
+        List<Item> list = new List<Item>();
+        ArrayList array = data as ArrayList;
+        if (array == null)
+            return list;
+        for (int i = 0; i < array.Count; i++)
+        {
+            Hashtable h = array[i] as Hashtable;
+            if (h == null)
+                continue;
+            list.Add(ToItem(h));
+        }
+        return list;
+    }
+
+    static Item ToItem(Hashtable h)
+    {
+        Item item = new Item();
+        item.item_guid = Convert.ToString(h["item_guid"]);
+        item.item_code = Convert.ToString(h["item_code"]);
+        if (h.ContainsKey("stack"))
+            item.stack = Convert.ToInt32(h["stack"]);
+        if (h.ContainsKey("level"))
+            item.level = Convert.ToInt32(h["level"]);
+        if (h.ContainsKey("position"))
+            item.position = Convert.ToInt32(h["position"]);
+        item.ItCf = ItemConfigAssets.Instance != null ? ItemConfigAssets.Instance.GetConfig(item.item_code) : null;
+        item.Benefits = BenefitsOf(item);
+        return item;
+    }
+
+    /// <summary>
+    /// What an item of its level raises: each enhance entry's value plus its per-level raise.
+    /// </summary>
+    static List<Item.Benefit> BenefitsOf(Item item)
+    {
+        List<Item.Benefit> list = new List<Item.Benefit>();
+        if (item.ItCf == null || item.ItCf.enhance_cfgs == null)
+            return list;
+        for (int i = 0; i < item.ItCf.enhance_cfgs.Length; i++)
+        {
+            ItemEnhanceConfig c = item.ItCf.enhance_cfgs[i];
+            list.Add(new Item.Benefit(c.att, c.val, c.upgradeVal * item.level));
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// The player's own item of that guid, or fallback when the player has none.
+    /// </summary>
+    public Item getItemByGuid(string guid, Item fallback)
+    {
+        Item item = SelfData.getItemByGuid(guid);
+        return item != null ? item : fallback;
+    }
+
+    /// <summary>
+    /// A received item joins the bag: onto the stack of the same guid, or as a new stack.
+    /// </summary>
+    public void setRecvItem(Item item)
+    {
+        Item held = SelfData.getItemByGuid(item.item_guid);
+        if (held != null)
+            held.stack += item.stack;
+        else
+            SelfData.items.Add(item);
+    }
+
+    /// <summary>
+    /// Battle rewards: the server reports each rewarded item with its new stack, which replaces
+    /// the held one.
+    /// </summary>
+    public void RecieveRewardItem(List<Item> items)
+    {
+        for (int i = 0; i < items.Count; i++)
+        {
+            Item held = SelfData.getItemByGuid(items[i].item_guid);
+            if (held != null)
+                held.stack = items[i].stack;
+            else
+                SelfData.items.Add(items[i]);
+        }
+    }
+
+    /// <summary>
+    /// Suit bonuses of what a hero wears: every suit worn with at least its needed number of
+    /// pieces adds its benefits once.
+    /// </summary>
+    public List<Item.Benefit> GetSuitBenefitConfig(List<Item> equipment)
+    {
+        List<Item.Benefit> list = new List<Item.Benefit>();
+        if (equipment == null || ItemConfigAssets.Instance == null)
+            return list;
+        Dictionary<int, int> counts = new Dictionary<int, int>();
+        for (int i = 0; i < equipment.Count; i++)
+        {
+            EquipmentConfig eq = equipment[i] != null ? equipment[i].ItCf as EquipmentConfig : null;
+            if (eq == null || eq.suit == 0)
+                continue;
+            int n;
+            counts.TryGetValue(eq.suit, out n);
+            counts[eq.suit] = n + 1;
+        }
+        foreach (KeyValuePair<int, int> pair in counts)
+        {
+            SuitConfig suit = ItemConfigAssets.Instance.GetSuit(pair.Key);
+            if (suit == null || pair.Value < suit.needCount || suit.benefits == null)
+                continue;
+            for (int i = 0; i < suit.benefits.Length; i++)
+                list.Add(new Item.Benefit(suit.benefits[i].att, suit.benefits[i].val, 0f));
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Loot of a reward reply, to show; it joins the bag as well.
+    /// </summary>
+    public static List<Item> CollectLoots(ArrayList loots)
+    {
+        List<Item> items = Instance.deserializeItems(loots);
+        for (int i = 0; i < items.Count; i++)
+            Instance.setRecvItem(items[i]);
+        return items;
+    }
+}
