@@ -137,6 +137,11 @@ namespace UnityEngine
             m_Floats[nameID] = value;
         }
 
+        public void SetFloat(string name, float value)
+        {
+            m_Floats[Shader.PropertyToID(name)] = value;
+        }
+
         public void SetTextureOffset(string name, Vector2 value)
         {
             m_Offsets[name] = value;
