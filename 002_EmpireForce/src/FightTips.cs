@@ -1,5 +1,5 @@
 /// <summary>
-/// A fight tip waiting to be shown above a hero (HeroFightTips).
+/// One fight tip waiting in HeroFightTips' queue: its kind, height, value and text.
 /// </summary>
 public class FightTips
 {
