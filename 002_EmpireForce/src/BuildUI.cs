@@ -10,6 +10,18 @@ public class BuildUI : MonoBehaviour
     public GameObject achievementBadge;
     public UILabel achievementBadgeCount;
 
+    // Wired in the scene: the folding row of extra buttons.
+    public GameObject stretchButtons;
+
+    /// <summary>
+    /// Folds the extra buttons away (a building's menu takes their place).
+    /// </summary>
+    public void CloseStretchButton()
+    {
+        if (stretchButtons != null)
+            stretchButtons.SetActive(false);
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

@@ -23,6 +23,9 @@ public class EFCamera : MonoBehaviour
 
     private GameMode mGameMode = GameMode.MODE_Build;
     private bool mOverSea = false;
+    // Touches now on the screen belong to a gesture that was cut short: they move nothing until
+    // every finger has been lifted.
+    private bool mIgnoreTouches = false;
 
     void Awake()
     {
@@ -61,6 +64,20 @@ public class EFCamera : MonoBehaviour
             next.Enter();
         if (XCGameManager.instance != null)
             XCGameManager.instance.currentMode = mode;
+    }
+
+    /// <summary>
+    /// Drops the gesture in progress (a unit card was picked while dragging).
+    /// </summary>
+    public void ResetTouches()
+    {
+        mIgnoreTouches = Input.touchCount > 0;
+    }
+
+    void Update()
+    {
+        if (mIgnoreTouches && Input.touchCount == 0)
+            mIgnoreTouches = false;
     }
 
     XCSceneManager SceneManagerOf(GameMode mode)

@@ -105,6 +105,22 @@ public static class EFUtility
     }
 
     /// <summary>
+    /// Soldiers (202 to 211).
+    /// </summary>
+    public static bool IsAvatar(EFObjectID id)
+    {
+        return (int)id >= (int)EFObjectID.AID_Footman && (int)id <= (int)EFObjectID.AID_Titan;
+    }
+
+    /// <summary>
+    /// Heroes: the ids strictly between the two hero markers.
+    /// </summary>
+    public static bool IsHero(EFObjectID id)
+    {
+        return (int)id > (int)EFObjectID.HID_Watchtower1 && (int)id < (int)EFObjectID.HID_Barbarian2;
+    }
+
+    /// <summary>
     /// The faction of the server's power id.
     /// </summary>
     public static EFObjectID ConvertServerForce(int power)

@@ -44,6 +44,16 @@ public class EmpireAndRankUI : MonoBehaviour
         m_InboxGrid.Reposition();
     }
 
+    /// <summary>
+    /// An achievement card shows its last step done: the home screen's badge is brought up to
+    /// date.
+    /// </summary>
+    public void AchievementCompletes()
+    {
+        if (XCGameManager.instance != null && XCGameManager.instance.buildUI != null)
+            XCGameManager.instance.buildUI.UpdateAchievementAndTaskClaimable();
+    }
+
     void OnShowPopup(BattleLogData data)
     {
         mPopupData = data;

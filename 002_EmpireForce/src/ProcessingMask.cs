@@ -10,6 +10,7 @@ public class ProcessingMask : MonoBehaviour
 
     // Wired in the scene: what covers the screen.
     public GameObject m_Mask;
+    public UILabel m_Message;
 
     public static bool IsActive
     {
@@ -26,6 +27,16 @@ public class ProcessingMask : MonoBehaviour
     {
         sActive = true;
         Apply();
+    }
+
+    /// <summary>
+    /// Shows the mask with a line saying what is awaited (null: none).
+    /// </summary>
+    public static void Show(string message)
+    {
+        Show();
+        if (sInstance != null && sInstance.m_Message != null)
+            sInstance.m_Message.text = message != null ? message : string.Empty;
     }
 
     public static void Hide()

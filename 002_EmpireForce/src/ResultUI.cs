@@ -9,6 +9,13 @@ public class ResultUI : MonoBehaviour
     public static ResultUI instance;
 
     // Wired in the scene.
+    public UILabel m_Title;
+    public UILabel m_Damage;
+    public GameObject[] m_Stars;
+    public UILabel m_Gold;
+    public UILabel m_Food;
+    public UILabel m_Points;
+    public Transform m_TroopGrid;
     public UILabel m_Items;
 
     class Result
@@ -25,6 +32,39 @@ public class ResultUI : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    /// <summary>
+    /// The result of a local (single-play) battle: the resources are shown as what the player had
+    /// when the battle started plus the loot.
+    /// </summary>
+    public void Init(string title, float damageRatio, int star, int gold, int food, int startGold, int startFood, SoldierCard_Camp[] troops)
+    {
+        Show(title, damageRatio, star, startGold + gold, startFood + food, troops);
+        m_Points.text = string.Empty;
+    }
+
+    /// <summary>
+    /// The result of a battle against another player: loot and the trophies won or lost.
+    /// </summary>
+    public void Init(string title, float damageRatio, int star, int gold, int food, int achievePoint, SoldierCard_Camp[] troops)
+    {
+        Show(title, damageRatio, star, gold, food, troops);
+        m_Points.text = achievePoint.ToString();
+    }
+
+    void Show(string title, float damageRatio, int star, int gold, int food, SoldierCard_Camp[] troops)
+    {
+        gameObject.SetActive(true);
+        m_Title.text = title;
+        m_Damage.text = Mathf.RoundToInt(damageRatio) + "%";
+        for (int i = 0; i < m_Stars.Length; i++)
+            m_Stars[i].SetActive(i < star);
+        m_Gold.text = gold.ToString();
+        m_Food.text = food.ToString();
+        // The cards of the troops used move over from the battle screen.
+        for (int i = 0; i < troops.Length; i++)
+            troops[i].transform.parent = m_TroopGrid;
     }
 
     /// <summary>

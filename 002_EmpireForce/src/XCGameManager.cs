@@ -1,5 +1,6 @@
 using UnityEngine;
 using EmpireForce;
+using EZProtocol;
 
 /// <summary>
 /// Switches the game scene between its modes (home city, battle, city battle, PvP, war, replay,
@@ -61,6 +62,16 @@ public class XCGameManager : MonoBehaviour
         if (tutorialRoot != null)
             tutorialRoot.SetActive(TutRoot.sTutorialMode);
         ShowScreensOf(currentMode);
+    }
+
+    /// <summary>
+    /// The battle screen picked the unit the next touches drop.
+    /// </summary>
+    public void CreateAvatar(EFObjectID id)
+    {
+        XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+        if (battle != null)
+            battle.curArmyID = id;
     }
 
     public void SetSnowEffect(bool on)

@@ -1,0 +1,104 @@
+using UnityEngine;
+
+/// <summary>
+/// One button of the menu shown under a selected building (info, upgrade, train …). Its type
+/// names the operation; CommomUI gives each type a bit (BuildingOperate.Type) so a building can
+/// ask for a set of buttons. Buttons fly in (target 1) and out (target 0).
+/// </summary>
+public class BuildingOperate : MonoBehaviour
+{
+    /// <summary>
+    /// The bit of each operation, set by CommomUI from the buttons present.
+    /// </summary>
+    public static class Type
+    {
+        public static int OPERATE_Info;
+        public static int OPERATE_Upgrade;
+        public static int OPERATE_MulUpgrade;
+        public static int OPERATE_Rotate;
+        public static int OPERATE_Collect;
+        public static int OPERATE_Train;
+        public static int OPERATE_Research;
+        public static int OPERATE_SpeedUp;
+        public static int OPERATE_Cancel;
+        public static int OPERATE_Remove;
+    }
+
+    // Wired in the prefab.
+    public string type;
+    public float m_FlyTime = 0.15f;
+    public float m_FlyDistance = 0.2f;
+
+    private EFBuilding mBuilding;
+    private Vector3 mHome;
+    private bool mHomeSet;
+    private float mWait = -1f;
+    private float mLeft;
+    private float mTarget;
+
+    /// <summary>
+    /// The building the button acts on.
+    /// </summary>
+    public void Init(EFBuilding building)
+    {
+        mBuilding = building;
+    }
+
+    /// <summary>
+    /// The button back at its place, shown and still.
+    /// </summary>
+    public void Reset()
+    {
+        SetHome();
+        mWait = -1f;
+        transform.localPosition = mHome;
+    }
+
+    /// <summary>
+    /// Flies in (target 1) or out (target 0) after wait seconds; CommomUI hears when it is done.
+    /// </summary>
+    public void Play(float wait, float target)
+    {
+        SetHome();
+        mWait = wait;
+        mLeft = m_FlyTime;
+        mTarget = target;
+    }
+
+    void SetHome()
+    {
+        if (!mHomeSet)
+        {
+            mHome = transform.localPosition;
+            mHomeSet = true;
+        }
+    }
+
+    void Update()
+    {
+        if (mWait < 0f)
+            return;
+        if (mWait > 0f)
+        {
+            mWait -= Time.deltaTime;
+            return;
+        }
+        mLeft -= Time.deltaTime;
+        float t = Mathf.Clamp01(1f - mLeft / m_FlyTime);
+        float shown = mTarget > 0f ? t : 1f - t;
+        transform.localPosition = mHome - new Vector3(0f, (1f - shown) * m_FlyDistance, 0f);
+        if (mLeft <= 0f)
+        {
+            mWait = -1f;
+            for (Transform p = transform.parent; p != null; p = p.parent)
+            {
+                CommomUI ui = p.GetComponent<CommomUI>();
+                if (ui != null)
+                {
+                    ui.OnOperateFlyEnd(this, mTarget);
+                    break;
+                }
+            }
+        }
+    }
+}
