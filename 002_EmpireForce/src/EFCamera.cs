@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
@@ -32,9 +33,15 @@ public class EFCamera : MonoBehaviour
         instance = this;
     }
 
+    /// <summary>
+    /// The game scene opens on the home city, built from the layout fetched at sign-in.
+    /// </summary>
     void Start()
     {
         SetGameMode(mGameMode);
+        Hashtable home = XCPlayerManager.instance.Player.BuildData;
+        if (mGameMode == GameMode.MODE_Build && home != null)
+            XCDataManager.instance.LoadFromString(home);
     }
 
 

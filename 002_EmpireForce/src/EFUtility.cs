@@ -223,6 +223,64 @@ public static class EFUtility
         return ConvertToString(((day * 24 + hour) * 60 + minute) * 60 + second);
     }
 
+    /// <summary>
+    /// A short clock for countdowns: "h:mm:ss", or "mm:ss" under an hour.
+    /// </summary>
+    public static string ConvertToStringShort2(int seconds)
+    {
+        if (seconds < 0)
+            seconds = 0;
+        int h = seconds / 3600;
+        int m = seconds % 3600 / 60;
+        int s = seconds % 60;
+        if (h > 0)
+            return h + ":" + m.ToString("00") + ":" + s.ToString("00");
+        return m.ToString("00") + ":" + s.ToString("00");
+    }
+
+    /// <summary>
+    /// Gems that finish a wait of seconds at once: one per started minute.
+    /// </summary>
+    public static int ConvertTimeToGem(int seconds)
+    {
+        if (seconds <= 0)
+            return 0;
+        return (seconds + 59) / 60;
+    }
+
+    /// <summary>
+    /// Gems (or recovery items) that end a training or recovery wait: one per started two
+    /// minutes.
+    /// </summary>
+    public static int ConvertTrainTimeToGem(int seconds)
+    {
+        if (seconds <= 0)
+            return 0;
+        return (seconds + 119) / 120;
+    }
+
+    /// <summary>
+    /// The frame sprite of a hero card by its stars ("HeroBG1" …, at most 5).
+    /// </summary>
+    public static string GetHeroColor(int star)
+    {
+        return "HeroBG" + Mathf.Clamp(star, 1, 5);
+    }
+
+    /// <summary>
+    /// A server's display name ("label number") from the server list, or "S" and its id.
+    /// </summary>
+    public static string GetServerName(int serverID)
+    {
+        List<ServerData> servers = XCPlayerManager.instance.mServerDataList;
+        for (int i = 0; i < servers.Count; i++)
+        {
+            if (servers[i].serverID == serverID)
+                return servers[i].name + " " + servers[i].number;
+        }
+        return "S" + serverID;
+    }
+
     public static AvatarPredefinedData GetAvatarPredefinedData()
     {
         return GameDataLoader.GetAvatarPredefinedData();
