@@ -76,9 +76,9 @@ public class WWWMessage : WWWObject
 		}
 	}
 
-	public override string encode()
+	public override string Body
 	{
-		return Json.Encode(mSendData);
+		get { return Json.Encode(mSendData); }
 	}
 
 	public virtual void decode()

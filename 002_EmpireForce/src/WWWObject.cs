@@ -21,9 +21,17 @@ public abstract class WWWObject
 	}
 
 	/// <summary>
-	/// The request body, made when the message is sent, not when it is queued.
+	/// Runs when the message is sent, not when it is queued: a message adds here what it only
+	/// knows then.
 	/// </summary>
-	public abstract string encode();
+	public virtual void encode()
+	{
+	}
+
+	/// <summary>
+	/// The request body, read after encode.
+	/// </summary>
+	public abstract string Body { get; }
 
 	/// <summary>
 	/// Receives the reply text.

@@ -234,7 +234,8 @@ public class WorseAgent : MonoBehaviour
 	/// </summary>
 	private IEnumerator Exchange(WWWObject msg, bool sequenced)
 	{
-		string body = msg.encode();
+		msg.encode();
+		string body = msg.Body;
 		int retries = msg.RetryTimes;
 		bool signedInAgain = false;
 		while (true)

@@ -4,10 +4,10 @@ using System.Reflection;
 namespace EmpireForce
 {
 	/// <summary>
-	/// Marks a class whose static state belongs to one game session: Recycle, run when the game
+	/// Marks a class or struct whose static state belongs to one game session: Recycle, run when the game
 	/// resets, calls the static Clear() of every marked class.
 	/// </summary>
-	[AttributeUsage(AttributeTargets.Class, Inherited = false)]
+	[AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, Inherited = false)]
 	public class AutoRecycle : Attribute
 	{
 		public static void Recycle()
