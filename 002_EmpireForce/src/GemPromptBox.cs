@@ -6,6 +6,15 @@ using UnityEngine;
 /// </summary>
 public class GemPromptBox : CocUIBase
 {
+    /// <summary>
+    /// A purchase paid with gems, run once the player confirms.
+    /// </summary>
+    public interface IConfirmUseDiamond
+    {
+        int payDiamondCount { get; }
+        void Confirm();
+    }
+
     // Resources one gem buys.
     public const int ResourcePerGem = 100;
 
@@ -13,6 +22,7 @@ public class GemPromptBox : CocUIBase
     public UILabel m_Message;
     public UILabel m_GemCount;
 
+    private IConfirmUseDiamond mConfirm;
     private Resource mResource;
     private int mResourceNum;
     private int mGemNum;
@@ -32,6 +42,7 @@ public class GemPromptBox : CocUIBase
     /// </summary>
     public void ExchangeResource(Resource resource, int lack)
     {
+        mConfirm = null;
         mResource = resource;
         mResourceNum = lack;
         mGemNum = ResourceToGem(lack);
@@ -40,9 +51,27 @@ public class GemPromptBox : CocUIBase
         Open(true);
     }
 
+    /// <summary>
+    /// Asks whether to pay the purchase's gems (message says what for).
+    /// </summary>
+    public void ConfirmUseDiamond(IConfirmUseDiamond confirm, string message)
+    {
+        mConfirm = confirm;
+        m_Message.text = message;
+        m_GemCount.text = confirm.payDiamondCount.ToString();
+        Open(true);
+    }
+
     void OnClickConfirm()
     {
         Close();
+        if (mConfirm != null)
+        {
+            IConfirmUseDiamond confirm = mConfirm;
+            mConfirm = null;
+            confirm.Confirm();
+            return;
+        }
         XCSceneManager scene = EFCamera.instance.activeSceneManager;
         if (scene != null && scene.gemExchangeResDelegate != null)
             scene.gemExchangeResDelegate(mResource, mGemNum, mResourceNum);
@@ -50,6 +79,7 @@ public class GemPromptBox : CocUIBase
 
     public void OnClickClose()
     {
+        mConfirm = null;
         Close();
     }
 }

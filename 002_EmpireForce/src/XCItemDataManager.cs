@@ -169,4 +169,14 @@ public class XCItemDataManager
             Instance.setRecvItem(items[i]);
         return items;
     }
+
+    /// <summary>
+    /// The loot of a reply (its "items"), which joins the bag; the reply may carry none.
+    /// </summary>
+    public static List<Item> CollectLoots(WWWMessage reply)
+    {
+        if (reply.RecvData == null)
+            return new List<Item>();
+        return CollectLoots(reply.RecvData["items"] as ArrayList);
+    }
 }
