@@ -102,6 +102,48 @@ public class XCItemDataManager
     }
 
     /// <summary>
+    /// How many of an item code the player holds, over all stacks.
+    /// </summary>
+    public int GetItemCount(string itemCode)
+    {
+        int n = 0;
+        for (int i = 0; i < SelfData.items.Count; i++)
+        {
+            if (SelfData.items[i].item_code == itemCode)
+                n += SelfData.items[i].stack;
+        }
+        return n;
+    }
+
+    /// <summary>
+    /// The first stack of an item code the player holds, or null.
+    /// </summary>
+    public Item GetItemByCode(string itemCode)
+    {
+        for (int i = 0; i < SelfData.items.Count; i++)
+        {
+            if (SelfData.items[i].item_code == itemCode)
+                return SelfData.items[i];
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// How many hero recovery potions the player holds, of every kind.
+    /// </summary>
+    public int GetBloodItemAllCount()
+    {
+        int n = 0;
+        for (int i = 0; i < SelfData.items.Count; i++)
+        {
+            Item item = SelfData.items[i];
+            if (item.ItCf != null && item.ItCf.isBlood)
+                n += item.stack;
+        }
+        return n;
+    }
+
+    /// <summary>
     /// A received item joins the bag: onto the stack of the same guid, or as a new stack.
     /// </summary>
     public void setRecvItem(Item item)
