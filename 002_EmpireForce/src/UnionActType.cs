@@ -1,0 +1,10 @@
+/// <summary>
+/// What a union.unionOp request does.
+/// </summary>
+public enum UnionActType
+{
+    Add,
+    Kick,
+    Quit,
+    Get
+}
