@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// A button of the building speed-up window: pays the gems that finish the building's upgrade at
+/// once.
+/// </summary>
+public class BuildSpeedButton : MonoBehaviour
+{
+    // Wired in the prefab.
+    public UILabel m_Cost;
+
+    private EFBuilding mBuilding;
+    private int mGem;
+
+    public void Init(EFBuilding building)
+    {
+        mBuilding = building;
+        BuildingData data = building.data as BuildingData;
+        int left = data != null ? (int)(data.upgradeEndTime - EFGlobal.ServerTimeStamp) : 0;
+        mGem = EFUtility.ConvertTimeToGem(left);
+        m_Cost.text = mGem.ToString();
+    }
+
+    void OnClick()
+    {
+        if (mBuilding == null)
+            return;
+        MePlayerData player = XCPlayerManager.instance.Player;
+        if (player.GetGem() < mGem)
+        {
+            EFGlobal.instance.popupTips.PushTipDefault(COCLocalization.L.SCM_NOTENOUGHDIOMAND);
+            return;
+        }
+        player.AddGem(-mGem, 0);
+        mBuilding.CompleteUpgrade();
+        mBuilding = null;
+    }
+}

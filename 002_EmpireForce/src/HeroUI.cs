@@ -1,0 +1,248 @@
+using System.Collections.Generic;
+using UnityEngine;
+using EZProtocol;
+
+/// <summary>
+/// The heroes window: every hero as a card (HeroIcon), which heroes go into attacks and which
+/// defend the city, a hero's detail page, and the recovery of wounded heroes. A hero attacks when
+/// it holds an attack slot (HeroData.slotAttackIndex) and defends when it holds a defence slot
+/// (slotIndex); -1 means none. The shrine sets how many heroes each side takes.
+/// </summary>
+public class HeroUI : CocUIBase
+{
+    public static HeroUI instance;
+
+    // Wired in the prefab.
+    public UIGrid m_IconGrid;
+    public HeroIcon m_IconPrefab;
+    public GameObject m_ListPanel;
+    public HeroInfoUI m_InfoUI;
+    public Transform m_HeroModel;
+    public HeroRecoverUI recoverUI;
+    public UILabel m_GsValue;
+    public UILabel m_Halo;
+
+    private List<HeroIcon> mIcons = new List<HeroIcon>();
+
+    void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// Opens the heroes window; select (ID_None: none) opens that hero's page at once.
+    /// </summary>
+    public static void Init(EFObjectID select)
+    {
+        if (instance == null)
+            CocUIUtility.CreateUI<HeroUI>("HeroUI");
+        if (instance == null)
+            return;
+        instance.Open(true);
+        instance.Refresh();
+        if (select != EFObjectID.ID_None)
+            instance.GoToSub(select);
+    }
+
+    /// <summary>
+    /// Rebuilds the cards: owned heroes first, the others locked.
+    /// </summary>
+    void Refresh()
+    {
+        for (int i = 0; i < mIcons.Count; i++)
+        {
+            if (mIcons[i] != null)
+                Destroy(mIcons[i].gameObject);
+        }
+        mIcons.Clear();
+        m_ListPanel.SetActive(true);
+        m_InfoUI.gameObject.SetActive(false);
+        Dictionary<EFObjectID, HeroData> owned = XCPlayerManager.instance.Player.heroDict;
+        foreach (EFObjectID id in EFUtility.GetHeroPreData().GetDict().Keys)
+        {
+            HeroIcon icon = CocUIUtility.CreateInstance(m_IconPrefab, m_IconGrid.transform);
+            icon.Init(this, id, owned.ContainsKey(id));
+            mIcons.Add(icon);
+        }
+        m_IconGrid.Reposition();
+    }
+
+    void RefreshStatus()
+    {
+        for (int i = 0; i < mIcons.Count; i++)
+        {
+            if (mIcons[i] != null)
+                mIcons[i].ChangeStatus();
+        }
+    }
+
+    int MaxHeroCount()
+    {
+        XCBuildSceneManager build = EFCamera.instance.buildSceneManager;
+        if (build == null || build.shrine == null)
+            return 0;
+        return build.shrine.GetHeroAttackCount();
+    }
+
+    HeroData Get(EFObjectID id)
+    {
+        HeroData data;
+        XCPlayerManager.instance.Player.heroDict.TryGetValue(id, out data);
+        return data;
+    }
+
+    public bool CheckHeroAlreadyFight(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        return data != null && data.slotAttackIndex >= 0;
+    }
+
+    public bool CheckHeroAlreadyDefence(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        return data != null && data.slotIndex >= 0;
+    }
+
+    public bool CheckOverMaxFightHero()
+    {
+        return CountSlots(true) >= MaxHeroCount();
+    }
+
+    public bool CheckOverMaxDefenceHero()
+    {
+        return CountSlots(false) >= MaxHeroCount();
+    }
+
+    int CountSlots(bool attack)
+    {
+        int n = 0;
+        foreach (HeroData data in XCPlayerManager.instance.Player.heroDict.Values)
+        {
+            if ((attack ? data.slotAttackIndex : data.slotIndex) >= 0)
+                n++;
+        }
+        return n;
+    }
+
+    /// <summary>
+    /// The lowest slot of the side that no hero holds, or -1 when the side is full.
+    /// </summary>
+    int FreeSlot(bool attack)
+    {
+        int max = MaxHeroCount();
+        for (int slot = 0; slot < max; slot++)
+        {
+            bool used = false;
+            foreach (HeroData data in XCPlayerManager.instance.Player.heroDict.Values)
+            {
+                if ((attack ? data.slotAttackIndex : data.slotIndex) == slot)
+                {
+                    used = true;
+                    break;
+                }
+            }
+            if (!used)
+                return slot;
+        }
+        return -1;
+    }
+
+    /// <summary>
+    /// The hero joins the attacks; false when it cannot (not owned, or no slot left).
+    /// </summary>
+    public bool HireAttack(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        if (data == null)
+            return false;
+        if (data.slotAttackIndex >= 0)
+            return true;
+        int slot = FreeSlot(true);
+        if (slot < 0)
+            return false;
+        data.slotAttackIndex = slot;
+        data.IsDirty = true;
+        RefreshStatus();
+        return true;
+    }
+
+    public void HireDefence(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        if (data == null || data.slotIndex >= 0)
+            return;
+        int slot = FreeSlot(false);
+        if (slot < 0)
+            return;
+        data.slotIndex = slot;
+        data.IsDirty = true;
+        RefreshStatus();
+    }
+
+    public void FireAttack(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        if (data == null)
+            return;
+        data.slotAttackIndex = -1;
+        data.IsDirty = true;
+        RefreshStatus();
+    }
+
+    public void FireDefence(EFObjectID id)
+    {
+        HeroData data = Get(id);
+        if (data == null)
+            return;
+        data.slotIndex = -1;
+        data.IsDirty = true;
+        RefreshStatus();
+    }
+
+    /// <summary>
+    /// The hero's own page.
+    /// </summary>
+    public void GoToSub(EFObjectID id)
+    {
+        m_ListPanel.SetActive(false);
+        m_InfoUI.gameObject.SetActive(true);
+        m_InfoUI.Init(id, m_HeroModel, this);
+    }
+
+    /// <summary>
+    /// A hero has just been unlocked: the cards show it owned.
+    /// </summary>
+    public void UnlockAndRefresh(EFObjectID id)
+    {
+        Refresh();
+    }
+
+    /// <summary>
+    /// The suit bonuses of what the hero on the page wears.
+    /// </summary>
+    public void ReInitHalo(List<EmpireForce.Item> equipment)
+    {
+        List<EmpireForce.Item.Benefit> suits = XCItemDataManager.Instance.GetSuitBenefitConfig(equipment);
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        for (int i = 0; i < suits.Count; i++)
+        {
+            if (sb.Length > 0)
+                sb.Append('\n');
+            sb.Append(suits[i].att.ToString()).Append(" +").Append(suits[i].val);
+        }
+        m_Halo.text = sb.ToString();
+    }
+
+    /// <summary>
+    /// The fighting strength of the hero on the page.
+    /// </summary>
+    public void UpdateGsValue(int gs)
+    {
+        m_GsValue.text = gs.ToString();
+    }
+
+    void OnCloseClick()
+    {
+        Close();
+    }
+}
