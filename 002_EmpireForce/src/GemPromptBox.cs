@@ -1,4 +1,5 @@
 using UnityEngine;
+using EZProtocol;
 
 /// <summary>
 /// Offers to pay with gems for resources the player lacks. Confirming hands the exchange to the
@@ -23,6 +24,7 @@ public class GemPromptBox : CocUIBase
     public UILabel m_GemCount;
 
     private IConfirmUseDiamond mConfirm;
+    private EFObjectID mRecoverHero = EFObjectID.ID_None;
     private Resource mResource;
     private int mResourceNum;
     private int mGemNum;
@@ -43,6 +45,7 @@ public class GemPromptBox : CocUIBase
     public void ExchangeResource(Resource resource, int lack)
     {
         mConfirm = null;
+        mRecoverHero = EFObjectID.ID_None;
         mResource = resource;
         mResourceNum = lack;
         mGemNum = ResourceToGem(lack);
@@ -56,15 +59,59 @@ public class GemPromptBox : CocUIBase
     /// </summary>
     public void ConfirmUseDiamond(IConfirmUseDiamond confirm, string message)
     {
+        mRecoverHero = EFObjectID.ID_None;
         mConfirm = confirm;
         m_Message.text = message;
         m_GemCount.text = confirm.payDiamondCount.ToString();
         Open(true);
     }
 
+    /// <summary>
+    /// Asks whether to heal a wounded hero at once for gems (itemCount: the potions it would take
+    /// instead, shown beside).
+    /// </summary>
+    public void RecoverHeroHP(EFObjectID heroID, int gems, int itemCount)
+    {
+        mConfirm = null;
+        mRecoverHero = heroID;
+        mGemNum = gems;
+        m_Message.text = COCLocalization.L.GetString(heroID.ToString().Replace("HID_", "HM_")) + " x" + itemCount;
+        m_GemCount.text = gems.ToString();
+        Open(true);
+    }
+
+    /// <summary>
+    /// The hero gets back the hit points of its level and stars, and its recovery ends.
+    /// </summary>
+    void RecoverHero()
+    {
+        EFObjectID id = mRecoverHero;
+        mRecoverHero = EFObjectID.ID_None;
+        MePlayerData player = XCPlayerManager.instance.Player;
+        HeroData hero;
+        if (!player.heroDict.TryGetValue(id, out hero))
+            return;
+        if (player.GetGem() < mGemNum)
+        {
+            EFGlobal.instance.popupTips.PushTipDefault(COCLocalization.L.SCM_NOTENOUGHDIOMAND);
+            return;
+        }
+        HeroBasePredefinedData pre = EFUtility.GetHeroPreData().GetData(id);
+        HeroUpgradePredefinedData up = pre.GetUpgradeData((int)hero.level - 1, hero.starValue);
+        player.AddGem(-mGemNum, 0);
+        hero.hp = (int)((int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints);
+        hero.recoverStartTime = 0;
+        hero.IsDirty = true;
+    }
+
     void OnClickConfirm()
     {
         Close();
+        if (mRecoverHero != EFObjectID.ID_None)
+        {
+            RecoverHero();
+            return;
+        }
         if (mConfirm != null)
         {
             IConfirmUseDiamond confirm = mConfirm;
@@ -80,6 +127,7 @@ public class GemPromptBox : CocUIBase
     public void OnClickClose()
     {
         mConfirm = null;
+        mRecoverHero = EFObjectID.ID_None;
         Close();
     }
 }
