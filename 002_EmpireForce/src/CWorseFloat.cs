@@ -1,12 +1,29 @@
 using System;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 /// <summary>
 /// The serializable form of WorseFloat, for predefined data: a float kept masked in memory. The
 /// default value reads 0.
 /// </summary>
 [Serializable]
+[JsonConverter(typeof(CWorseFloat.JsonForm))]
 public struct CWorseFloat
 {
+	// Data assets hold the plain number.
+	public class JsonForm : JsonConverter<CWorseFloat>
+	{
+		public override CWorseFloat Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+		{
+			return reader.TokenType == JsonTokenType.String ? float.Parse(reader.GetString(), System.Globalization.CultureInfo.InvariantCulture) : reader.GetSingle();
+		}
+
+		public override void Write(Utf8JsonWriter writer, CWorseFloat value, JsonSerializerOptions options)
+		{
+			writer.WriteNumberValue((float)value);
+		}
+	}
+
 	private int mMasked;
 	private int mKey;
 
