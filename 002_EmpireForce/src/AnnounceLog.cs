@@ -35,6 +35,16 @@ public class AnnounceLog : MonoBehaviour
         XCPlayerManager.instance.SetNewsRead();
     }
 
+    /// <summary>
+    /// A news card was picked: its card shows selected, the others not.
+    /// </summary>
+    public void OnClickChoice(string id)
+    {
+        AnnounceCardUI[] cards = GetComponentsInChildren<AnnounceCardUI>(true);
+        for (int i = 0; i < cards.Length; i++)
+            cards[i].SetActiveStatus(cards[i].ID == id);
+    }
+
     void OnCloseClick()
     {
         gameObject.SetActive(false);

@@ -22,6 +22,18 @@ public class BuildUI : MonoBehaviour
             stretchButtons.SetActive(false);
     }
 
+    // Wired in the scene: the bag window.
+    public GameObject bagWindow;
+
+    /// <summary>
+    /// Opens the bag.
+    /// </summary>
+    public void OnBagClick()
+    {
+        if (bagWindow != null)
+            bagWindow.SetActive(true);
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using EZProtocol;
 
 /// <summary>
 /// Creating windows and list cards from their prefabs.
@@ -49,5 +50,93 @@ public static class CocUIUtility
         UIDragPanelContents[] contents = card.GetComponentsInChildren<UIDragPanelContents>(true);
         for (int i = 0; i < contents.Length; i++)
             contents[i].draggablePanel = panel;
+    }
+
+    /// <summary>
+    /// The icon sprite of a resource ("Gold", "Food", "Diamond").
+    /// </summary>
+    public static string ConvertResourceType2Constant(Resource resource)
+    {
+        switch (resource)
+        {
+            case Resource.RESOURCE_Gold:
+                return "Gold";
+            case Resource.RESOURCE_Food:
+                return "Food";
+            default:
+                return "Diamond";
+        }
+    }
+
+    public static string ConvertDamageType(DamageType type)
+    {
+        return type == DamageType.DAMAGE_Area ? COCLocalization.L.DT_AREA : COCLocalization.L.DT_SINGLE;
+    }
+
+    public static string ConvertTargetType(Targets targets)
+    {
+        switch (targets)
+        {
+            case Targets.TGT_Air:
+                return COCLocalization.L.TT_AIR;
+            case Targets.TGT_GroundAndAir:
+                return COCLocalization.L.TT_BOTH;
+            default:
+                return COCLocalization.L.TT_GROUND;
+        }
+    }
+
+    public static string ConvertFavoriteTarget(FavoriteTarget target)
+    {
+        switch (target)
+        {
+            case FavoriteTarget.FT_Resource:
+                return COCLocalization.L.FT_RESOURCE;
+            case FavoriteTarget.FT_Defense:
+                return COCLocalization.L.FT_DEFENSE;
+            case FavoriteTarget.FT_Wall:
+                return COCLocalization.L.FT_WALL;
+            default:
+                return COCLocalization.L.FT_ANY;
+        }
+    }
+
+    /// <summary>
+    /// The shown name of a troop, spell, hero or building.
+    /// </summary>
+    public static string ConvertToObjectName(EFObjectID id)
+    {
+        if (EFUtility.IsAvatar(id))
+            return ConvertSoldierName(EFUtility.GetAvatarPredefinedData().GetData(id).name);
+        if (EFUtility.IsHero(id))
+            return COCLocalization.L.GetString(id.ToString().Replace("HID_", "HM_"));
+        if ((int)id > 800 && (int)id < 807)
+            return COCLocalization.L.GetString(EFUtility.GetTemplePreData().GetData(id).iconName);
+        BuildingBasePredefinedData b = EFUtility.GetBuildingPredefinedData().GetData(id);
+        return b != null ? COCLocalization.L.GetString(b.name) : id.ToString();
+    }
+
+    /// <summary>
+    /// The shown name of a troop from its data name (a text key).
+    /// </summary>
+    public static string ConvertSoldierName(string name)
+    {
+        return COCLocalization.L.GetString(name);
+    }
+
+    /// <summary>
+    /// A building's picture for a card: its icon prefab (UI/Building_id) put under parent.
+    /// </summary>
+    public static GameObject CreateBuildingUI(EFObjectID id, Transform parent, Vector3 localPosition, Vector3 localScale)
+    {
+        GameObject prefab = Resources.Load("UI/Building_" + id.ToString(), typeof(GameObject)) as GameObject;
+        if (prefab == null)
+            return null;
+        GameObject go = (GameObject)Object.Instantiate(prefab);
+        go.transform.parent = parent;
+        go.transform.localPosition = localPosition;
+        go.transform.localScale = localScale;
+        go.SetActive(true);
+        return go;
     }
 }

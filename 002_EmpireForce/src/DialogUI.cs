@@ -7,7 +7,8 @@ using UnityEngine;
 public class DialogUI : MonoBehaviour
 {
     public delegate void deResult(bool ret);
-    public delegate void deSubmit(string text);
+    // Whether the text typed is accepted (the box closes then).
+    public delegate bool deSubmit(string text);
 
     // Wired in the scene.
     public GameObject m_Root;
@@ -93,8 +94,15 @@ public class DialogUI : MonoBehaviour
         if (m_Root != null)
             m_Root.SetActive(false);
         gameObject.SetActive(false);
-        if (submit != null && ret)
-            submit(m_Input.text);
+        if (submit != null && ret && !submit(m_Input.text))
+        {
+            // Refused: the box stays for another try.
+            mSubmit = submit;
+            gameObject.SetActive(true);
+            if (m_Root != null)
+                m_Root.SetActive(true);
+            return;
+        }
         if (result != null)
             result(ret);
     }

@@ -22,6 +22,12 @@ public class EFCamera : MonoBehaviour
     [System.NonSerialized]
     public XCSceneManager activeSceneManager;
 
+    // How much of the world the view shows (half its height, in world units), and the size it
+    // starts at.
+    public float m_DefaultSize = 10f;
+    [System.NonSerialized]
+    public float orthographicSize = 10f;
+
     private GameMode mGameMode = GameMode.MODE_Build;
     private bool mOverSea = false;
     // Touches now on the screen belong to a gesture that was cut short: they move nothing until
@@ -31,6 +37,15 @@ public class EFCamera : MonoBehaviour
     void Awake()
     {
         instance = this;
+        orthographicSize = m_DefaultSize;
+    }
+
+    /// <summary>
+    /// The view's zoom against its starting size (2: twice as much world shown).
+    /// </summary>
+    public float GetOrthographicSizeRatio()
+    {
+        return m_DefaultSize > 0f ? orthographicSize / m_DefaultSize : 1f;
     }
 
     /// <summary>

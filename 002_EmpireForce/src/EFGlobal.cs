@@ -299,6 +299,14 @@ public class EFGlobal : MonoBehaviour
         XCPlayerManager.instance.Player.SetShieldTime(0);
     }
 
+    /// <summary>
+    /// Asks the empire for troops: the castle's filled and total room go to the members.
+    /// </summary>
+    public void RequestArmy(int curVol, int totalVol)
+    {
+        WorseAgent.PushMessage(new EvtUpdateSoldierVol(curVol, totalVol));
+    }
+
     // Battles and replays step their logic at the same fixed rate, so a replay repeats the battle
     // frame by frame.
     public const float BattleFixedStep = 0.02f;

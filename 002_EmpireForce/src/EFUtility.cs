@@ -281,6 +281,15 @@ public static class EFUtility
         return "S" + serverID;
     }
 
+    /// <summary>
+    /// A hero's fighting strength from its stats: hit points count once, armor and damage five
+    /// times, critical damage, critical and dodge rates ten times.
+    /// </summary>
+    public static int GetGSValue(int hp, int armor, int damage, int critcalDamage, int critcalRate, int dodgeRate)
+    {
+        return hp + 5 * (armor + damage) + 10 * (critcalDamage + critcalRate + dodgeRate);
+    }
+
     public static AvatarPredefinedData GetAvatarPredefinedData()
     {
         return GameDataLoader.GetAvatarPredefinedData();

@@ -5,4 +5,13 @@ using UnityEngine;
 /// </summary>
 public class EmpireDetailCardUI : MonoBehaviour
 {
+    // Wired in the prefab: the row backgrounds, one per style (0 and 1 alternate, 2 marks the
+    // player's own rows).
+    public GameObject[] m_Styles;
+
+    public void SetStyle(int style)
+    {
+        for (int i = 0; i < m_Styles.Length; i++)
+            m_Styles[i].SetActive(i == style);
+    }
 }

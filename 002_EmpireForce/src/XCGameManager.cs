@@ -35,6 +35,36 @@ public class XCGameManager : MonoBehaviour
         instance = this;
     }
 
+    // The camera as cut scenes move it.
+    public static Vector3 GetCameraPosition()
+    {
+        return EFCamera.instance.transform.position;
+    }
+
+    public static void SetCameraPosition(Vector3 position)
+    {
+        EFCamera.instance.transform.position = position;
+    }
+
+    public static float GetCameraSize()
+    {
+        return EFCamera.instance.orthographicSize;
+    }
+
+    public static void SetCameraSize(float size)
+    {
+        EFCamera.instance.orthographicSize = size;
+    }
+
+    /// <summary>
+    /// Whether the camera has arrived at position (within a hundredth).
+    /// </summary>
+    public static bool IsCameraPosition(Vector3 position)
+    {
+        Vector3 d = EFCamera.instance.transform.position - position;
+        return d.x * d.x + d.y * d.y + d.z * d.z < 0.0001f;
+    }
+
     void Start()
     {
         if (EFGameManager.instance != null)
