@@ -26,6 +26,14 @@ public class PopupTips : MonoBehaviour
         m_Label.text = string.Empty;
     }
 
+    /// <summary>
+    /// A notice on the game's tips, from anywhere.
+    /// </summary>
+    public static void Push(string text)
+    {
+        EFGlobal.instance.popupTips.PushTip(text);
+    }
+
     public void PushTip(string text)
     {
         PushTip(text, Color.white);

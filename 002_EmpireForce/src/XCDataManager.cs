@@ -22,6 +22,11 @@ public class XCDataManager
         }
     }
 
+    // The formation editor's buildings: those placed in the layout being edited, and those of
+    // the home city the layout leaves out.
+    public List<BuildingData> mEditBuildingData = new List<BuildingData>();
+    public List<BuildingData> mEditUnBuildingData = new List<BuildingData>();
+
     // Last known entry of each building by uniqueID, as last loaded or sent.
     private Dictionary<int, string> mSentPlayer = new Dictionary<int, string>();
     private Dictionary<int, string> mSentOpponent = new Dictionary<int, string>();
@@ -102,17 +107,27 @@ public class XCDataManager
     }
 
     /// <summary>
-    /// The formation editor shows the layout fetched into Player.BuildEditData.
+    /// The formation editor shows the layout fetched into Player.BuildEditData; the home city's
+    /// buildings it leaves out wait, unplaced, to be put in.
     /// </summary>
     public void InitEditBuildData()
     {
-        Hashtable mapData = XCPlayerManager.instance.Player.BuildEditData;
-        if (mapData == null)
+        List<ObjectData> placed = ToObjectDataList(XCPlayerManager.instance.Player.BuildEditData);
+        List<ObjectData> home = ToObjectDataList(XCPlayerManager.instance.Player.BuildData);
+        mEditBuildingData.Clear();
+        mEditUnBuildingData.Clear();
+        Dictionary<int, bool> inLayout = new Dictionary<int, bool>();
+        for (int i = 0; i < placed.Count; i++)
         {
-            mapData = new Hashtable();
-            mapData["map"] = new ArrayList();
+            mEditBuildingData.Add((BuildingData)placed[i]);
+            inLayout[placed[i].uniqueID] = true;
         }
-        EFCamera.instance.activeSceneManager.OnCreate(ToObjectDataList(mapData));
+        for (int i = 0; i < home.Count; i++)
+        {
+            if (!inLayout.ContainsKey(home[i].uniqueID))
+                mEditUnBuildingData.Add((BuildingData)home[i]);
+        }
+        EFCamera.instance.activeSceneManager.OnCreate(placed);
     }
 
     static List<ObjectData> ToObjectDataList(Hashtable mapData)
