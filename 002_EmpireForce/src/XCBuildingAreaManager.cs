@@ -77,7 +77,7 @@ public class XCBuildingAreaManager : MonoBehaviour
         if (scene == null)
             return grid;
         BuildingPredefinedData pre = EFUtility.GetBuildingPredefinedData();
-        List<ObjectData> list = scene.GetObjectDataList();
+        List<ObjectData> list = XCDataManager.ObjectDataOf(scene);
         for (int i = 0; i < list.Count; i++)
         {
             ObjectData data = list[i];

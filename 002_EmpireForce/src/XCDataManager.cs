@@ -58,7 +58,7 @@ public class XCDataManager
             return null;
         Dictionary<int, string> sent = isPlayer ? mSentPlayer : mSentOpponent;
         ArrayList map = new ArrayList();
-        List<ObjectData> list = scene.GetObjectDataList();
+        List<ObjectData> list = ObjectDataOf(scene);
         for (int i = 0; i < list.Count; i++)
         {
             ObjectData data = list[i];
@@ -128,6 +128,20 @@ public class XCDataManager
                 mEditUnBuildingData.Add((BuildingData)home[i]);
         }
         EFCamera.instance.activeSceneManager.OnCreate(placed);
+    }
+
+    /// <summary>
+    /// The data of every building standing in the scene.
+    /// </summary>
+    public static List<ObjectData> ObjectDataOf(XCSceneManager scene)
+    {
+        List<ObjectData> list = new List<ObjectData>();
+        foreach (EFBuilding building in scene.buildings.Values)
+        {
+            if (building != null && building.data != null && building.State != EFStateID.STATE_Destroy)
+                list.Add(building.data);
+        }
+        return list;
     }
 
     static List<ObjectData> ToObjectDataList(Hashtable mapData)
