@@ -1,0 +1,87 @@
+using System.Text;
+using UnityEngine;
+
+namespace EmpireForce
+{
+    /// <summary>
+    /// The colosseum window: the top players, the player's energy (challenges left) and the
+    /// challenge button. One request at a time: the window locks while a colosseum request is out
+    /// and every reply unlocks it.
+    /// </summary>
+    public class FALeaderboard : MonoBehaviour
+    {
+        static FALeaderboard sInstance;
+        static bool sLocked = false;
+
+        // Wired in the prefab.
+        public UILabel m_List;
+        public UILabel m_Energy;
+
+        void Awake()
+        {
+            sInstance = this;
+        }
+
+        /// <summary>
+        /// Opens the window (ok false: nothing to show, e.g. a purchase that did not go through)
+        /// and asks for the current standings.
+        /// </summary>
+        public static void Show(bool ok)
+        {
+            if (!ok)
+                return;
+            if (sInstance == null)
+                CocUIUtility.CreateUI<FALeaderboard>("FALeaderboard");
+            if (sInstance == null)
+                return;
+            sInstance.gameObject.SetActive(true);
+            sInstance.Refresh();
+            if (!sLocked)
+            {
+                sLocked = true;
+                new EvtRequireColosseoData(sInstance.Refresh);
+            }
+        }
+
+        public static void Unlock()
+        {
+            sLocked = false;
+            if (sInstance != null && sInstance.gameObject.activeSelf)
+                sInstance.Refresh();
+        }
+
+        /// <summary>
+        /// A colosseum battle has been answered: the energy shown follows.
+        /// </summary>
+        public static void OnBattleFinished()
+        {
+            if (sInstance != null)
+                sInstance.Refresh();
+        }
+
+        void Refresh()
+        {
+            m_Energy.text = FAData.sChallengeCount.ToString();
+            StringBuilder sb = new StringBuilder();
+            FALeaderboardData[] rows = FAData.sLeaderboardData;
+            if (rows != null)
+            {
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    if (sb.Length > 0)
+                        sb.Append('\n');
+                    sb.Append(rows[i].mRank).Append(". ").Append(rows[i].mPlayerName);
+                    if (!string.IsNullOrEmpty(rows[i].mEmpireName))
+                        sb.Append(" [").Append(rows[i].mEmpireName).Append(']');
+                    sb.Append("  ").Append(rows[i].mScore);
+                }
+            }
+            m_List.text = sb.ToString();
+        }
+
+        void OnCloseClick()
+        {
+            gameObject.SetActive(false);
+        }
+    }
+}
