@@ -196,9 +196,17 @@ public class XCGameManager : MonoBehaviour
             FastLogUI.SetActive(false);
     }
 
-    static void SetActive(Component c, bool active)
+    /// <summary>
+    /// Shows or hides a screen; a screen shown is also enabled again (the battle screen disables
+    /// itself while the next opponent is searched, and is set up anew when enabled).
+    /// </summary>
+    static void SetActive(MonoBehaviour c, bool active)
     {
-        if (c != null && c.gameObject.activeSelf != active)
+        if (c == null)
+            return;
+        if (c.gameObject.activeSelf != active)
             c.gameObject.SetActive(active);
+        if (active && !c.enabled)
+            c.enabled = true;
     }
 }
