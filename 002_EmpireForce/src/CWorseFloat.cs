@@ -43,6 +43,11 @@ public struct CWorseFloat
 		return new CWorseFloat(v);
 	}
 
+	public static implicit operator WorseFloat(CWorseFloat v)
+	{
+		return new WorseFloat((float)v);
+	}
+
 	public override string ToString()
 	{
 		return ((float)this).ToString();
