@@ -1,0 +1,45 @@
+using UnityEngine;
+
+/// <summary>
+/// The home city's main screen. Only what the game calls from outside is here: the badge that
+/// counts achievement rewards waiting to be claimed.
+/// </summary>
+public class BuildUI : MonoBehaviour
+{
+    // Wired in the scene.
+    public GameObject achievementBadge;
+    public UILabel achievementBadgeCount;
+
+    // Wired in the scene: the folding row of extra buttons.
+    public GameObject stretchButtons;
+
+    /// <summary>
+    /// Folds the extra buttons away (a building's menu takes their place).
+    /// </summary>
+    public void CloseStretchButton()
+    {
+        if (stretchButtons != null)
+            stretchButtons.SetActive(false);
+    }
+
+    // Wired in the scene: the bag window.
+    public GameObject bagWindow;
+
+    /// <summary>
+    /// Opens the bag.
+    /// </summary>
+    public void OnBagClick()
+    {
+        if (bagWindow != null)
+            bagWindow.SetActive(true);
+    }
+
+    public void UpdateAchievementAndTaskClaimable()
+    {
+        int count = AchievementPreData.sClaimableCount;
+        if (achievementBadge != null)
+            achievementBadge.SetActive(count > 0);
+        if (achievementBadgeCount != null)
+            achievementBadgeCount.text = count.ToString();
+    }
+}
