@@ -26,6 +26,9 @@ public class EFObject : AbstractLogicBehaviour
     protected EFStateID mLastState = EFStateID.STATE_None;
     protected EFStateMachine mStateMachine;
 
+    // Seconds left of a wait asked for with MSG_ChangeState.
+    protected float mWaitTimer;
+
     // Left-top cell on the object's own grid.
     protected MapPos mMapPos = new MapPos();
 
@@ -176,6 +179,14 @@ public class EFObject : AbstractLogicBehaviour
         {
             mStateMachine.UpdateLogic();
         }
+        if (mWaitTimer > 0f)
+        {
+            mWaitTimer -= Time.deltaTime;
+            if (mWaitTimer <= 0f)
+            {
+                OnWaitEnd();
+            }
+        }
     }
 
     /// <summary>
@@ -205,7 +216,12 @@ public class EFObject : AbstractLogicBehaviour
                 StateIce(System.Convert.ToSingle(info));
                 break;
             case EFMessageID.MSG_ChangeState:
-                OnWaitEnd();
+                // A wait of info seconds before the object moves on (StateIdle asks for it).
+                mWaitTimer = info is int ? (int)info : 0;
+                if (mWaitTimer <= 0f)
+                {
+                    OnWaitEnd();
+                }
                 break;
             case EFMessageID.MSG_BoardcastDestroy:
                 OnTargetDestroyed(senderUID);
@@ -296,10 +312,14 @@ public class EFObject : AbstractLogicBehaviour
     }
 
     /// <summary>
-    /// A timed wait asked for in StateIdle is over.
+    /// A timed wait asked for in StateIdle is over: the object idles on (a unit walks somewhere).
     /// </summary>
     protected virtual void OnWaitEnd()
     {
+        if (mCurState == EFStateID.STATE_Idle)
+        {
+            mStateMachine.ChangeState(EFStateID.STATE_Idle);
+        }
     }
 
     /// <summary>

@@ -151,6 +151,8 @@ public class XCSceneManager : MonoBehaviour
                 Destroy(obj.gameObject);
             }
         }
+        // Messages still held for the objects removed never arrive.
+        MessageRouter.instance.Clear();
         mDictObject.Clear();
         mDictBuilding.Clear();
         mDictAvatar.Clear();
