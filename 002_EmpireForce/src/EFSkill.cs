@@ -42,6 +42,12 @@ public class EFSkill : MonoBehaviour
         if (mTrigger != null)
         {
             mTrigger.Init(this);
+            // A chance trigger rolls on the hero's own random stream, so replays roll the same.
+            ProbTrigger prob = mTrigger as ProbTrigger;
+            if (prob != null)
+            {
+                prob.uID = hero.uID;
+            }
         }
         InitWithPredefinedData();
         // The skill animation cannot end before the skill's hit.

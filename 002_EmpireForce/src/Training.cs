@@ -28,8 +28,7 @@ public abstract class Training
         }
     }
 
-    // How much housing the queue itself takes at most, and how many slots it has.
-    public const int TRAIN_CAPACITY = 75;
+    // How many slots the queue has; what does not fit waits in the buffer.
     public const int TRAIN_SLOTS = 8;
 
     protected List<Slot> mTrainList = new List<Slot>();
@@ -81,6 +80,29 @@ public abstract class Training
     /// </summary>
     public abstract int GetMaxStorageCapacity();
 
+    /// <summary>
+    /// How much housing the queue holds (the training building's capacity).
+    /// </summary>
+    protected abstract int GetTrainCapacity();
+
+    /// <summary>
+    /// The capacity of the highest-level building of a kind in the player's city (0 without one).
+    /// </summary>
+    protected static int HighestCapacity(EFObjectID id)
+    {
+        int best = 0;
+        foreach (EFObject obj in EFCamera.instance.buildSceneManager.GetBuilding(id))
+        {
+            EFBuilding building = obj as EFBuilding;
+            BuildingUpgradePredefinedData up = building != null ? building.GetUpgradeData() : null;
+            if (up != null && (int)up.capacity > best)
+            {
+                best = up.capacity;
+            }
+        }
+        return best;
+    }
+
     int QueuedHousing(List<Slot> list)
     {
         int total = 0;
@@ -96,7 +118,7 @@ public abstract class Training
     /// </summary>
     public int GetLeftTrainCapacity()
     {
-        int left = TRAIN_CAPACITY - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
+        int left = GetTrainCapacity() - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
         return left < 0 ? 0 : left;
     }
 
@@ -296,6 +318,11 @@ public abstract class Training
             get { return ArmyDataEx2.DataType.RemoveFromTrainBuf; }
         }
 
+        protected override int GetTrainCapacity()
+        {
+            return HighestCapacity(EFObjectID.BID_Barracks);
+        }
+
         public override int GetMaxStorageCapacity()
         {
             int total = 0;
@@ -357,20 +384,17 @@ public abstract class Training
             get { return ArmyDataEx2.DataType.RemoveFromTempleBuf; }
         }
 
+        protected override int GetTrainCapacity()
+        {
+            return HighestCapacity(EFObjectID.BID_Temple);
+        }
+
         /// <summary>
         /// The temple holds as many spells as its level's capacity.
         /// </summary>
         public override int GetMaxStorageCapacity()
         {
-            int total = 0;
-            foreach (EFBuilding temple in EFCamera.instance.buildSceneManager.buildings.Values)
-            {
-                if (temple != null && temple.objectID == EFObjectID.BID_Temple && temple.GetUpgradeData() != null)
-                {
-                    total += temple.GetUpgradeData().capacity;
-                }
-            }
-            return total;
+            return HighestCapacity(EFObjectID.BID_Temple);
         }
     }
 }

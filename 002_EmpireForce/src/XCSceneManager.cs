@@ -405,7 +405,7 @@ public class XCSceneManager : MonoBehaviour
         {
             return typeof(Shrine);
         }
-        if (id == NamedID("BID_TownCenter"))
+        if (id == NamedID("BID_TownCenter") || IsTownCenter(id))
         {
             return typeof(TownCenter);
         }
@@ -414,6 +414,16 @@ public class XCSceneManager : MonoBehaviour
             return typeof(MilitaryCamp);
         }
         return typeof(EFBuilding);
+    }
+
+    /// <summary>
+    /// The town centre is the building the predefined data names BN_TOWNCENTER (the protocol's
+    /// ids do not name it yet).
+    /// </summary>
+    static bool IsTownCenter(EFObjectID id)
+    {
+        BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(id);
+        return pre != null && pre.name == "BN_TOWNCENTER";
     }
 
     /// <summary>
