@@ -119,6 +119,11 @@ public class XCSceneManager : MonoBehaviour
         mIsActive = true;
         mPlayerData = XCPlayerManager.instance.Player;
         mOpponentData = CityOwner();
+        // The signed-in player's heroes fight on the player's side wherever they are sent.
+        foreach (HeroData hero in mPlayerData.heroDict.Values)
+        {
+            hero.friend = true;
+        }
         gemExchangeResDelegate = null;
         mEventType = GemEventType.None;
     }
@@ -766,7 +771,7 @@ public class XCSceneManager : MonoBehaviour
         {
             if (obj != null)
             {
-                Debug.Log("object " + obj.objectID + " uid " + obj.uID + " state " + obj.State + " hp " + obj.curHP);
+                EFFileLog.instance.Write("object " + obj.objectID + " uid " + obj.uID + " state " + obj.State + " hp " + obj.curHP);
             }
         }
     }
