@@ -150,6 +150,9 @@ public class EFGlobal : MonoBehaviour
         {
             case EvtDTLogin.DT_RET.LOGION_SUCCESS:
                 EvtDTLogin.IsLogined = true;
+                // This player's achievements start from the designer's table; the server's
+                // progress is laid over it as it arrives.
+                AchievementPreData.Init();
                 WorseAgent.RegisterHeartBeat(true);
                 mLoginRepliesPending = 3;
                 EvtGetServerTS ts = new EvtGetServerTS();
