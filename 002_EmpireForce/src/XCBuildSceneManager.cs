@@ -13,6 +13,11 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         return XCPlayerManager.instance.Player;
     }
 
+    protected override bool keepsCityOnExit
+    {
+        get { return true; }
+    }
+
     public override void OnCreate(List<ObjectData> initData)
     {
         base.OnCreate(initData);

@@ -138,9 +138,21 @@ public class XCSceneManager : MonoBehaviour
 
     public virtual void Exit()
     {
-        Clear();
+        if (!keepsCityOnExit)
+        {
+            Clear();
+        }
         mIsActive = false;
         gemExchangeResDelegate = null;
+    }
+
+    /// <summary>
+    /// Whether the city stays made while another scene is active (the home city does: it is made
+    /// once and waits for the player's return).
+    /// </summary>
+    protected virtual bool keepsCityOnExit
+    {
+        get { return false; }
     }
 
     /// <summary>
@@ -290,8 +302,11 @@ public class XCSceneManager : MonoBehaviour
             }
         }
 
-        Register(obj);
+        // Reachable by uID while it initialises (its first messages), sorted by kind once its id is
+        // known.
+        mDictObject[obj.uID] = obj;
         obj.Init(data);
+        Register(obj);
         OnObjectCreated(obj);
         return obj;
     }
