@@ -41,16 +41,6 @@ public class AttackComponent : MonoBehaviour
     protected AttackType mAttackType = AttackType.Fight;
     protected Transform mAttackPoint;
 
-    public AttackType attackType
-    {
-        get { return mAttackType; }
-    }
-
-    public Transform attackPoint
-    {
-        get { return mAttackPoint != null ? mAttackPoint : transform; }
-    }
-
     public void Init(EFObject owner, AttackType type, Transform point)
     {
         mOwner = owner;

@@ -6,14 +6,4 @@ public class BuildingData : ObjectData
 {
     public long upgradeEndTime;
     public long collectTime;
-
-    public BuildingData()
-    {
-    }
-
-    public BuildingData(BuildingData data) : base(data)
-    {
-        upgradeEndTime = data.upgradeEndTime;
-        collectTime = data.collectTime;
-    }
 }

@@ -17,21 +17,6 @@ public class EFAvatar : EFObject
     protected bool mHasDestination;
     protected float mHeight;
 
-    public float movementSpeed
-    {
-        get { return mMovementSpeed; }
-    }
-
-    public bool throughWall
-    {
-        get { return mThroughWall; }
-    }
-
-    public bool isFlying
-    {
-        get { return mHeight > 0f; }
-    }
-
     public override ObjectType objectType
     {
         get { return ObjectType.OT_Avatar; }

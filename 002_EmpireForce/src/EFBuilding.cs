@@ -220,22 +220,6 @@ public class EFBuilding : EFObject
     }
 
     /// <summary>
-    /// The cells of the building grid the building covers.
-    /// </summary>
-    public List<MapPos> GetOccupiedCells()
-    {
-        List<MapPos> cells = new List<MapPos>();
-        for (int i = 0; i < mWidth; i++)
-        {
-            for (int j = 0; j < mWidth; j++)
-            {
-                cells.Add(new MapPos(mMapPos.x + i, mMapPos.y + j));
-            }
-        }
-        return cells;
-    }
-
-    /// <summary>
     /// The ice spell: the building shows frozen for the duration.
     /// </summary>
     public void FrozenEffect(float duration, Texture texture)

@@ -6,11 +6,6 @@ public class EFDecoration : EFBuilding
 {
     protected DecorationBasePreData mDecorationData;
 
-    public DecorationBasePreData decorationData
-    {
-        get { return mDecorationData; }
-    }
-
     protected override void InitWithPredefinedData()
     {
         mDecorationData = EFUtility.GetDecorationPreData().GetData(mObjectID);

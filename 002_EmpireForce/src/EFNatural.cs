@@ -6,11 +6,6 @@ public class EFNatural : EFBuilding
 {
     protected NaturalBasePredefinedData mNaturalData;
 
-    public NaturalBasePredefinedData naturalData
-    {
-        get { return mNaturalData; }
-    }
-
     protected override void InitWithPredefinedData()
     {
         mNaturalData = EFUtility.GetNaturalPreData().GetData(mObjectID);

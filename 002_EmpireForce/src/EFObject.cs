@@ -58,11 +58,6 @@ public class EFObject : AbstractLogicBehaviour
         get { return mCurState; }
     }
 
-    public EFStateID lastState
-    {
-        get { return mLastState; }
-    }
-
     public int curHP
     {
         get { return mCurHP; }

@@ -12,7 +12,6 @@ public class EFSkill : MonoBehaviour
     protected TriggerBase mTrigger;
     protected WorseFloat mTriggerTime = 0f;
     protected WorseFloat mTotalTime = 1f;
-    protected int mTriggerCount;
 
     public float triggerTime
     {
@@ -24,20 +23,9 @@ public class EFSkill : MonoBehaviour
         get { return mTotalTime; }
     }
 
-    public int triggerCount
-    {
-        get { return mTriggerCount; }
-    }
-
-    public Hero hero
-    {
-        get { return mHero; }
-    }
-
     public virtual void Init(Hero hero)
     {
         mHero = hero;
-        mTriggerCount = 0;
         mTrigger = GetComponent<TriggerBase>();
         if (mTrigger != null)
         {
@@ -105,7 +93,6 @@ public class EFSkill : MonoBehaviour
     /// </summary>
     public virtual void Trigger()
     {
-        mTriggerCount++;
         EFObject target = mHero.target;
         if (target != null && mHero.anim != null)
         {

@@ -12,11 +12,6 @@ public class EFStateMachine
         mOwner = owner;
     }
 
-    public EFStateID currentState
-    {
-        get { return mOwner.State; }
-    }
-
     public void ChangeState(EFStateID state)
     {
         // Nothing leaves the destroyed state.

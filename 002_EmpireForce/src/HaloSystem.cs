@@ -11,11 +11,6 @@ public class HaloSystem : MonoBehaviour
 
     protected int mHaloLevel;
 
-    public int haloLevel
-    {
-        get { return mHaloLevel; }
-    }
-
     public void InitHalo(List<EmpireForce.Item> equipments)
     {
         mHaloLevel = 0;

@@ -30,11 +30,6 @@ public class MapPos
         y = pos.y;
     }
 
-    public bool IsNull()
-    {
-        return x < 0 || y < 0;
-    }
-
     public override bool Equals(object obj)
     {
         MapPos other = obj as MapPos;
@@ -46,8 +41,4 @@ public class MapPos
         return x * 1000 + y;
     }
 
-    public override string ToString()
-    {
-        return "(" + x + "," + y + ")";
-    }
 }

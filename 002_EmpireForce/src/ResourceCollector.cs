@@ -55,25 +55,6 @@ public class ResourceCollector : EFBuilding
         }
     }
 
-    /// <summary>
-    /// Takes what was produced (into the player's resource, as far as the storages hold it) and
-    /// starts counting again. Returns the amount taken.
-    /// </summary>
-    public int Collect()
-    {
-        int amount = curCapacity;
-        BuildingData buildingData = mData as BuildingData;
-        if (buildingData != null)
-        {
-            buildingData.collectTime = EFGlobal.ServerTimeStamp;
-        }
-        if (amount > 0)
-        {
-            EFCamera.instance.buildSceneManager.ChangeResource(resource, amount, true);
-        }
-        return amount;
-    }
-
     public override void StateAttacked(AttackMsg msg)
     {
         int before = mCurHP;

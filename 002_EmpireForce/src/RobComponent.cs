@@ -16,11 +16,6 @@ public class RobComponent : MonoBehaviour
         get { return mRobCount; }
     }
 
-    public int robbed
-    {
-        get { return mRobbed; }
-    }
-
     protected void InitRob(Resource resource, int count)
     {
         mResource = resource;

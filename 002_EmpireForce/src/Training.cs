@@ -36,16 +36,6 @@ public abstract class Training
     // Seconds the first unit of the queue has trained.
     protected float mTimer;
 
-    public List<Slot> trainList
-    {
-        get { return mTrainList; }
-    }
-
-    public List<Slot> bufferList
-    {
-        get { return mBufferList; }
-    }
-
     protected abstract TrainingData Storage { get; }
 
     protected abstract int HousingSpace(EFObjectID id);

@@ -20,26 +20,6 @@ public class XCHighLimitSceneManger : XCSceneManager
     // The allied castle dropped by the attacker, sending its troops out one by one.
     protected EmpireCastle mSmallCastle;
 
-    public bool battleStart
-    {
-        get { return mBattleStart; }
-    }
-
-    public bool battleEnd
-    {
-        get { return mBattleEnd; }
-    }
-
-    public int battleStar
-    {
-        get { return mBattleStar; }
-    }
-
-    public int damagePercent
-    {
-        get { return mDamagePercent; }
-    }
-
     /// <summary>
     /// The stars won so far (0 to 3).
     /// </summary>

@@ -12,17 +12,6 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
     protected bool mUsingItem;
     protected bool mPlayerWin;
 
-    public bool usingItem
-    {
-        get { return mUsingItem; }
-        set { mUsingItem = value; }
-    }
-
-    public bool playerWin
-    {
-        get { return mPlayerWin; }
-    }
-
     /// <summary>
     /// The heroes come with InitHeroBattle, at their PvP positions.
     /// </summary>

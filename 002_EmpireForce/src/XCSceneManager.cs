@@ -69,29 +69,6 @@ public class XCSceneManager : MonoBehaviour
         get { return mDictBuilding; }
     }
 
-    public Dictionary<int, EFAvatar> avatars
-    {
-        get { return mDictAvatar; }
-    }
-
-    public PlayerData playerData
-    {
-        get { return mPlayerData; }
-    }
-
-    /// <summary>
-    /// The player whose city the scene shows.
-    /// </summary>
-    public PlayerData opponentData
-    {
-        get { return mOpponentData; }
-    }
-
-    public bool isActive
-    {
-        get { return mIsActive; }
-    }
-
     /// <summary>
     /// An object id the protocol names only in later versions (looked up by name, ID_None when
     /// missing).
@@ -803,14 +780,6 @@ public class XCSceneManager : MonoBehaviour
     #region Input
     protected EFObject mSelectedObject;
     protected bool mPressed;
-
-    /// <summary>
-    /// The object last tapped.
-    /// </summary>
-    public EFObject selectedObject
-    {
-        get { return mSelectedObject; }
-    }
 
     /// <summary>
     /// A tap on the scene (obj: the object hit, hitPos: the ground point).
