@@ -69,29 +69,6 @@ public class XCSceneManager : MonoBehaviour
         get { return mDictBuilding; }
     }
 
-    public Dictionary<int, EFAvatar> avatars
-    {
-        get { return mDictAvatar; }
-    }
-
-    public PlayerData playerData
-    {
-        get { return mPlayerData; }
-    }
-
-    /// <summary>
-    /// The player whose city the scene shows.
-    /// </summary>
-    public PlayerData opponentData
-    {
-        get { return mOpponentData; }
-    }
-
-    public bool isActive
-    {
-        get { return mIsActive; }
-    }
-
     /// <summary>
     /// An object id the protocol names only in later versions (looked up by name, ID_None when
     /// missing).
@@ -138,9 +115,21 @@ public class XCSceneManager : MonoBehaviour
 
     public virtual void Exit()
     {
-        Clear();
+        if (!keepsCityOnExit)
+        {
+            Clear();
+        }
         mIsActive = false;
         gemExchangeResDelegate = null;
+    }
+
+    /// <summary>
+    /// Whether the city stays made while another scene is active (the home city does: it is made
+    /// once and waits for the player's return).
+    /// </summary>
+    protected virtual bool keepsCityOnExit
+    {
+        get { return false; }
     }
 
     /// <summary>
@@ -290,8 +279,11 @@ public class XCSceneManager : MonoBehaviour
             }
         }
 
-        Register(obj);
+        // Reachable by uID while it initialises (its first messages), sorted by kind once its id is
+        // known.
+        mDictObject[obj.uID] = obj;
         obj.Init(data);
+        Register(obj);
         OnObjectCreated(obj);
         return obj;
     }
@@ -788,14 +780,6 @@ public class XCSceneManager : MonoBehaviour
     #region Input
     protected EFObject mSelectedObject;
     protected bool mPressed;
-
-    /// <summary>
-    /// The object last tapped.
-    /// </summary>
-    public EFObject selectedObject
-    {
-        get { return mSelectedObject; }
-    }
 
     /// <summary>
     /// A tap on the scene (obj: the object hit, hitPos: the ground point).
