@@ -61,10 +61,36 @@ public class HeroUI : CocUIBase
         foreach (EFObjectID id in EFUtility.GetHeroPreData().GetDict().Keys)
         {
             HeroIcon icon = CocUIUtility.CreateInstance(m_IconPrefab, m_IconGrid.transform);
-            icon.Init(this, id, owned.ContainsKey(id));
+            HeroData data;
+            if (owned.TryGetValue(id, out data))
+                icon.Init(this, id, true, GetHeroState(data));
+            else
+                icon.Init(this, id, false);
             mIcons.Add(icon);
         }
         m_IconGrid.Reposition();
+    }
+
+    // Seconds a hero takes to heal from nothing to full hit points.
+    public const int HeroFullRecoverSeconds = 3600;
+
+    /// <summary>
+    /// How far a wounded hero has healed: its hit points grow from those it had when the wound
+    /// was taken (recoverStartTime) at full hit points per HeroFullRecoverSeconds.
+    /// </summary>
+    public static HeroState GetHeroState(HeroData hero)
+    {
+        HeroBasePredefinedData pre = EFUtility.GetHeroPreData().GetData((EFObjectID)hero.objectID);
+        HeroUpgradePredefinedData up = pre != null ? pre.GetUpgradeData((int)hero.level - 1, hero.starValue) : null;
+        int full = up != null ? (int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints : 0;
+        if (full <= 0 || (int)hero.recoverStartTime <= 0)
+            return new HeroState(true, 0, 1f);
+        float healed = (EFGlobal.ServerTimeStamp - (int)hero.recoverStartTime) * (float)full / HeroFullRecoverSeconds;
+        float now = Mathf.Min(full, (int)hero.hp + Mathf.Max(0f, healed));
+        if (now >= full)
+            return new HeroState(true, 0, 1f);
+        int left = Mathf.CeilToInt((full - now) * HeroFullRecoverSeconds / full);
+        return new HeroState(false, left, now / full);
     }
 
     void RefreshStatus()

@@ -14,6 +14,9 @@ public static class ItemReflector
         h["stack"] = item.stack;
         h["level"] = item.level;
         h["position"] = item.position;
+        EmpireForce.Equipment equipment = item as EmpireForce.Equipment;
+        if (equipment != null && equipment.rif != 0)
+            h["rif"] = equipment.rif;
         return h;
     }
 }

@@ -60,18 +60,35 @@ public class XCItemDataManager
         return list;
     }
 
+    /// <summary>
+    /// Equipment (an item whose configuration is an EquipmentConfig) comes as Equipment, with the
+    /// end time of its refine glow ("rif") when it has one.
+    /// </summary>
     static Item ToItem(Hashtable h)
     {
-        Item item = new Item();
+        string code = Convert.ToString(h["item_code"]);
+        ItemConfig config = ItemConfigAssets.Instance != null ? ItemConfigAssets.Instance.GetConfig(code) : null;
+        Item item;
+        if (config is EquipmentConfig)
+        {
+            Equipment equipment = new Equipment();
+            if (h.ContainsKey("rif"))
+                equipment.rif = Convert.ToInt64(h["rif"]);
+            item = equipment;
+        }
+        else
+        {
+            item = new Item();
+        }
         item.item_guid = Convert.ToString(h["item_guid"]);
-        item.item_code = Convert.ToString(h["item_code"]);
+        item.item_code = code;
         if (h.ContainsKey("stack"))
             item.stack = Convert.ToInt32(h["stack"]);
         if (h.ContainsKey("level"))
             item.level = Convert.ToInt32(h["level"]);
         if (h.ContainsKey("position"))
             item.position = Convert.ToInt32(h["position"]);
-        item.ItCf = ItemConfigAssets.Instance != null ? ItemConfigAssets.Instance.GetConfig(item.item_code) : null;
+        item.ItCf = config;
         item.Benefits = BenefitsOf(item);
         return item;
     }
