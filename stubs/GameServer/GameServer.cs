@@ -6,11 +6,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
 
-public static class GameServer
+public static partial class GameServer
 {
     public const string kSessionHeader = "EF-U";
     public const string kSessionNoHeader = "EF-T";
@@ -233,129 +234,181 @@ public static class GameServer
         return null;
     }
 
+    /// <summary>Each API is a static method of this class marked [Api(name)], in any of its files.</summary>
+    private static readonly Dictionary<string, MethodInfo> sApis = FindApis();
+
+    private static Dictionary<string, MethodInfo> FindApis()
+    {
+        Dictionary<string, MethodInfo> apis = new Dictionary<string, MethodInfo>();
+        foreach (MethodInfo m in typeof(GameServer).GetMethods(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static))
+        {
+            ApiAttribute api = m.GetCustomAttribute<ApiAttribute>();
+            if (api != null)
+            {
+                apis[api.Name] = m;
+            }
+        }
+        return apis;
+    }
+
     private static Dictionary<string, object> Answer(string api, JsonElement req, GameServerPlayer player)
     {
-        Dictionary<string, object> res = new Dictionary<string, object>();
-        switch (api)
+        MethodInfo m;
+        if (api == null || !sApis.TryGetValue(api, out m))
         {
-        case "api.loginDevice":
-            player = FindByDevice(Str(req, "device_id"));
-            if (player == null)
-            {
-                player = new GameServerPlayer();
-                player.Uid = (sNextUid++).ToString();
-                player.DeviceId = Str(req, "device_id");
-                Players[player.Uid] = player;
-            }
-            player.SiteId = Int(req, "site_id");
-            player.ServerId = Int(req, "server_id");
-            player.Session = Guid.NewGuid().ToString("N");
-            player.SessionNo++;
-            player.Online = true;
-            res["login"] = 0;
-            res["code"] = 0;
-            res["t"] = player.SessionNo;
-            res["u"] = player.Session;
-            res["uid"] = player.Uid;
-            res["nickname"] = player.Nickname;
-            return res;
-        case "api.getServerTS":
-            res["server_ts"] = Now;
-            return res;
-        case "api.checkClientFile":
-            string md5;
-            bool known = ClientMd5.TryGetValue(Str(req, "client_version"), out md5);
-            res["check_res"] = (known && md5 != Str(req, "client_md5")) ? "error" : "ok";
-            return res;
-        case "api.postHeartBeat":
-            player.Heartbeats++;
-            player.Online = true;
-            res["code"] = 0;
-            return res;
-        case "api.offline":
-            player.Online = false;
-            res["code"] = 0;
-            return res;
-        case "api.logLevelUp":
-            player.LevelLog.Add(new int[] { Int(req, "old_lv"), Int(req, "new_lv") });
-            player.Level = Int(req, "new_lv");
-            res["code"] = 0;
-            return res;
-        case "invite.getGift":
-            string code = Str(req, "gift_code");
-            int gem;
-            if (code == null || !GiftCodes.TryGetValue(code, out gem))
-            {
-                res["code"] = -1;
-            }
-            else if (player.UsedGiftCodes.Contains(code))
-            {
-                res["code"] = -2;
-            }
-            else
-            {
-                player.UsedGiftCodes.Add(code);
-                player.Gem += gem;
-                res["code"] = 0;
-                res["gem"] = player.Gem;
-            }
-            return res;
-        case "event.getUnionReward":
-            res["code"] = 0;
-            res["reward"] = new List<int>(UnionReward);
-            res["reward_10"] = new List<int>(UnionReward10);
-            res["player_count"] = Players.Count;
-            return res;
-        case "union.updateMemberResponsibility":
-            GameServerPlayer member;
-            if (Players.TryGetValue(Str(req, "member_uid") ?? "", out member) && player.UnionId != "-1" && member.UnionId == player.UnionId)
-            {
-                member.UnionRole = Int(req, "rsp_val");
-                res["code"] = 0;
-            }
-            else
-            {
-                res["code"] = -1;
-            }
-            return res;
-        case "union.updateSoldierVol":
-            player.SoldierVolCur = Int(req, "cur_vol");
-            player.SoldierVolTotal = Int(req, "total_vol");
-            res["code"] = 0;
-            return res;
-        case "message.sendUnionMessage":
-            // An invitation into the sender's union, kept in the receiver's mail.
-            GameServerPlayer receiver;
-            int error = 0;
-            if (player.UnionId == "-1")
-            {
-                error = 1;
-            }
-            else if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver))
-            {
-                error = 2;
-            }
-            else if (receiver.UnionId != "-1")
-            {
-                error = 3;
-            }
-            else
-            {
-                Dictionary<string, object> mail = new Dictionary<string, object>();
-                mail["msg_type"] = 4;
-                mail["msg_guid"] = Guid.NewGuid().ToString("N");
-                mail["sent_ts"] = Now;
-                mail["send_id"] = player.Uid;
-                mail["send_name"] = player.Nickname;
-                mail["union_id"] = player.UnionId;
-                receiver.Messages.Add(mail);
-            }
-            res["ret"] = error == 0;
-            res["code_error"] = error;
-            return res;
-        default:
             return null;
         }
+        Dictionary<string, object> res = new Dictionary<string, object>();
+        m.Invoke(null, new object[] { req, player, res });
+        return res;
+    }
+
+    [Api("api.loginDevice")]
+    private static void ApiLoginDevice(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        player = FindByDevice(Str(req, "device_id"));
+        if (player == null)
+        {
+            player = new GameServerPlayer();
+            player.Uid = (sNextUid++).ToString();
+            player.DeviceId = Str(req, "device_id");
+            Players[player.Uid] = player;
+        }
+        player.SiteId = Int(req, "site_id");
+        player.ServerId = Int(req, "server_id");
+        player.Session = Guid.NewGuid().ToString("N");
+        player.SessionNo++;
+        player.Online = true;
+        res["login"] = 0;
+        res["code"] = 0;
+        res["t"] = player.SessionNo;
+        res["u"] = player.Session;
+        res["uid"] = player.Uid;
+        res["nickname"] = player.Nickname;
+    }
+
+    [Api("api.getServerTS")]
+    private static void ApiGetServerTS(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        res["server_ts"] = Now;
+    }
+
+    [Api("api.checkClientFile")]
+    private static void ApiCheckClientFile(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        string md5;
+        bool known = ClientMd5.TryGetValue(Str(req, "client_version"), out md5);
+        res["check_res"] = (known && md5 != Str(req, "client_md5")) ? "error" : "ok";
+    }
+
+    [Api("api.postHeartBeat")]
+    private static void ApiPostHeartBeat(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        player.Heartbeats++;
+        player.Online = true;
+        res["code"] = 0;
+    }
+
+    [Api("api.offline")]
+    private static void ApiOffline(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        player.Online = false;
+        res["code"] = 0;
+    }
+
+    [Api("api.logLevelUp")]
+    private static void ApiLogLevelUp(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        player.LevelLog.Add(new int[] { Int(req, "old_lv"), Int(req, "new_lv") });
+        player.Level = Int(req, "new_lv");
+        res["code"] = 0;
+    }
+
+    [Api("invite.getGift")]
+    private static void InviteGetGift(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        string code = Str(req, "gift_code");
+        int gem;
+        if (code == null || !GiftCodes.TryGetValue(code, out gem))
+        {
+            res["code"] = -1;
+        }
+        else if (player.UsedGiftCodes.Contains(code))
+        {
+            res["code"] = -2;
+        }
+        else
+        {
+            player.UsedGiftCodes.Add(code);
+            player.Gem += gem;
+            res["code"] = 0;
+            res["gem"] = player.Gem;
+        }
+    }
+
+    [Api("event.getUnionReward")]
+    private static void EventGetUnionReward(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        res["code"] = 0;
+        res["reward"] = new List<int>(UnionReward);
+        res["reward_10"] = new List<int>(UnionReward10);
+        res["player_count"] = Players.Count;
+    }
+
+    [Api("union.updateMemberResponsibility")]
+    private static void UnionUpdateMemberResponsibility(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        GameServerPlayer member;
+        if (Players.TryGetValue(Str(req, "member_uid") ?? "", out member) && player.UnionId != "-1" && member.UnionId == player.UnionId)
+        {
+            member.UnionRole = Int(req, "rsp_val");
+            res["code"] = 0;
+        }
+        else
+        {
+            res["code"] = -1;
+        }
+    }
+
+    [Api("union.updateSoldierVol")]
+    private static void UnionUpdateSoldierVol(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        player.SoldierVolCur = Int(req, "cur_vol");
+        player.SoldierVolTotal = Int(req, "total_vol");
+        res["code"] = 0;
+    }
+
+    [Api("message.sendUnionMessage")]
+    private static void MessageSendUnionMessage(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // An invitation into the sender's union, kept in the receiver's mail.
+        GameServerPlayer receiver;
+        int error = 0;
+        if (player.UnionId == "-1")
+        {
+            error = 1;
+        }
+        else if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver))
+        {
+            error = 2;
+        }
+        else if (receiver.UnionId != "-1")
+        {
+            error = 3;
+        }
+        else
+        {
+            Dictionary<string, object> mail = new Dictionary<string, object>();
+            mail["msg_type"] = 4;
+            mail["msg_guid"] = Guid.NewGuid().ToString("N");
+            mail["sent_ts"] = Now;
+            mail["send_id"] = player.Uid;
+            mail["send_name"] = player.Nickname;
+            mail["union_id"] = player.UnionId;
+            receiver.Messages.Add(mail);
+        }
+        res["ret"] = error == 0;
+        res["code_error"] = error;
     }
 
     private static string Str(JsonElement req, string name)
@@ -393,5 +446,17 @@ public static class GameServer
         catch (Exception)
         {
         }
+    }
+}
+
+/// <summary>Names the API a method of GameServer answers.</summary>
+[AttributeUsage(AttributeTargets.Method)]
+public class ApiAttribute : Attribute
+{
+    public readonly string Name;
+
+    public ApiAttribute(string name)
+    {
+        Name = name;
     }
 }
