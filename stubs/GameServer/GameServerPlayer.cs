@@ -1,7 +1,7 @@
 // Stand-in for the game server's player store: one record per signed-in device, kept in memory.
 using System.Collections.Generic;
 
-public class GameServerPlayer
+public partial class GameServerPlayer
 {
     public string Uid;
     public string DeviceId;
