@@ -3,7 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// The inbox and rankings window. Its inbox lists the battles fought against the player
-/// (BattleLogCardUI); a card's menu opens in the pop-up.
+/// (BattleLogCardUI); a card's menu opens in the pop-up. The rankings tab asks for the player,
+/// union, active-union and cross-server boards (the league board goes to TournamentUI), and the
+/// challenge log tab lists the cross-server challenge fights (ChallengeLogCardUI).
 /// </summary>
 public class EmpireAndRankUI : MonoBehaviour
 {
@@ -13,10 +15,18 @@ public class EmpireAndRankUI : MonoBehaviour
     public UIGrid m_InboxGrid;
     public BattleLogCardUI m_BattleLogCardPrefab;
     public GameObject m_Popup;
+    public UILabel m_RankList;
+    public UIGrid m_ChallengeLogGrid;
+    public ChallengeLogCardUI m_ChallengeLogCardPrefab;
+
+    // Rows asked for on each board.
+    public const int RankRows = 50;
 
     private List<BattleLogCardUI> mCards = new List<BattleLogCardUI>();
     // The battle whose menu is open.
     private BattleLogData mPopupData;
+    private List<ChallengeLogCardUI> mLogCards = new List<ChallengeLogCardUI>();
+    private bool mListening;
 
     void Awake()
     {
@@ -64,6 +74,113 @@ public class EmpireAndRankUI : MonoBehaviour
     {
         mPopupData = null;
         m_Popup.SetActive(false);
+    }
+
+    void Listen()
+    {
+        if (!mListening)
+        {
+            mListening = true;
+            WorseAgent.AddListener(this, OnServerReply);
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (mListening && WorseAgent.IsCreated)
+            WorseAgent.RemoveListener(this);
+    }
+
+    /// <summary>
+    /// The rankings tab: every board is asked for again, and shown as its reply comes.
+    /// </summary>
+    void OnRankClick()
+    {
+        Listen();
+        EvtLBGetTop top = new EvtLBGetTop();
+        top.setData(RankRows);
+        WorseAgent.PushMessage(top);
+        EvtGetTopUnions unions = new EvtGetTopUnions();
+        unions.setData(0, RankRows);
+        WorseAgent.PushMessage(unions);
+        new EvtLBGetTopActive();
+        EvtLBGetChallenge global = new EvtLBGetChallenge();
+        global.setData();
+        WorseAgent.PushMessage(global);
+        EvtGetLeagueLeadboard league = new EvtGetLeagueLeadboard();
+        league.setData();
+        WorseAgent.PushMessage(league);
+    }
+
+    /// <summary>
+    /// The challenge log tab: mine only, or every fight.
+    /// </summary>
+    void OnChallengeLogClick(bool mine)
+    {
+        Listen();
+        EvtLBGetChallengeLog log = new EvtLBGetChallengeLog();
+        log.setData(mine);
+        WorseAgent.PushMessage(log);
+    }
+
+    bool OnServerReply(WWWObject evt)
+    {
+        if (evt is EvtLBGetTop)
+        {
+            ((EvtLBGetTop)evt).getData();
+            RanksRefreshed();
+        }
+        else if (evt is EvtGetTopUnions)
+        {
+            ((EvtGetTopUnions)evt).getData();
+        }
+        else if (evt is EvtLBGetChallenge)
+        {
+            ((EvtLBGetChallenge)evt).getData();
+        }
+        else if (evt is EvtLBGetChallengeLog)
+        {
+            ((EvtLBGetChallengeLog)evt).getData();
+            ChallengeLogRefreshed();
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// The player board: rank, name, union and achievement points per row.
+    /// </summary>
+    void RanksRefreshed()
+    {
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        List<PlayerRankData> ranks = XCPlayerManager.instance.playerRank;
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            if (sb.Length > 0)
+                sb.Append('\n');
+            sb.Append(ranks[i].Rank).Append(". ").Append(ranks[i].NickName);
+            if (!string.IsNullOrEmpty(ranks[i].GuildName))
+                sb.Append(" [").Append(ranks[i].GuildName).Append(']');
+            sb.Append("  ").Append(ranks[i].ReputationPoint);
+        }
+        m_RankList.text = sb.ToString();
+    }
+
+    void ChallengeLogRefreshed()
+    {
+        for (int i = 0; i < mLogCards.Count; i++)
+        {
+            if (mLogCards[i] != null)
+                Destroy(mLogCards[i].gameObject);
+        }
+        mLogCards.Clear();
+        List<ChallengeLogData> logs = XCPlayerManager.instance.challengeLog;
+        for (int i = 0; i < logs.Count; i++)
+        {
+            ChallengeLogCardUI card = CocUIUtility.CreateInstance(m_ChallengeLogCardPrefab, m_ChallengeLogGrid.transform);
+            card.Init(this, logs[i], i);
+            mLogCards.Add(card);
+        }
+        m_ChallengeLogGrid.Reposition();
     }
 
     void OnCloseClick()
