@@ -6,13 +6,7 @@ using System;
 [Serializable]
 public class BuildingUpgradePredefinedData
 {
-	public CWorseInt	townCenterLevel;		// 需要的主城等级
 	public CWorseInt	hitPoints;				// 生命值
-	public CWorseInt	upgradeCost;			// 建造及升级费用
-	public CWorseInt	m_UpgradeTimeDay = 0;
-	public CWorseInt	m_UpgradeTimeHour = 0;
-	public CWorseInt	m_UpgradeTimeMinute = 0;
-	public CWorseInt	experience;				// 完成时得到的经验
 	public CWorseInt	capacity;				// 存储量或人口容积
 	public CWorseInt	productionPerHour;		// 每小时产量
 	public CWorseInt	attackValue;			// 攻击

@@ -11,7 +11,6 @@ public class ItemConfig
 	public string				name;					// 名称(文字键)
 	public string				sprite;					// 图标, 武器的模型名
 	public EConfig.QType		quality;				// 品质
-	public int					maxStack;				// 叠加上限
 	public bool					isBlood;				// 英雄恢复药水
 
 	/// <summary>

@@ -16,7 +16,6 @@ public class ShopItemDatabase : ScriptableObject
 		public string		Name;				// 商品名
 		public float		orgSale;			// 原价
 		public float		nowSale;			// 现价
-		public CWorseInt	gem;				// 得到的宝石
 	}
 
 	static ShopItemDatabase sInstance;
