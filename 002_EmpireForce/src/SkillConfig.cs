@@ -1,10 +1,10 @@
 using System;
 
 /// <summary>
-/// An item that gives a hero a skill; its strength is enhance_cfgs at the item's level.
+/// An item that strengthens a hero's skill; a hero wearing one keeps it as mSkillConfig instead of
+/// adding its enhance_cfgs to his stats.
 /// </summary>
 [Serializable]
 public class SkillConfig : ItemConfig
 {
-	public EFSkillID		skillID;				// 技能
 }
