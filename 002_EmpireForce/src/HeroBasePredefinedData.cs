@@ -24,7 +24,6 @@ public class HeroBasePredefinedData
 	}
 
 	public EFObjectID			id;						// 编号
-	public string				name;					// 名称
 	public float				uiYOffset;				// UI Y偏移
 	public float				movementSpeed;			// 行进速度
 

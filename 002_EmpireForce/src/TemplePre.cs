@@ -5,7 +5,7 @@ using COCLocalization;
 /// One spell: where and how it is made, its area and its levels.
 /// </summary>
 [Serializable]
-public class TemplePre : IArmyBasePredata
+public class TemplePre
 {
 	public EFObjectID			magicID;				// 编号
 	public string				m_IconName;				// 图标
@@ -23,11 +23,7 @@ public class TemplePre : IArmyBasePredata
 	public TempleUpgradeData[]	upgradeData;			// 各等级数据
 
 	public string iconName { get { return m_IconName; } }
-	public bool isAvailable { get { return isOpen; } }
 	public int housingSpace { get { return m_HousingSpace; } }
 	public int trainingDur { get { return m_TrainingTime; } }
-	public int constructLevel { get { return templeLevel; } }
 	public string constructName { get { return L.BN_Temple; } }
-	public Resource trainingResType { get { return trainingResource; } }
-	public IArmyUpgradePredata[] upgradePredata { get { return upgradeData; } }
 }

@@ -4,7 +4,7 @@ using System;
 /// One level of a spell: its effect (damage, or seconds of freezing for the ice spell) and costs.
 /// </summary>
 [Serializable]
-public class TempleUpgradeData : IArmyUpgradePredata
+public class TempleUpgradeData
 {
 	public CWorseInt			laboratoryLevel;		// 实验室级别
 	public CWorseFloat			effectValue;			// 效果值
