@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class GameDataLoader
 {
-	public const string kDataPath = "Data/";
+	const string kDataPath = "Data/";
 
 	static AvatarPredefinedData sAvatar;
 	static HeroPredefinedData sHero;
