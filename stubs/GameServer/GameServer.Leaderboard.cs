@@ -22,9 +22,8 @@ public static partial class GameServer
     /// <summary>Gems and energy of one energy purchase (the client's buyDiamondCount / buyChallengeCount).</summary>
     public static int ColosseoEnergyGem = 50;
     public static int ColosseoEnergyPack = 5;
-    /// <summary>Seconds between energy refills, and between ranking awards.</summary>
+    /// <summary>Seconds between energy refills.</summary>
     public static int ColosseoEnergyPeriod = 86400;
-    public static int AwardPeriod = 86400;
 
     /// <summary>Players ordered by the comparison, best first.</summary>
     private static List<GameServerPlayer> RankedPlayers(Comparison<GameServerPlayer> better, Predicate<GameServerPlayer> filter)
@@ -220,17 +219,6 @@ public static partial class GameServer
         res["code"] = 0;
         res["players"] = rows;
         res["lv"] = player.League;
-    }
-
-    [Api("event.getNextAwardTime")]
-    private static void EventGetNextAwardTime(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
-    {
-        // Rankings are awarded at the end of each period; the league at the end of the next one.
-        long next = (Now / AwardPeriod + 1) * AwardPeriod;
-        res["player"] = next;
-        res["union"] = next;
-        res["hero"] = next;
-        res["league"] = next + AwardPeriod;
     }
 
     private static int ByColosseoScore(GameServerPlayer a, GameServerPlayer b)
