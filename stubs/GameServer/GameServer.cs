@@ -355,62 +355,6 @@ public static partial class GameServer
         res["player_count"] = Players.Count;
     }
 
-    [Api("union.updateMemberResponsibility")]
-    private static void UnionUpdateMemberResponsibility(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
-    {
-        GameServerPlayer member;
-        if (Players.TryGetValue(Str(req, "member_uid") ?? "", out member) && player.UnionId != "-1" && member.UnionId == player.UnionId)
-        {
-            member.UnionRole = Int(req, "rsp_val");
-            res["code"] = 0;
-        }
-        else
-        {
-            res["code"] = -1;
-        }
-    }
-
-    [Api("union.updateSoldierVol")]
-    private static void UnionUpdateSoldierVol(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
-    {
-        player.SoldierVolCur = Int(req, "cur_vol");
-        player.SoldierVolTotal = Int(req, "total_vol");
-        res["code"] = 0;
-    }
-
-    [Api("message.sendUnionMessage")]
-    private static void MessageSendUnionMessage(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
-    {
-        // An invitation into the sender's union, kept in the receiver's mail.
-        GameServerPlayer receiver;
-        int error = 0;
-        if (player.UnionId == "-1")
-        {
-            error = 1;
-        }
-        else if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver))
-        {
-            error = 2;
-        }
-        else if (receiver.UnionId != "-1")
-        {
-            error = 3;
-        }
-        else
-        {
-            Dictionary<string, object> mail = new Dictionary<string, object>();
-            mail["msg_type"] = 4;
-            mail["msg_guid"] = Guid.NewGuid().ToString("N");
-            mail["sent_ts"] = Now;
-            mail["send_id"] = player.Uid;
-            mail["send_name"] = player.Nickname;
-            mail["union_id"] = player.UnionId;
-            receiver.Messages.Add(mail);
-        }
-        res["ret"] = error == 0;
-        res["code_error"] = error;
-    }
-
     private static string Str(JsonElement req, string name)
     {
         JsonElement v;
