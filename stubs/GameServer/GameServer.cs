@@ -272,19 +272,37 @@ public static partial class GameServer
             player = new GameServerPlayer();
             player.Uid = (sNextUid++).ToString();
             player.DeviceId = Str(req, "device_id");
+            player.AddStartingBase(Now);
             Players[player.Uid] = player;
         }
         player.SiteId = Int(req, "site_id");
         player.ServerId = Int(req, "server_id");
         player.Session = Guid.NewGuid().ToString("N");
         player.SessionNo++;
-        player.Online = true;
-        res["login"] = 0;
-        res["code"] = 0;
         res["t"] = player.SessionNo;
         res["u"] = player.Session;
+        res["code"] = 0;
+        if (player.UnderAttackUntil > Now)
+        {
+            // The base is being fought over: the player waits until the battle is over.
+            res["login"] = -1;
+            res["left_time"] = (double)(player.UnderAttackUntil - Now);
+            return;
+        }
+        if (LoginVersion != null && Str(req, "version") != LoginVersion)
+        {
+            res["login"] = -2;
+            return;
+        }
+        player.Online = true;
+        // The fast battle log shows the attacks since the last sign-off.
+        player.FastLogSince = player.LogoutTs;
+        res["login"] = 0;
         res["uid"] = player.Uid;
         res["nickname"] = player.Nickname;
+        res["dz1"] = DiscountGift;
+        res["dz2"] = DiscountRed;
+        res["dz3"] = DiscountMedal;
     }
 
     [Api("api.getServerTS")]
@@ -313,6 +331,7 @@ public static partial class GameServer
     private static void ApiOffline(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
         player.Online = false;
+        player.LogoutTs = Now;
         res["code"] = 0;
     }
 
