@@ -265,6 +265,17 @@ public static partial class GameServer
             if (spent > 0 && spent <= player.Gem)
                 player.Gem -= spent;
         }
+        // What they went on: "reason x gems" joined by 'z', e.g. "3x5z7x2".
+        foreach (string use in (Str(req, "geu") ?? "").Split('z', StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] rn = use.Split('x');
+            int reason, gems, before;
+            if (rn.Length == 2 && int.TryParse(rn[0], out reason) && int.TryParse(rn[1], out gems))
+            {
+                player.GemUsage.TryGetValue(reason, out before);
+                player.GemUsage[reason] = before + gems;
+            }
+        }
 
         List<int> bought = new List<int>();
         if (req.TryGetProperty("item_list", out list) && list.ValueKind == JsonValueKind.Array)

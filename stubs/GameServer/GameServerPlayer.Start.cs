@@ -13,6 +13,8 @@ public partial class GameServerPlayer
     /// <summary>The empire-task points ("star") and the red points of the events ("event_score").</summary>
     public int Star;
     public int EventScore;
+    /// <summary>Gems spent, by the client's reason number ("geu" of cmdsCall).</summary>
+    public readonly Dictionary<int, int> GemUsage = new Dictionary<int, int>();
     public long ShieldEnd;
     public double ObstacleTs;
     public bool Castle;
