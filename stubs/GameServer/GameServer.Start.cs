@@ -69,15 +69,12 @@ public static partial class GameServer
                 res["code"] = -1;
                 return;
             }
-            // Another's heroes stand as his match (or city-war) layout places them; one's own at home.
+            // Another's heroes stand as his match (or city-war) layout places them; one's own at home,
+            // as api.getAllBuildData places the buildings.
             int layout = -1;
-            if (Str(req, "li") == "cw")
+            if (target != player)
             {
-                layout = target.CityWarMapNo;
-            }
-            else if (target != player)
-            {
-                layout = target.MatchMapNo;
+                layout = Str(req, "li") == "cw" ? target.CityWarMapNo : target.MatchMapNo;
             }
             RoleVar(target, layout, res);
         }
@@ -282,7 +279,7 @@ public static partial class GameServer
         {
             foreach (JsonElement i in list.EnumerateArray())
             {
-                int code = (int)i.GetDouble();
+                int code = IntOf(i);
                 player.ShopBuyTimes[code] = Now;
                 bought.Add(code);
             }
@@ -476,7 +473,7 @@ public static partial class GameServer
             return;
         foreach (JsonElement id in ids.EnumerateArray())
         {
-            int buildId = (int)id.GetDouble();
+            int buildId = IntOf(id);
             Dictionary<string, object> b = FindBuilding(p, buildId);
             if (b != null)
                 p.Buildings.Remove(b);
@@ -540,7 +537,7 @@ public static partial class GameServer
         Dictionary<string, int> builds = new Dictionary<string, int>();
         foreach (JsonProperty e in layout.EnumerateObject())
         {
-            int buildId, pos = (int)e.Value.GetDouble();
+            int buildId, pos = IntOf(e.Value);
             if (!int.TryParse(e.Name, out buildId) || FindBuilding(player, buildId) == null)
             {
                 res["code"] = -12;
@@ -558,7 +555,7 @@ public static partial class GameServer
         {
             foreach (JsonProperty e in hpos.EnumerateObject())
             {
-                int heroId, pos = (int)e.Value.GetDouble();
+                int heroId, pos = IntOf(e.Value);
                 if (!int.TryParse(e.Name, out heroId) || FindHero(player, heroId) == null)
                 {
                     res["code"] = -11;
@@ -799,6 +796,17 @@ public static partial class GameServer
     {
         JsonElement v;
         return req.ValueKind == JsonValueKind.Object && req.TryGetProperty(name, out v) && v.ValueKind != JsonValueKind.Null;
+    }
+
+    /// <summary>A number sent as a number or as text; 0 for anything else.</summary>
+    static int IntOf(JsonElement e)
+    {
+        double d;
+        if (e.ValueKind == JsonValueKind.Number)
+            return (int)e.GetDouble();
+        if (e.ValueKind == JsonValueKind.String && double.TryParse(e.GetString(), NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+            return (int)d;
+        return 0;
     }
 
     static long Long(JsonElement req, string name)
