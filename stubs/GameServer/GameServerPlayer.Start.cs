@@ -1,7 +1,7 @@
 // Stand-in for the game server's player store, start part: the role state the client loads at sign-in
 // (purse, levels, heroes, heads, skills), the home base and its layouts, and the lists the home-base
 // load chain reads (defence logs, mail, missions, shop). A new account starts as the client expects
-// of a new player: no name (the client asks for one) and a small base.
+// of a new player: no name (the client asks for one), the tutorial at its start, and a small base.
 using System.Collections.Generic;
 
 public partial class GameServerPlayer
@@ -19,9 +19,8 @@ public partial class GameServerPlayer
     public double ObstacleTs;
     public bool Castle;
     public int Town = 1;
-    /// <summary>0 and up: the tutorial step; negative once it is done. A new account starts with it done:
-    /// the client holds no code that steps a tutorial on, and in tutorial mode it saves nothing.</summary>
-    public int Tutorial = -1;
+    /// <summary>0 and up: the tutorial step (a new account starts it); negative once it is done.</summary>
+    public int Tutorial;
     public string SoldierLevels = "1;1;1;1;1;1;1;1;1;1";
     public string MagicLevels = "1;1";
     /// <summary>The layouts chosen for matches and for the city war (0: the home base itself).</summary>
