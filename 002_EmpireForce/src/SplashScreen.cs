@@ -8,6 +8,9 @@ public class SplashScreen : MonoBehaviour
 {
     void Start()
     {
+        // The boot and the Reset scene both start here: a reset that led here is over.
+        EFGlobal.isInResetMode = false;
+        EFGlobal.isLockReset = false;
         SDKProxy.Init();
     }
 

@@ -114,7 +114,7 @@ namespace Android
             thread.pending.Add(new PendingAnswer { method = method, data = data, frame = Time.frameCount });
         }
 
-        // Delivers the answers from Update, so none arrives inside the call that asked.
+        // Delivers the answers from Update on the next frame, so none arrives inside the call that asked.
         private class JavaThread : MonoBehaviour
         {
             public readonly List<PendingAnswer> pending = new List<PendingAnswer>();
@@ -123,9 +123,11 @@ namespace Android
             {
                 for (int i = 0; i < pending.Count; i++)
                 {
-                    if (!pending[i].data.IsCompleted || pending[i].frame == Time.frameCount)
+                    if (pending[i].frame == Time.frameCount)
                         continue;
                     PendingAnswer answer = pending[i];
+                    // the next frame waits for the platform's HTTP, so the answer always comes one frame later and runs repeat
+                    answer.data.Wait();
                     pending.RemoveAt(i--);
                     GameObject proxy = GameObject.Find("/_SDKProxy3");
                     if (proxy != null)

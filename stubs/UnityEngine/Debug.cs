@@ -1,4 +1,4 @@
-// Stands in for the Unity engine's Debug: prints to the console and keeps every line in Host.Log.
+// Stands in for the Unity engine's Debug: keeps every line in Host.Log (the Player prints them).
 using System;
 
 namespace UnityEngine
@@ -8,7 +8,6 @@ namespace UnityEngine
         static void Write(string level, string text)
         {
             string line = "[" + level + "] " + text;
-            Console.Out.WriteLine(line);
             lock (Host.Log)
                 Host.Log.Add(line);
         }

@@ -280,13 +280,14 @@ namespace UnityEngine
 
         // ---- creation as a scene or prefab would ----
 
-        internal static GameObject CreateSceneObject(string name, Type[] components)
+        internal static GameObject CreateSceneObject(string name, bool active, Type[] components)
         {
             GameObject go = new GameObject(name);
             go.m_ActiveSelf = false;
             for (int i = 0; i < components.Length; i++)
                 AddComponent(go, components[i], 1);
-            go.SetActive(true);
+            if (active)
+                go.SetActive(true);
             return go;
         }
 

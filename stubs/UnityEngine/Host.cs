@@ -65,7 +65,13 @@ namespace UnityEngine
 
         public static GameObject CreateSceneObject(string name, params Type[] components)
         {
-            return Engine.CreateSceneObject(name, components);
+            return Engine.CreateSceneObject(name, true, components);
+        }
+
+        // As a scene holds it with its box unticked (active false): nothing wakes until it is set active.
+        public static GameObject CreateSceneObject(string name, bool active, params Type[] components)
+        {
+            return Engine.CreateSceneObject(name, active, components);
         }
     }
 }
