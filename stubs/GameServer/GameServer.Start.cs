@@ -77,6 +77,11 @@ public static partial class GameServer
                 layout = Str(req, "li") == "cw" ? target.CityWarMapNo : target.MatchMapNo;
             }
             RoleVar(target, layout, res);
+            if (target == player)
+            {
+                player.CountOnline(Now, true);
+                res["online"] = new long[] { player.OnlineStep, player.OnlineSeconds, Now };
+            }
         }
         else
         {
@@ -293,6 +298,7 @@ public static partial class GameServer
         {
             player.Online = false;
             player.LogoutTs = Now;
+            player.CountOnline(Now, false);
         }
         res["code"] = 0;
         res["item"] = bought;

@@ -295,6 +295,7 @@ public static partial class GameServer
             return;
         }
         player.Online = true;
+        player.CountOnline(Now, true);
         // The fast battle log shows the attacks since the last sign-off.
         player.FastLogSince = player.LogoutTs;
         res["login"] = 0;
@@ -332,6 +333,7 @@ public static partial class GameServer
     {
         player.Online = false;
         player.LogoutTs = Now;
+        player.CountOnline(Now, false);
         res["code"] = 0;
     }
 

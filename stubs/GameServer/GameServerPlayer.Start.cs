@@ -41,6 +41,13 @@ public partial class GameServerPlayer
     public long LogoutTs;
     public long FastLogSince;
 
+    /// <summary>Online bonus: the steps taken today, the seconds online today (up to OnlineSince, the
+    /// server time counting went on from; 0 while signed off) and the day they belong to.</summary>
+    public int OnlineStep;
+    public int OnlineSeconds;
+    public long OnlineSince;
+    public long OnlineDay;
+
     /// <summary>Heroes as setRoleVar/cmdsCall send them: hero_id, level, slot_index, slot_attack_index, hp, exp,
     /// recover_start_time, position, pvp_pos, pvp_id (+ star, equipment_list when other parts set them).</summary>
     public readonly List<Dictionary<string, object>> Heroes = new List<Dictionary<string, object>>();
@@ -59,6 +66,26 @@ public partial class GameServerPlayer
     public readonly Dictionary<int, long> ShopBuyTimes = new Dictionary<int, long>();
     /// <summary>The bag: {item_guid, item_code, stack, level, position} per item.</summary>
     public readonly List<Dictionary<string, object>> Items = new List<Dictionary<string, object>>();
+
+    /// <summary>
+    /// Counts the time online up to now (a new day starts from nothing); online says whether the
+    /// player stays on.
+    /// </summary>
+    public void CountOnline(long now, bool online)
+    {
+        long day = now / 86400;
+        if (day != OnlineDay)
+        {
+            OnlineDay = day;
+            OnlineStep = 0;
+            OnlineSeconds = 0;
+            if (OnlineSince > 0 && OnlineSince < day * 86400)
+                OnlineSince = day * 86400;
+        }
+        if (OnlineSince > 0)
+            OnlineSeconds += (int)(now - OnlineSince);
+        OnlineSince = online ? now : 0;
+    }
 
     /// <summary>
     /// The base a new account starts with (the client makes none): town centre, builder's hut, gold
