@@ -101,8 +101,9 @@ public static partial class GameServer
         res["oil"] = p.Oil;
         res["shield_end_time"] = p.ShieldEnd;
         res["obstacle_update_ts"] = p.ObstacleTs;
-        // The union record is the union part's (GameServer.UnionRoleVar); no one is in a union without it.
-        res["union"] = "-1";
+        res["union"] = UnionRoleVar(p);
+        if (p.UnionLeftTs != 0)
+            res["union_left_ts"] = p.UnionLeftTs;
         res["solider_levels"] = p.SoldierLevels;
         res["maglvs"] = p.MagicLevels;
         res["tutorial"] = p.Tutorial;

@@ -4,11 +4,6 @@ using System.Collections.Generic;
 
 public partial class GameServerPlayer
 {
-    // Ranking values (srv5's role state stores them from setRoleVar / cmdsCall).
-    public int Exp;
-    public int AchievePoint;
-    public int Head = 3001;
-
     // Union: UnionId and UnionRole are in GameServerPlayer.cs.
     public long UnionJoinTs;
     public long UnionLeftTs;

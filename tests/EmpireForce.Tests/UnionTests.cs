@@ -1,0 +1,511 @@
+using System;
+using System.Collections.Generic;
+using EZProtocol;
+using EmpireForce;
+using UnityEngine;
+using Xunit;
+
+// Unions, troops sent, rankings, the colosseum and the cross-server challenge, from the Player's start
+// (signed in, home base loaded); other players are players the server stores.
+public class UnionTests
+{
+    static int sPhones;
+    static int sNames;
+
+    public UnionTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = "union-phone-" + (++sPhones);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    static GameServerPlayer Me()
+    {
+        return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
+    }
+
+    // A player the server stores, on this server, with a base of its own.
+    static GameServerPlayer Other(string name, int achievePoint)
+    {
+        lock (GameServer.Sync)
+        {
+            GameServerPlayer p = new GameServerPlayer();
+            p.Uid = "u7-" + (++sNames);
+            p.Nickname = name + sNames;
+            p.AchievePoint = achievePoint;
+            p.ServerId = Me().ServerId;
+            p.AddStartingBase(GameServer.Now);
+            GameServer.Players[p.Uid] = p;
+            return p;
+        }
+    }
+
+    static GameServerUnion UnionOf(GameServerPlayer leader, string name)
+    {
+        lock (GameServer.Sync)
+        {
+            GameServerUnion u = new GameServerUnion();
+            u.Id = "g7-" + (++sNames);
+            u.Name = name + " " + sNames;
+            u.Slogan = "Ride at dawn";
+            u.Flag = 4;
+            GameServer.Unions[u.Id] = u;
+            leader.UnionId = u.Id;
+            leader.UnionRole = GameServer.RoleCaesar;
+            return u;
+        }
+    }
+
+    // The base gets the empire castle (troops asked for, and counted in battle), and the game starts again.
+    static void StartAgainWithCastle()
+    {
+        lock (GameServer.Sync)
+        {
+            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 90 }, { "object_id", (int)EFObjectID.BID_SmallCastle },
+                { "pos", 26 * 44 + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        }
+        Host.Reset(true);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    static void Send(WWWMessage m)
+    {
+        WorseAgent.PushMessage(m);
+        Wait(m);
+    }
+
+    static void Wait(WWWMessage m)
+    {
+        Assert.True(Host.RunUntil(() => m.RecvData != null, 3000));
+    }
+
+    static string Tip()
+    {
+        return EFGlobal.instance.popupTips.m_Label.text;
+    }
+
+    // Tips show one after another: waits until this one is up.
+    static void AssertTip(string text)
+    {
+        Assert.True(Host.RunUntil(() => Tip() == text, 3000), "tip shown: " + Tip());
+    }
+
+    static void SyncGems(int gem)
+    {
+        lock (GameServer.Sync) { Me().Gem = gem; }
+        EvtGetGem g = new EvtGetGem();
+        g.setData();
+        Send(g);
+        Assert.Equal(gem, XCPlayerManager.instance.Player.GetGem());
+    }
+
+    [Fact]
+    public void UnionIsSearchedJoinedLeftCreatedAndRun()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", 4000);
+        GameServerUnion sun = UnionOf(ann, "Sun Riders");
+
+        EvtGetUnionWithName search = new EvtGetUnionWithName();
+        search.setData(sun.Name.ToLowerInvariant(), 10);
+        Send(search);
+        Assert.True(search.getData());
+        Assert.Equal(sun.Id, Assert.Single(XCPlayerManager.instance.guildSearch).GuildID);
+        EvtGetRandomUnions random = new EvtGetRandomUnions();
+        random.setData(50);
+        Send(random);
+        Assert.True(random.getData());
+        Assert.Contains(XCPlayerManager.instance.guildJoin, g => g.GuildID == sun.Id && g.MemberCount == 1 && g.ReputationPoint == 4000);
+
+        EvtUnionOpEvent join = new EvtUnionOpEvent();
+        join.setDataAdd(sun.Id);
+        Send(join);
+        Assert.True(join.getData());
+        Assert.Equal(sun.Id, me.UnionId);
+        EvtUnionOpEvent members = new EvtUnionOpEvent();
+        members.setDataGetNumbers(sun.Id);
+        Send(members);
+        Assert.True(members.getData());
+        GuildDetailData detail = XCPlayerManager.instance.guildDetail;
+        Assert.Equal("Ride at dawn", detail.Description);
+        Assert.Equal(2, detail.guildMemberDetail.Count);
+        Assert.Contains(detail.guildMemberDetail, m => m.UID == ann.Uid && m.Job == GameServer.RoleCaesar);
+
+        EvtUnionOpEvent quit = new EvtUnionOpEvent();
+        quit.setDataQuit();
+        Send(quit);
+        Assert.True(quit.getData());
+        Assert.Equal("-1", me.UnionId);
+
+        // Right after leaving, a new union waits out the interval; then it costs the server's gems.
+        SyncGems(GameServer.UnionCreateGem + 5);
+        EvtCreateUnion early = new EvtCreateUnion();
+        early.setData("Iron Wolves " + sNames, "Hold", 3, 0);
+        Send(early);
+        Assert.False(early.getData());
+        string wait = COCLocalization.L.MSG_JOINEMPIREWAIT.Split('{')[0];
+        Assert.True(Host.RunUntil(() => Tip().StartsWith(wait), 3000));
+        GameServer.ClockOffset = GameServer.UnionJoinInterval;
+        try
+        {
+            EvtCreateUnion create = new EvtCreateUnion();
+            create.setData("Iron Wolves " + sNames, "Hold", 3, 0);
+            Send(create);
+            Assert.True(create.getData());
+        }
+        finally
+        {
+            GameServer.ClockOffset = 0;
+        }
+        Assert.Equal(5, me.Gem);
+        Assert.Equal(5, XCPlayerManager.instance.Player.GetGem());
+        GameServerUnion mine = GameServer.Unions[me.UnionId];
+        Assert.Equal(GameServer.RoleCaesar, me.UnionRole);
+
+        GameServerPlayer bob = Other("Bob", 100);
+        EvtGetRandomPlayers invite = new EvtGetRandomPlayers();
+        invite.setData(1000);
+        Send(invite);
+        Assert.True(invite.getData());
+        Assert.Contains(XCPlayerManager.instance.invitePlayers, p => p.UID == bob.Uid && p.ReputationPoint == 100);
+        Assert.DoesNotContain(XCPlayerManager.instance.invitePlayers, p => p.UID == ann.Uid);
+        lock (GameServer.Sync) { bob.UnionId = mine.Id; }
+
+        EvtUpdateMemberResponsibility role = new EvtUpdateMemberResponsibility();
+        role.setData(bob.Uid, GameServer.RoleElder);
+        Send(role);
+        Assert.Equal(GameServer.RoleElder, bob.UnionRole);
+        EvtUpdateUnionData slogan = new EvtUpdateUnionData();
+        slogan.setData("Hold the line", 2, 5);
+        Send(slogan);
+        slogan.getData();
+        Assert.Equal("Hold the line", mine.Slogan);
+        Assert.Equal(5, mine.Flag);
+        Assert.Equal("Hold the line", XCPlayerManager.instance.Player.GuildInfo.Description);
+
+        EvtUnionOpEvent kick = new EvtUnionOpEvent();
+        kick.setDataKick(bob.Uid);
+        Send(kick);
+        Assert.True(kick.getData());
+        Assert.Equal("-1", bob.UnionId);
+    }
+
+    [Fact]
+    public void SoldiersGoToTheMemberWhoAskedAndTheCastleRoomIsReported()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", 500);
+        GameServerUnion sun = UnionOf(ann, "Sun Riders");
+        lock (GameServer.Sync)
+        {
+            me.UnionId = sun.Id;
+            ann.SoldierVolCur = 5;
+            ann.SoldierVolTotal = 20;
+        }
+        ArmyMessage request = new ArmyMessage();
+        request.c0_player_id = ann.Uid;
+        request.d_message_id = "ask-1";
+        request.e_current = 5;
+        request.f_max = 20;
+        SendSelectSoldier card = Host.CreateSceneObject("SendSelectSoldier", typeof(SendSelectSoldier)).GetComponent<SendSelectSoldier>();
+        card.Init(new ArmyData { avatar_id = (int)EFObjectID.AID_BombTrojans, level = 2, num = 6 }, 4);
+        Assert.Equal("4/6", card.m_Count.text);
+
+        bool? sent = null;
+        new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
+        Assert.True(Host.RunUntil(() => sent != null, 3000));
+        Assert.True(sent);
+        Assert.Equal(5 + 4 * 2, ann.SoldierVolCur);
+        Assert.Equal(4, ann.ReceivedSoldiers);
+        Assert.Equal(4, me.SentSoldiers);
+        Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4 }, ann.CastleTroops[0]);
+
+        // More than the room left is refused whole.
+        card.Init(new ArmyData { avatar_id = (int)EFObjectID.AID_BombTrojans, level = 2, num = 6 }, 6);
+        sent = null;
+        new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
+        Assert.True(Host.RunUntil(() => sent != null, 3000));
+        Assert.False(sent);
+        Assert.Equal(13, ann.SoldierVolCur);
+
+        // The army view's request button tells the members the castle's room, then waits out the interval.
+        StartAgainWithCastle();
+        GuildInfoData guild = XCPlayerManager.instance.Player.GuildInfo;
+        Assert.True(guild.HasGuild);
+        Assert.Equal(sun.Name, guild.GuildName);
+        EmpireCastle castle = EFCamera.instance.buildSceneManager.empireCastle;
+        Assert.True(castle.housingSpace > 0);
+        GameObject view = Host.CreateSceneObject("ViewUI", typeof(ViewUI));
+        view.SendMessage("OnRequestArmyClick");
+        Assert.True(Host.RunUntil(() => me.SoldierVolTotal == castle.housingSpace, 3000));
+        Assert.Equal(castle.curHoursed, me.SoldierVolCur);
+        AssertTip(COCLocalization.L.SCM_TROOPREQUEST);
+        view.SendMessage("OnRequestArmyClick");
+        AssertTip(COCLocalization.L.SCM_WAITFORDONATE);
+    }
+
+    [Fact]
+    public void RankingsFillTheRankLists()
+    {
+        GameServerPlayer ann = Other("Ann", 900000);
+        GameServerPlayer bob = Other("Bob", 800000);
+        GameServerUnion sun = UnionOf(ann, "Sun Riders");
+        GameServerUnion moon = UnionOf(bob, "Moon Guard");
+        lock (GameServer.Sync)
+        {
+            bob.SentSoldiers = 1000000;
+            GameServer.PlayerAwardTime = GameServer.Now + 3600;
+        }
+
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        XCPlayerManager pm = XCPlayerManager.instance;
+        Assert.True(Host.RunUntil(() => pm.playerRank.Count > 1 && pm.guildRank.Count > 1 && pm.actieveRank.Count > 1
+            && pm.challengeRank.Count > 1 && pm.mTournamentRankData.Count > 1, 3000));
+        Assert.Equal(ann.Uid, pm.playerRank[0].UID);
+        Assert.Equal(bob.Uid, pm.playerRank[1].UID);
+        Assert.Equal(sun.Name, pm.playerRank[0].GuildName);
+        Assert.True(pm.playerRank[0].CanBeAttacked);
+        Assert.False(pm.playerRank.Find(r => r.UID == Me().Uid).CanBeAttacked);
+        Assert.StartsWith("1. " + ann.Nickname + " [" + sun.Name + "]  900000", EmpireAndRankUI.instance.m_RankList.text);
+        Assert.Equal(new[] { sun.Id, moon.Id }, new[] { pm.guildRank[0].GuildID, pm.guildRank[1].GuildID });
+        Assert.Equal(-1, pm.guildRank[0].OldRank);
+        Assert.Equal(moon.Id, pm.actieveRank[0].GuildID);
+        Assert.Equal(1000000, pm.actieveRank[0].ReputationPoint);
+        Assert.Equal(ann.Uid, pm.challengeRank[0].UID);
+        Assert.Equal(ann.Uid, pm.mTournamentRankData[0].uid);
+        Assert.StartsWith("1. " + ann.Nickname, TournamentUI.instance.m_List.text);
+
+        EFGameManager.instance.NeedUpdateAwardTime();
+        Assert.True(Host.RunUntil(() => pm.PlayerRankAwardTime == GameServer.PlayerAwardTime, 3000));
+        // A board asked for again shows where each one stood before.
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => pm.guildRank.Count > 0 && pm.guildRank[0].OldRank == 1, 3000));
+    }
+
+    [Fact]
+    public void ColosseumEnergyIsBoughtWithGemsAndAFightScores()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", 0);
+        lock (GameServer.Sync) { ann.ColosseoScore = 1000000; }
+        FALeaderboard.Show(true);
+        Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0, 3000));
+        Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
+        Assert.Equal(GameServer.ColosseoEnergyMax, FAData.sChallengeCount);
+
+        // No energy left: the prompt offers a pack for gems, and confirming buys it on the server.
+        lock (GameServer.Sync) { me.ColosseoEnergy = 0; }
+        bool? started = null;
+        new EvtColosseoChallenge(ok => started = ok);
+        Assert.True(Host.RunUntil(() => started != null, 3000));
+        Assert.False(started);
+        GemPromptBox prompt = XCGameManager.instance.gemPrompUI;
+        Assert.True(prompt.gameObject.activeSelf);
+        Assert.Equal("50", prompt.m_GemCount.text);
+        SyncGems(80);
+        prompt.SendMessage("OnClickConfirm");
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.Player.GetGem() == 30, 3000));
+        Assert.Equal(30, me.Gem);
+        Assert.Equal(5, me.ColosseoEnergy);
+        Assert.Equal(5, FAData.sChallengeCount);
+
+        started = null;
+        new EvtColosseoChallenge(ok => started = ok);
+        Assert.True(Host.RunUntil(() => started != null, 3000));
+        Assert.True(started);
+        Assert.Equal(4, me.ColosseoEnergy);
+        XCPlayerManager.instance.Opponent.GUID = ann.Uid;
+        int score = 0;
+        new EvtColosseoChallengeComplete(true, (ok, s) => score = s);
+        Assert.True(Host.RunUntil(() => score != 0, 3000));
+        Assert.Equal(GameServer.ColosseoStartScore + PvPPredefinedData.Instance.pvpWin, score);
+        Assert.Equal(1000000 - PvPPredefinedData.Instance.pvpWin, ann.ColosseoScore);
+    }
+
+    [Fact]
+    public void CrossServerChallengeTellsWhyItIsRefusedFightsAndLogs()
+    {
+        GameServerPlayer me = Me();
+        StartAgainWithCastle();
+        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint);
+        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        AssertTip(COCLocalization.L.IBT_ChallengeTips11);
+        Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
+
+        lock (GameServer.Sync) { ann.AchievePoint = GameServer.ChallengeMinAchievePoint + 100; }
+        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle, 3000));
+        Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Assert.Equal(GameServer.ChallengeTimes - 1, me.ChallengeLeft);
+
+        EFGameManager.instance.EndChallengeBattle(2);
+        Assert.True(Host.RunUntil(() => me.ChallengeBattleId == null, 3000));
+        Assert.Equal(2 * GameServer.ChallengeStarPoint, me.AchievePoint);
+
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 1, 3000));
+        ChallengeLogCardUI row = EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.GetChild(0).GetComponent<ChallengeLogCardUI>();
+        Assert.Equal(ann.Nickname, row.mDefenceName.text);
+        Assert.False(row.mDefenceEmpirePart.activeSelf);
+        Assert.Equal(COCLocalization.L.CT_RIGHTNOW, row.mTime.text);
+        Assert.Equal(2, XCPlayerManager.instance.challengeLog[0].star);
+    }
+
+    [Fact]
+    public void UnionRulesRefuseWhatTheRolesAndRoomDoNotAllow()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", 100);
+        GameServerUnion sun = UnionOf(ann, "Sun Riders");
+        EvtGetUnionWithName miss = new EvtGetUnionWithName();
+        miss.setData("no such union at all", 10);
+        Send(miss);
+        Assert.False(miss.getData());
+        Assert.Empty(XCPlayerManager.instance.guildSearch);
+        AssertTip(COCLocalization.L.MSG_NotFoundUnion);
+
+        // Too few gems: refused, and the client takes the server's count.
+        SyncGems(GameServer.UnionCreateGem - 1);
+        EvtCreateUnion poor = new EvtCreateUnion();
+        poor.setData("Poor " + sNames, "", 1, 0);
+        Send(poor);
+        Assert.False(poor.getData());
+        Assert.Equal(GameServer.UnionCreateGem - 1, me.Gem);
+        Assert.DoesNotContain(GameServer.Unions.Values, u => u.Name == "Poor " + sNames);
+        // A name taken.
+        SyncGems(GameServer.UnionCreateGem);
+        EvtCreateUnion taken = new EvtCreateUnion();
+        taken.setData(sun.Name.ToUpperInvariant(), "", 1, 0);
+        Send(taken);
+        Assert.False(taken.getData());
+        AssertTip(COCLocalization.L.IET_ET_E_NOEMPIRE);
+
+        // Full, or the union asks more achievement points than the player has.
+        EvtUnionOpEvent join = new EvtUnionOpEvent();
+        lock (GameServer.Sync) { sun.MaxNum = 1; }
+        join.setDataAdd(sun.Id);
+        Send(join);
+        Assert.False(join.getData());
+        lock (GameServer.Sync) { sun.MaxNum = 50; sun.Restriction = 10; }
+        join = new EvtUnionOpEvent();
+        join.setDataAdd(sun.Id);
+        Send(join);
+        Assert.False(join.getData());
+        lock (GameServer.Sync) { sun.Restriction = 0; }
+        join = new EvtUnionOpEvent();
+        join.setDataAdd(sun.Id);
+        Send(join);
+        Assert.True(join.getData());
+
+        // A plain member kicks nobody and changes nothing of the union.
+        EvtUnionOpEvent kick = new EvtUnionOpEvent();
+        kick.setDataKick(ann.Uid);
+        Send(kick);
+        Assert.False(kick.getData());
+        Assert.Equal(sun.Id, ann.UnionId);
+        EvtUpdateUnionData slogan = new EvtUpdateUnionData();
+        slogan.setData("Mine now", 0, 1);
+        Send(slogan);
+        Assert.Equal("Ride at dawn", sun.Slogan);
+
+        // Impeaching the leader works only while the leader is away; the roles swap.
+        lock (GameServer.Sync) { ann.Online = true; }
+        EvtImpeachMemberResponsibility impeach = new EvtImpeachMemberResponsibility();
+        impeach.setData(ann.Uid);
+        Send(impeach);
+        impeach.getData();
+        Assert.Equal(GameServer.RoleCaesar, ann.UnionRole);
+        AssertTip(COCLocalization.L.MSG_ImpeachFail);
+        lock (GameServer.Sync) { ann.Online = false; }
+        impeach = new EvtImpeachMemberResponsibility();
+        impeach.setData(ann.Uid);
+        Send(impeach);
+        impeach.getData();
+        Assert.Equal(GameServer.RoleCaesar, me.UnionRole);
+        Assert.Equal(GameServer.RoleMember, ann.UnionRole);
+        Assert.Equal(GameServer.RoleCaesar, XCPlayerManager.instance.Player.GuildInfo.Job);
+
+        // The leader leaving hands the union on.
+        EvtUnionOpEvent quit = new EvtUnionOpEvent();
+        quit.setDataQuit();
+        Send(quit);
+        Assert.Equal(GameServer.RoleCaesar, ann.UnionRole);
+        Assert.True(GameServer.Unions.ContainsKey(sun.Id));
+    }
+
+    [Fact]
+    public void ChallengeRefusesSelfUnionMatesAndSpentTriesAndTheLogFiltersMine()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint + 1);
+        GameServerPlayer bob = Other("Bob", GameServer.ChallengeMinAchievePoint + 1);
+        EFGameManager.instance.StartChallengeBattle(me.Uid, true);
+        AssertTip(COCLocalization.L.IBT_ChallengeTips10);
+        GameServerUnion sun = UnionOf(ann, "Sun Riders");
+        lock (GameServer.Sync) { me.UnionId = sun.Id; }
+        EFGameManager.instance.StartChallengeBattle(ann.Uid, true);
+        AssertTip(COCLocalization.L.IBT_ChallengeTips7);
+        lock (GameServer.Sync) { me.ChallengeLeft = 0; }
+        EFGameManager.instance.StartChallengeBattle(bob.Uid, true);
+        AssertTip(COCLocalization.L.IBT_ChallengeTips4);
+        Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
+        Assert.Null(bob.ChallengeOpponent);
+        Assert.Null(me.ChallengeBattleId);
+
+        // A fight between two others is in the whole log, not in mine.
+        lock (GameServer.Sync)
+        {
+            GameServer.ChallengeLogs.Add(new object[] { ann.Uid, ann.Nickname, 1, sun.Name, sun.Flag, bob.Uid, bob.Nickname, 2, "", -1, 3, GameServer.Now - 60 });
+        }
+        EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 0 && XCPlayerManager.instance.challengeLog.Count == 0, 3000));
+        EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", false);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.challengeLog.Exists(l => l.attackID == ann.Uid && l.defenceID == bob.Uid), 3000));
+        Host.Frame();
+        ChallengeLogCardUI row = null;
+        foreach (Transform t in EmpireAndRankUI.instance.m_ChallengeLogGrid.transform)
+        {
+            ChallengeLogCardUI card = t.GetComponent<ChallengeLogCardUI>();
+            if (card.mAttackName.text == ann.Nickname)
+                row = card;
+        }
+        Assert.NotNull(row);
+        Assert.True(row.mAttackEmpirePart.activeSelf);
+        Assert.Equal(sun.Name, row.mAttackEmpireName.text);
+        Assert.Equal("ES" + sun.Flag, row.mAttackEmpireIcon.spriteName);
+        Assert.False(row.mDefenceEmpirePart.activeSelf);
+        Assert.StartsWith("1m", row.mTime.text);
+    }
+
+    [Fact]
+    public void ColosseumRefusesAFightItDidNotStartAndEnergyThePurseCannotPay()
+    {
+        GameServerPlayer me = Me();
+        GameServerPlayer ann = Other("Ann", 0);
+        FAData.sCurrentBattleId = null;
+        XCPlayerManager.instance.Opponent.GUID = ann.Uid;
+        int code = 0;
+        new EmpireForce.EvtColosseoChallengeComplete(true, (ok, c) => code = ok ? 1 : c);
+        Assert.True(Host.RunUntil(() => code != 0, 3000));
+        Assert.Equal(-1, code);
+        Assert.Equal(COCLocalization.L.FA_BATTLEERROR, EFGlobal.instance.dialogUI.m_Message.text);
+        Assert.Equal(GameServer.ColosseoStartScore, me.ColosseoScore);
+        Assert.Equal(GameServer.ColosseoStartScore, ann.ColosseoScore);
+
+        // The client still counts gems the server no longer holds: the server refuses, the purse follows it.
+        SyncGems(60);
+        lock (GameServer.Sync) { me.Gem = 20; }
+        bool bought = false;
+        new EmpireForce.EvtPurchaseColosseoChallengeTicket(ok => bought = ok);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.Player.GetGem() == 20, 3000));
+        Assert.False(bought);
+        Assert.Equal(COCLocalization.L.SCM_NOTENOUGHDIOMAND, EFGlobal.instance.dialogUI.m_Message.text);
+        Assert.Equal(GameServer.ColosseoEnergyMax, me.ColosseoEnergy);
+    }
+}
