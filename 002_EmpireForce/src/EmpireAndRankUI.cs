@@ -104,6 +104,8 @@ public class EmpireAndRankUI : MonoBehaviour
         unions.setData(0, RankRows);
         WorseAgent.PushMessage(unions);
         new EvtLBGetTopActive();
+        // The union board's award table is fetched once and kept.
+        new EvtGetTopUnionsAwardsDetail();
         EvtLBGetChallenge global = new EvtLBGetChallenge();
         global.setData();
         WorseAgent.PushMessage(global);

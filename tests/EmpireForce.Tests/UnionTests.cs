@@ -76,11 +76,6 @@ public class UnionTests
     static void Send(WWWMessage m)
     {
         WorseAgent.PushMessage(m);
-        Wait(m);
-    }
-
-    static void Wait(WWWMessage m)
-    {
         Assert.True(Host.RunUntil(() => m.RecvData != null, 3000));
     }
 
@@ -256,11 +251,17 @@ public class UnionTests
         GameServerPlayer bob = Other("Bob", 800000);
         GameServerUnion sun = UnionOf(ann, "Sun Riders");
         GameServerUnion moon = UnionOf(bob, "Moon Guard");
+        long awardTime = GameServer.PlayerAwardTime;
         lock (GameServer.Sync)
         {
             bob.SentSoldiers = 1000000;
             GameServer.PlayerAwardTime = GameServer.Now + 3600;
+            GameServer.UnionReward.Clear();
+            GameServer.UnionReward.AddRange(new[] { 5, 3 });
+            GameServer.UnionReward10.Clear();
+            GameServer.UnionReward10.Add(2);
         }
+        EvtGetTopUnionsAwardsDetail.Clear();
 
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
         XCPlayerManager pm = XCPlayerManager.instance;
@@ -280,8 +281,11 @@ public class UnionTests
         Assert.Equal(ann.Uid, pm.mTournamentRankData[0].uid);
         Assert.StartsWith("1. " + ann.Nickname, TournamentUI.instance.m_List.text);
 
+        Assert.True(Host.RunUntil(() => EvtGetTopUnionsAwardsDetail.mTotalCount == 5 + 3 + 10 * 2, 3000));
+        Assert.Equal(GameServer.Players.Count, EvtGetTopUnionsAwardsDetail.sEffectPlayerCount);
         EFGameManager.instance.NeedUpdateAwardTime();
         Assert.True(Host.RunUntil(() => pm.PlayerRankAwardTime == GameServer.PlayerAwardTime, 3000));
+        GameServer.PlayerAwardTime = awardTime;
         // A board asked for again shows where each one stood before.
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
         Assert.True(Host.RunUntil(() => pm.guildRank.Count > 0 && pm.guildRank[0].OldRank == 1, 3000));
