@@ -247,8 +247,8 @@ public class UnionTests
     [Fact]
     public void RankingsFillTheRankLists()
     {
-        GameServerPlayer ann = Other("Ann", 900000);
-        GameServerPlayer bob = Other("Bob", 800000);
+        GameServerPlayer ann = Other("Ann", 900000000);
+        GameServerPlayer bob = Other("Bob", 800000000);
         GameServerUnion sun = UnionOf(ann, "Sun Riders");
         GameServerUnion moon = UnionOf(bob, "Moon Guard");
         long awardTime = GameServer.PlayerAwardTime;
@@ -272,7 +272,7 @@ public class UnionTests
         Assert.Equal(sun.Name, pm.playerRank[0].GuildName);
         Assert.True(pm.playerRank[0].CanBeAttacked);
         Assert.False(pm.playerRank.Find(r => r.UID == Me().Uid).CanBeAttacked);
-        Assert.StartsWith("1. " + ann.Nickname + " [" + sun.Name + "]  900000", EmpireAndRankUI.instance.m_RankList.text);
+        Assert.StartsWith("1. " + ann.Nickname + " [" + sun.Name + "]  900000000", EmpireAndRankUI.instance.m_RankList.text);
         Assert.Equal(new[] { sun.Id, moon.Id }, new[] { pm.guildRank[0].GuildID, pm.guildRank[1].GuildID });
         Assert.Equal(-1, pm.guildRank[0].OldRank);
         Assert.Equal(moon.Id, pm.actieveRank[0].GuildID);
