@@ -89,7 +89,8 @@ public partial class GameServerPlayer
 
     /// <summary>
     /// The base a new account starts with (the client makes none): town centre, builder's hut, gold
-    /// mine and farm, their stores counted from now.
+    /// mine, farm and the empire castle (not yet repaired: Castle stays false), their stores counted
+    /// from now. The battle scene counts the castle's troops, so every base holds one.
     /// </summary>
     public void AddStartingBase(long now)
     {
@@ -97,6 +98,7 @@ public partial class GameServerPlayer
         AddBuilding(2, 1, 20 * 44 + 26, now);
         AddBuilding(3, 2, 16 * 44 + 14, now);
         AddBuilding(4, 3, 20 * 44 + 14, now);
+        AddBuilding(5, 12, 25 * 44 + 20, now);
     }
 
     void AddBuilding(int buildId, int objectId, int pos, long now)
