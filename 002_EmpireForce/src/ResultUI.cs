@@ -62,9 +62,26 @@ public class ResultUI : MonoBehaviour
             m_Stars[i].SetActive(i < star);
         m_Gold.text = gold.ToString();
         m_Food.text = food.ToString();
-        // The cards of the troops used move over from the battle screen.
+        // The cards of the troops used move over from the battle screen, in place of the last
+        // battle's.
+        Utility.ClearChildren(m_TroopGrid);
         for (int i = 0; i < troops.Length; i++)
             troops[i].transform.parent = m_TroopGrid;
+    }
+
+    /// <summary>
+    /// The return button: home behind the cloud fade.
+    /// </summary>
+    public void OnReturnHomeClick()
+    {
+        CloudFadeUI.instance.FadeIn();
+        CloudFadeUI.instance.animEndDelegate = CloudFadeInEnd_BattleEnd;
+    }
+
+    void CloudFadeInEnd_BattleEnd()
+    {
+        gameObject.SetActive(false);
+        XCGameManager.instance.BattleToBuild();
     }
 
     /// <summary>

@@ -18,8 +18,14 @@ public static class Scenes
     // Screens the "Game" scene holds switched off until the game opens them.
     static readonly Type[] sGameSceneInactive = new Type[]
     {
-        typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI), typeof(SendGiftUI),
+        typeof(CityResultUI), typeof(BattleChooseUI), typeof(SendGiftUI),
         typeof(ArmyUI), typeof(PvPArrangeUI),
+    };
+
+    // Screens hidden once their Awake has run: the game reaches them (instance) before it shows them.
+    static readonly Type[] sGameSceneHidden = new Type[]
+    {
+        typeof(ResultUI),
     };
 
     /// <summary>
@@ -64,5 +70,7 @@ public static class Scenes
         }
         for (int i = 0; i < sGameSceneInactive.Length; i++)
             Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
+        for (int i = 0; i < sGameSceneHidden.Length; i++)
+            Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
     }
 }

@@ -19,13 +19,23 @@ public class BattleTests
         Host.Reset(false);
         SystemInfo.deviceUniqueIdentifier = "battle-phone-" + (++sPhones);
         Scenes.Boot();
-        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+        Assert.True(Host.RunUntil(InHome, 3000));
+        // A player past the tutorial (it allows no search), the game started again.
+        lock (GameServer.Sync) { Me().Tutorial = -1; }
+        Host.Reset(true);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => InHome() && !EmpireForce.TutRoot.sTutorialMode, 3000));
         // Every stored player so far is signed off and fair game: shield the others' players away.
         lock (GameServer.Sync)
         {
             foreach (GameServerPlayer p in GameServer.Players.Values)
                 if (p != Me()) p.ShieldEnd = GameServer.Now + 3600;
         }
+    }
+
+    static bool InHome()
+    {
+        return EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete && !EFGlobal.isInResetMode;
     }
 
     static GameServerPlayer Me()
@@ -60,13 +70,126 @@ public class BattleTests
         return XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock;
     }
 
+    // Troops as the camps hold them once trained.
+    static void Troops(EFObjectID id, int num)
+    {
+        ArmyData a = new ArmyData();
+        a.avatar_id = (int)id;
+        a.level = 1;
+        a.num = num;
+        XCPlayerManager.instance.mArmyData.storageList.Add(a);
+    }
+
+    static BattleUI Hud()
+    {
+        return XCGameManager.instance.battleUI;
+    }
+
+    // A press on the map's building grid cell x, y.
+    static void PressAt(int x, int y)
+    {
+        Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(x, y), ObjectType.OT_Building));
+    }
+
     [Fact]
     public void OpponentIsFoundAndNextSearchesAgain()
     {
+        Console.WriteLine("tut " + EmpireForce.TutRoot.sTutorialMode);
         GameServerPlayer ann = Other("Ann", 5000);
+        GameServerPlayer bob = Other("Bob", 3000);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
-        Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
-        Assert.True(Battle().GetBattleBuildingList().Count >= 5);
+        GameServerPlayer first = XCPlayerManager.instance.Opponent.GUID == ann.Uid ? ann : bob;
+        Assert.Equal(first.Nickname, Hud().m_EnemyName.text);
+        Assert.Equal(Battle().canRobGoldCount.ToString(), Hud().m_EnemyGold.text);
+        Console.WriteLine("rob " + Battle().canRobGoldCount + " " + Battle().canRobFoodCount+ " opp gold " + XCPlayerManager.instance.Opponent.GetGold());
+        Assert.True(Battle().canRobGoldCount > 0);
+        Assert.True(first.UnderAttackUntil > GameServer.Now);
+
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        Hud().OnFindNextClick();
+        Assert.True(Host.RunUntil(() => BattleReady() && XCPlayerManager.instance.Opponent.GUID != first.Uid, 3000));
+        Assert.Equal(gold - EFUtility.GetMatchCost(XCPlayerManager.instance.Player.GetTownCenterLevel()), XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(0, first.UnderAttackUntil);
+    }
+
+    // A stored player the client can also sign in as (his phone: "phone"), past the tutorial.
+    static GameServerPlayer WithPhone(GameServerPlayer p, string phone)
+    {
+        lock (GameServer.Sync)
+        {
+            p.DeviceId = "sdk" + phone;
+            p.Tutorial = -1;
+        }
+        return p;
+    }
+
+    static void SignInOn(string phone)
+    {
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = phone;
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(InHome, 3000));
+    }
+
+    static void Fight(EFObjectID troop, int num)
+    {
+        for (int i = 0; i < num; i++)
+        {
+            PressAt(29 + i % 3, 17);
+            Host.Frame();
+        }
+    }
+
+    [Fact]
+    public void FightDestroysBuildingsTakesLootAndIsSaved()
+    {
+        GameServerPlayer ann = WithPhone(Other("Ann", 5000), "ann-phone-" + sPhones);
+        GameServerPlayer me = Me();
+        Troops(EFObjectID.AID_Footman, 40);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        EFBuilding town = Battle().townCenter;
+        Assert.Equal(EFObjectID.AID_Footman, Battle().curArmyID);
+        Fight(EFObjectID.AID_Footman, 40);
+        Assert.True(EFGameManager.instance.IsRealBattle);
+        Assert.False(EFCamera.instance.buildSceneManager.HasArmy);
+        Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 3000));
+        Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 3000));
+        Assert.True(Host.RunUntil(() => town.curHP <= 0 && Battle().star >= 1, 3000));
+        // All buildings down: three stars shown one after another, then the result.
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
+        Assert.Equal(3, Battle().star);
+        Assert.Equal("100%", Hud().m_OverallDamagePercent.text);
+        Assert.All(Hud().m_OverallDamageStars, s => Assert.Equal(0f, s.grayScale));
+        Assert.Equal(COCLocalization.L.IRT_VICTORY, ResultUI.instance.m_Title.text);
+        Assert.Equal(Battle().goldPlundered.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.True(Battle().goldPlundered > 0);
+        Assert.Equal(1, ResultUI.instance.m_TroopGrid.childCount);
+
+        // Saved: the defender's report, his shield, the map and the moves, and he is free again.
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Defences.Count == 1 && (int)ann.Defences[0]["star"] == 3 && ann.UnderAttackUntil == 0; }, 3000));
+        Dictionary<string, object> log = ann.Defences[0];
+        Assert.Equal(me.Uid, log["attack_uid"]);
+        Assert.Equal(Battle().goldPlundered, log["loot_gold"]);
+        Assert.Equal(100, log["destroy_percent"]);
+        Assert.True(ann.ShieldEnd >= GameServer.Now + GameServer.ShieldHoursFull * 3600 - 60);
+        GameServerBattle battle = GameServer.Battles[(string)log["battle_id"]];
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return battle.Saved.ContainsKey("log"); }, 3000));
+        Assert.Equal(40, ((List<object>)((Dictionary<string, object>)battle.Saved["log"])["playdata"]).Count);
+        Assert.Equal(ann.Buildings.Count, ((List<Dictionary<string, object>>)((Dictionary<string, object>)battle.Saved["map"])["map"]).Count);
+
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.False(ResultUI.instance.gameObject.activeSelf);
+        Assert.Same(EFCamera.instance.buildSceneManager, EFCamera.instance.activeSceneManager);
+        Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
+
+        // The defender signs in and finds the attack in his reports.
+        SignInOn("ann-phone-" + sPhones);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        Assert.Equal(me.Uid, XCPlayerManager.instance.battleLog[0].EnemyId);
+        Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
     }
 }
