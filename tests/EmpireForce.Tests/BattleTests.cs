@@ -192,4 +192,55 @@ public class BattleTests
         Assert.Equal(me.Uid, XCPlayerManager.instance.battleLog[0].EnemyId);
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
     }
+
+    static string Tip()
+    {
+        return EFGlobal.instance.popupTips.m_Label.text;
+    }
+
+    static void AssertTip(string text)
+    {
+        Assert.True(Host.RunUntil(() => Tip() == text, 3000), "tip shown: " + Tip());
+    }
+
+    [Fact]
+    public void RevengeAttacksTheAttackerUnlessOnlineUnderAttackOrShielded()
+    {
+        GameServerPlayer zed = Other("Zed", 4000);
+        lock (GameServer.Sync)
+        {
+            Me().Defences.Add(new Dictionary<string, object> { { "battle_id", "b-zed" }, { "battle_time", GameServer.Now - 600 },
+                { "achieve_point", -12 }, { "is_revenged", false }, { "attack_uid", zed.Uid }, { "nickname", zed.Nickname },
+                { "attack_achieve_point", 500 }, { "exp", 0 }, { "loot_gold", 300 }, { "loot_oil", 200 }, { "union_id", "-1" },
+                { "version", Config.Version }, { "star", 1 }, { "destroy_percent", 55 }, { "attack_spend", new List<object>() } });
+        }
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        EmpireAndRankUI.instance.InboxRefreshed();
+        BattleLogCardUI card = EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
+
+        card.SendMessage("OnRevengeClick");
+        AssertTip(COCLocalization.L.SCM_NOARMY);
+        Troops(EFObjectID.AID_Archer, 5);
+        lock (GameServer.Sync) zed.Online = true;
+        card.SendMessage("OnRevengeClick");
+        AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORONLINE"));
+        lock (GameServer.Sync) { zed.Online = false; zed.UnderAttackUntil = GameServer.Now + 100; }
+        card.SendMessage("OnRevengeClick");
+        AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORUNDERATTACK"));
+        lock (GameServer.Sync) { zed.UnderAttackUntil = 0; zed.ShieldEnd = GameServer.Now + 7200; }
+        card.SendMessage("OnRevengeClick");
+        AssertTip(string.Format(COCLocalization.L.GetString("SCM_NOATTACKFORSHIELD"), EFUtility.ConvertToString(7200)));
+        Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
+
+        lock (GameServer.Sync) zed.ShieldEnd = 0;
+        card.SendMessage("OnRevengeClick");
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal(EFGameManager.BattleType.AppointBattle, EFGameManager.instance.battleType);
+        Assert.Equal(zed.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Assert.Equal(zed.Nickname, Hud().m_EnemyName.text);
+        Assert.True(XCPlayerManager.instance.battleLog[0].IsRevenged);
+        Assert.True((bool)Me().Defences[0]["is_revenged"]);
+        Assert.True(zed.UnderAttackUntil > GameServer.Now);
+    }
 }
