@@ -1,0 +1,401 @@
+// Stand-in for the game server, events part: the server's news, daily activities (score chests and
+// rankings), welfare events, lantern riddles and shop gifts to other players. Each API answers from
+// the tables below and the players' stored state.
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+
+public static partial class GameServer
+{
+    /// <summary>A daily activity: its running time, the score chests and the gems per rank band.</summary>
+    public class Activity
+    {
+        public int Id;
+        public long Start;
+        public long End;
+        public int[] ChestScores = new int[0];
+        public int[] ChestGems = new int[0];
+        /// <summary>Rank bands: {first rank, last rank, gems}.</summary>
+        public List<int[]> RankGems = new List<int[]>();
+    }
+
+    /// <summary>A welfare event: joining costs JoinGem; each score point claimed pays GemPerScore.</summary>
+    public class Welfare
+    {
+        public int Id;
+        public long End;
+        public long RewardEnd;
+        public int JoinGem;
+        public int GemPerScore;
+        /// <summary>Days of login the accumulative event asks before it may start over.</summary>
+        public int Reset;
+    }
+
+    /// <summary>A lantern riddle: the right answer (1 to 4) and the gems it brings.</summary>
+    public class Lantern
+    {
+        public int Id;
+        public int Answer;
+        public int Gem;
+    }
+
+    /// <summary>News per server and language: msg_guid, title, content, msg_type, sent_ts, display_weight, server_id, lang.</summary>
+    public static readonly List<Dictionary<string, object>> News = new List<Dictionary<string, object>>();
+    public static readonly List<Activity> Activities = new List<Activity>();
+    public static readonly List<Welfare> Welfares = new List<Welfare>();
+    public static readonly List<Lantern> Lanterns = new List<Lantern>();
+    /// <summary>Gems a shop item costs when sent as a gift, by shop code.</summary>
+    public static readonly Dictionary<int, int> GiftPrices = new Dictionary<int, int>();
+
+    [Api("report.getSystemNews")]
+    private static void ReportGetSystemNews(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // All news of the server and language when any is newer than the time the client has, else -1.
+        List<Dictionary<string, object>> list = new List<Dictionary<string, object>>();
+        long latest = 0;
+        foreach (Dictionary<string, object> n in News)
+        {
+            if (Convert.ToInt32(n["server_id"]) == Int(req, "server_id") && (string)n["lang"] == Str(req, "lang"))
+            {
+                list.Add(n);
+                latest = Math.Max(latest, Convert.ToInt64(n["sent_ts"]));
+            }
+        }
+        if (latest <= Long(req, "time"))
+        {
+            res["code"] = -1;
+            return;
+        }
+        res["code"] = 0;
+        res["time"] = latest;
+        res["data"] = list;
+    }
+
+    [Api("event.getActivities")]
+    private static void EventGetActivities(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        List<Dictionary<string, object>> data = new List<Dictionary<string, object>>();
+        foreach (Activity a in Activities)
+        {
+            if (a.Start > Now)
+            {
+                continue;
+            }
+            int rank = ActivityRank(a, player);
+            int[] band = RankBand(a, rank);
+            Dictionary<string, object> e = new Dictionary<string, object>();
+            e["id"] = a.Id;
+            e["end_time"] = a.End;
+            e["score"] = Score(player.ActivityScores, a.Id);
+            e["get_score"] = Score(player.ActivityClaimed, a.Id);
+            e["rank_status"] = RankStatus(a, player, band);
+            e["rank"] = rank;
+            if (band != null)
+            {
+                e["rewards"] = new Dictionary<string, object> { { "gem", band[2] } };
+            }
+            e["chest"] = new Dictionary<string, object> { { "scores", a.ChestScores }, { "nums", a.ChestGems } };
+            data.Add(e);
+        }
+        res["code"] = 0;
+        res["data"] = data;
+    }
+
+    [Api("event.getActivityRange")]
+    private static void EventGetActivityRange(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Activity a = FindActivity(Int(req, "id"));
+        List<Dictionary<string, object>> data = new List<Dictionary<string, object>>();
+        List<GameServerPlayer> ranked = a != null ? Ranked(a) : new List<GameServerPlayer>();
+        for (int i = 0; i < ranked.Count && i < 50; i++)
+        {
+            Dictionary<string, object> e = new Dictionary<string, object>();
+            e["rank"] = i + 1;
+            e["score"] = Score(ranked[i].ActivityScores, a.Id);
+            e["nickname"] = ranked[i].Nickname;
+            data.Add(e);
+        }
+        res["code"] = a != null ? 0 : -1;
+        res["data"] = data;
+        res["count"] = ranked.Count;
+    }
+
+    [Api("event.getLeadboardReward")]
+    private static void EventGetLeadboardReward(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Activity a = FindActivity(Int(req, "id"));
+        int[] band = a != null ? RankBand(a, ActivityRank(a, player)) : null;
+        if (a == null || RankStatus(a, player, band) != 1)
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.ActivityRankTaken.Add(a.Id);
+        player.Gem += band[2];
+        res["code"] = 0;
+        res["id"] = a.Id;
+    }
+
+    [Api("event.getScoreReward")]
+    private static void EventGetScoreReward(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // Every chest the score has reached since the last claim is opened at once.
+        Activity a = FindActivity(Int(req, "id"));
+        if (a == null)
+        {
+            res["code"] = -1;
+            return;
+        }
+        int score = Score(player.ActivityScores, a.Id);
+        int claimed = Score(player.ActivityClaimed, a.Id);
+        int gem = 0;
+        int left = 0;
+        for (int i = 0; i < a.ChestScores.Length; i++)
+        {
+            if (a.ChestScores[i] > claimed && a.ChestScores[i] <= score)
+            {
+                gem += a.ChestGems[i];
+            }
+            else if (a.ChestScores[i] > score)
+            {
+                left++;
+            }
+        }
+        if (gem == 0)
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.ActivityClaimed[a.Id] = score;
+        player.Gem += gem;
+        res["code"] = 0;
+        res["left"] = left;
+        res["id"] = a.Id;
+        res["data"] = new Dictionary<string, object> { { "gem", gem }, { "end", player.Gem } };
+    }
+
+    [Api("event.getActivityConfig")]
+    private static void EventGetActivityConfig(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Activity a = FindActivity(Int(req, "id"));
+        if (a == null)
+        {
+            res["code"] = -1;
+            return;
+        }
+        List<Dictionary<string, object>> data = new List<Dictionary<string, object>>();
+        foreach (int[] band in a.RankGems)
+        {
+            data.Add(new Dictionary<string, object> { { "start", band[0] }, { "end", band[1] }, { "gem", band[2] }, { "event_score", 0 } });
+        }
+        res["code"] = 0;
+        res["id"] = a.Id;
+        res["data"] = data;
+    }
+
+    [Api("event.joinWelfare")]
+    private static void EventJoinWelfare(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Welfare w = FindWelfare(Int(req, "id"));
+        int[] state = w != null ? WelfareState(player, w) : null;
+        if (state == null || state[0] != 0 || w.End <= Now || player.Gem < w.JoinGem)
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.Gem -= w.JoinGem;
+        state[0] = 1;
+        res["code"] = 0;
+        res["gem"] = player.Gem;
+    }
+
+    [Api("event.getWelfareReward")]
+    private static void EventGetWelfareReward(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Welfare w = FindWelfare(Int(req, "id"));
+        int[] state = w != null ? WelfareState(player, w) : null;
+        if (state == null || state[0] == 0 || state[1] <= state[2] || w.RewardEnd <= Now)
+        {
+            res["code"] = -1;
+            return;
+        }
+        int gem = (state[1] - state[2]) * w.GemPerScore;
+        state[2] = state[1];
+        player.Gem += gem;
+        res["code"] = 0;
+        res["get_score"] = state[2];
+        res["data"] = new Dictionary<string, object> { { "gem", gem }, { "end", player.Gem } };
+    }
+
+    [Api("event.resetWelfare")]
+    private static void EventResetWelfare(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // Starting over is for a joined event whose score is all claimed.
+        Welfare w = FindWelfare(Int(req, "id"));
+        int[] state = w != null ? WelfareState(player, w) : null;
+        if (state == null || state[0] == 0 || state[1] != state[2])
+        {
+            res["code"] = -1;
+            return;
+        }
+        state[0] = 0;
+        state[1] = 0;
+        state[2] = 0;
+        res["code"] = 0;
+        res["id"] = w.Id;
+    }
+
+    [Api("event.answerLantern")]
+    private static void EventAnswerLantern(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        Lantern l = null;
+        foreach (Lantern x in Lanterns)
+        {
+            if (x.Id == Int(req, "id"))
+            {
+                l = x;
+            }
+        }
+        if (l == null || player.LanternsAnswered.Contains(l.Id))
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.LanternsAnswered.Add(l.Id);
+        if (Int(req, "answer") != l.Answer)
+        {
+            res["code"] = -2;
+            return;
+        }
+        player.Gem += l.Gem;
+        res["code"] = 0;
+        res["gem"] = player.Gem;
+    }
+
+    [Api("shop.sendGift")]
+    private static void ShopSendGift(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // The gift waits in the receiver's mail.
+        GameServerPlayer receiver;
+        int price;
+        int code = Int(req, "shop_code");
+        if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver) || receiver == player || !GiftPrices.TryGetValue(code, out price) || player.Gem < price)
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.Gem -= price;
+        Dictionary<string, object> mail = new Dictionary<string, object>();
+        mail["msg_type"] = 2;
+        mail["reward_reason"] = "gift";
+        mail["msg_guid"] = Guid.NewGuid().ToString("N");
+        mail["sent_ts"] = Now;
+        mail["send_id"] = player.Uid;
+        mail["send_name"] = player.Nickname;
+        mail["content"] = "";
+        mail["attach"] = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "id", code }, { "num", 1 } } };
+        mail["items"] = new List<object>();
+        receiver.Messages.Add(mail);
+        res["code"] = 0;
+        res["gem"] = player.Gem;
+    }
+
+    private static long Long(JsonElement req, string name)
+    {
+        long v;
+        return long.TryParse(Str(req, name), out v) ? v : 0;
+    }
+
+    private static int Score(Dictionary<int, int> scores, int id)
+    {
+        int v;
+        return scores.TryGetValue(id, out v) ? v : 0;
+    }
+
+    private static Activity FindActivity(int id)
+    {
+        foreach (Activity a in Activities)
+        {
+            if (a.Id == id)
+            {
+                return a;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>Players with a score in the activity, best first (ties: the earlier uid first).</summary>
+    private static List<GameServerPlayer> Ranked(Activity a)
+    {
+        List<GameServerPlayer> ranked = new List<GameServerPlayer>();
+        foreach (GameServerPlayer p in Players.Values)
+        {
+            if (Score(p.ActivityScores, a.Id) > 0)
+            {
+                ranked.Add(p);
+            }
+        }
+        ranked.Sort(delegate(GameServerPlayer x, GameServerPlayer y)
+        {
+            int c = Score(y.ActivityScores, a.Id).CompareTo(Score(x.ActivityScores, a.Id));
+            return c != 0 ? c : string.CompareOrdinal(x.Uid, y.Uid);
+        });
+        return ranked;
+    }
+
+    /// <summary>1-based rank, 0 without a score.</summary>
+    private static int ActivityRank(Activity a, GameServerPlayer player)
+    {
+        return Ranked(a).IndexOf(player) + 1;
+    }
+
+    private static int[] RankBand(Activity a, int rank)
+    {
+        foreach (int[] band in a.RankGems)
+        {
+            if (rank >= band[0] && rank <= band[1])
+            {
+                return band;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>1 rank reward to claim (the activity is over), -1 claimed, 0 none (yet).</summary>
+    private static int RankStatus(Activity a, GameServerPlayer player, int[] band)
+    {
+        if (player.ActivityRankTaken.Contains(a.Id))
+        {
+            return -1;
+        }
+        return (band != null && a.End <= Now) ? 1 : 0;
+    }
+
+    private static Welfare FindWelfare(int id)
+    {
+        foreach (Welfare w in Welfares)
+        {
+            if (w.Id == id)
+            {
+                return w;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>The player's {status, score, claimed score}; a joined event whose time is over is finished.</summary>
+    private static int[] WelfareState(GameServerPlayer player, Welfare w)
+    {
+        int[] state;
+        if (!player.Welfares.TryGetValue(w.Id, out state))
+        {
+            state = new int[3];
+            player.Welfares[w.Id] = state;
+        }
+        if (state[0] == 1 && w.End <= Now)
+        {
+            state[0] = 2;
+        }
+        return state;
+    }
+}
