@@ -48,5 +48,12 @@ public class AnnounceLog : MonoBehaviour
     void OnCloseClick()
     {
         gameObject.SetActive(false);
+        // The fast battle log waited for the news to close (EFGameManager); then the daily award.
+        if (EFGameManager.instance != null)
+        {
+            EFGameManager.instance.NeedNews = false;
+            if (EFGameManager.instance.NeedFastBattleLog)
+                XCGameManager.instance.FastLogUI.SetActive(true);
+        }
     }
 }

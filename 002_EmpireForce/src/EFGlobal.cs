@@ -154,7 +154,9 @@ public class EFGlobal : MonoBehaviour
                 // progress is laid over it as it arrives.
                 AchievementPreData.Init();
                 WorseAgent.RegisterHeartBeat(true);
-                mLoginRepliesPending = 3;
+                mLoginRepliesPending = 4;
+                // The server's news come with the sign-in; the home base shows the new ones.
+                EvtGetAnnouncement.GetFromCacheOrServer(XCPlayerManager.instance.Player.SERVER_ID, LoginReplyArrived);
                 EvtGetServerTS ts = new EvtGetServerTS();
                 ts.setData();
                 WorseAgent.PushMessage(ts);

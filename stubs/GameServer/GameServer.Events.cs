@@ -44,6 +44,8 @@ public static partial class GameServer
     public static readonly List<Activity> Activities = new List<Activity>();
     public static readonly List<Welfare> Welfares = new List<Welfare>();
     public static readonly List<Lantern> Lanterns = new List<Lantern>();
+    /// <summary>Discount events (mission.getAchievements "sales"): type, tar, vt, val, start, end.</summary>
+    public static readonly List<Dictionary<string, object>> Sales = new List<Dictionary<string, object>>();
     /// <summary>Gems a shop item costs when sent as a gift, by shop code.</summary>
     public static readonly Dictionary<int, int> GiftPrices = new Dictionary<int, int>();
 
@@ -190,6 +192,39 @@ public static partial class GameServer
         }
         res["code"] = 0;
         res["id"] = a.Id;
+        res["data"] = data;
+    }
+
+    [Api("event.getWelfares")]
+    private static void EventGetWelfares(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // Events whose rewards can still be claimed; times are seconds left.
+        List<Dictionary<string, object>> data = new List<Dictionary<string, object>>();
+        foreach (Welfare w in Welfares)
+        {
+            if (w.RewardEnd <= Now)
+            {
+                continue;
+            }
+            int[] state = WelfareState(player, w);
+            Dictionary<string, object> e = new Dictionary<string, object>();
+            e["id"] = w.Id;
+            e["end_time"] = Math.Max(0, w.End - Now);
+            e["reward_time"] = w.RewardEnd - Now;
+            e["score"] = state[1];
+            e["get_score"] = state[2];
+            e["status"] = state[0];
+            if (w.Reset > 0)
+            {
+                e["reset"] = w.Reset;
+            }
+            if (w.JoinGem > 0)
+            {
+                e["pay"] = w.JoinGem;
+            }
+            data.Add(e);
+        }
+        res["code"] = 0;
         res["data"] = data;
     }
 
