@@ -335,10 +335,10 @@ public static partial class GameServer
         res["gem"] = player.Gem;
     }
 
-    private static long Long(JsonElement req, string name)
+    /// <summary>getRoleVar's "online": [bonus step reached, seconds online today before now, now].</summary>
+    static void OnlineRoleVar(GameServerPlayer p, Dictionary<string, object> res)
     {
-        long v;
-        return long.TryParse(Str(req, name), out v) ? v : 0;
+        res["online"] = new long[] { p.OnlineStep, p.OnlineSeconds, Now };
     }
 
     private static int Score(Dictionary<int, int> scores, int id)

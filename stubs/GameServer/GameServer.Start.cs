@@ -140,6 +140,7 @@ public static partial class GameServer
         skill["skills"] = skills;
         skill["use"] = new List<string>(p.SkillUse);
         res["skill"] = skill;
+        OnlineRoleVar(p, res);
     }
 
     static object HeroPosition(Dictionary<string, object> hero, Dictionary<string, int> hpos)
@@ -762,6 +763,7 @@ public static partial class GameServer
         }
         res["ret"] = true;
         res["data"] = data;
+        res["sales"] = Sales;
     }
 
     [Api("event.getNextAwardTime")]
