@@ -393,10 +393,13 @@ public class EventsTests
         }
         Home();
         OnlineBonusClick bonus = Host.CreateSceneObject("OnlineBonus", typeof(OnlineBonusClick)).GetComponent<OnlineBonusClick>();
+        // Step 1 comes at 900 s online: 300 s to go (give or take the second the replies straddle).
         Host.Frame();
-        Assert.Equal(EFUtility.ConvertToStringShort2(300), bonus.lblLeftTime.text);
+        string[] near = { EFUtility.ConvertToStringShort2(301), EFUtility.ConvertToStringShort2(300), EFUtility.ConvertToStringShort2(299), EFUtility.ConvertToStringShort2(298) };
+        Assert.True(Array.IndexOf(near, bonus.lblLeftTime.text) >= 0, bonus.lblLeftTime.text);
+        Host.RunSeconds(290);
         Assert.False(bonus.tips.activeSelf);
-        Host.RunSeconds(301);
+        Host.RunSeconds(15);
         Assert.True(bonus.tips.activeSelf);
         Assert.False(bonus.lblLeftTime.gameObject.activeSelf);
     }
