@@ -48,6 +48,9 @@ public static partial class GameServer
     public static readonly List<Dictionary<string, object>> Sales = new List<Dictionary<string, object>>();
     /// <summary>Gems a shop item costs when sent as a gift, by shop code.</summary>
     public static readonly Dictionary<int, int> GiftPrices = new Dictionary<int, int>();
+    /// <summary>How far the receiver's town centre level and honour may be above the sender's.</summary>
+    public static int GiftTownAbove = int.MaxValue;
+    public static int GiftHonorAbove = int.MaxValue;
 
     [Api("report.getSystemNews")]
     private static void ReportGetSystemNews(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
@@ -317,6 +320,18 @@ public static partial class GameServer
         if (!Players.TryGetValue(Str(req, "receive_id") ?? "", out receiver) || receiver == player || !GiftPrices.TryGetValue(code, out price) || player.Gem < price)
         {
             res["code"] = -1;
+            return;
+        }
+        if ((long)receiver.Town - player.Town > GiftTownAbove)
+        {
+            res["code"] = -11;
+            res["v"] = GiftTownAbove;
+            return;
+        }
+        if ((long)receiver.AchievePoint - player.AchievePoint > GiftHonorAbove)
+        {
+            res["code"] = -12;
+            res["v"] = GiftHonorAbove;
             return;
         }
         player.Gem -= price;

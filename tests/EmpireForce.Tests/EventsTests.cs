@@ -26,6 +26,7 @@ public class EventsTests
             GameServer.Welfares.Clear();
             GameServer.Lanterns.Clear();
             GameServer.Sales.Clear();
+            GameServer.GiftTownAbove = int.MaxValue;
             me = new GameServerPlayer { Uid = "events-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1 };
             me.AddStartingBase(GameServer.Now - 86400);
             GameServer.Players[me.Uid] = me;
@@ -463,5 +464,36 @@ public class EventsTests
         Assert.NotEqual(0, codes[0]);
         Assert.NotEqual(0, codes[1]);
         Assert.Equal(gem, me.Gem);
+    }
+
+    [Fact]
+    public void AShopGiftIsPaidForAndWaitsInTheReceiversMailUnlessHisTownIsTooFarAbove()
+    {
+        GameServerPlayer friend = new GameServerPlayer { Uid = "events-friend-" + sPhones, Town = 4 };
+        lock (GameServer.Sync)
+        {
+            GameServer.Players[friend.Uid] = friend;
+            GameServer.GiftPrices[(int)EFObjectID.IID_SHIELD_DAY] = 120;
+            GameServer.GiftTownAbove = 3;
+            me.Gem = 300;
+        }
+        Home();
+        // The gift window open (the scene holds it closed; nothing in the tree opens it yet).
+        Host.CreateSceneObject("SendGiftUI", typeof(SendGiftUI));
+        EvtSendGift send = new EvtSendGift();
+        send.setData(friend.Uid, EFObjectID.IID_SHIELD_DAY);
+        Send(send);
+        Assert.Equal("180", SendGiftUI.instance.m_Gem.text);
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(180, me.Gem);
+            Assert.Equal(me.Uid, Assert.Single(friend.Messages)["send_id"]);
+            friend.Town = 5;
+        }
+        EvtSendGift refused = new EvtSendGift();
+        refused.setData(friend.Uid, EFObjectID.IID_SHIELD_DAY);
+        Send(refused);
+        Assert.Equal(180, Player.GetGem());
+        Assert.Single(friend.Messages);
     }
 }
