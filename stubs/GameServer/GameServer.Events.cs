@@ -350,12 +350,6 @@ public static partial class GameServer
         res["gem"] = player.Gem;
     }
 
-    /// <summary>getRoleVar's "online": [bonus step reached, seconds online today before now, now].</summary>
-    static void OnlineRoleVar(GameServerPlayer p, Dictionary<string, object> res)
-    {
-        res["online"] = new long[] { p.OnlineStep, p.OnlineSeconds, Now };
-    }
-
     private static int Score(Dictionary<int, int> scores, int id)
     {
         int v;

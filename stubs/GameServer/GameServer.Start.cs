@@ -146,7 +146,6 @@ public static partial class GameServer
         skill["skills"] = skills;
         skill["use"] = new List<string>(p.SkillUse);
         res["skill"] = skill;
-        OnlineRoleVar(p, res);
     }
 
     static object HeroPosition(Dictionary<string, object> hero, Dictionary<string, int> hpos)

@@ -12,10 +12,6 @@ public partial class GameServerPlayer
     /// <summary>Welfare events by id: {status (0 not joined, 1 joined, 2 finished), score, claimed score}.</summary>
     public readonly Dictionary<int, int[]> Welfares = new Dictionary<int, int[]>();
 
-    /// <summary>Online bonus: the step reached and the seconds online today before this sign-in.</summary>
-    public int OnlineStep;
-    public long OnlineSeconds;
-
     /// <summary>Lantern riddles answered, by id.</summary>
     public readonly List<int> LanternsAnswered = new List<int>();
 }

@@ -391,6 +391,7 @@ public class EventsTests
         {
             me.OnlineStep = 1;
             me.OnlineSeconds = 600;
+            me.OnlineDay = GameServer.Now / 86400;
         }
         Home();
         OnlineBonusClick bonus = Host.CreateSceneObject("OnlineBonus", typeof(OnlineBonusClick)).GetComponent<OnlineBonusClick>();
