@@ -263,6 +263,9 @@ public class EFGlobal : MonoBehaviour
             return;
         if (EvtDTLogin.IsLogined && !isInResetMode)
         {
+            // What changed since the last periodic save goes out before the player signs off.
+            if (EFGameManager.instance != null)
+                EFGameManager.instance.QuitSave(true);
             // Sends itself.
             new EvtOffline();
         }

@@ -3,6 +3,7 @@
 // the tests build the game through this same code.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Scenes
 {
@@ -29,7 +30,10 @@ public static class Scenes
     public static void Boot()
     {
         Host.SceneLoaded = Loaded;
-        Host.CreateSceneObject("EFGlobal", typeof(EFGlobal));
+        // The dialog is held switched off until something asks.
+        GameObject global = Host.CreateSceneObject("EFGlobal", false, typeof(EFGlobal));
+        global.GetComponent<EFGlobal>().dialogUI.gameObject.SetActive(false);
+        global.SetActive(true);
         Host.CreateSceneObject("ProcessingMask", typeof(ProcessingMask));
         Host.CreateSceneObject("SplashScreen", typeof(SplashScreen));
     }
@@ -56,7 +60,10 @@ public static class Scenes
                 gm.battleUI.gameObject.SetActive(false);
                 gm.cityBattleUI.gameObject.SetActive(false);
                 gm.ReplayUI.gameObject.SetActive(false);
-                gm.FastLogUI.SetActive(false);
+                // The fast battle log screen, shown after sign-in, closed by the player.
+                Object.Destroy(gm.FastLogUI);
+                gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
+                gm.FastLogUI.transform.SetParent(go.transform, false);
                 go.SetActive(true);
                 continue;
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -8,6 +7,7 @@ using Xunit;
 public class StartTests
 {
     static int sPhones;
+    readonly List<string> mReplies = new List<string>();
 
     public StartTests()
     {
@@ -16,13 +16,18 @@ public class StartTests
         Android.BaseProxy.PayErr = 1;
     }
 
-    // A start of the program on a phone of its own (its own account); "again" starts the same phone anew.
-    static void Boot(bool again)
+    // A start of the program on a phone of its own (its own account), or again on the same phone:
+    // a new process, so no player data is left in memory.
+    void Boot(bool again)
     {
         Host.Reset(again);
         if (!again)
             SystemInfo.deviceUniqueIdentifier = "start-phone-" + (++sPhones);
+        XCPlayerManager.instance.Reset();
+        EvtDTLogin.Clear();
         Scenes.Boot();
+        mReplies.Clear();
+        WorseAgent.AddListener(mReplies, delegate(WWWObject evt) { mReplies.Add(evt.GetType().Name); return true; });
     }
 
     static bool InHome()
@@ -35,13 +40,33 @@ public class StartTests
         return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
     }
 
+    static MePlayerData Me
+    {
+        get { return XCPlayerManager.instance.Player; }
+    }
+
+    // A player who gave a name and finished the tutorial in earlier sessions, started again.
+    GameServerPlayer Veteran()
+    {
+        Boot(false);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        GameServerPlayer p = ServerPlayer();
+        lock (GameServer.Sync)
+        {
+            p.Tutorial = -1;
+            p.Nickname = "Vet" + sPhones;
+        }
+        Boot(true);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        return p;
+    }
+
     [Fact]
     public void StartSignsInAndOpensTheHomeBase()
     {
         Boot(false);
         Assert.True(Host.RunUntil(InHome, 3000));
-        MePlayerData me = XCPlayerManager.instance.Player;
-        Assert.Equal(ServerPlayer().Uid, me.GUID);
+        Assert.Equal(ServerPlayer().Uid, Me.GUID);
         Assert.True(EvtDTLogin.IsLogined);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Same(EFCamera.instance.buildSceneManager, EFCamera.instance.activeSceneManager);
@@ -49,5 +74,156 @@ public class StartTests
         int beats = ServerPlayer().Heartbeats;
         Host.RunSeconds(WorseAgent.kHeartBeatInterval + 1f);
         Assert.True(ServerPlayer().Heartbeats > beats);
+    }
+
+    [Fact]
+    public void RefusedSignInShowsItsTipAndCancels()
+    {
+        // the platform refuses
+        Android.BaseProxy.LoginErr = 1;
+        int toasts = Android.BaseProxy.Toasts.Count;
+        Boot(false);
+        Assert.True(Host.RunUntil(() => Android.BaseProxy.Toasts.Count > toasts, 300));
+        Host.Frame();
+        Assert.Contains("2001", Android.BaseProxy.Toasts[toasts]);
+        Assert.Equal(COCLocalization.L.WM_LOGIN_SERVER_ERROR, EFGlobal.instance.popupTips.m_Label.text);
+        Assert.False(ProcessingMask.IsActive);
+        Assert.Null(ServerPlayer());
+
+        // the platform answers with a session the sign-in server never issued
+        toasts = Android.BaseProxy.Toasts.Count;
+        string forged = "{\"err\":0,\"uid\":\"sdk" + SystemInfo.deviceUniqueIdentifier + "\",\"sess\":\"forged\"}";
+        GameObject.Find("/_SDKProxy3").SendMessage("CallbackLogin", forged);
+        Assert.True(Host.RunUntil(() => Android.BaseProxy.Toasts.Count > toasts, 3000));
+        Assert.Contains("4000", Android.BaseProxy.Toasts[toasts]);
+        Host.Run(100);
+        Assert.Null(ServerPlayer());
+        Assert.False(EvtDTLogin.IsLogined);
+        Assert.True(EFGameManager.instance == null);
+    }
+
+    [Fact]
+    public void FirstStartAsksForANameAndStartsTheTutorial()
+    {
+        Boot(false);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        InputNameUI prompt = InputNameUI.instance;
+        DialogUI dialog = EFGlobal.instance.dialogUI;
+        Assert.True(prompt.m_Root.activeSelf);
+        Assert.False(prompt.m_BtnClose.activeSelf);
+
+        prompt.m_Input.text = "Dadmin";
+        prompt.SendMessage("OnOkClick");
+        Assert.True(dialog.m_Root.activeInHierarchy);
+        Assert.Contains("admin", dialog.m_Message.text);
+        dialog.SendMessage("OnCancelClick");
+        Assert.True(prompt.m_Root.activeSelf);
+        Assert.Equal("", Me.GetNickName());
+
+        prompt.m_Input.text = " Ann ";
+        prompt.SendMessage("OnOkClick");
+        Assert.False(prompt.m_Root.activeSelf);
+        Assert.Equal("Ann", Me.GetNickName());
+        Assert.True(XCGameManager.instance.tutorialRoot.activeSelf);
+
+        // No save runs during the tutorial; its end (the tutorial's steps are not in the code)
+        // lets the next periodic save send the name.
+        Host.RunSeconds(16f);
+        Assert.Equal("", ServerPlayer().Nickname);
+        Me.SetTutorial(-1);
+        EmpireForce.TutRoot.sTutorialMode = false;
+        Host.RunSeconds(16f);
+        Assert.Equal("Ann", ServerPlayer().Nickname);
+        Assert.Equal(-1, ServerPlayer().Tutorial);
+    }
+
+    [Fact]
+    public void HomeBaseLoadsItsChainThenAsksForWelfareOnce()
+    {
+        Veteran();
+        string[] chain = { "EvtGetFastBattleLog", "EvtGetBattleIds", "EvtGetBattleResult", "EvtGetAllMail", "EvtGetAllItems", "EvtGetNextAwardTime" };
+        List<string> seen = mReplies.FindAll(delegate(string n) { return Array.IndexOf(chain, n) >= 0; });
+        Assert.Equal(chain, seen.ToArray());
+        // the fast battle log opens after sign-in; the welfare request waits until it is closed
+        GameObject fastLog = XCGameManager.instance.FastLogUI;
+        Assert.True(fastLog.activeSelf);
+        Host.RunSeconds(2f);
+        Assert.DoesNotContain("EvtGetWelfares", mReplies);
+        fastLog.SendMessage("OnClickClose");
+        Host.RunSeconds(5f);
+        Assert.False(fastLog.activeSelf);
+        Assert.Single(mReplies.FindAll(delegate(string n) { return n == "EvtGetWelfares"; }));
+    }
+
+    [Fact]
+    public void RoleStateGoesOutWithThePeriodicSaveAndComesBack()
+    {
+        GameServerPlayer p = Veteran();
+        Me.SetGold(777);
+        Me.SetFood(555);
+        Me.AddExp(40);
+        int exp = Me.GetExp();
+        Host.RunSeconds(16f);
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(777, p.Gold);
+            Assert.Equal(555, p.Oil);
+            Assert.Equal(exp, p.Exp);
+        }
+        Boot(true);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.Contains("EvtGetRoleVar", mReplies);
+        Assert.Equal(777, Me.GetGold());
+        Assert.Equal(555, Me.GetFood());
+        Assert.Equal(exp, Me.GetExp());
+    }
+
+    [Fact]
+    public void QuitSavesAndSignsOffAndIdlingAsksForAReset()
+    {
+        GameServerPlayer p = Veteran();
+        Me.SetGold(4321);
+        EFGlobal.GameQuit(true);
+        Assert.True(Host.QuitRequested);
+        Assert.True(Host.RunUntil(delegate { lock (GameServer.Sync) return !p.Online && p.Gold == 4321; }, 3000));
+
+        Boot(true);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        DialogUI dialog = EFGlobal.instance.dialogUI;
+        Host.RunSeconds(EFGameManager.instance.m_NoOpInterval - 10f);
+        Assert.False(dialog.m_Root.activeInHierarchy);
+        Host.RunSeconds(11f);
+        Assert.True(dialog.m_Root.activeInHierarchy);
+        Assert.True(EFGlobal.isInResetMode);
+
+        // the player confirms: the game starts over and signs in again
+        EFGameManager before = EFGameManager.instance;
+        dialog.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != before && InHome(), 3000));
+        Assert.False(EFGlobal.isInResetMode);
+        Assert.Equal(p.Uid, Me.GUID);
+    }
+
+    [Fact]
+    public void PaymentPostsAnOrderAndUnpaidAddsNoGems()
+    {
+        GameServerPlayer p = Veteran();
+        ShopItemDatabase.ItemTreasure item = ShopItemDatabase.Instance.treasures[0];
+        int gems = Me.GetGem();
+        int serverGems = p.Gem;
+        int orders = GameServer.Orders.Count;
+        SDKProxy.Pay(item);
+        Assert.True(ProcessingMask.IsActive);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 3000));
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(orders + 1, GameServer.Orders.Count);
+            Dictionary<string, string> order = GameServer.Orders[GameServer.Orders.Count];
+            Assert.Equal(p.Uid, order["uid"]);
+            Assert.Equal(((int)item.Id).ToString(), order["package_id"]);
+            Assert.Equal(serverGems, p.Gem);
+        }
+        Host.RunSeconds(16f);
+        Assert.Equal(gems, Me.GetGem());
     }
 }
