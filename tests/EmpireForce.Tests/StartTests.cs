@@ -179,6 +179,32 @@ public class StartTests
     }
 
     [Fact]
+    public void BaseLayoutSavedThenADeletionComeBackAfterANewStart()
+    {
+        Veteran();
+        Dictionary<int, EFBuilding> home = EFCamera.instance.buildSceneManager.buildings;
+        int count = home.Count;
+        List<int> ids = new List<int>(home.Keys);
+        ObjectData moved = home[ids[1]].data;
+        int pos = moved.leftTopPos + 2;
+        moved.leftTopPos = pos;
+        EFGameManager.instance.SaveMapDataImmediate();
+        Assert.True(Host.RunUntil(() => mReplies.Contains("EvtSetAndDeleteBuildDatas"), 3000));
+        mReplies.Clear();
+        Me.deleteBuildingList.Add(ids[2]);
+        EFGameManager.instance.SaveMapDataImmediate();
+        Assert.True(Host.RunUntil(() => mReplies.Contains("EvtSetAndDeleteBuildDatas"), 3000));
+
+        Boot(true);
+        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.Contains("EvtGetAllBuildData", mReplies);
+        home = EFCamera.instance.buildSceneManager.buildings;
+        Assert.Equal(count - 1, home.Count);
+        Assert.Equal(pos, home[ids[1]].data.leftTopPos);
+        Assert.False(home.ContainsKey(ids[2]));
+    }
+
+    [Fact]
     public void QuitSavesAndSignsOffAndIdlingAsksForAReset()
     {
         GameServerPlayer p = Veteran();
