@@ -75,6 +75,8 @@ public class EFGlobal : MonoBehaviour
         }
         instance = this;
         DontDestroyOnLoad(gameObject);
+        // From the boot scene on, the texts are in the language the player saved.
+        COCLocalization.L.SetLanguage(ConfigData.LanguageName[(int)XCSaveDataManager.instance.configData.language]);
         WorseAgent.AddListener(this, OnServerReply);
     }
 

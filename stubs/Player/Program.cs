@@ -24,7 +24,7 @@ public static class Program
         MePlayerData me = XCPlayerManager.instance.Player;
         Console.WriteLine("[Player] " + frame + " frames" + (Host.QuitRequested ? ", the game quit" : "") + "; player " + me.GUID + " '" + me.GetNickName() + "'"
             + (EFCamera.instance != null ? "; mode " + XCGameManager.instance.currentMode + ", " + EFCamera.instance.activeSceneManager.buildings.Count + " buildings" : "")
-            + (EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete ? ", home base loaded" : ""));
+            + (Scenes.InHomeBase() ? ", home base loaded" : ""));
         GameServer.Stop();
         return 0;
     }

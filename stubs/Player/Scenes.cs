@@ -12,15 +12,16 @@ public static class Scenes
     {
         typeof(EFGameManager), typeof(XCGameManager), typeof(EFCamera), typeof(XCMusicManager),
         typeof(XCEffectManager), typeof(XCBuildingAreaManager), typeof(XCReplayManager), typeof(ProcessingMask),
-        typeof(CloudFadeUI), typeof(InputNameUI), typeof(AnnounceLog), typeof(EmpireAndRankUI),
-        typeof(DailyTaskUI), typeof(WelfareUI), typeof(TournamentUI), typeof(TutWidgetReference),
+        typeof(CloudFadeUI), typeof(InputNameUI), typeof(TutWidgetReference),
     };
 
-    // Screens the "Game" scene holds switched off until the game opens them.
-    static readonly Type[] sGameSceneInactive = new Type[]
+    // Screens that wake with the "Game" scene (the game finds them by their instance) and are hidden
+    // until the game opens them.
+    static readonly Type[] sGameSceneHidden = new Type[]
     {
-        typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI), typeof(SendGiftUI),
-        typeof(ArmyUI), typeof(PvPArrangeUI),
+        typeof(AnnounceLog), typeof(EmpireAndRankUI), typeof(DailyTaskUI), typeof(WelfareUI),
+        typeof(TournamentUI), typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI),
+        typeof(SendGiftUI), typeof(ArmyUI), typeof(PvPArrangeUI),
     };
 
     /// <summary>
@@ -36,6 +37,14 @@ public static class Scenes
         global.SetActive(true);
         Host.CreateSceneObject("ProcessingMask", typeof(ProcessingMask));
         Host.CreateSceneObject("SplashScreen", typeof(SplashScreen));
+    }
+
+    /// <summary>
+    /// Signed in, the "Game" scene open and the home base's load chain done.
+    /// </summary>
+    public static bool InHomeBase()
+    {
+        return XCGameManager.instance != null && EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete;
     }
 
     public static void Loaded(string name)
@@ -69,7 +78,7 @@ public static class Scenes
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
-        for (int i = 0; i < sGameSceneInactive.Length; i++)
-            Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
+        for (int i = 0; i < sGameSceneHidden.Length; i++)
+            Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
     }
 }

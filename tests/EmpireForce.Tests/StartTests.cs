@@ -30,11 +30,6 @@ public class StartTests
         WorseAgent.AddListener(mReplies, delegate(WWWObject evt) { mReplies.Add(evt.GetType().Name); return true; });
     }
 
-    static bool InHome()
-    {
-        return EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete;
-    }
-
     static GameServerPlayer ServerPlayer()
     {
         return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
@@ -49,7 +44,7 @@ public class StartTests
     GameServerPlayer Veteran()
     {
         Boot(false);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         GameServerPlayer p = ServerPlayer();
         lock (GameServer.Sync)
         {
@@ -57,7 +52,8 @@ public class StartTests
             p.Nickname = "Vet" + sPhones;
         }
         Boot(true);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
+        Assert.Equal(p.Nickname, Me.GetNickName());
         return p;
     }
 
@@ -65,7 +61,7 @@ public class StartTests
     public void StartSignsInAndOpensTheHomeBase()
     {
         Boot(false);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         Assert.Equal(ServerPlayer().Uid, Me.GUID);
         Assert.True(EvtDTLogin.IsLogined);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
@@ -79,14 +75,23 @@ public class StartTests
     [Fact]
     public void RefusedSignInShowsItsTipAndCancels()
     {
-        // the platform refuses
+        // the platform refuses; the tip is in the language the player saved
         Android.BaseProxy.LoginErr = 1;
         int toasts = Android.BaseProxy.Toasts.Count;
-        Boot(false);
-        Assert.True(Host.RunUntil(() => Android.BaseProxy.Toasts.Count > toasts, 300));
-        Host.Frame();
-        Assert.Contains("2001", Android.BaseProxy.Toasts[toasts]);
-        Assert.Equal(COCLocalization.L.WM_LOGIN_SERVER_ERROR, EFGlobal.instance.popupTips.m_Label.text);
+        XCSaveDataManager.instance.configData.language = ConfigData.Language.LANGUAGE_CHINA;
+        try
+        {
+            Boot(false);
+            Assert.True(Host.RunUntil(() => Android.BaseProxy.Toasts.Count > toasts, 300));
+            Host.Frame();
+            Assert.Contains("2001", Android.BaseProxy.Toasts[toasts]);
+            Assert.Equal(COCLocalization.CN.WM_LOGIN_SERVER_ERROR, EFGlobal.instance.popupTips.m_Label.text);
+        }
+        finally
+        {
+            XCSaveDataManager.instance.configData.language = ConfigData.Language.LANGUAGE_ENGLISH;
+            COCLocalization.L.SetLanguage("EN");
+        }
         Assert.False(ProcessingMask.IsActive);
         Assert.Null(ServerPlayer());
 
@@ -103,10 +108,32 @@ public class StartTests
     }
 
     [Fact]
+    public void SignInWhileTheBaseIsUnderAttackWaitsAndRetries()
+    {
+        GameServerPlayer p = Veteran();
+        lock (GameServer.Sync)
+            p.UnderAttackUntil = GameServer.Now + 90;
+        Boot(true);
+        DialogUI dialog = EFGlobal.instance.dialogUI;
+        Assert.True(Host.RunUntil(() => dialog.m_Root.activeInHierarchy, 3000));
+        Assert.Contains("seconds", dialog.m_Message.text);
+        Assert.Matches("(89|90)", dialog.m_Message.text);
+        Assert.False(ProcessingMask.IsActive);
+        Assert.True(XCGameManager.instance == null);
+
+        // the battle is over: the player's retry signs in
+        lock (GameServer.Sync)
+            p.UnderAttackUntil = 0;
+        dialog.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
+        Assert.Equal(p.Uid, Me.GUID);
+    }
+
+    [Fact]
     public void FirstStartAsksForANameAndStartsTheTutorial()
     {
         Boot(false);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         InputNameUI prompt = InputNameUI.instance;
         DialogUI dialog = EFGlobal.instance.dialogUI;
         Assert.True(prompt.m_Root.activeSelf);
@@ -171,7 +198,7 @@ public class StartTests
             Assert.Equal(exp, p.Exp);
         }
         Boot(true);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         Assert.Contains("EvtGetRoleVar", mReplies);
         Assert.Equal(777, Me.GetGold());
         Assert.Equal(555, Me.GetFood());
@@ -196,7 +223,7 @@ public class StartTests
         Assert.True(Host.RunUntil(() => mReplies.Contains("EvtSetAndDeleteBuildDatas"), 3000));
 
         Boot(true);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         Assert.Contains("EvtGetAllBuildData", mReplies);
         home = EFCamera.instance.buildSceneManager.buildings;
         Assert.Equal(count - 1, home.Count);
@@ -214,7 +241,7 @@ public class StartTests
         Assert.True(Host.RunUntil(delegate { lock (GameServer.Sync) return !p.Online && p.Gold == 4321; }, 3000));
 
         Boot(true);
-        Assert.True(Host.RunUntil(InHome, 3000));
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         DialogUI dialog = EFGlobal.instance.dialogUI;
         Host.RunSeconds(EFGameManager.instance.m_NoOpInterval - 10f);
         Assert.False(dialog.m_Root.activeInHierarchy);
@@ -225,7 +252,7 @@ public class StartTests
         // the player confirms: the game starts over and signs in again
         EFGameManager before = EFGameManager.instance;
         dialog.SendMessage("OnOkClick");
-        Assert.True(Host.RunUntil(() => EFGameManager.instance != before && InHome(), 3000));
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != before && Scenes.InHomeBase(), 3000));
         Assert.False(EFGlobal.isInResetMode);
         Assert.Equal(p.Uid, Me.GUID);
     }
