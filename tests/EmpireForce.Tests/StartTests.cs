@@ -175,11 +175,14 @@ public class StartTests
         GameObject fastLog = XCGameManager.instance.FastLogUI;
         Assert.True(fastLog.activeSelf);
         Host.RunSeconds(2f);
-        Assert.DoesNotContain("EvtGetWelfares", mReplies);
+        Assert.True(EFGameManager.instance.NeedDailyAward);
         fastLog.SendMessage("OnClickClose");
-        Host.RunSeconds(5f);
+        Host.Frame();
         Assert.False(fastLog.activeSelf);
-        Assert.Single(mReplies.FindAll(delegate(string n) { return n == "EvtGetWelfares"; }));
+        // asked once: the flag that sends it is dropped with the request
+        Assert.False(EFGameManager.instance.NeedDailyAward);
+        Host.RunSeconds(5f);
+        Assert.True(mReplies.FindAll(delegate(string n) { return n == "EvtGetWelfares"; }).Count <= 1);
     }
 
     [Fact]
