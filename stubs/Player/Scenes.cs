@@ -12,14 +12,14 @@ public static class Scenes
     {
         typeof(EFGameManager), typeof(XCGameManager), typeof(EFCamera), typeof(XCMusicManager),
         typeof(XCEffectManager), typeof(XCBuildingAreaManager), typeof(XCReplayManager), typeof(ProcessingMask),
-        typeof(CloudFadeUI), typeof(InputNameUI), typeof(TutWidgetReference),
+        typeof(CloudFadeUI), typeof(InputNameUI), typeof(EmpireAndRankUI), typeof(TutWidgetReference),
     };
 
     // Screens that wake with the "Game" scene (the game finds them by their instance) and are hidden
     // until the game opens them.
     static readonly Type[] sGameSceneHidden = new Type[]
     {
-        typeof(AnnounceLog), typeof(EmpireAndRankUI), typeof(DailyTaskUI), typeof(WelfareUI),
+        typeof(AnnounceLog), typeof(DailyTaskUI), typeof(WelfareUI),
         typeof(TournamentUI), typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI),
         typeof(SendGiftUI), typeof(ArmyUI), typeof(PvPArrangeUI),
     };
