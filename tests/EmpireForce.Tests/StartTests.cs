@@ -63,6 +63,8 @@ public class StartTests
         Boot(false);
         Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         Assert.Equal(ServerPlayer().Uid, Me.GUID);
+        lock (GameServer.Sync)
+            Assert.True(GameServer.SdkSessions.ContainsKey("sdk" + SystemInfo.deviceUniqueIdentifier));
         Assert.True(EvtDTLogin.IsLogined);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Same(EFCamera.instance.buildSceneManager, EFCamera.instance.activeSceneManager);
