@@ -12,6 +12,8 @@ public partial class GameServerPlayer
     public int AchievePoint;
     /// <summary>The empire-task points ("star") and the red points of the events ("event_score").</summary>
     public int Star;
+    /// <summary>Mails read, as the device reports them for the empire's tasks.</summary>
+    public int TaskReadMails;
     public int EventScore;
     /// <summary>Gems spent, by the client's reason number ("geu" of cmdsCall).</summary>
     public readonly Dictionary<int, int> GemUsage = new Dictionary<int, int>();
