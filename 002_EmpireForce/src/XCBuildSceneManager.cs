@@ -23,6 +23,48 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         base.OnCreate(initData);
         AssignArmyToCamps();
         RefreshStorages();
+        foreach (EFBuilding building in mDictBuilding.Values)
+        {
+            ShowUpgradeBar(building);
+        }
+    }
+
+    /// <summary>
+    /// A building whose upgrade is still running shows its bar, counting down to the end time; the
+    /// bar completes the upgrade at 0.
+    /// </summary>
+    void ShowUpgradeBar(EFBuilding building)
+    {
+        BuildingData data = building.data as BuildingData;
+        if (data == null || !IsUpgrading(building))
+        {
+            return;
+        }
+        // The time of the level being built: the next row of the table.
+        BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(building.objectID);
+        int total = 0;
+        if (pre != null && pre.upgradeData != null && building.level < pre.upgradeData.Length)
+        {
+            BuildingUpgradePredefinedData up = pre.upgradeData[building.level];
+            total = (((int)up.m_UpgradeTimeDay * 24 + (int)up.m_UpgradeTimeHour) * 60 + (int)up.m_UpgradeTimeMinute) * 60;
+        }
+        int left = (int)(data.upgradeEndTime - EFGlobal.ServerTimeStamp);
+        if (total < left)
+        {
+            total = left;
+        }
+        UpgradeBar bar = building.GetComponent<UpgradeBar>();
+        if (bar == null)
+        {
+            bar = building.gameObject.AddComponent<UpgradeBar>();
+        }
+        bar.Init(pre != null ? pre.uiYOffset : 0f, data.upgradeEndTime, total);
+    }
+
+    static bool IsUpgrading(EFBuilding building)
+    {
+        BuildingData data = building.data as BuildingData;
+        return data != null && data.upgradeEndTime > EFGlobal.ServerTimeStamp;
     }
 
     #region Army
@@ -321,6 +363,77 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
                 return;
             }
         }
+    }
+    #endregion
+
+    #region Selection
+    protected EFBuilding mSelectedBuilding;
+
+    /// <summary>
+    /// A tap on a building selects it: the HUD shows its name and level and the buttons of what can
+    /// be done with it. A tap on the ground (or on no building) unselects it.
+    /// </summary>
+    public override void OnPress(GameObject obj, Vector3 hitPos)
+    {
+        base.OnPress(obj, hitPos);
+        EFBuilding building = mSelectedObject as EFBuilding;
+        if (building == mSelectedBuilding)
+        {
+            return;
+        }
+        mSelectedBuilding = building;
+        CommomUI hud = XCGameManager.instance.commomUI;
+        if (building == null)
+        {
+            hud.OnUnSelect();
+        }
+        else
+        {
+            hud.OnSelect(GetOperates(building), building);
+        }
+    }
+
+    /// <summary>
+    /// The buttons a building gets (bits of BuildingOperate.Type): obstacles can only be removed;
+    /// an upgrade under way can be sped up or cancelled, otherwise a building below its top level
+    /// can be upgraded; collectors collect, barracks train, the laboratory researches.
+    /// </summary>
+    int GetOperates(EFBuilding building)
+    {
+        if (building is EFNatural)
+        {
+            return BuildingOperate.Type.OPERATE_Remove;
+        }
+        int operates = BuildingOperate.Type.OPERATE_Info;
+        if (building is EFDecoration)
+        {
+            return operates;
+        }
+        if (IsUpgrading(building))
+        {
+            operates |= BuildingOperate.Type.OPERATE_SpeedUp | BuildingOperate.Type.OPERATE_Cancel;
+        }
+        else
+        {
+            BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(building.objectID);
+            if (pre != null && pre.upgradeData != null && building.level < pre.upgradeData.Length)
+            {
+                operates |= BuildingOperate.Type.OPERATE_Upgrade;
+            }
+        }
+        if (building is ResourceCollector)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Collect;
+        }
+        else if (building is Barracks)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Train;
+        }
+        else if (building is Laboratory)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Research;
+        }
+        return operates;
     }
     #endregion
 
