@@ -32,7 +32,8 @@ public class BuildingOperate : MonoBehaviour
     private EFBuilding mBuilding;
     private Vector3 mHome;
     private bool mHomeSet;
-    private float mWait = -1f;
+    private bool mPlaying;
+    private float mWait;
     private float mLeft;
     private float mTarget;
 
@@ -50,7 +51,7 @@ public class BuildingOperate : MonoBehaviour
     public void Reset()
     {
         SetHome();
-        mWait = -1f;
+        mPlaying = false;
         transform.localPosition = mHome;
     }
 
@@ -60,6 +61,7 @@ public class BuildingOperate : MonoBehaviour
     public void Play(float wait, float target)
     {
         SetHome();
+        mPlaying = true;
         mWait = wait;
         mLeft = m_FlyTime;
         mTarget = target;
@@ -76,7 +78,7 @@ public class BuildingOperate : MonoBehaviour
 
     void Update()
     {
-        if (mWait < 0f)
+        if (!mPlaying)
             return;
         if (mWait > 0f)
         {
@@ -89,7 +91,7 @@ public class BuildingOperate : MonoBehaviour
         transform.localPosition = mHome - new Vector3(0f, (1f - shown) * m_FlyDistance, 0f);
         if (mLeft <= 0f)
         {
-            mWait = -1f;
+            mPlaying = false;
             for (Transform p = transform.parent; p != null; p = p.parent)
             {
                 CommomUI ui = p.GetComponent<CommomUI>();

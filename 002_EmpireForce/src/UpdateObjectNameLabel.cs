@@ -22,7 +22,8 @@ public class UpdateObjectNameLabel : MonoBehaviour
     }
 
     /// <summary>
-    /// The level shown after the name; -1 for objects without one.
+    /// The level shown after the name; 0 (not built yet) and -1 (objects without one) show the
+    /// bare name.
     /// </summary>
     public int level
     {
@@ -39,9 +40,10 @@ public class UpdateObjectNameLabel : MonoBehaviour
         UILabel label = GetComponent<UILabel>();
         if (label == null)
             return;
+        // The same form as the HUD writes it (CommomUI), in the language now shown.
         string text = COCLocalization.L.GetString(mName);
-        if (mLevel >= 0)
-            text += " " + string.Format(COCLocalization.L.IET_PRE_LV, mLevel);
+        if (mLevel > 0)
+            text += " (" + COCLocalization.L.IBI_LEVEL + " " + mLevel + ")";
         label.text = text;
     }
 }
