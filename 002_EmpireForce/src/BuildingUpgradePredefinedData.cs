@@ -6,6 +6,9 @@ using System;
 [Serializable]
 public class BuildingUpgradePredefinedData
 {
+	public CWorseInt	m_UpgradeTimeDay = 0;	// 升级时间 (the home city's upgrade bar runs over it)
+	public CWorseInt	m_UpgradeTimeHour = 0;
+	public CWorseInt	m_UpgradeTimeMinute = 0;
 	public CWorseInt	hitPoints;				// 生命值
 	public CWorseInt	capacity;				// 存储量或人口容积
 	public CWorseInt	productionPerHour;		// 每小时产量
