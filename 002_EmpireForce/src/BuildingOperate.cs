@@ -67,6 +67,18 @@ public class BuildingOperate : MonoBehaviour
         mTarget = target;
     }
 
+    /// <summary>
+    /// The button pressed: a mine's or farm's collect button takes in what it produced.
+    /// </summary>
+    void OnClick()
+    {
+        XCBuildSceneManager home = EFCamera.instance.activeSceneManager as XCBuildSceneManager;
+        if (home == null || mBuilding == null)
+            return;
+        if (type == "OPERATE_Collect" && mBuilding is ResourceCollector)
+            home.Collect(mBuilding as ResourceCollector);
+    }
+
     void SetHome()
     {
         if (!mHomeSet)

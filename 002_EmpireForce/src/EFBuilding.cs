@@ -264,5 +264,11 @@ public class EFBuilding : EFObject
         {
             mStorageAnim.SetIdle();
         }
+        // A storage or town centre one level up holds more.
+        XCBuildSceneManager home = EFCamera.instance.activeSceneManager as XCBuildSceneManager;
+        if (home != null)
+        {
+            home.RefreshStorages();
+        }
     }
 }

@@ -531,8 +531,77 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
             return;
         }
         PlayerData player = XCPlayerManager.instance.Player;
+        // What the player can hold is what the town centre and the storages hold.
+        int goldMax = StorageCapacity(Resource.RESOURCE_Gold);
+        int foodMax = StorageCapacity(Resource.RESOURCE_Food);
+        if (player.GetGoldMax() != goldMax)
+        {
+            player.InitGoldMax(goldMax);
+        }
+        if (player.GetFoodMax() != foodMax)
+        {
+            player.InitFoodMax(foodMax);
+        }
         AssignStorages(Resource.RESOURCE_Gold, player.GetGold());
         AssignStorages(Resource.RESOURCE_Food, player.GetFood());
+    }
+
+    int StorageCapacity(Resource resource)
+    {
+        int capacity = mTownCenter != null ? mTownCenter.storageCapacity : 0;
+        foreach (EFBuilding building in mDictResource.Values)
+        {
+            ResourceGarage garage = building as ResourceGarage;
+            if (garage != null && garage.resource == resource)
+            {
+                capacity += garage.totalStorageCapacity;
+            }
+        }
+        return capacity;
+    }
+
+    /// <summary>
+    /// Takes what a mine or farm produced into the player's purse, as far as the storages have
+    /// room (the rest waits in the building), and shows the amount over the building.
+    /// </summary>
+    public void Collect(ResourceCollector collector)
+    {
+        int amount = collector.curCapacity;
+        if (amount <= 0)
+        {
+            return;
+        }
+        PlayerData player = XCPlayerManager.instance.Player;
+        bool gold = collector.resource == Resource.RESOURCE_Gold;
+        int room = gold ? player.GetGoldMax() - player.GetGold() : player.GetFoodMax() - player.GetFood();
+        if (room <= 0)
+        {
+            EFGlobal.instance.popupTips.PushTip(gold ? COCLocalization.L.SCM_BUILDMOREGOLD : COCLocalization.L.SCM_BUILDMOREBARN);
+            return;
+        }
+        BuildingData data = collector.data as BuildingData;
+        long now = EFGlobal.ServerTimeStamp;
+        if (amount > room)
+        {
+            // The production of the part left behind counts as not yet collected.
+            int left = amount - room;
+            amount = room;
+            int perHour = collector.productionPerHour;
+            data.collectTime = perHour > 0 ? now - (long)left * 3600 / perHour : now;
+        }
+        else
+        {
+            data.collectTime = now;
+        }
+        ChangeResource(collector.resource, amount, true);
+
+        ResourceCount count = collector.GetComponent<ResourceCount>();
+        if (count == null)
+        {
+            count = collector.gameObject.AddComponent<ResourceCount>();
+        }
+        BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(collector.objectID);
+        count.Init(pre != null ? pre.uiYOffset : 0f, collector.resource, amount, collector.transform.position);
     }
 
     void AssignStorages(Resource resource, int total)
