@@ -360,17 +360,12 @@ public class HomeTests
         Host.RunSeconds(10f);
         Assert.True(progress.sliderValue > before && progress.sliderValue < 1f);
 
-        // The menu of a building under upgrade offers to speed it up, at the gems of the time left.
+        // The menu of a building under upgrade offers to speed it up.
         CommomUI hud = XCGameManager.instance.commomUI;
         scene.OnPress(mine.gameObject, mine.transform.position);
         Host.RunSeconds(2f);
         Assert.Contains("OPERATE_SpeedUp", Shown(hud));
         Assert.DoesNotContain("OPERATE_Upgrade", Shown(hud));
-        BuildSpeedUpUI speed = Screen<BuildSpeedUpUI>();
-        BuildSpeedButton button = Screen<BuildSpeedButton>();
-        speed.btnSpeedUps = new BuildSpeedButton[] { button };
-        speed.Init(mine);
-        Assert.Equal(EFUtility.ConvertTimeToGem((int)(((BuildingData)mine.data).upgradeEndTime - EFGlobal.ServerTimeStamp)).ToString(), button.m_Cost.text);
 
         Host.RunSeconds(80f);
         Assert.Equal(2, mine.level);
@@ -378,6 +373,57 @@ public class HomeTests
         Assert.True(GameObject.Find("UpgradeBar") == null);
         // The new level reaches the server with the next save of the base.
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) { return Convert.ToInt32(ServerPlayer().Buildings[1]["level"]) == 2; } }, 3000));
+    }
+
+    [Fact]
+    public void SpeedUp_CostsTheGemsOfTheTimeLeftAndTheServerKeepsTheSpending()
+    {
+        XCBuildSceneManager scene = Home(p =>
+        {
+            SmallBase(p, GameServer.Now + 600);
+            p.Gem = 9;
+        });
+        EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
+        BuildSpeedUpUI speed = Screen<BuildSpeedUpUI>();
+        BuildSpeedButton button = Screen<BuildSpeedButton>();
+        speed.btnSpeedUps = new BuildSpeedButton[] { button };
+        speed.Init(mine);
+        Assert.Equal("10", button.m_Cost.text);
+        button.SendMessage("OnClick");
+        Assert.Equal(EFGlobal.instance.popupTips.m_Label.text, COCLocalization.L.SCM_NOTENOUGHDIOMAND);
+        Assert.Equal(1, mine.level);
+        Assert.Equal(9, XCPlayerManager.instance.Player.GetGem());
+
+        // A minute later it costs one gem less.
+        Host.RunSeconds(60f);
+        speed.Init(mine);
+        Assert.Equal("9", button.m_Cost.text);
+        button.SendMessage("OnClick");
+        Assert.Equal(2, mine.level);
+        Assert.Equal(0, XCPlayerManager.instance.Player.GetGem());
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) { return ServerPlayer().Gem == 0; } }, 3000));
+    }
+
+    [Fact]
+    public void Collect_TakesWhatTheStoragesHoldAndLeavesTheRest()
+    {
+        XCBuildSceneManager scene = Home(p =>
+        {
+            SmallBase(p, 0);
+            p.Gold = 1400;
+        });
+        ResourceCollector mine = (ResourceCollector)Building(scene, EFObjectID.BID_GoldMine);
+        PlayerData player = XCPlayerManager.instance.Player;
+        int max = player.GetGoldMax();
+        int produced = mine.curCapacity;
+        Assert.True(produced > max - 1400);
+        scene.Collect(mine);
+        Assert.Equal(max, player.GetGold());
+        Assert.Equal(produced - (max - 1400), mine.curCapacity, 1f);
+        scene.Collect(mine);
+        Assert.Equal(COCLocalization.L.SCM_BUILDMOREGOLD, EFGlobal.instance.popupTips.m_Label.text);
+        Assert.Equal(max, player.GetGold());
+        Assert.True(mine.curCapacity > 0);
     }
 
     [Fact]
