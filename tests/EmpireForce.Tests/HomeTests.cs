@@ -152,11 +152,24 @@ public class HomeTests
         Assert.True(XCGameManager.instance.snowEffect.activeSelf);
         ui.chkTime.isChecked = true;
         ui.SendMessage("OnClickTime");
+        ui.chkRain.isChecked = true;
+        ui.SendMessage("OnClickRain");
+        // Quality asks whether to restart now; "later" keeps the game running with the choice saved.
+        ui.chkQuality.isChecked = false;
+        ui.SendMessage("OnClickQuality");
+        EFGlobal.instance.dialogUI.SendMessage("OnCancelClick");
+        Assert.Equal(0, PlayerPrefs.GetInt("Config.qualityFlag", 1));
+        Assert.Same(EFCamera.instance.buildSceneManager, EFCamera.instance.activeSceneManager);
+        ui.SendMessage("OnChangeAST", false);
+        ui.SendMessage("OnClickLNTrain", false);
         ui.SendMessage("OnClickLNBuild", false);
         ui.SendMessage("OnClickASNS", false);
         ui.SendMessage("OnClickHEE", true);
         Assert.Equal(1, PlayerPrefs.GetInt("Config.snowFlag", 0));
         Assert.Equal(1, PlayerPrefs.GetInt("Config.timeFlag", 0));
+        Assert.Equal(1, PlayerPrefs.GetInt("Config.rainFlag", 0));
+        Assert.Equal(0, PlayerPrefs.GetInt("Config.taskAutoShowUpdate", 1));
+        Assert.Equal(1, PlayerPrefs.GetInt("Config.disableLocalNotificationTrain", 0));
         Assert.Equal(1, PlayerPrefs.GetInt("Config.disableLocalNotificationBuild", 0));
         Assert.Equal(0, PlayerPrefs.GetInt("Config.autoSelectNextSoldier", 1));
         Assert.Equal(1, PlayerPrefs.GetInt("Config.hideItemEnchanceEffect", 0));
@@ -179,6 +192,8 @@ public class HomeTests
         // Switch account leaves the game through the platform SDK.
         ui.SendMessage("OnClickLogOut");
         Assert.True(Host.RunUntil(() => Host.QuitRequested, 100));
+        // The settings live on in the game's memory: later tests start from the defaults.
+        XCSaveDataManager.instance.configData = new ConfigData();
     }
 
     [Fact]
