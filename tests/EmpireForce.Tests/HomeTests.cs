@@ -1,6 +1,7 @@
 // Home base screens: options, the resource bar and the building menu, the army overview, the bars over
 // buildings, the set-name button and the small UI effects, each from the Player's start.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using EZProtocol;
 using Xunit;
@@ -14,12 +15,11 @@ public class HomeTests
         "OPERATE_Train", "OPERATE_Research", "OPERATE_Remove",
     };
 
-    /// <summary>
-    /// Signs in through the Player's start and waits in the home base. The HUD's building menu gets
-    /// the buttons its prefab holds before its first frame.
-    /// </summary>
     static int sPhones;
 
+    /// <summary>
+    /// Signs in through the Player's start (a phone of its own) and waits in the home base.
+    /// </summary>
     static XCBuildSceneManager Home()
     {
         return Home(null);
@@ -44,6 +44,10 @@ public class HomeTests
         return EFCamera.instance.buildSceneManager;
     }
 
+    /// <summary>
+    /// The Player's start; the prefabs get their parts as the Game scene is built, before its first
+    /// frame.
+    /// </summary>
     static void Boot(bool again)
     {
         Host.Reset(again);
@@ -86,8 +90,8 @@ public class HomeTests
     }
 
     /// <summary>
-    /// A player past the tutorial with a small base in the server's store: town centre, gold mine, castle, shrine (an entry per
-    /// building: build_id, object_id, pos, level, upgrade_end, collect_time).
+    /// A small base in the server's store (town centre, gold mine, castle, shrine), an entry per
+    /// building: build_id, object_id, pos, level, upgrade_end, collect_time.
     /// </summary>
     static void SmallBase(GameServerPlayer p, long mineUpgradeEnd)
     {
@@ -97,7 +101,7 @@ public class HomeTests
         int[,] b = new int[,] { { 1, 13, 900, 2 }, { 2, 2, 718, 1 }, { 3, 12, 1163, 1 }, { 4, 16, 1156, 1 } };
         for (int i = 0; i < b.GetLength(0); i++)
         {
-            System.Collections.Generic.Dictionary<string, object> e = new System.Collections.Generic.Dictionary<string, object>();
+            Dictionary<string, object> e = new Dictionary<string, object>();
             e["build_id"] = b[i, 0];
             e["object_id"] = b[i, 1];
             e["pos"] = b[i, 2];
@@ -258,7 +262,7 @@ public class HomeTests
         Host.Frame();
         Assert.False(bar.resourcePart.activeSelf);
 
-        // The gold counter counts up to the new amount.
+        // The gold counter counts to the new amount.
         CommomUI hud = XCGameManager.instance.commomUI;
         scene.ChangeResource(Resource.RESOURCE_Gold, -100, true);
         Host.RunSeconds(2f);
@@ -292,7 +296,7 @@ public class HomeTests
 
     static string[] Shown(CommomUI hud)
     {
-        System.Collections.Generic.List<string> shown = new System.Collections.Generic.List<string>();
+        List<string> shown = new List<string>();
         foreach (Transform t in hud.m_OperateGrid.transform)
             if (t.gameObject.activeSelf)
                 shown.Add(t.GetComponent<BuildingOperate>().type);
@@ -305,7 +309,7 @@ public class HomeTests
         Home(p =>
         {
             SmallBase(p, 0);
-            System.Collections.Generic.Dictionary<string, object> hero = new System.Collections.Generic.Dictionary<string, object>();
+            Dictionary<string, object> hero = new Dictionary<string, object>();
             hero["hero_id"] = 601;
             hero["level"] = 3;
             hero["slot_index"] = 1;
