@@ -69,10 +69,11 @@ public class HomeTests
 
     /// <summary>
     /// What the prefabs hold that the code looks up: the HUD's menu buttons and name label, the parts
-    /// of the bars over buildings.
+    /// of the bars over buildings, the options' language flags.
     /// </summary>
     static void Prefabs(CommomUI hud)
     {
+        Resources.Load<OptionUI>("UI/Option").spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
         UnityEngine.Prefabs.AddPart("ObjectUI/ResourceCount", "Label", typeof(UILabel));
@@ -139,6 +140,8 @@ public class HomeTests
         ui.Display();
         Host.Frame();
         ConfigData config = XCSaveDataManager.instance.configData;
+        Assert.Equal("flag_en", ui.languageIcon.spriteName);
+        Assert.Equal(XCPlayerManager.instance.Player.DT_ID, ui.lblUserID.text);
 
         ui.chkMusic.isChecked = false;
         ui.SendMessage("OnClickMusic");
