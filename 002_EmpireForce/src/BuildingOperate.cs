@@ -32,7 +32,8 @@ public class BuildingOperate : MonoBehaviour
     private EFBuilding mBuilding;
     private Vector3 mHome;
     private bool mHomeSet;
-    private float mWait = -1f;
+    private bool mPlaying;
+    private float mWait;
     private float mLeft;
     private float mTarget;
 
@@ -50,7 +51,7 @@ public class BuildingOperate : MonoBehaviour
     public void Reset()
     {
         SetHome();
-        mWait = -1f;
+        mPlaying = false;
         transform.localPosition = mHome;
     }
 
@@ -60,9 +61,22 @@ public class BuildingOperate : MonoBehaviour
     public void Play(float wait, float target)
     {
         SetHome();
+        mPlaying = true;
         mWait = wait;
         mLeft = m_FlyTime;
         mTarget = target;
+    }
+
+    /// <summary>
+    /// The button pressed: a mine's or farm's collect button takes in what it produced.
+    /// </summary>
+    void OnClick()
+    {
+        XCBuildSceneManager home = EFCamera.instance.activeSceneManager as XCBuildSceneManager;
+        if (home == null || mBuilding == null)
+            return;
+        if (type == "OPERATE_Collect" && mBuilding is ResourceCollector)
+            home.Collect(mBuilding as ResourceCollector);
     }
 
     void SetHome()
@@ -76,7 +90,7 @@ public class BuildingOperate : MonoBehaviour
 
     void Update()
     {
-        if (mWait < 0f)
+        if (!mPlaying)
             return;
         if (mWait > 0f)
         {
@@ -89,7 +103,7 @@ public class BuildingOperate : MonoBehaviour
         transform.localPosition = mHome - new Vector3(0f, (1f - shown) * m_FlyDistance, 0f);
         if (mLeft <= 0f)
         {
-            mWait = -1f;
+            mPlaying = false;
             for (Transform p = transform.parent; p != null; p = p.parent)
             {
                 CommomUI ui = p.GetComponent<CommomUI>();

@@ -3,6 +3,7 @@
 // the tests build the game through this same code.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Scenes
 {
@@ -11,21 +12,16 @@ public static class Scenes
     {
         typeof(EFGameManager), typeof(XCGameManager), typeof(EFCamera), typeof(XCMusicManager),
         typeof(XCEffectManager), typeof(XCBuildingAreaManager), typeof(XCReplayManager), typeof(ProcessingMask),
-        typeof(CloudFadeUI), typeof(InputNameUI), typeof(AnnounceLog), typeof(EmpireAndRankUI),
-        typeof(DailyTaskUI), typeof(WelfareUI), typeof(TournamentUI), typeof(TutWidgetReference),
+        typeof(CloudFadeUI), typeof(InputNameUI), typeof(EmpireAndRankUI), typeof(TutWidgetReference),
     };
 
-    // Screens the "Game" scene holds switched off until the game opens them.
-    static readonly Type[] sGameSceneInactive = new Type[]
-    {
-        typeof(CityResultUI), typeof(BattleChooseUI), typeof(SendGiftUI),
-        typeof(ArmyUI), typeof(PvPArrangeUI),
-    };
-
-    // Screens hidden once their Awake has run: the game reaches them (instance) before it shows them.
+    // Screens that wake with the "Game" scene (the game finds them by their instance) and are hidden
+    // until the game opens them.
     static readonly Type[] sGameSceneHidden = new Type[]
     {
-        typeof(ResultUI),
+        typeof(AnnounceLog), typeof(DailyTaskUI), typeof(WelfareUI),
+        typeof(TournamentUI), typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI),
+        typeof(SendGiftUI), typeof(ArmyUI), typeof(PvPArrangeUI),
     };
 
     /// <summary>
@@ -35,9 +31,20 @@ public static class Scenes
     public static void Boot()
     {
         Host.SceneLoaded = Loaded;
-        Host.CreateSceneObject("EFGlobal", typeof(EFGlobal));
+        // The dialog is held switched off until something asks.
+        GameObject global = Host.CreateSceneObject("EFGlobal", false, typeof(EFGlobal));
+        global.GetComponent<EFGlobal>().dialogUI.gameObject.SetActive(false);
+        global.SetActive(true);
         Host.CreateSceneObject("ProcessingMask", typeof(ProcessingMask));
         Host.CreateSceneObject("SplashScreen", typeof(SplashScreen));
+    }
+
+    /// <summary>
+    /// Signed in, the "Game" scene open and the home base's load chain done.
+    /// </summary>
+    public static bool InHomeBase()
+    {
+        return XCGameManager.instance != null && EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete;
     }
 
     public static void Loaded(string name)
@@ -62,14 +69,15 @@ public static class Scenes
                 gm.battleUI.gameObject.SetActive(false);
                 gm.cityBattleUI.gameObject.SetActive(false);
                 gm.ReplayUI.gameObject.SetActive(false);
-                gm.FastLogUI.SetActive(false);
+                // The fast battle log screen, shown after sign-in, closed by the player.
+                Object.Destroy(gm.FastLogUI);
+                gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
+                gm.FastLogUI.transform.SetParent(go.transform, false);
                 go.SetActive(true);
                 continue;
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
-        for (int i = 0; i < sGameSceneInactive.Length; i++)
-            Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
         for (int i = 0; i < sGameSceneHidden.Length; i++)
             Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
     }
