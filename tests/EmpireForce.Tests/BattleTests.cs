@@ -70,9 +70,10 @@ public class BattleTests
         return XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock;
     }
 
-    // Troops as the camps hold them once trained.
+    // Troops as the camps hold them once trained (only these).
     static void Troops(EFObjectID id, int num)
     {
+        XCPlayerManager.instance.mArmyData.storageList.Clear();
         ArmyData a = new ArmyData();
         a.avatar_id = (int)id;
         a.level = 1;
@@ -216,9 +217,12 @@ public class BattleTests
         }
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        // The report card's prefab is dragged in the inbox's panel.
+        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
         EmpireAndRankUI.instance.InboxRefreshed();
         BattleLogCardUI card = EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
 
+        XCPlayerManager.instance.mArmyData.storageList.Clear();
         card.SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.SCM_NOARMY);
         Troops(EFObjectID.AID_Archer, 5);
