@@ -194,6 +194,12 @@ public class BattleTests
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
     }
 
+    static void PrefabPart(Component prefab, string name, params Type[] components)
+    {
+        if (prefab.transform.Find(name) == null)
+            new GameObject(name, components).transform.SetParent(prefab.transform, false);
+    }
+
     static string Tip()
     {
         return EFGlobal.instance.popupTips.m_Label.text;
@@ -246,5 +252,33 @@ public class BattleTests
         Assert.True(XCPlayerManager.instance.battleLog[0].IsRevenged);
         Assert.True((bool)Me().Defences[0]["is_revenged"]);
         Assert.True(zed.UnderAttackUntil > GameServer.Now);
+    }
+
+    [Fact]
+    public void SpellsStrikeAndFreezeBuildings()
+    {
+        Other("Ann", 5000);
+        XCPlayerManager.instance.mArmyData.storageList.Clear();
+        List<ArmyData> spells = XCPlayerManager.instance.mMagicData.storageList;
+        spells.Clear();
+        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Metro, level = 1, num = 1 });
+        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Ice, level = 1, num = 1 });
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        EFBuilding town = Battle().townCenter;
+        // The spells' prefabs hold the falling stone ("M") and the frost overlay ("GEff").
+        PrefabPart(Battle().m_Meteor, "M");
+        PrefabPart(Battle().m_Frozen, "GEff", typeof(Renderer));
+        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Metro);
+        PressAt(21, 21);
+        Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 300));
+        Assert.True(EFGameManager.instance.IsRealBattle);
+        Assert.Empty(XCPlayerManager.instance.mMagicData.storageList.FindAll(a => a.avatar_id == (int)EFObjectID.TMID_Metro && a.num > 0));
+
+        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
+        PressAt(21, 21);
+        Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
+        // The freeze wears off.
+        Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
     }
 }
