@@ -95,14 +95,18 @@ public class XCDataManager
 
     /// <summary>
     /// The local battle's base (Resources/Data/LocalLevel.json): the opponent's data is reset to
-    /// an empty player and the base is built in the battle scene.
+    /// an empty player holding the level's fixed gold and food (the loot its storages offer) and
+    /// the base is built in the battle scene.
     /// </summary>
     public void SetupLocalLevel()
     {
         TextAsset text = Resources.Load("Data/LocalLevel", typeof(TextAsset)) as TextAsset;
+        Hashtable level = text != null ? CustomPlugins.Json.Decode(text.text) as Hashtable : null;
         PlayerData opponent = XCPlayerManager.instance.Opponent;
         opponent.GUID = "-1";
         opponent.InitNickName(string.Empty);
+        opponent.InitGold(level != null && level.ContainsKey("gold") ? Convert.ToInt32(level["gold"]) : 0);
+        opponent.InitFood(level != null && level.ContainsKey("food") ? Convert.ToInt32(level["food"]) : 0);
         LoadSingleMap(0, 0, text != null ? text.text : null);
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using EZProtocol;
 using UnityEngine;
 using Xunit;
@@ -280,5 +281,32 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
         // The freeze wears off.
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
+    }
+
+    [Fact]
+    public void LocalBattlePaysTheLevelsLoot()
+    {
+        lock (GameServer.Sync) Me().Gold = 100;
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Troops(EFObjectID.AID_Footman, 40);
+        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal("3000", Hud().m_EnemyGold.text);
+        Assert.Equal("2500", Hud().m_EnemyFood.text);
+        Fight(EFObjectID.AID_Footman, 40);
+        Assert.True(Host.RunUntil(() => Battle().goldPlundered > 0, 3000));
+        Hud().OnBattleEndClick();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        // The loot went into the purse as it was taken; the result shows the purse.
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        Assert.Equal(100 + Battle().goldPlundered, gold);
+        Assert.Equal(gold.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.Equal(string.Empty, ResultUI.instance.m_Points.text);
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
+        Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
     }
 }
