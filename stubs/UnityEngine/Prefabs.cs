@@ -10,7 +10,12 @@ namespace UnityEngine
         // Adds (once) the named child with its components to the prefab at path; returns the child.
         public static GameObject AddPart(string path, string childName, params Type[] components)
         {
-            GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
+            return AddPart((GameObject)Resources.Load(path, typeof(GameObject)), childName, components);
+        }
+
+        // The same under a prefab already loaded (e.g. Resources.Load(path, typeof(SomeComponent)), or a part of one).
+        public static GameObject AddPart(GameObject prefab, string childName, params Type[] components)
+        {
             Transform child = prefab.transform.Find(childName);
             if (child == null)
             {

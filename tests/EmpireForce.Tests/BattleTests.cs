@@ -309,4 +309,72 @@ public class BattleTests
         Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
         Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
     }
+
+    static string[] Errors()
+    {
+        lock (Host.Log) return Host.Log.Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+    }
+
+    static GameObject Part(Component prefab, string name, params Type[] components)
+    {
+        return UnityEngine.Prefabs.AddPart(prefab.gameObject, name, components);
+    }
+
+    // The building prefabs' animation parts: the mine's work sprite, the archer tower's timing, the
+    // ballista's animation control (its clips) and its fireballs (two points, two balls).
+    static void AnimationParts()
+    {
+        Part((Component)Resources.Load("Objects/BID_GoldMine", typeof(ResourceCollector)), "Anim", typeof(MineAnim));
+        Part((Component)Resources.Load("Objects/14", typeof(EFBuilding)), "Anim", typeof(TowerAnim));
+        Component ballista = (Component)Resources.Load("Objects/15", typeof(EFBuilding));
+        GameObject anim = Part(ballista, "Anim", typeof(tk2dAnimatedSprite), typeof(AttackAnim), typeof(AnimControl), typeof(BallistaAnim));
+        AnimControl control = anim.GetComponent<AnimControl>();
+        control.animStatus = new AnimationStat[] { new AnimationStat { Idle = "idle", Walk = "idle", Attack1 = "attack", StandBy = "idle" } };
+        control.attackAnim = anim.GetComponent<AttackAnim>();
+        anim.GetComponent<BallistaAnim>().attackAnimControl = control;
+        // In place of the blank parts the fields had.
+        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnim").gameObject);
+        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnimControl").gameObject);
+        GameObject fire = Part(ballista, "Fire", typeof(FireballManager));
+        FireballManager balls = fire.GetComponent<FireballManager>();
+        balls.firePoints = new Transform[] { Part(balls, "P1").transform, Part(balls, "P2").transform };
+        balls.fireballs = new Rigidbody[] { Part(balls, "B1", typeof(Rigidbody)).GetComponent<Rigidbody>(), Part(balls, "B2", typeof(Rigidbody)).GetComponent<Rigidbody>() };
+        Part(balls.fireballs[0], "Trail", typeof(ParticleSystem));
+        Part(balls.fireballs[1], "Trail", typeof(ParticleSystem));
+        balls.interval = 0.5f;
+        balls.delayRange = new Vector2(0.1f, 0.2f);
+        balls.force = 10f;
+    }
+
+    [Fact]
+    public void TowerAndMineAnimationsAndFireballsRunAtHomeAndInBattle()
+    {
+        // Home: the base with a ballista of its own.
+        lock (GameServer.Sync)
+        {
+            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        }
+        Host.Reset(true);
+        AnimationParts();
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(InHome, 3000));
+        Host.RunSeconds(5);
+        Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
+        FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();
+        Assert.True(fire.fireballs[0].transform.position == fire.firePoints[0].position || fire.fireballs[0].transform.position == fire.firePoints[1].position);
+        Assert.Empty(Errors());
+
+        // Battle: the local level's towers and ballista shoot the troops, its mines fall.
+        Troops(EFObjectID.AID_Footman, 40);
+        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Single(Battle().GetComponentsInChildren<MineAnim>());
+        Fight(EFObjectID.AID_Footman, 40);
+        Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<TowerAnim>().Any(t => t.attacking), 3000));
+        Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
+        Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
+        Host.RunSeconds(5);
+        Assert.Empty(Errors());
+    }
 }
