@@ -96,7 +96,6 @@ public class BattleTests
     [Fact]
     public void OpponentIsFoundAndNextSearchesAgain()
     {
-        Console.WriteLine("tut " + EmpireForce.TutRoot.sTutorialMode);
         GameServerPlayer ann = Other("Ann", 5000);
         GameServerPlayer bob = Other("Bob", 3000);
         XCGameManager.instance.BuildToBattle();
@@ -104,7 +103,6 @@ public class BattleTests
         GameServerPlayer first = XCPlayerManager.instance.Opponent.GUID == ann.Uid ? ann : bob;
         Assert.Equal(first.Nickname, Hud().m_EnemyName.text);
         Assert.Equal(Battle().canRobGoldCount.ToString(), Hud().m_EnemyGold.text);
-        Console.WriteLine("rob " + Battle().canRobGoldCount + " " + Battle().canRobFoodCount+ " opp gold " + XCPlayerManager.instance.Opponent.GetGold());
         Assert.True(Battle().canRobGoldCount > 0);
         Assert.True(first.UnderAttackUntil > GameServer.Now);
 
@@ -376,5 +374,83 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
         Host.RunSeconds(5);
         Assert.Empty(Errors());
+    }
+
+    [Fact]
+    public void NextWithoutGoldOffersGemsAndWithNoOneLeftGoesHome()
+    {
+        lock (GameServer.Sync) { Me().Gold = 20; Me().Gem = 30; }
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        GameServerPlayer ann = Other("Ann", 800);
+        GameServerPlayer bob = Other("Bob", 800);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        string first = XCPlayerManager.instance.Opponent.GUID;
+
+        // 50 gold the search costs, 20 in the purse: the 30 missing are offered for a gem.
+        GemPromptBox prompt = XCGameManager.instance.gemPrompUI;
+        Hud().OnFindNextClick();
+        Host.Frame();
+        Assert.NotEqual(CocUIBase.State.Closed, prompt.UIState);
+        Assert.Equal(COCLocalization.L.WM_BUYMISS + " 30", prompt.m_Message.text);
+        Assert.Equal(20, XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(first, XCPlayerManager.instance.Opponent.GUID);
+        prompt.SendMessage("OnClickConfirm");
+        Assert.True(Host.RunUntil(() => BattleReady() && XCPlayerManager.instance.Opponent.GUID != first, 3000));
+        Assert.Equal(0, XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(29, XCPlayerManager.instance.Player.GetGem());
+
+        // Nobody else free (the others shielded): the search says so and the player goes home.
+        lock (GameServer.Sync) { ann.ShieldEnd = bob.ShieldEnd = GameServer.Now + 600; }
+        prompt.SendMessage("OnClickClose");
+        Host.Frame();
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        Hud().OnFindNextClick();
+        Host.Frame();
+        prompt.SendMessage("OnClickConfirm");
+        Assert.True(Host.RunUntil(() => EFGlobal.instance.dialogUI.gameObject.activeSelf, 3000));
+        Assert.Equal("-1", XCPlayerManager.instance.Opponent.GUID);
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(0, ann.UnderAttackUntil + bob.UnderAttackUntil);
+        // The two gems spent reach the server with the next save.
+        Assert.Equal(28, XCPlayerManager.instance.Player.GetGem());
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Gem == 28; }, 6000));
+    }
+
+    [Fact]
+    public void BattleEndsWhenNoTroopsAreLeftOrTimeRunsOut()
+    {
+        // Ann's ballista stands over the landing place: one footman falls, none is left, defeat.
+        GameServerPlayer ann = Other("Ann", 800);
+        lock (GameServer.Sync)
+            ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        Troops(EFObjectID.AID_Footman, 2);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Fight(EFObjectID.AID_Footman, 1);
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        Assert.Equal(0, Battle().aliveArmyCount);
+        Assert.Equal(COCLocalization.L.IRT_DEFEAT, ResultUI.instance.m_Title.text);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Defences.Count == 1 && ann.UnderAttackUntil == 0; }, 3000));
+        Assert.Equal(0, ann.Defences[0]["star"]);
+        Assert.Equal(0, ann.ShieldEnd);
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+
+        // Against Bob the last footman fights on until the time is up.
+        lock (GameServer.Sync) ann.ShieldEnd = GameServer.Now + 600;
+        GameServerPlayer bob = Other("Bob", 800);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Fight(EFObjectID.AID_Footman, 1);
+        Assert.Equal(COCLocalization.L.IBT_BATTLEENDSIN + ":", Hud().m_BattleRemainPrefix.text);
+        float start = Time.time;
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
+        Assert.True(Time.time - start >= EFGameManager.instance.BattleTime);
+        Assert.Equal(1, Battle().aliveArmyCount);
+        Assert.True(Battle().townCenter.curHP > 0);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return bob.Defences.Count == 1 && bob.UnderAttackUntil == 0; }, 3000));
     }
 }
