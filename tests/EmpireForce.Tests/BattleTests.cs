@@ -7,7 +7,7 @@ using Xunit;
 
 // Battles from the Player's start (signed in, home base loaded): an opponent found among the players
 // the server stores, the fight in the fixed-step logic, its end and save, revenge, the local battle.
-public class BattleTests
+public class BattleTests : IDisposable
 {
     static int sPhones;
     static int sNames;
@@ -17,21 +17,28 @@ public class BattleTests
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = "battle-phone-" + (++sPhones);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(InHome, 3000));
+        SignInOn("battle-phone-" + (++sPhones));
         // A player past the tutorial (it allows no search), the game started again.
         lock (GameServer.Sync) { Me().Tutorial = -1; }
-        Host.Reset(true);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(() => InHome() && !EmpireForce.TutRoot.sTutorialMode, 3000));
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Assert.False(EmpireForce.TutRoot.sTutorialMode);
         // Every stored player so far is signed off and fair game: shield the others' players away.
         lock (GameServer.Sync)
         {
             foreach (GameServerPlayer p in GameServer.Players.Values)
                 if (p != Me()) p.ShieldEnd = GameServer.Now + 3600;
         }
+    }
+
+    // The opponents made for a test leave the server with it (other tests rank the players).
+    readonly List<GameServerPlayer> mOthers = new List<GameServerPlayer>();
+    int mLogFrom;
+
+    public void Dispose()
+    {
+        lock (GameServer.Sync)
+            foreach (GameServerPlayer p in mOthers)
+                GameServer.Players.Remove(p.Uid);
     }
 
     static bool InHome()
@@ -44,7 +51,7 @@ public class BattleTests
         return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
     }
 
-    static GameServerPlayer Other(string name, int gold)
+    GameServerPlayer Other(string name, int gold)
     {
         lock (GameServer.Sync)
         {
@@ -57,6 +64,7 @@ public class BattleTests
             p.ServerId = Me().ServerId;
             p.AddStartingBase(GameServer.Now);
             GameServer.Players[p.Uid] = p;
+            mOthers.Add(p);
             return p;
         }
     }
@@ -124,12 +132,20 @@ public class BattleTests
         return p;
     }
 
+    // The program started on a phone (a new process: no player data left in memory), up to the home base.
     static void SignInOn(string phone)
     {
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = phone;
-        Scenes.Boot();
+        Boot(phone);
         Assert.True(Host.RunUntil(InHome, 3000));
+    }
+
+    static void Boot(string phone)
+    {
+        Host.Reset(phone == SystemInfo.deviceUniqueIdentifier);
+        SystemInfo.deviceUniqueIdentifier = phone;
+        XCPlayerManager.instance.Reset();
+        EvtDTLogin.Clear();
+        Scenes.Boot();
     }
 
     static void Fight(EFObjectID troop, int num)
@@ -308,9 +324,11 @@ public class BattleTests
         Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
     }
 
-    static string[] Errors()
+    void AssertNoErrors()
     {
-        lock (Host.Log) return Host.Log.Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        string[] errors;
+        lock (Host.Log) errors = Host.Log.Skip(mLogFrom).Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
     static GameObject Part(Component prefab, string name, params Type[] components)
@@ -352,15 +370,15 @@ public class BattleTests
         {
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
-        Host.Reset(true);
+        lock (Host.Log) mLogFrom = Host.Log.Count;
+        Boot(SystemInfo.deviceUniqueIdentifier);
         AnimationParts();
-        Scenes.Boot();
         Assert.True(Host.RunUntil(InHome, 3000));
         Host.RunSeconds(5);
         Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
         FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();
         Assert.True(fire.fireballs[0].transform.position == fire.firePoints[0].position || fire.fireballs[0].transform.position == fire.firePoints[1].position);
-        Assert.Empty(Errors());
+        AssertNoErrors();
 
         // Battle: the local level's towers and ballista shoot the troops, its mines fall.
         Troops(EFObjectID.AID_Footman, 40);
@@ -373,7 +391,7 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
         Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
         Host.RunSeconds(5);
-        Assert.Empty(Errors());
+        AssertNoErrors();
     }
 
     [Fact]
