@@ -3,8 +3,8 @@ namespace EZProtocol
 	/// <summary>
 	/// Ids of every game object, item and reward. The client tests ranges by number: soldiers are
 	/// 202 to 211 (slot = id - 202), heroes lie strictly between HID_Watchtower1 and HID_Barbarian2
-	/// (601 to 606), spells are 801 to 806 (slot = id - 801), temple items lie strictly between the
-	/// temple markers, gem shop items are 6000 to 6050, factions are 10000 + the server's power id.
+	/// (601 to 606), spells are 801 to 806 (slot = id - 801) strictly between the temple markers, gem
+	/// shop items are 6000 to 6050, factions are 10000 + the server's power id.
 	/// </summary>
 	public enum EFObjectID
 	{
@@ -44,15 +44,14 @@ namespace EZProtocol
 		HID_Barbarian2 = 607,
 		HID_Unknow = 690,
 
-		// Temple items are 701 to 719: strictly between either pair of markers.
-		TID_Abundance = 699,
-		BID_Temple_Barbarian = 700,
-		BID_Temple_Count = 720,
-		TID_Orcleader1 = 721,
-
-		// Spells 801 to 806.
+		// Spells 801 to 806 (the temple's): strictly between either pair of markers, which is how
+		// ResearchBar and CityBattleUI tell them from troops.
+		TID_Abundance = 799,
+		BID_Temple_Barbarian = 800,
 		TMID_Metro = 801,
 		TMID_Ice = 802,
+		BID_Temple_Count = 807,
+		TID_Orcleader1 = 808,
 
 		// Player heads.
 		AVT_Normal01 = 3001,

@@ -1,10 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// Buys a training boost with gems (api.speedUp): troops, spells or both train faster for a
-/// while. The reply's gem balance replaces the player's.
+/// Buys a training boost with gems (api.speedUp): troops, spells or both train four times faster
+/// until the server time the reply gives. The reply's gem balance replaces the player's. The
+/// caller pushes it (EFGameManager.TrainSpeedUp).
 /// </summary>
-public class EvtSpeedup : CommonWWWEvent
+public class EvtSpeedup : WWWMessage
 {
     public enum SpeedUpType
     {
@@ -22,16 +23,20 @@ public class EvtSpeedup : CommonWWWEvent
         ProcessingMask.Show();
     }
 
-    protected override void response(int code)
+    public override void OnResponse(object o)
     {
+        base.OnResponse(o);
         ProcessingMask.Hide();
-        if (code != 0)
+        if (GetInteger("code") != 0)
         {
-            EFGlobal.instance.popupTips.PushTip(COCLocalization.L.WM_OTHERERROR, Color.red);
+            EFGlobal.instance.popupTips.PushTip(COCLocalization.L.ITT_SpeedUpFailure, Color.red);
             return;
         }
-        if (RecvData.ContainsKey("gem"))
-            XCPlayerManager.instance.Player.InitGem(GetInteger("gem"));
-        EFGlobal.instance.popupTips.PushTip(COCLocalization.L.ITT_TrainSpeedUp + " " + mType, Color.green);
+        XCPlayerManager.instance.Player.InitGem(GetInteger("gem"));
+        if (mType != SpeedUpType.Magic)
+            EFGameManager.instance.armyTrain.speedUpEndTime = GetLongInteger("army_end");
+        if (mType != SpeedUpType.Army)
+            EFGameManager.instance.magicTrain.speedUpEndTime = GetLongInteger("magic_end");
+        EFGlobal.instance.popupTips.PushTip(COCLocalization.L.ITT_SpeedUpSuccess, Color.green);
     }
 }

@@ -36,6 +36,10 @@ public abstract class Training
     // Seconds the first unit of the queue has trained.
     protected float mTimer;
 
+    // A bought boost (EvtSpeedup) trains SPEEDUP_RATE times faster until this server time.
+    public const int SPEEDUP_RATE = 4;
+    public long speedUpEndTime;
+
     protected abstract TrainingData Storage { get; }
 
     protected abstract int HousingSpace(EFObjectID id);
@@ -235,7 +239,7 @@ public abstract class Training
             return;
         }
 
-        mTimer += Time.deltaTime;
+        mTimer += EFGlobal.ServerTimeStamp < speedUpEndTime ? Time.deltaTime * SPEEDUP_RATE : Time.deltaTime;
         if (mTimer < TrainingTime(head.id))
         {
             return;

@@ -67,7 +67,7 @@ public class TrainingUI : MonoBehaviour {
 	protected List<TrainingSoldierCard>				mTrainingSoldierCards = new List<TrainingSoldierCard>();
 	protected List<TrainingSoldierCard>				mBufferSoldierCards = new List<TrainingSoldierCard>();
 	protected Dictionary<EFObjectID, SoldierCard_Train>	mSoldierCards = new Dictionary<EFObjectID, SoldierCard_Train>();
-	protected List<ContinuesTap>					mContinuesTaps;
+	protected List<ContinuesTap>					mContinuesTaps = new List<ContinuesTap>();
 	
 	// Actions
 	public void OnTrain(EFObjectID id){

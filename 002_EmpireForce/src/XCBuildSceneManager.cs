@@ -167,45 +167,62 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
 
     /// <summary>
     /// Starts the research of a troop's or spell's next level in the laboratory, paid with its
-    /// upgrade cost.
+    /// upgrade cost. The row of the current level holds what the next one costs, how long it takes
+    /// and the laboratory level it needs (the last row is the top level). A running research, the
+    /// top level or too low a laboratory refuses it with its tip.
     /// </summary>
     public void Research(EFObjectID id)
     {
         Laboratory lab = GetLaboratory();
-        if (lab == null || lab.isResearch)
+        if (lab == null)
         {
+            return;
+        }
+        if (lab.isResearch)
+        {
+            PopupTips.Push(COCLocalization.L.MSG_InResearchNow);
             return;
         }
 
         Resource resource;
         int cost;
         int seconds;
+        int labLevel;
         PlayerData player = XCPlayerManager.instance.Player;
         if ((int)id > 800 && (int)id < 807)
         {
             TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
-            int next = player.GetMagicLevel(id);
-            if (pre == null || next >= pre.upgradeData.Length)
+            int level = player.GetMagicLevel(id);
+            if (pre == null || level < 1 || level >= pre.upgradeData.Length)
             {
+                PopupTips.Push(COCLocalization.L.LAB_MAXLEVELWARING);
                 return;
             }
-            TempleUpgradeData up = pre.upgradeData[next];
+            TempleUpgradeData up = pre.upgradeData[level - 1];
             resource = pre.upgradeResource;
             cost = up.upgradeCost;
+            labLevel = up.laboratoryLevel;
             seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
         }
         else
         {
             AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
-            int next = player.GetSoldierLevel(id);
-            if (pre == null || next >= pre.upgradeData.Length)
+            int level = player.GetSoldierLevel(id);
+            if (pre == null || level < 1 || level >= pre.upgradeData.Length)
             {
+                PopupTips.Push(COCLocalization.L.LAB_MAXLEVELWARING);
                 return;
             }
-            AvatarUpgradePredefinedData up = pre.upgradeData[next];
+            AvatarUpgradePredefinedData up = pre.upgradeData[level - 1];
             resource = pre.upgradeResource;
             cost = up.upgradeCost;
+            labLevel = up.laboratoryLevel;
             seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
+        }
+        if (lab.level < labLevel)
+        {
+            PopupTips.Push(string.Format(COCLocalization.L.LAB_REQUIREHIGHLEVELWARING, labLevel));
+            return;
         }
 
         if (!HasEnoughResource(resource, -cost))
