@@ -108,11 +108,14 @@ public abstract class Training
     }
 
     /// <summary>
-    /// Housing still free in the queue.
+    /// Housing still free in the queue: the queue holds what the training building takes, and no
+    /// more than the storage (the camps, the temple) still has room for.
     /// </summary>
     public int GetLeftTrainCapacity()
     {
-        int left = GetTrainCapacity() - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
+        int room = GetMaxStorageCapacity() - GetCurStorageCapacity();
+        int capacity = GetTrainCapacity() < room ? GetTrainCapacity() : room;
+        int left = capacity - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
         return left < 0 ? 0 : left;
     }
 

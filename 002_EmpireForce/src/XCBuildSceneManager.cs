@@ -28,7 +28,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     #region Army
     /// <summary>
     /// Queues one unit of a troop (spell ids 801 to 806 in the temple), paid with its training
-    /// cost; a full queue or a short purse refuses it.
+    /// cost; no room left (queue or camps) or a short purse refuses it.
     /// </summary>
     public void Train(EFObjectID id)
     {
@@ -41,13 +41,22 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
             return;
         }
 
-        if (train.GetLeftTrainCapacity() <= 0 || !HasEnoughResource(resource, -cost))
+        if (train.GetLeftTrainCapacity() <= 0)
+        {
+            PopupTips.Push(COCLocalization.L.ITT_NOMORESPACE);
+            return;
+        }
+        if (!HasEnoughResource(resource, -cost))
         {
             return;
         }
         if (train.Add(id, 1))
         {
             ChangeResource(resource, -cost, true);
+        }
+        else
+        {
+            PopupTips.Push(COCLocalization.L.ITT_NOMORESPACE);
         }
     }
 
