@@ -119,6 +119,43 @@ public abstract class Training
         return left < 0 ? 0 : left;
     }
 
+    /// <summary>
+    /// The training slots (the training window shows them as cards).
+    /// </summary>
+    public List<Slot> trainList
+    {
+        get { return mTrainList; }
+    }
+
+    /// <summary>
+    /// The waiting slots.
+    /// </summary>
+    public List<Slot> bufferList
+    {
+        get { return mBufferList; }
+    }
+
+    /// <summary>
+    /// Seconds until everything queued is trained (at the boosted rate while a boost runs).
+    /// </summary>
+    public int GetLeftTrainTime()
+    {
+        float total = -mTimer;
+        foreach (Slot slot in mTrainList)
+        {
+            total += slot.num * TrainingTime(slot.id);
+        }
+        foreach (Slot slot in mBufferList)
+        {
+            total += slot.num * TrainingTime(slot.id);
+        }
+        if (EFGlobal.ServerTimeStamp < speedUpEndTime)
+        {
+            total /= SPEEDUP_RATE;
+        }
+        return total > 0 ? Mathf.CeilToInt(total) : 0;
+    }
+
     public int GetTrainListPos(Guid slotID)
     {
         for (int i = 0; i < mTrainList.Count; i++)

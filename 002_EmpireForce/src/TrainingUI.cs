@@ -160,6 +160,91 @@ public class TrainingUI : MonoBehaviour {
 		mSoldierCards.Clear();
 	}
 	
+	void Update() {
+		if(Time.time - mLastUpdateTime >= m_UpdateInterval) {
+			mLastUpdateTime = Time.time;
+			UpdateTrainingCards();
+		}
+		if(Time.time - mLastContinuesTapCheckTime >= m_ContinuesTapInterval) {
+			mLastContinuesTapCheckTime = Time.time;
+			UpdateContinuesTap();
+		}
+	}
+	
+	// One card per queue slot of the troops, then of the spells; the finish-now price follows the
+	// time left of both queues.
+	protected void UpdateTrainingCards() {
+		Training army = EFGameManager.instance.armyTrain;
+		Training magic = EFGameManager.instance.magicTrain;
+		int trainCount = SetCards(mTrainingSoldierCards, 0, army.trainList);
+		trainCount = SetCards(mTrainingSoldierCards, trainCount, magic.trainList);
+		int bufferCount = SetCards(mBufferSoldierCards, 0, army.bufferList);
+		bufferCount = SetCards(mBufferSoldierCards, bufferCount, magic.bufferList);
+		TrimCards(mTrainingSoldierCards, trainCount);
+		TrimCards(mBufferSoldierCards, bufferCount);
+		
+		int leftTime = Mathf.Max(army.GetLeftTrainTime(), magic.GetLeftTrainTime());
+		mCanFinishNow = leftTime > 0;
+		m_TotalTime.text = EFUtility.ConvertToString(leftTime);
+		m_FinishNowDiamondCount.text = EFUtility.ConvertTimeToGem(leftTime).ToString();
+		if(mCanFinishNow) {
+			m_FinishNowButton.Enable();
+		} else {
+			m_FinishNowButton.Disable();
+		}
+		m_CapacityTip.text = string.Format(COCLocalization.L.ITT_CAPACITY, army.GetCurStorageCapacity(), army.GetMaxStorageCapacity());
+	}
+	
+	int SetCards(List<TrainingSoldierCard> cards, int index, List<Training.Slot> slots) {
+		foreach(Training.Slot slot in slots) {
+			if(slot.num <= 0) {
+				continue;
+			}
+			if(index == cards.Count) {
+				cards.Add(CocUIUtility.CreateInstance<TrainingSoldierCard>(m_TrainingSoldierCardPrefab, m_SoldierCardsRoot.transform));
+			}
+			cards[index].Init(this, slot.id, slot.slotID, slot.num, IconOf(slot.id));
+			++index;
+		}
+		return index;
+	}
+	
+	void TrimCards(List<TrainingSoldierCard> cards, int count) {
+		bool changed = false;
+		while(cards.Count > count) {
+			GameObject o = cards[cards.Count - 1].gameObject;
+			o.SetActive(false);
+			Destroy(o);
+			cards.RemoveAt(cards.Count - 1);
+			changed = true;
+		}
+		if(changed) {
+			m_SoldierCardsRoot.Reposition();
+		}
+	}
+	
+	static string IconOf(EFObjectID id) {
+		if((int)id > 800 && (int)id < 807) {
+			return EFUtility.GetTemplePreData().GetData(id).iconName;
+		}
+		return EFUtility.GetAvatarPredefinedData().GetData(id).name;
+	}
+	
+	// A card held past the start interval repeats its add or cancel at each check.
+	protected void UpdateContinuesTap() {
+		for(int i = 0; i < mContinuesTaps.Count; ++i) {
+			ContinuesTap c = mContinuesTaps[i];
+			if(c.mContinuesTapMode == ContinuesTapMode.None || Time.time - c.mTappedTime < m_ContinuesTapStartInterval) {
+				continue;
+			}
+			if(c.mContinuesTapMode == ContinuesTapMode.AddTrain) {
+				OnTrain(c.mTappedId);
+			} else {
+				OnCancelTrain(c.mTrainingCard);
+			}
+		}
+	}
+	
 	// Misc.
 	public void StopContinuesTap() {
 		// Drops every pending hold at once, both add and cancel.
