@@ -186,7 +186,7 @@ public class TrainingUI : MonoBehaviour {
 		int leftTime = Mathf.Max(army.GetLeftTrainTime(), magic.GetLeftTrainTime());
 		mCanFinishNow = leftTime > 0;
 		m_TotalTime.text = EFUtility.ConvertToString(leftTime);
-		m_FinishNowDiamondCount.text = EFUtility.ConvertTimeToGem(leftTime).ToString();
+		m_FinishNowDiamondCount.text = EFUtility.ConvertTrainTimeToGem(leftTime).ToString();
 		if(mCanFinishNow) {
 			m_FinishNowButton.Enable();
 		} else {

@@ -448,9 +448,30 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         AssignStorages(Resource.RESOURCE_Food, player.GetFood());
     }
 
+    /// <summary>
+    /// Spreads the player's gold or food over the town centre and the storages; together they
+    /// hold the player's most (GetGoldMax, GetFoodMax).
+    /// </summary>
     void AssignStorages(Resource resource, int total)
     {
         int left = total;
+        int max = mTownCenter != null ? mTownCenter.storageCapacity : 0;
+        foreach (EFBuilding building in mDictResource.Values)
+        {
+            ResourceGarage garage = building as ResourceGarage;
+            if (garage != null && garage.resource == resource)
+            {
+                max += garage.totalStorageCapacity;
+            }
+        }
+        if (resource == Resource.RESOURCE_Gold)
+        {
+            XCPlayerManager.instance.Player.InitGoldMax(max);
+        }
+        else
+        {
+            XCPlayerManager.instance.Player.InitFoodMax(max);
+        }
         if (mTownCenter != null)
         {
             int inCenter = Mathf.Min(left, mTownCenter.storageCapacity);

@@ -100,6 +100,8 @@ public static partial class GameServer
         res["union"] = "-1";
         res["solider_levels"] = p.SoldierLevels;
         res["maglvs"] = p.MagicLevels;
+        if (layout < 0)
+            res["tr"] = TrainingRoleVar(p);
         res["tutorial"] = p.Tutorial;
         res["star"] = p.Star;
         res["event_score"] = p.EventScore;
@@ -285,6 +287,9 @@ public static partial class GameServer
             }
         }
         SetRole(req, player);
+        JsonElement tr;
+        if (req.TryGetProperty("tr", out tr))
+            ApplyTraining(tr, player, res);
         if (Has(req, "lim"))
             player.MatchMapNo = Int(req, "lim");
         if (Has(req, "licw"))
