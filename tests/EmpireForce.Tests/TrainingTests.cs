@@ -38,7 +38,7 @@ public class TrainingTests
 
     // A new account past the tutorial, whose base the server gives barracks, a rally point, a temple,
     // a laboratory and big storages; then the game is started again on it.
-    void SignIn(int gems)
+    void SignIn(int gems, int gold = 20000)
     {
         Host.Reset(false);
         SystemInfo.deviceUniqueIdentifier = "train-phone-" + (++sPhones);
@@ -57,7 +57,7 @@ public class TrainingTests
             AddBuilding(mServer, 7, 1, 26, 12);
             AddBuilding(mServer, 4, 5, 8, 12);
             AddBuilding(mServer, 5, 5, 12, 12);
-            mServer.Gold = 20000;
+            mServer.Gold = gold;
             mServer.Oil = 20000;
             mServer.Gem = gems;
         }
@@ -117,5 +117,51 @@ public class TrainingTests
         Assert.Equal(left, me.GetFood());
         Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
         Assert.True(Saved(() => mServer.Army.Queued(0) == 19));
+    }
+
+    [Fact]
+    public void SpellsTrainInTheTempleAsFarAsItHolds()
+    {
+        SignIn(0, 31000);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        Assert.Equal(1000, me.GetGold());
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
+        Host.Frame();
+        TrainingSoldierCard card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[0];
+        card.SendMessage("OnPress", true);
+        card.SendMessage("OnPress", false);
+        Assert.Equal(16000, me.GetGold());
+
+        // the player stays at it (a key held), or the game would sign off after 5 idle minutes
+        Host.SetInput(0, true);
+        Host.RunSeconds(601f);
+        Host.SetInput(0, false);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mMagicData, EFObjectID.TMID_Metro));
+        Assert.True(Saved(() => mServer.Magic.Stored(0x80) == 1 && mServer.Magic.Queue.Count == 0 && mServer.Gold == 16000));
+    }
+
+    [Fact]
+    public void ABoughtBoostTrainsFourTimesFasterAndNeedsTheGems()
+    {
+        SignIn(30);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.Army);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
+        Assert.Equal(10, me.GetGem());
+        lock (GameServer.Sync)
+            Assert.Equal(10, mServer.Gem);
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Host.RunSeconds(5.5f);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+
+        // the spells' boost costs 10, both 25: short of gems the server refuses, nothing is taken
+        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.All);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
+        Assert.Equal(COCLocalization.L.ITT_SpeedUpFailure, Tip());
+        Assert.Equal(10, me.GetGem());
+        Assert.Equal(0, EFGameManager.instance.magicTrain.speedUpEndTime);
     }
 }
