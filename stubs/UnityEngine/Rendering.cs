@@ -147,6 +147,12 @@ namespace UnityEngine
             m_Offsets[name] = value;
         }
 
+        public Vector2 GetTextureOffset(string name)
+        {
+            Vector2 v;
+            return m_Offsets.TryGetValue(name, out v) ? v : new Vector2(0f, 0f);
+        }
+
         public void SetTextureScale(string name, Vector2 value)
         {
             m_Scales[name] = value;

@@ -1,0 +1,29 @@
+// Stands in for the parts of a prefab that the Unity project's prefab files would hold (they are not written): the
+// Player and the tests name a child object and its components under the prefab that Resources.Load gives for a
+// path, so code that looks its parts up by name (transform.FindChild("Label")) finds them in every copy.
+using System;
+
+namespace UnityEngine
+{
+    public static class Prefabs
+    {
+        // Adds (once) the named child with its components to the prefab at path; returns the child.
+        public static GameObject AddPart(string path, string childName, params Type[] components)
+        {
+            GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
+            Transform child = prefab.transform.Find(childName);
+            if (child == null)
+            {
+                GameObject go = new GameObject(childName, true);
+                go.transform.SetParent(prefab.transform, false);
+                child = go.transform;
+            }
+            for (int i = 0; i < components.Length; i++)
+            {
+                if (child.gameObject.GetComponent(components[i]) == null)
+                    Engine.AddComponent(child.gameObject, components[i], 1);
+            }
+            return child.gameObject;
+        }
+    }
+}
