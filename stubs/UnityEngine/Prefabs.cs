@@ -7,16 +7,22 @@ namespace UnityEngine
 {
     public static class Prefabs
     {
-        // Adds (once) the named child with its components to the prefab at path; returns the child.
+        // Adds (once) the named child with its components to the prefab at path; returns the child. A child
+        // name with '/' ("IconRoot/Icon") names a deeper part: the levels missing on the way are made too.
         public static GameObject AddPart(string path, string childName, params Type[] components)
         {
             GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
-            Transform child = prefab.transform.Find(childName);
-            if (child == null)
+            Transform child = prefab.transform;
+            foreach (string level in childName.Split('/'))
             {
-                GameObject go = new GameObject(childName, true);
-                go.transform.SetParent(prefab.transform, false);
-                child = go.transform;
+                Transform next = child.Find(level);
+                if (next == null)
+                {
+                    GameObject go = new GameObject(level, true);
+                    go.transform.SetParent(child, false);
+                    next = go.transform;
+                }
+                child = next;
             }
             for (int i = 0; i < components.Length; i++)
             {

@@ -6,7 +6,7 @@ using EZProtocol;
 using Xunit;
 
 // Training troops and spells, the training boost, and research in the laboratory, from the Player's start.
-public class TrainingTests
+public class TrainingTests : IDisposable
 {
     static int sPhones;
     GameServerPlayer mServer;
@@ -17,6 +17,11 @@ public class TrainingTests
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
+    }
+
+    public void Dispose()
+    {
+        Interlocked.Exchange(ref GameServer.ClockOffset, 0);
     }
 
     static bool InHome()
@@ -51,7 +56,7 @@ public class TrainingTests
             mServer.Nickname = "Trainer";
             mServer.Buildings[0]["level"] = 5;
             mServer.Town = 5;
-            AddBuilding(mServer, 6, 1, 10, 26);
+            AddBuilding(mServer, 6, 2, 10, 26);
             AddBuilding(mServer, 10, 1, 20, 28);
             AddBuilding(mServer, 8, 1, 26, 26);
             AddBuilding(mServer, 7, 1, 26, 12);
@@ -163,5 +168,97 @@ public class TrainingTests
         Assert.Equal(COCLocalization.L.ITT_SpeedUpFailure, Tip());
         Assert.Equal(10, me.GetGem());
         Assert.Equal(0, EFGameManager.instance.magicTrain.speedUpEndTime);
+    }
+
+    // The laboratory's research window, opened on the laboratory; its cards and research bar get their prefabs' parts.
+    static ResearchUI OpenResearch(out Laboratory lab)
+    {
+        Prefabs.AddPart("ObjectUI/ResearchBar", "IconRoot/Icon", typeof(UISprite));
+        Prefabs.AddPart("ObjectUI/ResearchBar", "Progress Bar", typeof(UISlider));
+        Prefabs.AddPart("ObjectUI/ResearchBar", "Time", typeof(UILabel));
+        lab = (Laboratory)EFCamera.instance.buildSceneManager.GetBuilding(EFObjectID.BID_Laboratory)[0];
+        ResearchUI ui = Host.CreateSceneObject("ResearchUI", false, typeof(ResearchUI)).GetComponent<ResearchUI>();
+        ui.itemCardPrefab.gameObject.AddComponent<UIDisabled2>();
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        return ui;
+    }
+
+    static ResearchItemCard Card(ResearchUI ui, EFObjectID id)
+    {
+        foreach (ResearchItemCard card in ui.itemGrid.GetComponentsInChildren<ResearchItemCard>())
+        {
+            if (card.name == id.ToString())
+                return card;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void ResearchRaisesTheLevelWhenItsTimeIsUp()
+    {
+        SignIn(0);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        Laboratory lab;
+        ResearchUI ui = OpenResearch(out lab);
+        ResearchItemCard footman = Card(ui, EFObjectID.AID_Footman);
+        Assert.Equal("1", footman.txtLevel.text);
+        Assert.Equal("5000", footman.enableResNum.text);
+        Assert.True(Card(ui, EFObjectID.TMID_Metro).enableRoot.activeSelf);
+        Assert.True(Card(ui, EFObjectID.AID_Thief).disableRoot.activeSelf);
+
+        int food = me.GetFood();
+        footman.SendMessage("OnClick");
+        ui.SendMessage("OnClickResearch");
+        Assert.Equal(food - 5000, me.GetFood());
+        Assert.Equal(EFObjectID.AID_Footman, lab.researchID);
+        Host.Run(2);
+        ResearchBar bar = lab.GetComponent<ResearchBar>();
+        Assert.Equal(EFUtility.ConvertToString(bar.leftTime), bar.timeText);
+        Assert.InRange(bar.leftTime, 6 * 3600 - 5, 6 * 3600);
+
+        // six hours on: the game takes the server's clock (as at each sign-in), the bar runs out
+        Interlocked.Add(ref GameServer.ClockOffset, 6 * 3600);
+        EvtGetServerTS ts = new EvtGetServerTS();
+        ts.setData();
+        WorseAgent.PushMessage(ts);
+        Assert.True(Host.RunUntil(() => me.GetSoldierLevel(EFObjectID.AID_Footman) == 2, 600));
+        Assert.False(lab.isResearch);
+        Assert.True(Saved(() => mServer.SoldierLevels.StartsWith("2;1;") && mServer.Oil == food - 5000));
+    }
+
+    [Fact]
+    public void ResearchFinishesForGemsAndIsRefusedWhileOneRunsOrBelowTheLaboratoryLevel()
+    {
+        SignIn(400);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        Laboratory lab;
+        ResearchUI ui = OpenResearch(out lab);
+        Card(ui, EFObjectID.AID_Archer).SendMessage("OnClick");
+        ui.SendMessage("OnClickResearch");
+        Assert.True(lab.isResearch);
+
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        Assert.Equal("360", ui.genNeed.text);
+        // a second research while one runs: only its tip (blank in English), no info view
+        Card(ui, EFObjectID.AID_Footman).SendMessage("OnClick");
+        Assert.Equal(COCLocalization.L.MSG_InResearchNow, Tip());
+        Assert.False(ui.infoRoot.gameObject.activeSelf);
+
+        ui.SendMessage("OnFinishNow");
+        Assert.Equal(2, me.GetSoldierLevel(EFObjectID.AID_Archer));
+        Assert.Equal(40, me.GetGem());
+        Assert.True(Saved(() => mServer.Gem == 40 && mServer.SoldierLevels.StartsWith("1;2;")));
+
+        // level 2 of the archer needs a level 2 laboratory
+        Host.RunSeconds(3f);
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        ResearchItemCard archer = Card(ui, EFObjectID.AID_Archer);
+        Assert.True(archer.disableRoot.activeSelf);
+        archer.SendMessage("OnClick");
+        Assert.Equal(string.Format(COCLocalization.L.LAB_REQUIREHIGHLEVELWARING, 2), Tip());
+        Assert.False(lab.isResearch);
     }
 }
