@@ -125,6 +125,33 @@ public class TrainingTests : IDisposable
     }
 
     [Fact]
+    public void TroopsTheServerNeverQueuedStopTheGameAndTheRestartTakesTheServersArmy()
+    {
+        SignIn(0);
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Assert.True(Saved(() => mServer.Army.Queued(0) == 1));
+        lock (GameServer.Sync)
+            mServer.Army.Queue.Clear();
+        Host.RunSeconds(21f);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        EFGameManager.instance.NeedSaveMapData();
+        Assert.True(Host.RunUntil(() => EFGlobal.isInResetMode, 600));
+        Assert.Contains(Host.Log, l => l.Contains("code " + GameServer.kTrainingError));
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(0, mServer.Army.Stored(0));
+            mServer.Army.Storage[1] = 3;
+        }
+
+        // the restart loads the army the server keeps: its archers, not the footman
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => !EFGlobal.isInResetMode && InHome(), 3000));
+        Assert.Equal(0, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        Assert.Equal(3, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Archer));
+        Assert.Equal(2, XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel());
+    }
+
+    [Fact]
     public void SpellsTrainInTheTempleAsFarAsItHolds()
     {
         SignIn(0, 31000);
