@@ -40,6 +40,24 @@ public abstract class Training
     public const int SPEEDUP_RATE = 4;
     public long speedUpEndTime;
 
+    /// <summary>
+    /// A new queue (the game scene's) starts from what the server keeps (getRoleVar's "tr"): its
+    /// units queue again, the head having trained since the line's start time.
+    /// </summary>
+    protected Training()
+    {
+        TrainingData data = Storage;
+        foreach (ArmyData queued in data.trainList)
+        {
+            List<Slot> list = mTrainList.Count < TRAIN_SLOTS ? mTrainList : mBufferList;
+            list.Add(new Slot((EFObjectID)queued.avatar_id, queued.num));
+        }
+        if (data.trainList.Count > 0 && data.startTime > 0)
+        {
+            mTimer = Mathf.Max(0, EFGlobal.ServerTimeStamp - data.startTime);
+        }
+    }
+
     protected abstract TrainingData Storage { get; }
 
     protected abstract int HousingSpace(EFObjectID id);
@@ -285,7 +303,8 @@ public abstract class Training
             return;
         }
 
-        mTimer = 0f;
+        // Time left over (a queue taken back after a while) goes on to the next unit.
+        mTimer -= TrainingTime(head.id);
         head.num--;
         Storage.AddStorage(head.id, 1);
         EFGameManager.instance.AddToTrainData(head.id, ToStorageType, head.slotID, 1);

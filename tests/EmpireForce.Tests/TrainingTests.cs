@@ -141,13 +141,15 @@ public class TrainingTests : IDisposable
         {
             Assert.Equal(0, mServer.Army.Stored(0));
             mServer.Army.Storage[1] = 3;
+            mServer.Army.Queue.Add(new int[] { 0, 2 });
         }
 
-        // the restart loads the army the server keeps: its archers, not the footman
+        // the restart loads the army the server keeps: its archers, not the footman, and its queue
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Assert.True(Host.RunUntil(() => !EFGlobal.isInResetMode && InHome(), 3000));
         Assert.Equal(0, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
         Assert.Equal(3, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Archer));
+        Assert.Equal(2, EFGameManager.instance.armyTrain.trainList[0].num);
         Assert.Equal(2, XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel());
     }
 
