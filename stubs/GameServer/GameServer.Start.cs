@@ -774,6 +774,7 @@ public static partial class GameServer
         }
         res["ret"] = true;
         res["data"] = data;
+        res["sales"] = Sales;
     }
 
     [Api("event.getNextAwardTime")]
