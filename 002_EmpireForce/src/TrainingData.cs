@@ -86,7 +86,7 @@ public class TrainingData
     }
 
     /// <summary>
-    /// One of id leaves the storage for the battlefield.
+    /// One of id leaves the storage for the battlefield; the server is told with the next save.
     /// </summary>
     public void UseStorage(EFObjectID id)
     {
@@ -97,6 +97,7 @@ public class TrainingData
                 storageList[i].num--;
                 if (storageList[i].num <= 0)
                     storageList.RemoveAt(i);
+                EFGameManager.instance.AddToTrainData(id, mIsMagic ? ArmyDataEx2.DataType.UseMagic : ArmyDataEx2.DataType.UseArmy);
                 return;
             }
         }

@@ -79,15 +79,14 @@ public class BattleTests : IDisposable
         return XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock;
     }
 
-    // Troops as the camps hold them once trained (only these).
-    static void Troops(EFObjectID id, int num)
+    // Troops (or spells) the server keeps trained for the player; the game reads them at its start.
+    static void Stock(EFObjectID id, int num)
     {
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        ArmyData a = new ArmyData();
-        a.avatar_id = (int)id;
-        a.level = 1;
-        a.num = num;
-        XCPlayerManager.instance.mArmyData.storageList.Add(a);
+        lock (GameServer.Sync)
+        {
+            GameServerTrainingLine line = id >= EFObjectID.TMID_Metro ? Me().Magic : Me().Army;
+            line.Storage[EFUtility.TID_C2S(id)] = num;
+        }
     }
 
     static BattleUI Hud()
@@ -162,7 +161,8 @@ public class BattleTests : IDisposable
     {
         GameServerPlayer ann = WithPhone(Other("Ann", 5000), "ann-phone-" + sPhones);
         GameServerPlayer me = Me();
-        Troops(EFObjectID.AID_Footman, 40);
+        Stock(EFObjectID.AID_Footman, 40);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -170,6 +170,7 @@ public class BattleTests : IDisposable
         Fight(EFObjectID.AID_Footman, 40);
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.False(EFCamera.instance.buildSceneManager.HasArmy);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.Army.Stored(0) == 0; }, 3000));
         Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 3000));
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 3000));
         Assert.True(Host.RunUntil(() => town.curHP <= 0 && Battle().star >= 1, 3000));
@@ -225,6 +226,15 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(() => Tip() == text, 3000), "tip shown: " + Tip());
     }
 
+    // The defence reports as the inbox shows them (its card prefab is dragged in the inbox's panel).
+    static BattleLogCardUI ReportCard()
+    {
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
+        EmpireAndRankUI.instance.InboxRefreshed();
+        return EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
+    }
+
     [Fact]
     public void RevengeAttacksTheAttackerUnlessOnlineUnderAttackOrShielded()
     {
@@ -237,16 +247,11 @@ public class BattleTests : IDisposable
                 { "version", Config.Version }, { "star", 1 }, { "destroy_percent", 55 }, { "attack_spend", new List<object>() } });
         }
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
-        // The report card's prefab is dragged in the inbox's panel.
-        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
-        BattleLogCardUI card = EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
-
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        card.SendMessage("OnRevengeClick");
+        ReportCard().SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.SCM_NOARMY);
-        Troops(EFObjectID.AID_Archer, 5);
+        Stock(EFObjectID.AID_Archer, 5);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        BattleLogCardUI card = ReportCard();
         lock (GameServer.Sync) zed.Online = true;
         card.SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORONLINE"));
@@ -273,11 +278,9 @@ public class BattleTests : IDisposable
     public void SpellsStrikeAndFreezeBuildings()
     {
         Other("Ann", 5000);
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        List<ArmyData> spells = XCPlayerManager.instance.mMagicData.storageList;
-        spells.Clear();
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Metro, level = 1, num = 1 });
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Ice, level = 1, num = 1 });
+        Stock(EFObjectID.TMID_Metro, 1);
+        Stock(EFObjectID.TMID_Ice, 1);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -293,16 +296,17 @@ public class BattleTests : IDisposable
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
         PressAt(21, 21);
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
-        // The freeze wears off.
+        // The freeze wears off; both spells are gone from the server's stock.
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Magic.Storage.Count == 0; }, 3000));
     }
 
     [Fact]
     public void LocalBattlePaysTheLevelsLoot()
     {
         lock (GameServer.Sync) Me().Gold = 100;
+        Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -370,6 +374,7 @@ public class BattleTests : IDisposable
         {
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
+        Stock(EFObjectID.AID_Footman, 40);
         lock (Host.Log) mLogFrom = Host.Log.Count;
         Boot(SystemInfo.deviceUniqueIdentifier);
         AnimationParts();
@@ -381,7 +386,6 @@ public class BattleTests : IDisposable
         AssertNoErrors();
 
         // Battle: the local level's towers and ballista shoot the troops, its mines fall.
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -443,7 +447,8 @@ public class BattleTests : IDisposable
         GameServerPlayer ann = Other("Ann", 800);
         lock (GameServer.Sync)
             ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
-        Troops(EFObjectID.AID_Footman, 2);
+        Stock(EFObjectID.AID_Footman, 2);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Fight(EFObjectID.AID_Footman, 1);
