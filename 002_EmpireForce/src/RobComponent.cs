@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The loot one building offers in a battle (robCount of a resource). Damage hands the attacker
 /// the same share of it as of the building's hit points; the last hit hands out the rest. The loot
-/// counts into the battle's plundered totals and the attacker's resources.
+/// counts into the battle's plundered totals and the attacker's resources, and leaves the defender's.
 /// </summary>
 public class RobComponent : MonoBehaviour
 {
@@ -51,13 +51,23 @@ public class RobComponent : MonoBehaviour
         XCBattleSceneManager scene = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         if (scene != null)
         {
+            // The defender loses what is taken (written back to the server after the battle),
+            // and the battle screen shows the loot still there.
+            PlayerData opponent = XCPlayerManager.instance.Opponent;
+            bool hud = EFGameManager.instance.battleType != EFGameManager.BattleType.CityBattle;
             switch (resource)
             {
                 case Resource.RESOURCE_Gold:
                     scene.goldPlundered += amount;
+                    opponent.AddGold(-amount);
+                    if (hud)
+                        XCGameManager.instance.battleUI.UpdateEnemyGold(scene.canRobGoldCount - scene.goldPlundered);
                     break;
                 case Resource.RESOURCE_Food:
                     scene.foodPlundered += amount;
+                    opponent.AddFood(-amount);
+                    if (hud)
+                        XCGameManager.instance.battleUI.UpdateEnemyFood(scene.canRobFoodCount - scene.foodPlundered);
                     break;
                 default:
                     scene.gemPlundered += amount;

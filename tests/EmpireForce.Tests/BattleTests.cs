@@ -181,6 +181,7 @@ public class BattleTests : IDisposable
         Assert.All(Hud().m_OverallDamageStars, s => Assert.Equal(0f, s.grayScale));
         Assert.Equal(COCLocalization.L.IRT_VICTORY, ResultUI.instance.m_Title.text);
         Assert.Equal(Battle().goldPlundered.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.Equal((Battle().canRobGoldCount - Battle().goldPlundered).ToString(), Hud().m_EnemyGold.text);
         Assert.True(Battle().goldPlundered > 0);
         Assert.Equal(1, ResultUI.instance.m_TroopGrid.childCount);
 
@@ -193,7 +194,12 @@ public class BattleTests : IDisposable
         Assert.True(ann.ShieldEnd >= GameServer.Now + GameServer.ShieldHoursFull * 3600 - 60);
         GameServerBattle battle = GameServer.Battles[(string)log["battle_id"]];
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return battle.Saved.ContainsKey("log"); }, 3000));
-        Assert.Equal(40, ((List<object>)((Dictionary<string, object>)battle.Saved["log"])["playdata"]).Count);
+        Dictionary<string, object> moves = (Dictionary<string, object>)battle.Saved["log"];
+        Assert.Equal(40, ((List<object>)moves["playdata"]).Count);
+        Assert.True((long)moves["battle_end_time"] > 0);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.RandSeed, moves["battle_rand_seed"]);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.InitTime, moves["battle_init_time"]);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Gold == 5000 - (int)log["loot_gold"]; }, 3000));
         Assert.Equal(ann.Buildings.Count, ((List<Dictionary<string, object>>)((Dictionary<string, object>)battle.Saved["map"])["map"]).Count);
 
         int gold = XCPlayerManager.instance.Player.GetGold();
