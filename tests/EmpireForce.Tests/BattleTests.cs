@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EZProtocol;
@@ -214,6 +215,14 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
         Assert.Equal(me.Uid, XCPlayerManager.instance.battleLog[0].EnemyId);
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
+        // What a replay of it reads back.
+        EvtGetBattleLog replay = new EvtGetBattleLog();
+        replay.setData(battle.Id);
+        WorseAgent.PushMessage(replay);
+        Assert.True(Host.RunUntil(() => replay.RecvData != null, 3000));
+        Assert.True(replay.getData());
+        Assert.Equal(40, XCPlayerManager.instance.battleData.BattleReplayData.Count);
+        Assert.Equal(ann.Buildings.Count, ((ArrayList)XCPlayerManager.instance.Opponent.BuildData["map"]).Count);
     }
 
     static void PrefabPart(Component prefab, string name, params Type[] components)
