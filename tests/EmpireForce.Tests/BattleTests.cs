@@ -148,7 +148,8 @@ public class BattleTests : IDisposable
         Scenes.Boot();
     }
 
-    static void Fight(EFObjectID troop, int num)
+    // The selected card pressed num times on free ground east of the town centre.
+    static void Fight(int num)
     {
         for (int i = 0; i < num; i++)
         {
@@ -168,7 +169,7 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
         Assert.Equal(EFObjectID.AID_Footman, Battle().curArmyID);
-        Fight(EFObjectID.AID_Footman, 40);
+        Fight(40);
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.False(EFCamera.instance.buildSceneManager.HasArmy);
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.Army.Stored(0) == 0; }, 3000));
@@ -327,7 +328,7 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Equal("3000", Hud().m_EnemyGold.text);
         Assert.Equal("2500", Hud().m_EnemyFood.text);
-        Fight(EFObjectID.AID_Footman, 40);
+        Fight(40);
         Assert.True(Host.RunUntil(() => Battle().goldPlundered > 0, 3000));
         Hud().OnBattleEndClick();
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
@@ -405,7 +406,7 @@ public class BattleTests : IDisposable
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Single(Battle().GetComponentsInChildren<MineAnim>());
-        Fight(EFObjectID.AID_Footman, 40);
+        Fight(40);
         Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<TowerAnim>().Any(t => t.attacking), 3000));
         Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
         Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
@@ -466,7 +467,7 @@ public class BattleTests : IDisposable
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
-        Fight(EFObjectID.AID_Footman, 1);
+        Fight(1);
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
         Assert.Equal(0, Battle().aliveArmyCount);
         Assert.Equal(COCLocalization.L.IRT_DEFEAT, ResultUI.instance.m_Title.text);
@@ -482,7 +483,7 @@ public class BattleTests : IDisposable
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
-        Fight(EFObjectID.AID_Footman, 1);
+        Fight(1);
         Assert.Equal(COCLocalization.L.IBT_BATTLEENDSIN + ":", Hud().m_BattleRemainPrefix.text);
         float start = Time.time;
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
