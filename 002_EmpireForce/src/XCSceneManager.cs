@@ -398,7 +398,7 @@ public class XCSceneManager : MonoBehaviour
         {
             return typeof(EFDecoration);
         }
-        if (id == NamedID("BID_Shrine"))
+        if (id == NamedID("BID_Shrine") || IsPredefinedAs(id, "BN_SHRINE"))
         {
             return typeof(Shrine);
         }
@@ -419,8 +419,16 @@ public class XCSceneManager : MonoBehaviour
     /// </summary>
     static bool IsTownCenter(EFObjectID id)
     {
+        return IsPredefinedAs(id, "BN_TOWNCENTER");
+    }
+
+    /// <summary>
+    /// The building's predefined data bears this name (the shrine, BN_SHRINE, is found so too).
+    /// </summary>
+    static bool IsPredefinedAs(EFObjectID id, string name)
+    {
         BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(id);
-        return pre != null && pre.name == "BN_TOWNCENTER";
+        return pre != null && pre.name == name;
     }
 
     /// <summary>

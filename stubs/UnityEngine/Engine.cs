@@ -662,6 +662,7 @@ namespace UnityEngine
             GameObject srcGo = src.gameObject;
             GameObject go = new GameObject(srcGo.name);
             go.m_ActiveSelf = srcGo.m_ActiveSelf;
+            go.m_IsPlaceholder = srcGo.m_IsPlaceholder;
             go.tag = srcGo.tag;
             go.layer = srcGo.layer;
             map[srcGo] = go;

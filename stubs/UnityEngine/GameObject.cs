@@ -10,6 +10,9 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal bool m_IsAsset;
+        // a blank part the stand-in made for a prefab's Inspector field (Placeholders): it holds whatever
+        // component code asks it for (GetComponent adds a blank one), as the prefab's part would
+        internal bool m_IsPlaceholder;
         Transform m_Transform;
 
         public string tag = "Untagged";
@@ -116,6 +119,15 @@ namespace UnityEngine
                 Component c = m_Components[i];
                 if (!c.m_Destroyed && type.IsInstanceOfType(c))
                     return c;
+            }
+            if (m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
+            {
+                // the part's behaviour stays idle (no Start/Update) until code enables it
+                Component part = Engine.AddComponent(this, type, 3);
+                Behaviour b = part as MonoBehaviour;
+                if (b != null)
+                    b.enabled = false;
+                return part;
             }
             return null;
         }

@@ -82,6 +82,7 @@ namespace UnityEngine
         static Transform Child(string name, Transform parent)
         {
             GameObject go = new GameObject(name, parent.gameObject.m_IsAsset);
+            go.m_IsPlaceholder = true;
             go.transform.SetParent(parent, false);
             return go.transform;
         }

@@ -1,0 +1,91 @@
+// Game server stand-in: heroes (unlocking one with its soul items). The unlock price is the game's own hero table
+// (Resources/Data/Hero.json beside the program): the hero's soul item code and the first count of its itemNum.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Text.Json;
+
+public partial class GameServer
+{
+    static Dictionary<int, KeyValuePair<string, int>> sHeroUnlock;
+
+    /// <summary>Hero id -> (soul item code, souls needed to unlock), read once from the game's hero table.</summary>
+    static Dictionary<int, KeyValuePair<string, int>> HeroUnlockTable()
+    {
+        if (sHeroUnlock != null)
+            return sHeroUnlock;
+        sHeroUnlock = new Dictionary<int, KeyValuePair<string, int>>();
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Hero.json");
+        if (!File.Exists(path))
+            return sHeroUnlock;
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
+        {
+            foreach (JsonElement h in doc.RootElement.GetProperty("heroes").EnumerateArray())
+            {
+                JsonElement info;
+                if (!h.TryGetProperty("unlockAndUpInfo", out info))
+                    continue;
+                JsonElement nums = info.GetProperty("itemNum");
+                int need = nums.GetArrayLength() > 0 ? nums[0].GetInt32() : 0;
+                sHeroUnlock[h.GetProperty("id").GetInt32()] = new KeyValuePair<string, int>(info.GetProperty("itemCode").GetString(), need);
+            }
+        }
+        return sHeroUnlock;
+    }
+
+    /// <summary>
+    /// hero.unlock (EvtUnlockHero) — hero_id, item_guid → code (0; -1 unknown hero or item not the hero's soul;
+    /// -2 too few souls; -3 hero already owned), star, stack (souls left). The souls are spent, the hero joins the
+    /// player's heroes at level 1, one star, full health, in no slot.
+    /// </summary>
+    [Api("hero.unlock")]
+    private static void ApiHeroUnlock(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        int heroId = Int(req, "hero_id");
+        string guid = Str(req, "item_guid");
+        KeyValuePair<string, int> price;
+        Dictionary<string, object> soul = null;
+        foreach (Dictionary<string, object> item in player.Items)
+        {
+            if (Convert.ToString(item["item_guid"], CultureInfo.InvariantCulture) == guid)
+                soul = item;
+        }
+        if (!HeroUnlockTable().TryGetValue(heroId, out price) || soul == null
+            || Convert.ToString(soul["item_code"], CultureInfo.InvariantCulture) != price.Key)
+        {
+            res["code"] = -1;
+            return;
+        }
+        if (FindHero(player, heroId) != null)
+        {
+            res["code"] = -3;
+            return;
+        }
+        int stack = Convert.ToInt32(soul["stack"], CultureInfo.InvariantCulture);
+        if (stack < price.Value)
+        {
+            res["code"] = -2;
+            return;
+        }
+        stack -= price.Value;
+        if (stack > 0)
+            soul["stack"] = stack;
+        else
+            player.Items.Remove(soul);
+
+        Dictionary<string, object> hero = new Dictionary<string, object>();
+        hero["hero_id"] = heroId;
+        hero["level"] = 1;
+        hero["star"] = 1;
+        hero["slot_index"] = -1;
+        hero["slot_attack_index"] = -1;
+        hero["hp"] = 0;
+        hero["exp"] = 0;
+        hero["recover_start_time"] = 0;
+        player.Heroes.Add(hero);
+        res["code"] = 0;
+        res["star"] = 1;
+        res["stack"] = stack;
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using EZProtocol;
+using UnityEngine;
+using Xunit;
+
+// Issue 11 from the Player's start (signed in, in the home base): the hero screens, heroes and their
+// skills in battle, the PvP line-up, skills and hero positions kept at the server.
+public class HeroTests
+{
+    static int sPhones;
+    readonly GameServerPlayer me;
+    const EFObjectID Hero1 = (EFObjectID)601;
+
+    // A returning player past the tutorial whose base holds a shrine (heroes need one), on a phone of its own.
+    public HeroTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = "hero-phone-" + (++sPhones);
+        lock (GameServer.Sync)
+        {
+            me = new GameServerPlayer { Uid = "hero-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = "Hero" + sPhones };
+            me.AddStartingBase(GameServer.Now - 86400);
+            me.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", 2 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
+            GameServer.Players[me.Uid] = me;
+        }
+    }
+
+    static void Home()
+    {
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    static MePlayerData Player { get { return XCPlayerManager.instance.Player; } }
+
+    // Soul items as a reply's loot brings them: at the server and in the bag.
+    void GiveSouls(string guid, string code, int stack)
+    {
+        Hashtable loot = new Hashtable { { "item_guid", guid }, { "item_code", code }, { "stack", stack }, { "level", 1 }, { "position", -1 } };
+        lock (GameServer.Sync)
+        {
+            me.Items.Add(new Dictionary<string, object> { { "item_guid", guid }, { "item_code", code }, { "stack", stack }, { "level", 1 }, { "position", -1 } });
+        }
+        XCItemDataManager.CollectLoots(new ArrayList { loot });
+    }
+
+    static HeroIcon Icon(EFObjectID id)
+    {
+        foreach (HeroIcon icon in HeroUI.instance.m_IconGrid.GetComponentsInChildren<HeroIcon>(true))
+        {
+            if ((EFObjectID)typeof(HeroIcon).GetField("mObjectID", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(icon) == id)
+                return icon;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void HeroScreensUnlockAHeroWithSoulsAndAssignIt()
+    {
+        Home();
+        GiveSouls("soul-1", "4000601", 12);
+        HeroUI.Init(EFObjectID.ID_None);
+        HeroIcon icon = Icon(Hero1);
+        Assert.True(icon.lblLevelRequireOk.gameObject.activeSelf);
+        icon.SendMessage("Press");
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => Player.heroDict.ContainsKey(Hero1), 3000));
+        Assert.Equal(2, XCItemDataManager.Instance.GetItemCount("4000601"));
+        lock (GameServer.Sync)
+        {
+            Assert.Single(me.Heroes);
+            Assert.Equal(2, Convert.ToInt32(me.Items[0]["stack"]));
+        }
+        icon = Icon(Hero1);
+        icon.SendMessage("OnClickAttack");
+        icon.SendMessage("OnClickDefence");
+        Assert.Equal(0, Player.heroDict[Hero1].slotAttackIndex);
+        Assert.Equal(0, Player.heroDict[Hero1].slotIndex);
+        Assert.True(icon.goUnFight.activeSelf);
+    }
+}
