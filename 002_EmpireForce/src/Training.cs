@@ -36,6 +36,28 @@ public abstract class Training
     // Seconds the first unit of the queue has trained.
     protected float mTimer;
 
+    // A bought boost (EvtSpeedup) trains SPEEDUP_RATE times faster until this server time.
+    public const int SPEEDUP_RATE = 4;
+    public long speedUpEndTime;
+
+    /// <summary>
+    /// A new queue (the game scene's) starts from what the server keeps (getRoleVar's "tr"): its
+    /// units queue again, the head having trained since the line's start time.
+    /// </summary>
+    protected Training()
+    {
+        TrainingData data = Storage;
+        foreach (ArmyData queued in data.trainList)
+        {
+            List<Slot> list = mTrainList.Count < TRAIN_SLOTS ? mTrainList : mBufferList;
+            list.Add(new Slot((EFObjectID)queued.avatar_id, queued.num));
+        }
+        if (data.trainList.Count > 0 && data.startTime > 0)
+        {
+            mTimer = Mathf.Max(0, EFGlobal.ServerTimeStamp - data.startTime);
+        }
+    }
+
     protected abstract TrainingData Storage { get; }
 
     protected abstract int HousingSpace(EFObjectID id);
@@ -104,12 +126,52 @@ public abstract class Training
     }
 
     /// <summary>
-    /// Housing still free in the queue.
+    /// Housing still free in the queue: the queue holds what the training building takes, and no
+    /// more than the storage (the camps, the temple) still has room for.
     /// </summary>
     public int GetLeftTrainCapacity()
     {
-        int left = GetTrainCapacity() - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
+        int room = GetMaxStorageCapacity() - GetCurStorageCapacity();
+        int capacity = GetTrainCapacity() < room ? GetTrainCapacity() : room;
+        int left = capacity - QueuedHousing(mTrainList) - QueuedHousing(mBufferList);
         return left < 0 ? 0 : left;
+    }
+
+    /// <summary>
+    /// The training slots (the training window shows them as cards).
+    /// </summary>
+    public List<Slot> trainList
+    {
+        get { return mTrainList; }
+    }
+
+    /// <summary>
+    /// The waiting slots.
+    /// </summary>
+    public List<Slot> bufferList
+    {
+        get { return mBufferList; }
+    }
+
+    /// <summary>
+    /// Seconds until everything queued is trained (at the boosted rate while a boost runs).
+    /// </summary>
+    public int GetLeftTrainTime()
+    {
+        float total = -mTimer;
+        foreach (Slot slot in mTrainList)
+        {
+            total += slot.num * TrainingTime(slot.id);
+        }
+        foreach (Slot slot in mBufferList)
+        {
+            total += slot.num * TrainingTime(slot.id);
+        }
+        if (EFGlobal.ServerTimeStamp < speedUpEndTime)
+        {
+            total /= SPEEDUP_RATE;
+        }
+        return total > 0 ? Mathf.CeilToInt(total) : 0;
     }
 
     public int GetTrainListPos(Guid slotID)
@@ -235,13 +297,14 @@ public abstract class Training
             return;
         }
 
-        mTimer += Time.deltaTime;
+        mTimer += EFGlobal.ServerTimeStamp < speedUpEndTime ? Time.deltaTime * SPEEDUP_RATE : Time.deltaTime;
         if (mTimer < TrainingTime(head.id))
         {
             return;
         }
 
-        mTimer = 0f;
+        // Time left over (a queue taken back after a while) goes on to the next unit.
+        mTimer -= TrainingTime(head.id);
         head.num--;
         Storage.AddStorage(head.id, 1);
         EFGameManager.instance.AddToTrainData(head.id, ToStorageType, head.slotID, 1);

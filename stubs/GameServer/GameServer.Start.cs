@@ -106,6 +106,8 @@ public static partial class GameServer
             res["union_left_ts"] = p.UnionLeftTs;
         res["solider_levels"] = p.SoldierLevels;
         res["maglvs"] = p.MagicLevels;
+        if (layout < 0)
+            res["tr"] = TrainingRoleVar(p);
         res["tutorial"] = p.Tutorial;
         res["star"] = p.Star;
         res["event_score"] = p.EventScore;
@@ -291,6 +293,9 @@ public static partial class GameServer
             }
         }
         SetRole(req, player);
+        JsonElement tr;
+        if (req.TryGetProperty("tr", out tr))
+            ApplyTraining(tr, player, res);
         if (Has(req, "lim"))
             player.MatchMapNo = Int(req, "lim");
         if (Has(req, "licw"))

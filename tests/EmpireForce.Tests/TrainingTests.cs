@@ -1,0 +1,293 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using EZProtocol;
+using Xunit;
+
+// Training troops and spells, the training boost, and research in the laboratory, from the Player's start.
+public class TrainingTests : IDisposable
+{
+    static int sPhones;
+    GameServerPlayer mServer;
+    TrainingUI mUI;
+
+    public TrainingTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+    }
+
+    public void Dispose()
+    {
+        Interlocked.Exchange(ref GameServer.ClockOffset, 0);
+    }
+
+    static bool InHome()
+    {
+        return EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete;
+    }
+
+    static void AddBuilding(GameServerPlayer p, int objectId, int level, int x, int y)
+    {
+        Dictionary<string, object> b = new Dictionary<string, object>();
+        b["build_id"] = p.Buildings.Count + 1;
+        b["object_id"] = objectId;
+        b["pos"] = y * 44 + x;
+        b["level"] = level;
+        b["upgrade_end"] = 0L;
+        b["collect_time"] = GameServer.Now;
+        p.Buildings.Add(b);
+    }
+
+    // A new account past the tutorial, whose base the server gives barracks, a rally point, a temple,
+    // a laboratory and big storages; then the game is started again on it.
+    void SignIn(int gems, int gold = 20000)
+    {
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = "train-phone-" + (++sPhones);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(InHome, 3000));
+        mServer = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
+        lock (GameServer.Sync)
+        {
+            mServer.Tutorial = -1;
+            mServer.Nickname = "Trainer";
+            mServer.Buildings[0]["level"] = 5;
+            mServer.Town = 5;
+            AddBuilding(mServer, 6, 2, 10, 26);
+            AddBuilding(mServer, 10, 1, 20, 28);
+            AddBuilding(mServer, 8, 1, 26, 26);
+            AddBuilding(mServer, 7, 1, 26, 12);
+            AddBuilding(mServer, 4, 5, 8, 12);
+            AddBuilding(mServer, 5, 5, 12, 12);
+            mServer.Gold = gold;
+            mServer.Oil = 20000;
+            mServer.Gem = gems;
+        }
+        Host.Reset(true);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(InHome, 3000));
+        mUI = Host.CreateSceneObject("TrainingUI", typeof(TrainingUI)).GetComponent<TrainingUI>();
+    }
+
+    static bool Saved(Func<bool> serverState)
+    {
+        EFGameManager.instance.NeedSaveMapData();
+        return Host.RunUntil(delegate { lock (GameServer.Sync) return serverState(); }, 600);
+    }
+
+    static int Stored(TrainingData data, EFObjectID id)
+    {
+        foreach (ArmyData a in data.storageList)
+        {
+            if (a.avatar_id == (int)id)
+                return a.num;
+        }
+        return 0;
+    }
+
+    static string Tip()
+    {
+        return EFGlobal.instance.popupTips.m_Label.text;
+    }
+
+    [Fact]
+    public void TroopsTrainIntoTheCampsAndACancelGivesTheCostBack()
+    {
+        SignIn(0);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        int food = me.GetFood();
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Assert.Equal(food - 50, me.GetFood());
+        Host.Frame();
+        TrainingSoldierCard card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[0];
+        Assert.Equal("x2", card.m_Count.text);
+        card.SendMessage("OnPress", true);
+        card.SendMessage("OnPress", false);
+        Assert.Equal(food - 25, me.GetFood());
+
+        Host.RunSeconds(21f);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        Assert.Empty(mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>());
+        Assert.True(Saved(() => mServer.Army.Stored(0) == 1 && mServer.Army.Queue.Count == 0 && mServer.Oil == food - 25));
+
+        // the rally point houses 20: the 20th more is refused with its tip, and costs nothing
+        for (int i = 0; i < 19; i++)
+            mUI.OnTrain(EFObjectID.AID_Footman);
+        int left = me.GetFood();
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Assert.Equal(left, me.GetFood());
+        Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
+        Assert.True(Saved(() => mServer.Army.Queued(0) == 19));
+    }
+
+    [Fact]
+    public void TroopsTheServerNeverQueuedStopTheGameAndTheRestartTakesTheServersArmy()
+    {
+        SignIn(0);
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Assert.True(Saved(() => mServer.Army.Queued(0) == 1));
+        lock (GameServer.Sync)
+            mServer.Army.Queue.Clear();
+        Host.RunSeconds(21f);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        EFGameManager.instance.NeedSaveMapData();
+        Assert.True(Host.RunUntil(() => EFGlobal.isInResetMode, 600));
+        Assert.Contains(Host.Log, l => l.Contains("code " + GameServer.kTrainingError));
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(0, mServer.Army.Stored(0));
+            mServer.Army.Storage[1] = 3;
+            mServer.Army.Queue.Add(new int[] { 0, 2 });
+        }
+
+        // the restart loads the army the server keeps: its archers, not the footman, and its queue
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => !EFGlobal.isInResetMode && InHome(), 3000));
+        Assert.Equal(0, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        Assert.Equal(3, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Archer));
+        Assert.Equal(2, EFGameManager.instance.armyTrain.trainList[0].num);
+        Assert.Equal(2, XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel());
+    }
+
+    [Fact]
+    public void SpellsTrainInTheTempleAsFarAsItHolds()
+    {
+        SignIn(0, 31000);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        Assert.Equal(1000, me.GetGold());
+        mUI.OnTrain(EFObjectID.TMID_Metro);
+        Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
+        Host.Frame();
+        TrainingSoldierCard card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[0];
+        card.SendMessage("OnPress", true);
+        card.SendMessage("OnPress", false);
+        Assert.Equal(16000, me.GetGold());
+
+        // the player stays at it (a key held), or the game would sign off after 5 idle minutes
+        Host.SetInput(0, true);
+        Host.RunSeconds(601f);
+        Host.SetInput(0, false);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mMagicData, EFObjectID.TMID_Metro));
+        Assert.True(Saved(() => mServer.Magic.Stored(0x80) == 1 && mServer.Magic.Queue.Count == 0 && mServer.Gold == 16000));
+    }
+
+    [Fact]
+    public void ABoughtBoostTrainsFourTimesFasterAndNeedsTheGems()
+    {
+        SignIn(30);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.Army);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
+        Assert.Equal(10, me.GetGem());
+        lock (GameServer.Sync)
+            Assert.Equal(10, mServer.Gem);
+        mUI.OnTrain(EFObjectID.AID_Footman);
+        Host.RunSeconds(5.5f);
+        Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+
+        // the spells' boost costs 10, both 25: short of gems the server refuses, nothing is taken
+        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.All);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
+        Assert.Equal(COCLocalization.L.ITT_SpeedUpFailure, Tip());
+        Assert.Equal(10, me.GetGem());
+        Assert.Equal(0, EFGameManager.instance.magicTrain.speedUpEndTime);
+    }
+
+    // The laboratory's research window, opened on the laboratory; its cards and research bar get their prefabs' parts.
+    static ResearchUI OpenResearch(out Laboratory lab)
+    {
+        Prefabs.AddPart("ObjectUI/ResearchBar", "IconRoot/Icon", typeof(UISprite));
+        Prefabs.AddPart("ObjectUI/ResearchBar", "Progress Bar", typeof(UISlider));
+        Prefabs.AddPart("ObjectUI/ResearchBar", "Time", typeof(UILabel));
+        lab = (Laboratory)EFCamera.instance.buildSceneManager.GetBuilding(EFObjectID.BID_Laboratory)[0];
+        ResearchUI ui = Host.CreateSceneObject("ResearchUI", false, typeof(ResearchUI)).GetComponent<ResearchUI>();
+        ui.itemCardPrefab.gameObject.AddComponent<UIDisabled2>();
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        return ui;
+    }
+
+    static ResearchItemCard Card(ResearchUI ui, EFObjectID id)
+    {
+        foreach (ResearchItemCard card in ui.itemGrid.GetComponentsInChildren<ResearchItemCard>())
+        {
+            if (card.name == id.ToString())
+                return card;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void ResearchRaisesTheLevelWhenItsTimeIsUp()
+    {
+        SignIn(0);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        Laboratory lab;
+        ResearchUI ui = OpenResearch(out lab);
+        ResearchItemCard footman = Card(ui, EFObjectID.AID_Footman);
+        Assert.Equal("1", footman.txtLevel.text);
+        Assert.Equal("5000", footman.enableResNum.text);
+        Assert.True(Card(ui, EFObjectID.TMID_Metro).enableRoot.activeSelf);
+        Assert.True(Card(ui, EFObjectID.AID_Thief).disableRoot.activeSelf);
+
+        int food = me.GetFood();
+        footman.SendMessage("OnClick");
+        ui.SendMessage("OnClickResearch");
+        Assert.Equal(food - 5000, me.GetFood());
+        Assert.Equal(EFObjectID.AID_Footman, lab.researchID);
+        Host.Run(2);
+        ResearchBar bar = lab.GetComponent<ResearchBar>();
+        Assert.Equal(EFUtility.ConvertToString(bar.leftTime), bar.timeText);
+        Assert.InRange(bar.leftTime, 6 * 3600 - 5, 6 * 3600);
+
+        // six hours on: the game takes the server's clock (as at each sign-in), the bar runs out
+        Interlocked.Add(ref GameServer.ClockOffset, 6 * 3600);
+        EvtGetServerTS ts = new EvtGetServerTS();
+        ts.setData();
+        WorseAgent.PushMessage(ts);
+        Assert.True(Host.RunUntil(() => me.GetSoldierLevel(EFObjectID.AID_Footman) == 2, 600));
+        Assert.False(lab.isResearch);
+        Assert.True(Saved(() => mServer.SoldierLevels.StartsWith("2;1;") && mServer.Oil == food - 5000));
+    }
+
+    [Fact]
+    public void ResearchFinishesForGemsAndIsRefusedWhileOneRunsOrBelowTheLaboratoryLevel()
+    {
+        SignIn(400);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        Laboratory lab;
+        ResearchUI ui = OpenResearch(out lab);
+        Card(ui, EFObjectID.AID_Archer).SendMessage("OnClick");
+        ui.SendMessage("OnClickResearch");
+        Assert.True(lab.isResearch);
+
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        Assert.Equal("360", ui.genNeed.text);
+        // a second research while one runs: only its tip (blank in English), no info view
+        Card(ui, EFObjectID.AID_Footman).SendMessage("OnClick");
+        Assert.Equal(COCLocalization.L.MSG_InResearchNow, Tip());
+        Assert.False(ui.infoRoot.gameObject.activeSelf);
+
+        ui.SendMessage("OnFinishNow");
+        Assert.Equal(2, me.GetSoldierLevel(EFObjectID.AID_Archer));
+        Assert.Equal(40, me.GetGem());
+        Assert.True(Saved(() => mServer.Gem == 40 && mServer.SoldierLevels.StartsWith("1;2;")));
+
+        // level 2 of the archer needs a level 2 laboratory
+        Host.RunSeconds(3f);
+        ui.Init(lab);
+        ui.gameObject.SetActive(true);
+        ResearchItemCard archer = Card(ui, EFObjectID.AID_Archer);
+        Assert.True(archer.disableRoot.activeSelf);
+        archer.SendMessage("OnClick");
+        Assert.Equal(string.Format(COCLocalization.L.LAB_REQUIREHIGHLEVELWARING, 2), Tip());
+        Assert.False(lab.isResearch);
+    }
+}
