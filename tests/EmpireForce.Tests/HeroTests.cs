@@ -86,4 +86,45 @@ public class HeroTests
         Assert.Equal(0, Player.heroDict[Hero1].slotIndex);
         Assert.True(icon.goUnFight.activeSelf);
     }
+
+    static T Send<T>(T msg) where T : WWWMessage
+    {
+        WorseAgent.PushMessage(msg);
+        Assert.True(Host.RunUntil(() => msg.RecvData != null, 3000));
+        return msg;
+    }
+
+    // Skills set (api.setSkill) are kept at the server; a formation's hero positions (api.getRoleVar hero_list, li)
+    // reach the heroes' edit positions; a skill the player does not own is refused.
+    [Fact]
+    public void SkillsAndFormationHeroPositionsRoundTripThroughTheServer()
+    {
+        lock (GameServer.Sync)
+        {
+            me.SkillExp["5000101"] = 30;
+            me.SkillExp["5000102"] = 0;
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 3 }, { "slot_index", -1 }, { "slot_attack_index", 0 } });
+            me.HeroLayouts[2] = new Dictionary<string, int> { { "601", 1234 } };
+        }
+        Home();
+        Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
+        Player.mSkillAvaterData.mArrangedSkillList.Add("5000102");
+        EvtSetSkill set = new EvtSetSkill();
+        Assert.True(set.setData());
+        Assert.Equal(0, Send(set).getData());
+        lock (GameServer.Sync)
+            Assert.Equal(new List<string> { "5000102" }, me.SkillUse);
+
+        Player.mSkillAvaterData.mArrangedSkillList.Add("5999999");
+        set = new EvtSetSkill();
+        set.setData();
+        Assert.Equal(-1, Send(set).getData());
+
+        XCGameManager.instance.FormMapNo = 2;
+        EmpireForce.EvtGetHeroPos pos = new EmpireForce.EvtGetHeroPos();
+        pos.setData();
+        Send(pos).getData();
+        Assert.Equal(1234, Player.heroDict[Hero1].defenceEditPos);
+
+    }
 }
