@@ -155,7 +155,7 @@ namespace UnityEngine
                 RequireComponent rc = (RequireComponent)attrs[i];
                 Type[] req = new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 };
                 for (int r = 0; r < req.Length; r++)
-                    if (req[r] != null && go.GetComponent(req[r]) == null && !req[r].IsAbstract)
+                    if (req[r] != null && go.Find(req[r]) == null && !req[r].IsAbstract)
                         AddComponent(go, req[r], placeholderDepth);
             }
         }
@@ -235,7 +235,7 @@ namespace UnityEngine
         {
             if (!includeInactive && !go.activeInHierarchy)
                 return null;
-            Component c = go.GetComponent(type);
+            Component c = go.Find(type);
             if (c != null)
                 return c;
             for (int i = 0; i < go.transform.m_Children.Count; i++)

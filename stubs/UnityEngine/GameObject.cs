@@ -114,13 +114,8 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
-            for (int i = 0; i < m_Components.Count; i++)
-            {
-                Component c = m_Components[i];
-                if (!c.m_Destroyed && type.IsInstanceOfType(c))
-                    return c;
-            }
-            if (m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
+            Component c = Find(type);
+            if (c == null && m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
             {
                 // the part's behaviour stays idle (no Start/Update) until code enables it
                 Component part = Engine.AddComponent(this, type, 3);
@@ -128,6 +123,18 @@ namespace UnityEngine
                 if (b != null)
                     b.enabled = false;
                 return part;
+            }
+            return c;
+        }
+
+        // the component of the type it holds (no placeholder part added)
+        internal Component Find(Type type)
+        {
+            for (int i = 0; i < m_Components.Count; i++)
+            {
+                Component c = m_Components[i];
+                if (!c.m_Destroyed && type.IsInstanceOfType(c))
+                    return c;
             }
             return null;
         }

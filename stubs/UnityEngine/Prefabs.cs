@@ -26,7 +26,7 @@ namespace UnityEngine
             }
             for (int i = 0; i < components.Length; i++)
             {
-                if (child.gameObject.GetComponent(components[i]) == null)
+                if (child.gameObject.Find(components[i]) == null)
                     Engine.AddComponent(child.gameObject, components[i], 1);
             }
             return child.gameObject;
