@@ -6,7 +6,7 @@ using EZProtocol;
 /// The heroes window: every hero as a card (HeroIcon), which heroes go into attacks and which
 /// defend the city, a hero's detail page, and the recovery of wounded heroes. A hero attacks when
 /// it holds an attack slot (HeroData.slotAttackIndex) and defends when it holds a defence slot
-/// (slotIndex); -1 means none. The shrine sets how many heroes each side takes.
+/// (slotIndex); slots count from 1, 0 means none. The shrine sets how many heroes each side takes.
 /// </summary>
 public class HeroUI : CocUIBase
 {
@@ -120,13 +120,13 @@ public class HeroUI : CocUIBase
     public bool CheckHeroAlreadyFight(EFObjectID id)
     {
         HeroData data = Get(id);
-        return data != null && data.slotAttackIndex >= 0;
+        return data != null && data.slotAttackIndex != 0;
     }
 
     public bool CheckHeroAlreadyDefence(EFObjectID id)
     {
         HeroData data = Get(id);
-        return data != null && data.slotIndex >= 0;
+        return data != null && data.slotIndex != 0;
     }
 
     public bool CheckOverMaxFightHero()
@@ -144,19 +144,19 @@ public class HeroUI : CocUIBase
         int n = 0;
         foreach (HeroData data in XCPlayerManager.instance.Player.heroDict.Values)
         {
-            if ((attack ? data.slotAttackIndex : data.slotIndex) >= 0)
+            if ((attack ? data.slotAttackIndex : data.slotIndex) != 0)
                 n++;
         }
         return n;
     }
 
     /// <summary>
-    /// The lowest slot of the side that no hero holds, or -1 when the side is full.
+    /// The lowest slot of the side that no hero holds, or 0 when the side is full.
     /// </summary>
     int FreeSlot(bool attack)
     {
         int max = MaxHeroCount();
-        for (int slot = 0; slot < max; slot++)
+        for (int slot = 1; slot <= max; slot++)
         {
             bool used = false;
             foreach (HeroData data in XCPlayerManager.instance.Player.heroDict.Values)
@@ -170,7 +170,7 @@ public class HeroUI : CocUIBase
             if (!used)
                 return slot;
         }
-        return -1;
+        return 0;
     }
 
     /// <summary>
@@ -181,10 +181,10 @@ public class HeroUI : CocUIBase
         HeroData data = Get(id);
         if (data == null)
             return false;
-        if (data.slotAttackIndex >= 0)
+        if (data.slotAttackIndex != 0)
             return true;
         int slot = FreeSlot(true);
-        if (slot < 0)
+        if (slot == 0)
             return false;
         data.slotAttackIndex = slot;
         data.IsDirty = true;
@@ -195,10 +195,10 @@ public class HeroUI : CocUIBase
     public void HireDefence(EFObjectID id)
     {
         HeroData data = Get(id);
-        if (data == null || data.slotIndex >= 0)
+        if (data == null || data.slotIndex != 0)
             return;
         int slot = FreeSlot(false);
-        if (slot < 0)
+        if (slot == 0)
             return;
         data.slotIndex = slot;
         data.IsDirty = true;
@@ -210,7 +210,7 @@ public class HeroUI : CocUIBase
         HeroData data = Get(id);
         if (data == null)
             return;
-        data.slotAttackIndex = -1;
+        data.slotAttackIndex = 0;
         data.IsDirty = true;
         RefreshStatus();
     }
@@ -220,7 +220,7 @@ public class HeroUI : CocUIBase
         HeroData data = Get(id);
         if (data == null)
             return;
-        data.slotIndex = -1;
+        data.slotIndex = 0;
         data.IsDirty = true;
         RefreshStatus();
     }

@@ -347,7 +347,8 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         foreach (HeroData hero in XCPlayerManager.instance.Player.heroDict.Values)
         {
             EFObjectID id = (EFObjectID)hero.objectID;
-            if ((int)hero.hp > 0 && !military.ContainsKey(id))
+            // Heroes in an attack slot (0: none), with hit points left.
+            if (hero.slotAttackIndex != 0 && (int)hero.hp > 0 && !military.ContainsKey(id))
             {
                 military.Add(id, 1);
             }

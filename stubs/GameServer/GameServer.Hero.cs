@@ -9,13 +9,16 @@ using System.Text.Json;
 public partial class GameServer
 {
     static Dictionary<int, KeyValuePair<string, int>> sHeroUnlock;
+    static Dictionary<int, int> sHeroHitPoints;
 
-    /// <summary>Hero id -> (soul item code, souls needed to unlock), read once from the game's hero table.</summary>
+    /// <summary>Hero id -> (soul item code, souls needed to unlock), read once from the game's hero table
+    /// (with each hero's hit points at one star, level 1: a new hero's full health).</summary>
     static Dictionary<int, KeyValuePair<string, int>> HeroUnlockTable()
     {
         if (sHeroUnlock != null)
             return sHeroUnlock;
         sHeroUnlock = new Dictionary<int, KeyValuePair<string, int>>();
+        sHeroHitPoints = new Dictionary<int, int>();
         string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Hero.json");
         if (!File.Exists(path))
             return sHeroUnlock;
@@ -28,7 +31,11 @@ public partial class GameServer
                     continue;
                 JsonElement nums = info.GetProperty("itemNum");
                 int need = nums.GetArrayLength() > 0 ? nums[0].GetInt32() : 0;
-                sHeroUnlock[h.GetProperty("id").GetInt32()] = new KeyValuePair<string, int>(info.GetProperty("itemCode").GetString(), need);
+                int id = h.GetProperty("id").GetInt32();
+                sHeroUnlock[id] = new KeyValuePair<string, int>(info.GetProperty("itemCode").GetString(), need);
+                JsonElement rows;
+                if (h.TryGetProperty("upgradeData", out rows) && rows.GetArrayLength() > 0)
+                    sHeroHitPoints[id] = rows[0].GetProperty("hitPoints").GetInt32();
             }
         }
         return sHeroUnlock;
@@ -36,8 +43,8 @@ public partial class GameServer
 
     /// <summary>
     /// hero.unlock (EvtUnlockHero) — hero_id, item_guid → code (0; -1 unknown hero or item not the hero's soul;
-    /// -2 too few souls; -3 hero already owned), star, stack (souls left). The souls are spent, the hero joins the
-    /// player's heroes at level 1, one star, full health, in no slot.
+    /// -2 too few souls; -3 hero already owned), star, hp, stack (souls left). The souls are spent, the hero joins the
+    /// player's heroes at level 1, one star, full health, in no slot (slot 0: none, as the client counts them).
     /// </summary>
     [Api("hero.unlock")]
     private static void ApiHeroUnlock(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
@@ -78,14 +85,17 @@ public partial class GameServer
         hero["hero_id"] = heroId;
         hero["level"] = 1;
         hero["star"] = 1;
-        hero["slot_index"] = -1;
-        hero["slot_attack_index"] = -1;
-        hero["hp"] = 0;
+        int hp;
+        sHeroHitPoints.TryGetValue(heroId, out hp);
+        hero["slot_index"] = 0;
+        hero["slot_attack_index"] = 0;
+        hero["hp"] = hp;
         hero["exp"] = 0;
         hero["recover_start_time"] = 0;
         player.Heroes.Add(hero);
         res["code"] = 0;
         res["star"] = 1;
+        res["hp"] = hp;
         res["stack"] = stack;
     }
 }

@@ -82,8 +82,8 @@ public class HeroTests
         icon = Icon(Hero1);
         icon.SendMessage("OnClickAttack");
         icon.SendMessage("OnClickDefence");
-        Assert.Equal(0, Player.heroDict[Hero1].slotAttackIndex);
-        Assert.Equal(0, Player.heroDict[Hero1].slotIndex);
+        Assert.Equal(1, Player.heroDict[Hero1].slotAttackIndex);
+        Assert.Equal(1, Player.heroDict[Hero1].slotIndex);
         Assert.True(icon.goUnFight.activeSelf);
     }
 
@@ -126,5 +126,57 @@ public class HeroTests
         Send(pos).getData();
         Assert.Equal(1234, Player.heroDict[Hero1].defenceEditPos);
 
+    }
+
+    static XCBattleSceneManager Battle()
+    {
+        return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+    }
+
+    // An attack on another stored player (the only one not shielded) with the hero in its attack slot.
+    static Hero AttackWithHero()
+    {
+        lock (GameServer.Sync)
+        {
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+                p.ShieldEnd = GameServer.Now + 3600;
+            GameServerPlayer other = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
+            other.AddStartingBase(GameServer.Now);
+            GameServer.Players[other.Uid] = other;
+        }
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        BattleUI hud = XCGameManager.instance.battleUI;
+        foreach (SoldierCard_Camp card in hud.m_TroopsGrid.GetComponentsInChildren<SoldierCard_Camp>(true))
+        {
+            if (card.Id == Hero1)
+                hud.OnSoldierCardSelected(card);
+        }
+        Assert.Equal(Hero1, Battle().curArmyID);
+        Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
+        Host.Frame();
+        for (int uid = XCSceneManager.AVATAR_UID_MIN; uid < XCSceneManager.AVATAR_UID_MIN + 50; uid++)
+        {
+            Hero hero = Battle().GetObjectByUID(uid) as Hero;
+            if (hero != null)
+                return hero;
+        }
+        return null;
+    }
+
+    // The hero deployed in battle is the player's own hero (its HeroData) and fights the buildings.
+    [Fact]
+    public void AHeroDeployedInBattleFights()
+    {
+        lock (GameServer.Sync)
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_index", 0 }, { "slot_attack_index", 1 } });
+        Home();
+        Hero hero = AttackWithHero();
+        Assert.NotNull(hero);
+        Assert.Same(Player.heroDict[Hero1], hero.heroData);
+        Host.RunUntil(() => Battle().overallDamageRatio > 0, 5000);
+        HashSet<string> seen = new HashSet<string>();
+        foreach (string l in Host.Log) if (l.Contains("Exception") && seen.Add(l.Substring(0, Math.Min(l.Length, 400)))) Console.WriteLine("DBG " + l.Substring(0, Math.Min(l.Length, 400)));
+        Assert.True(Battle().overallDamageRatio > 0);
     }
 }

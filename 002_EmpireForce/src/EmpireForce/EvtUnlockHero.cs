@@ -33,13 +33,16 @@ namespace EmpireForce
                     hero = new HeroData();
                     hero.objectID = (int)mHeroID;
                     hero.level = 1;
-                    hero.slotIndex = -1;
-                    hero.slotAttackIndex = -1;
+                    // Slot 0: in no slot (ViewUI and HeroEnhanceSlot count a hero assigned when it is not 0).
+                    hero.slotIndex = 0;
+                    hero.slotAttackIndex = 0;
                     player.heroDict.Add(mHeroID, hero);
                     XCItemDataManager.Instance.SelfData.heros.Add(hero);
                 }
                 if (RecvData.ContainsKey("star"))
                     hero.starValue = GetInteger("star");
+                if (RecvData.ContainsKey("hp"))
+                    hero.hp = GetInteger("hp");
                 // The soul stack left, as the server counts it.
                 Item soul = XCItemDataManager.Instance.getItemByGuid(mItemGuid, null);
                 if (soul != null && RecvData.ContainsKey("stack"))
