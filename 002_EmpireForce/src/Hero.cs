@@ -411,7 +411,8 @@ public class Hero : Army
 			haloSystem.InitHalo(mHeroData.equipment_list);
 		}
 		
-		mAnim.SetWeapon(weaponName);
+		if (mAnim != null)
+			mAnim.SetWeapon(weaponName);
 		
 		// In PvP the army reduction is applied after the equipment stats are set.
 		if ((EFCamera.instance.activeSceneManager as XCPVPSceneManager)) {

@@ -142,6 +142,10 @@ public class HeroTests
                 p.ShieldEnd = GameServer.Now + 3600;
             GameServerPlayer other = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
             other.AddStartingBase(GameServer.Now);
+            other.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 31 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
             GameServer.Players[other.Uid] = other;
         }
         XCGameManager.instance.BuildToBattle();
@@ -164,7 +168,8 @@ public class HeroTests
         return null;
     }
 
-    // The hero deployed in battle is the player's own hero (its HeroData) and fights the buildings.
+    // The hero deployed in battle is the player's own hero (its HeroData), fights the buildings, and the hits
+    // an archer tower lands on it are written back to its HeroData (hit points, recovery start): it is wounded.
     [Fact]
     public void AHeroDeployedInBattleFights()
     {
@@ -174,9 +179,12 @@ public class HeroTests
         Hero hero = AttackWithHero();
         Assert.NotNull(hero);
         Assert.Same(Player.heroDict[Hero1], hero.heroData);
-        Host.RunUntil(() => Battle().overallDamageRatio > 0, 5000);
-        HashSet<string> seen = new HashSet<string>();
-        foreach (string l in Host.Log) if (l.Contains("Exception") && seen.Add(l.Substring(0, Math.Min(l.Length, 400)))) Console.WriteLine("DBG " + l.Substring(0, Math.Min(l.Length, 400)));
-        Assert.True(Battle().overallDamageRatio > 0);
+        Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 5000));
+        Assert.True(Host.RunUntil(() => Player.heroDict[Hero1].hp < 900, 5000));
+        Assert.True(Player.heroDict[Hero1].IsDirty);
+        // Wounded: the hero screens count its recovery down.
+        HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
+        Assert.False(state.isHealth);
+        Assert.True(state.recoverTime > 0);
     }
 }
