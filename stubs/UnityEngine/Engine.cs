@@ -663,6 +663,7 @@ namespace UnityEngine
             GameObject go = new GameObject(srcGo.name);
             go.m_ActiveSelf = srcGo.m_ActiveSelf;
             go.m_IsPlaceholder = srcGo.m_IsPlaceholder;
+            go.m_IsBlankPrefab = srcGo.m_IsBlankPrefab;
             go.tag = srcGo.tag;
             go.layer = srcGo.layer;
             map[srcGo] = go;

@@ -13,6 +13,8 @@ namespace UnityEngine
         // a blank part the stand-in made for a prefab's Inspector field (Placeholders): it holds whatever
         // component code asks it for (GetComponent adds a blank one), as the prefab's part would
         internal bool m_IsPlaceholder;
+        // a blank prefab (Resources.Load with no prefab file): its code finds its named parts (Transform.Find)
+        internal bool m_IsBlankPrefab;
         Transform m_Transform;
 
         public string tag = "Untagged";

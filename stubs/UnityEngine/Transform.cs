@@ -166,7 +166,7 @@ namespace UnityEngine
                         break;
                     }
                 }
-                if (found == null && t.m_GameObject.m_IsPlaceholder && !t.m_GameObject.m_Destroyed)
+                if (found == null && (t.m_GameObject.m_IsPlaceholder || t.m_GameObject.m_IsBlankPrefab) && !t.m_GameObject.m_Destroyed)
                 {
                     // a blank prefab holds the part its code looks up by name: a blank part in turn
                     GameObject part = new GameObject(parts[i], t.m_GameObject.m_IsAsset);

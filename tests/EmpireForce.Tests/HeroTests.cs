@@ -187,4 +187,54 @@ public class HeroTests
         Assert.False(state.isHealth);
         Assert.True(state.recoverTime > 0);
     }
+
+    // The PvP line-up: heroes dropped on formation places, places swapped, the formation cycled with its bonus,
+    // a place emptied on the check area; a hero already placed is refused another place.
+    [Fact]
+    public void PvPLineUpPlacesSwapsCyclesTheFormationAndRemoves()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 2 }, { "star", 1 }, { "hp", 900 } });
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 900 } });
+        }
+        Home();
+        HeroData ann = Player.heroDict[Hero1], bob = Player.heroDict[(EFObjectID)602];
+        PvPHeroArrange panel = Host.CreateSceneObject("PvPHeroArrange", typeof(PvPHeroArrange)).GetComponent<PvPHeroArrange>();
+        HeroPvPArrange first = Host.CreateSceneObject("Place0", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
+        HeroPvPArrange second = Host.CreateSceneObject("Place1", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
+        first.Init(0, panel);
+        second.Init(1, panel);
+        HeroPvPSlot annCard = Host.CreateSceneObject("AnnCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
+        HeroPvPSlot bobCard = Host.CreateSceneObject("BobCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
+        annCard.mHero = ann;
+        bobCard.mHero = bob;
+
+        first.SendMessage("OnDrop", annCard.gameObject);
+        Assert.Equal(0, ann.PvPPos);
+        Assert.Equal("1", panel.m_PlacedCount.text);
+        Assert.True(panel.m_BtnFight.activeSelf);
+        Assert.Equal("2", first.lblLevel.text);
+        second.SendMessage("OnDrop", annCard.gameObject);
+        Assert.Same(ann, first.mHero);
+        Assert.Equal(COCLocalization.L.IBT_PVP_FightTips, EFGlobal.instance.popupTips.m_Label.text);
+        second.SendMessage("OnDrop", bobCard.gameObject);
+
+        second.SendMessage("OnDrop", first.gameObject);
+        Assert.Equal(1, ann.PvPPos);
+        Assert.Equal(0, bob.PvPPos);
+        second.SendMessage("OnClick");
+        Assert.Equal(1, ann.PvPFormID);
+        Assert.Equal(COCLocalization.L.GetString("IBT_Circle"), second.lblForm.text);
+        for (int i = 1; i < PvPPredefinedData.Instance.pvpForm.Length; i++)
+            second.SendMessage("OnClick");
+        Assert.Equal(0, ann.PvPFormID);
+        Assert.Equal(COCLocalization.L.IBT_LifeUp + Mathf.RoundToInt((Shrine.GetPvpAddtionalEffect() + 0.1f) * 100f) + "%", second.lblFormDesp.text);
+
+        HeroPvPCheckArea area = Host.CreateSceneObject("CheckArea", typeof(HeroPvPCheckArea)).GetComponent<HeroPvPCheckArea>();
+        area.SendMessage("OnDrop", second.gameObject);
+        Assert.Equal(-1, ann.PvPPos);
+        Assert.Null(second.mHero);
+        Assert.Equal("1", panel.m_PlacedCount.text);
+    }
 }
