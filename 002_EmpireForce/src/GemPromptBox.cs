@@ -102,6 +102,9 @@ public class GemPromptBox : CocUIBase
         hero.hp = (int)((int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints);
         hero.recoverStartTime = 0;
         hero.IsDirty = true;
+        // The heroes window, if open, shows the hero healed.
+        if (HeroUI.instance != null && HeroUI.instance.gameObject.activeInHierarchy)
+            HeroUI.instance.Refresh();
     }
 
     void OnClickConfirm()

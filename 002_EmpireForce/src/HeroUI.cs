@@ -47,7 +47,7 @@ public class HeroUI : CocUIBase
     /// <summary>
     /// Rebuilds the cards: owned heroes first, the others locked.
     /// </summary>
-    void Refresh()
+    public void Refresh()
     {
         for (int i = 0; i < mIcons.Count; i++)
         {

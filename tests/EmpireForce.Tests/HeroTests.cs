@@ -62,6 +62,36 @@ public class HeroTests
         return null;
     }
 
+    // A wounded hero's card counts its recovery down; a press offers the rest of it for gems, which heals it.
+    [Fact]
+    public void AWoundedHeroRecoversForGems()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Gem = 100;
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 450 }, { "recover_start_time", GameServer.Now } });
+        }
+        Home();
+        HeroUI.Init(EFObjectID.ID_None);
+        HeroIcon icon = Icon(Hero1);
+        Host.Frame();
+        HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
+        Assert.False(state.isHealth);
+        Assert.Equal(EFUtility.ConvertToString(state.recoverTime), icon.lblTime.text);
+        Assert.Equal(1 - state.ratio, icon.mask.fillAmount, 2);
+
+        icon.SendMessage("Press");
+        GemPromptBox box = XCGameManager.instance.gemPrompUI;
+        int gems = int.Parse(box.m_GemCount.text);
+        Assert.True(gems > 0);
+        box.SendMessage("OnClickConfirm");
+        Assert.Equal(900, (int)Player.heroDict[Hero1].hp);
+        Assert.Equal(100 - gems, Player.GetGem());
+        Assert.True(HeroUI.GetHeroState(Player.heroDict[Hero1]).isHealth);
+        Host.Frame();
+        Assert.Equal("", Icon(Hero1).lblTime.text);
+    }
+
     [Fact]
     public void HeroScreensUnlockAHeroWithSoulsAndAssignIt()
     {
