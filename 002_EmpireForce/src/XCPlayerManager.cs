@@ -97,6 +97,8 @@ public class XCPlayerManager
     public void Reset()
     {
         _instance = new XCPlayerManager();
+        // The bag and the heroes belong to the player signed in: the next sign-in starts empty.
+        XCItemDataManager.Instance.SelfData = new XCItemDataManager.SelfItemData();
     }
 
     /// <summary>

@@ -20,6 +20,7 @@ public class HeroTests
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
         Host.Reset(false);
+        XCPlayerManager.instance.Reset();
         SystemInfo.deviceUniqueIdentifier = "hero-phone-" + (++sPhones);
         lock (GameServer.Sync)
         {
@@ -247,7 +248,7 @@ public class HeroTests
         Assert.Equal("2", first.lblLevel.text);
         second.SendMessage("OnDrop", annCard.gameObject);
         Assert.Same(ann, first.mHero);
-        Assert.Equal(COCLocalization.L.IBT_PVP_FightTips, EFGlobal.instance.popupTips.m_Label.text);
+        AssertTip(COCLocalization.L.IBT_PVP_FightTips);
         second.SendMessage("OnDrop", bobCard.gameObject);
 
         second.SendMessage("OnDrop", first.gameObject);
@@ -266,5 +267,50 @@ public class HeroTests
         Assert.Equal(-1, ann.PvPPos);
         Assert.Null(second.mHero);
         Assert.Equal("1", panel.m_PlacedCount.text);
+    }
+
+    static void AssertTip(string text)
+    {
+        Assert.True(Host.RunUntil(() => EFGlobal.instance.popupTips.m_Label.text == text, 3000), "tip: " + EFGlobal.instance.popupTips.m_Label.text);
+    }
+
+    static int Unlock(EFObjectID id, string guid)
+    {
+        EmpireForce.EvtUnlockHero msg = new EmpireForce.EvtUnlockHero(id, guid, null);
+        WorseAgent.PushMessage(msg);
+        Assert.True(Host.RunUntil(() => msg.RecvData != null, 3000));
+        return Convert.ToInt32(msg.RecvData["code"]);
+    }
+
+    // Unlock refusals at the server (too few souls, another hero's souls, a hero owned) and at the card (a
+    // tip, nothing sent); the shrine's level caps the attack heroes.
+    [Fact]
+    public void UnlockIsRefusedWithoutTheSoulsAndTheShrineCapsTheAttackers()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_attack_index", 1 } });
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 603 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_attack_index", 2 } });
+        }
+        Home();
+        GiveSouls("few", "4000601", 9);
+        GiveSouls("other", "4000604", 30);
+        Assert.Equal(-2, Unlock(Hero1, "few"));
+        Assert.Equal(-1, Unlock(Hero1, "other"));
+        Assert.Equal(0, Unlock((EFObjectID)604, "other"));
+        Assert.Equal(-3, Unlock((EFObjectID)604, "other"));
+        Assert.False(Player.heroDict.ContainsKey(Hero1));
+        lock (GameServer.Sync)
+            Assert.Equal(3, me.Heroes.Count);
+
+        HeroUI.Init(EFObjectID.ID_None);
+        Icon(Hero1).SendMessage("Press");
+        AssertTip(string.Format(COCLocalization.L.HM_SoulLimit, 10));
+        Icon((EFObjectID)604).SendMessage("OnClickAttack");
+        Assert.Equal(0, Player.heroDict[(EFObjectID)604].slotAttackIndex);
+        AssertTip(COCLocalization.L.HM_MaxHeros);
+        Icon((EFObjectID)602).SendMessage("OnClickUnAttack");
+        Icon((EFObjectID)604).SendMessage("OnClickAttack");
+        Assert.Equal(1, Player.heroDict[(EFObjectID)604].slotAttackIndex);
     }
 }
