@@ -94,7 +94,7 @@ public class HeroTests
     }
 
     [Fact]
-    public void HeroScreensUnlockAHeroWithSoulsAndAssignIt()
+    public void HeroScreensUnlockAHeroWithSoulsAssignItAndShowItsPage()
     {
         Home();
         GiveSouls("soul-1", "4000601", 12);
@@ -116,6 +116,16 @@ public class HeroTests
         Assert.Equal(1, Player.heroDict[Hero1].slotAttackIndex);
         Assert.Equal(1, Player.heroDict[Hero1].slotIndex);
         Assert.True(icon.goUnFight.activeSelf);
+
+        // A healthy hero's card opens its page: base values of level 1, one star, and the GS score.
+        icon.SendMessage("Press");
+        HeroInfoUI info = HeroUI.instance.m_InfoUI;
+        Assert.True(info.gameObject.activeSelf);
+        Assert.False(HeroUI.instance.m_ListPanel.activeSelf);
+        Assert.Equal("900", info.hp.text);
+        Assert.Equal("70", info.damage.text);
+        Assert.Equal("92", info.hit.text);
+        Assert.NotEqual("", HeroUI.instance.m_GsValue.text);
     }
 
     static T Send<T>(T msg) where T : WWWMessage
