@@ -209,7 +209,7 @@ public class HeroTests
         return null;
     }
 
-    // The hero deployed in battle is the player's own hero (its HeroData), fights the buildings, and the hits
+    // The hero deployed in battle is the player's own hero (its HeroData), fights the buildings with critical hits shown as fight tips, and the hits
     // an archer tower lands on it are written back to its HeroData (hit points, recovery start): it is wounded.
     [Fact]
     public void AHeroDeployedInBattleFights()
@@ -222,6 +222,8 @@ public class HeroTests
         Assert.Same(Player.heroDict[Hero1], hero.heroData);
         Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 5000));
         Assert.True(Host.RunUntil(() => Player.heroDict[Hero1].hp < 900, 5000));
+        // Its critical hits (rolled on its own random stream) show fight tips over it.
+        Assert.True(Host.RunUntil(() => hero.GetComponent<HeroFightTips>() != null, 5000));
         Assert.True(Player.heroDict[Hero1].IsDirty);
         // Wounded: the hero screens count its recovery down.
         HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
