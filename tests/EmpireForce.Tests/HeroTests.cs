@@ -200,13 +200,21 @@ public class HeroTests
         Assert.Equal(Hero1, Battle().curArmyID);
         Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
         Host.Frame();
+        List<Hero> heroes = Heroes();
+        return heroes.Count > 0 ? heroes[0] : null;
+    }
+
+    // The heroes standing in the active scene (units are numbered from AVATAR_UID_MIN).
+    static List<Hero> Heroes()
+    {
+        List<Hero> heroes = new List<Hero>();
         for (int uid = XCSceneManager.AVATAR_UID_MIN; uid < XCSceneManager.AVATAR_UID_MIN + 50; uid++)
         {
-            Hero hero = Battle().GetObjectByUID(uid) as Hero;
+            Hero hero = EFCamera.instance.activeSceneManager.GetObjectByUID(uid) as Hero;
             if (hero != null)
-                return hero;
+                heroes.Add(hero);
         }
-        return null;
+        return heroes;
     }
 
     // The hero deployed in battle is the player's own hero (its HeroData), fights the buildings with critical hits shown as fight tips, and the hits
@@ -232,7 +240,7 @@ public class HeroTests
     }
 
     // The PvP line-up: heroes dropped on formation places, places swapped, the formation cycled with its bonus,
-    // a place emptied on the check area; a hero already placed is refused another place.
+    // a place emptied on the check area; a hero already placed is refused another place; the PvP battle takes the line-up.
     [Fact]
     public void PvPLineUpPlacesSwapsCyclesTheFormationAndRemoves()
     {
@@ -279,6 +287,15 @@ public class HeroTests
         Assert.Equal(-1, ann.PvPPos);
         Assert.Null(second.mHero);
         Assert.Equal("1", panel.m_PlacedCount.text);
+
+        // The PvP battle takes the line-up: only the placed hero enters the hero fight, on its side.
+        EFGameManager.instance.OnPvPBattleClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && !EFGameManager.instance.isLock, 3000));
+        Assert.True(Host.RunUntil(() => Heroes().Count > 0, 3000));
+        Hero fighter = Assert.Single(Heroes());
+        Assert.Equal((EFObjectID)602, fighter.objectID);
+        Assert.True(fighter.friend);
+        Assert.Equal(0, fighter.PVPStartPos);
     }
 
     static void AssertTip(string text)
