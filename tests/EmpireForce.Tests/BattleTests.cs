@@ -7,7 +7,7 @@ using Xunit;
 
 // Battles from the Player's start (signed in, home base loaded): an opponent found among the players
 // the server stores, the fight in the fixed-step logic, its end and save, revenge, the local battle.
-public class BattleTests
+public class BattleTests : IDisposable
 {
     static int sPhones;
     static int sNames;
@@ -17,21 +17,28 @@ public class BattleTests
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = "battle-phone-" + (++sPhones);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(InHome, 3000));
+        SignInOn("battle-phone-" + (++sPhones));
         // A player past the tutorial (it allows no search), the game started again.
         lock (GameServer.Sync) { Me().Tutorial = -1; }
-        Host.Reset(true);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(() => InHome() && !EmpireForce.TutRoot.sTutorialMode, 3000));
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Assert.False(EmpireForce.TutRoot.sTutorialMode);
         // Every stored player so far is signed off and fair game: shield the others' players away.
         lock (GameServer.Sync)
         {
             foreach (GameServerPlayer p in GameServer.Players.Values)
                 if (p != Me()) p.ShieldEnd = GameServer.Now + 3600;
         }
+    }
+
+    // The opponents made for a test leave the server with it (other tests rank the players).
+    readonly List<GameServerPlayer> mOthers = new List<GameServerPlayer>();
+    int mLogFrom;
+
+    public void Dispose()
+    {
+        lock (GameServer.Sync)
+            foreach (GameServerPlayer p in mOthers)
+                GameServer.Players.Remove(p.Uid);
     }
 
     static bool InHome()
@@ -44,7 +51,7 @@ public class BattleTests
         return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
     }
 
-    static GameServerPlayer Other(string name, int gold)
+    GameServerPlayer Other(string name, int gold)
     {
         lock (GameServer.Sync)
         {
@@ -57,6 +64,7 @@ public class BattleTests
             p.ServerId = Me().ServerId;
             p.AddStartingBase(GameServer.Now);
             GameServer.Players[p.Uid] = p;
+            mOthers.Add(p);
             return p;
         }
     }
@@ -71,15 +79,14 @@ public class BattleTests
         return XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock;
     }
 
-    // Troops as the camps hold them once trained (only these).
-    static void Troops(EFObjectID id, int num)
+    // Troops (or spells) the server keeps trained for the player; the game reads them at its start.
+    static void Stock(EFObjectID id, int num)
     {
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        ArmyData a = new ArmyData();
-        a.avatar_id = (int)id;
-        a.level = 1;
-        a.num = num;
-        XCPlayerManager.instance.mArmyData.storageList.Add(a);
+        lock (GameServer.Sync)
+        {
+            GameServerTrainingLine line = id >= EFObjectID.TMID_Metro ? Me().Magic : Me().Army;
+            line.Storage[EFUtility.TID_C2S(id)] = num;
+        }
     }
 
     static BattleUI Hud()
@@ -124,12 +131,20 @@ public class BattleTests
         return p;
     }
 
+    // The program started on a phone (a new process: no player data left in memory), up to the home base.
     static void SignInOn(string phone)
     {
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = phone;
-        Scenes.Boot();
+        Boot(phone);
         Assert.True(Host.RunUntil(InHome, 3000));
+    }
+
+    static void Boot(string phone)
+    {
+        Host.Reset(phone == SystemInfo.deviceUniqueIdentifier);
+        SystemInfo.deviceUniqueIdentifier = phone;
+        XCPlayerManager.instance.Reset();
+        EvtDTLogin.Clear();
+        Scenes.Boot();
     }
 
     static void Fight(EFObjectID troop, int num)
@@ -146,7 +161,8 @@ public class BattleTests
     {
         GameServerPlayer ann = WithPhone(Other("Ann", 5000), "ann-phone-" + sPhones);
         GameServerPlayer me = Me();
-        Troops(EFObjectID.AID_Footman, 40);
+        Stock(EFObjectID.AID_Footman, 40);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -154,6 +170,7 @@ public class BattleTests
         Fight(EFObjectID.AID_Footman, 40);
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.False(EFCamera.instance.buildSceneManager.HasArmy);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.Army.Stored(0) == 0; }, 3000));
         Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 3000));
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 3000));
         Assert.True(Host.RunUntil(() => town.curHP <= 0 && Battle().star >= 1, 3000));
@@ -164,6 +181,7 @@ public class BattleTests
         Assert.All(Hud().m_OverallDamageStars, s => Assert.Equal(0f, s.grayScale));
         Assert.Equal(COCLocalization.L.IRT_VICTORY, ResultUI.instance.m_Title.text);
         Assert.Equal(Battle().goldPlundered.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.Equal((Battle().canRobGoldCount - Battle().goldPlundered).ToString(), Hud().m_EnemyGold.text);
         Assert.True(Battle().goldPlundered > 0);
         Assert.Equal(1, ResultUI.instance.m_TroopGrid.childCount);
 
@@ -176,7 +194,12 @@ public class BattleTests
         Assert.True(ann.ShieldEnd >= GameServer.Now + GameServer.ShieldHoursFull * 3600 - 60);
         GameServerBattle battle = GameServer.Battles[(string)log["battle_id"]];
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return battle.Saved.ContainsKey("log"); }, 3000));
-        Assert.Equal(40, ((List<object>)((Dictionary<string, object>)battle.Saved["log"])["playdata"]).Count);
+        Dictionary<string, object> moves = (Dictionary<string, object>)battle.Saved["log"];
+        Assert.Equal(40, ((List<object>)moves["playdata"]).Count);
+        Assert.True((long)moves["battle_end_time"] > 0);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.RandSeed, moves["battle_rand_seed"]);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.InitTime, moves["battle_init_time"]);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Gold == 5000 - (int)log["loot_gold"]; }, 3000));
         Assert.Equal(ann.Buildings.Count, ((List<Dictionary<string, object>>)((Dictionary<string, object>)battle.Saved["map"])["map"]).Count);
 
         int gold = XCPlayerManager.instance.Player.GetGold();
@@ -209,6 +232,15 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Tip() == text, 3000), "tip shown: " + Tip());
     }
 
+    // The defence reports as the inbox shows them (its card prefab is dragged in the inbox's panel).
+    static BattleLogCardUI ReportCard()
+    {
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
+        EmpireAndRankUI.instance.InboxRefreshed();
+        return EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
+    }
+
     [Fact]
     public void RevengeAttacksTheAttackerUnlessOnlineUnderAttackOrShielded()
     {
@@ -221,16 +253,11 @@ public class BattleTests
                 { "version", Config.Version }, { "star", 1 }, { "destroy_percent", 55 }, { "attack_spend", new List<object>() } });
         }
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
-        // The report card's prefab is dragged in the inbox's panel.
-        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
-        BattleLogCardUI card = EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
-
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        card.SendMessage("OnRevengeClick");
+        ReportCard().SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.SCM_NOARMY);
-        Troops(EFObjectID.AID_Archer, 5);
+        Stock(EFObjectID.AID_Archer, 5);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        BattleLogCardUI card = ReportCard();
         lock (GameServer.Sync) zed.Online = true;
         card.SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORONLINE"));
@@ -257,11 +284,9 @@ public class BattleTests
     public void SpellsStrikeAndFreezeBuildings()
     {
         Other("Ann", 5000);
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        List<ArmyData> spells = XCPlayerManager.instance.mMagicData.storageList;
-        spells.Clear();
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Metro, level = 1, num = 1 });
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Ice, level = 1, num = 1 });
+        Stock(EFObjectID.TMID_Metro, 1);
+        Stock(EFObjectID.TMID_Ice, 1);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -277,16 +302,17 @@ public class BattleTests
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
         PressAt(21, 21);
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
-        // The freeze wears off.
+        // The freeze wears off; both spells are gone from the server's stock.
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Magic.Storage.Count == 0; }, 3000));
     }
 
     [Fact]
     public void LocalBattlePaysTheLevelsLoot()
     {
         lock (GameServer.Sync) Me().Gold = 100;
+        Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -308,9 +334,11 @@ public class BattleTests
         Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
     }
 
-    static string[] Errors()
+    void AssertNoErrors()
     {
-        lock (Host.Log) return Host.Log.Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        string[] errors;
+        lock (Host.Log) errors = Host.Log.Skip(mLogFrom).Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
     static GameObject Part(Component prefab, string name, params Type[] components)
@@ -352,18 +380,18 @@ public class BattleTests
         {
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
-        Host.Reset(true);
+        Stock(EFObjectID.AID_Footman, 40);
+        lock (Host.Log) mLogFrom = Host.Log.Count;
+        Boot(SystemInfo.deviceUniqueIdentifier);
         AnimationParts();
-        Scenes.Boot();
         Assert.True(Host.RunUntil(InHome, 3000));
         Host.RunSeconds(5);
         Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
         FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();
         Assert.True(fire.fireballs[0].transform.position == fire.firePoints[0].position || fire.fireballs[0].transform.position == fire.firePoints[1].position);
-        Assert.Empty(Errors());
+        AssertNoErrors();
 
         // Battle: the local level's towers and ballista shoot the troops, its mines fall.
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -373,7 +401,7 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
         Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
         Host.RunSeconds(5);
-        Assert.Empty(Errors());
+        AssertNoErrors();
     }
 
     [Fact]
@@ -425,7 +453,8 @@ public class BattleTests
         GameServerPlayer ann = Other("Ann", 800);
         lock (GameServer.Sync)
             ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
-        Troops(EFObjectID.AID_Footman, 2);
+        Stock(EFObjectID.AID_Footman, 2);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Fight(EFObjectID.AID_Footman, 1);
