@@ -10,6 +10,11 @@ namespace UnityEngine
         internal bool m_ActiveSelf = true;
         internal bool m_DontDestroyOnLoad;
         internal bool m_IsAsset;
+        // a blank part the stand-in made for a prefab's Inspector field (Placeholders): it holds whatever
+        // component code asks it for (GetComponent adds a blank one), as the prefab's part would
+        internal bool m_IsPlaceholder;
+        // a blank prefab (Resources.Load with no prefab file): its code finds its named parts (Transform.Find)
+        internal bool m_IsBlankPrefab;
         Transform m_Transform;
 
         public string tag = "Untagged";
@@ -110,6 +115,22 @@ namespace UnityEngine
         }
 
         public Component GetComponent(Type type)
+        {
+            Component c = Find(type);
+            if (c == null && m_IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !m_Destroyed)
+            {
+                // the part's behaviour stays idle (no Start/Update) until code enables it
+                Component part = Engine.AddComponent(this, type, 3);
+                Behaviour b = part as MonoBehaviour;
+                if (b != null)
+                    b.enabled = false;
+                return part;
+            }
+            return c;
+        }
+
+        // the component of the type it holds (no placeholder part added)
+        internal Component Find(Type type)
         {
             for (int i = 0; i < m_Components.Count; i++)
             {
