@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using EZProtocol;
+using UnityEngine;
+using Xunit;
+
+// Issue 11, the heroes' skills in battle, from the Player's start. The hero prefabs' parts that the
+// skill code finds are declared here (prefabs are not written): each hero's AnimControl (3D, with its
+// Animator) under its avatar, and on the prefab's root its skill and the skill's trigger.
+public class HeroSkillTests
+{
+    static int sPhones;
+    readonly GameServerPlayer me;
+
+    public HeroSkillTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        Host.Reset(false);
+        XCPlayerManager.instance.Reset();
+        SystemInfo.deviceUniqueIdentifier = "skill-phone-" + (++sPhones);
+        lock (GameServer.Sync)
+        {
+            me = new GameServerPlayer { Uid = "skill-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = "Skill" + sPhones };
+            me.AddStartingBase(GameServer.Now - 86400);
+            me.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", 3 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
+            GameServer.Players[me.Uid] = me;
+        }
+    }
+
+    static XCBattleSceneManager Battle()
+    {
+        return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+    }
+
+    // The hero prefab of an id (as the scene loads it: Objects/<id> with the hero's class), its
+    // AnimControl under Root/Avatar, and, where given, the skill with its trigger on the root in place
+    // of the bare EFSkill.
+    static Hero HeroPrefab(int id, params Type[] skill)
+    {
+        EFSkillID skillID = EFUtility.GetHeroPreData().GetData((EFObjectID)id).skillID;
+        Type type = skillID == EFSkillID.Aurora ? typeof(Panda) : skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
+        Hero prefab = (Hero)Resources.Load("Objects/" + id, type);
+        GameObject avatar = Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl));
+        avatar.GetComponent<AnimControl>().Control3D = true;
+        if (skill.Length > 0)
+        {
+            EFSkill bare = prefab.GetComponent<EFSkill>();
+            if (bare != null && bare.GetType() == typeof(EFSkill))
+                UnityEngine.Object.DestroyImmediate(bare);
+            Prefabs.AddPart(prefab.gameObject, "", skill);
+        }
+        return prefab;
+    }
+
+    // An attack on another stored player (the only one not shielded) with the given heroes put down.
+    static List<Hero> AttackWith(params int[] ids)
+    {
+        lock (GameServer.Sync)
+        {
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+                p.ShieldEnd = GameServer.Now + 3600;
+            GameServerPlayer other = new GameServerPlayer { Uid = "skill-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
+            other.AddStartingBase(GameServer.Now);
+            GameServer.Players[other.Uid] = other;
+        }
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        BattleUI hud = XCGameManager.instance.battleUI;
+        List<Hero> heroes = new List<Hero>();
+        for (int i = 0; i < ids.Length; i++)
+        {
+            foreach (SoldierCard_Camp card in hud.m_TroopsGrid.GetComponentsInChildren<SoldierCard_Camp>(true))
+            {
+                if (card.Id == (EFObjectID)ids[i])
+                    hud.OnSoldierCardSelected(card);
+            }
+            Assert.Equal((EFObjectID)ids[i], Battle().curArmyID);
+            Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17 + i), ObjectType.OT_Building));
+            Host.Frame();
+        }
+        for (int uid = XCSceneManager.AVATAR_UID_MIN; uid < XCSceneManager.AVATAR_UID_MIN + 50; uid++)
+        {
+            Hero hero = EFCamera.instance.activeSceneManager.GetObjectByUID(uid) as Hero;
+            if (hero != null)
+                heroes.Add(hero);
+        }
+        Assert.Equal(ids.Length, heroes.Count);
+        return heroes;
+    }
+
+    void Own(params int[] ids)
+    {
+        lock (GameServer.Sync)
+        {
+            for (int i = 0; i < ids.Length; i++)
+                me.Heroes.Add(new Dictionary<string, object> { { "hero_id", ids[i] }, { "level", 1 }, { "star", 1 }, { "hp", 2000 }, { "slot_index", -1 }, { "slot_attack_index", i + 1 } });
+        }
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    // Panda's and Spartacus's skills roll their chance (ProbTrigger) at the end of each attack: the hero
+    // turns to its skill action, and at its hit Panda's Aurora sends a ball, Spartacus's Tornado another.
+    [Fact]
+    public void PandaAndSpartacusRollTheirSkillsAtTheEndOfAttacks()
+    {
+        Own(604, 606);
+        HeroPrefab(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
+        HeroPrefab(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
+        List<Hero> heroes = AttackWith(604, 606);
+        bool aurora = false, tornado = false;
+        Assert.True(Host.RunUntil(() =>
+        {
+            aurora |= GameObject.Find("Aurora(Clone)") != null;
+            tornado |= GameObject.Find("Tornado(Clone)") != null;
+            return aurora && tornado;
+        }, 20000), "aurora " + aurora + ", tornado " + tornado);
+    }
+}
