@@ -66,6 +66,10 @@ public class HeroSkillTests
                 p.ShieldEnd = GameServer.Now + 3600;
             GameServerPlayer other = new GameServerPlayer { Uid = "skill-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
             other.AddStartingBase(GameServer.Now);
+            other.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
             GameServer.Players[other.Uid] = other;
         }
         XCGameManager.instance.BuildToBattle();
@@ -120,5 +124,44 @@ public class HeroSkillTests
             tornado |= GameObject.Find("Tornado(Clone)") != null;
             return aurora && tornado;
         }, 20000), "aurora " + aurora + ", tornado " + tornado);
+    }
+
+    // The targets a skill ball has hit (each once).
+    static int Hits(string ball)
+    {
+        GameObject go = GameObject.Find(ball + "(Clone)");
+        if (go == null)
+            return 0;
+        SkillUpdater b = go.GetComponent<SkillUpdater>();
+        System.Reflection.FieldInfo f = null;
+        for (Type t = b.GetType(); f == null && t != null; t = t.BaseType)
+            f = t.GetField("mAttackedList", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+        return ((System.Collections.IDictionary)f.GetValue(b)).Count;
+    }
+
+    // The other heroes' skills, timed (TimeTrigger): ShockWave sends its wave, ChainLighting jumps from
+    // target to target, ThunderBolt sends its fan of balls; each hits the defence.
+    [Fact]
+    public void TimedSkillsSendTheirWavesChainsAndBalls()
+    {
+        Own(602, 603, 605);
+        HeroPrefab(602, typeof(TimeTrigger), typeof(ShockWave)).GetComponent<ShockWave>().ballPrefab.name = "ShockWave";
+        ChainLighting chain = HeroPrefab(603, typeof(TimeTrigger), typeof(ChainLighting)).GetComponent<ChainLighting>();
+        ThunderBolt thunder = HeroPrefab(605, typeof(TimeTrigger), typeof(ThunderBolt)).GetComponent<ThunderBolt>();
+        thunder.effectMaker.ballPrefab = Prefabs.AddPart(thunder.gameObject, "Thunder", typeof(ThunderBall)).GetComponent<ThunderBall>();
+        foreach (int id in new int[] { 602, 603, 605 })
+            ((Component)Resources.Load("Objects/" + id, typeof(Hero))).GetComponent<TimeTrigger>().interval = id == 603 ? 0.2f : 2f;
+        // The chain hero is put down last, beside the foe's archer tower: the chain's first jump reaches 2 cells only.
+        List<Hero> heroes = AttackWith(602, 605, 603);
+        int wave = 0, balls = 0, lights = 0;
+        Assert.True(Host.RunUntil(() =>
+        {
+            wave = Math.Max(wave, Hits("ShockWave"));
+            balls = Math.Max(balls, Hits("Thunder"));
+            foreach (Hero h in heroes)
+                if (h.objectID == (EFObjectID)603)
+                    lights = Math.Max(lights, h.GetComponentsInChildren<LineRenderer>(true).Length);
+            return wave > 0 && balls > 0 && lights > 0;
+        }, 20000), "wave " + wave + ", balls " + balls + ", lights " + lights);
     }
 }
