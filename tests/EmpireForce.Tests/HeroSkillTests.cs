@@ -109,7 +109,8 @@ public class HeroSkillTests
     }
 
     // Panda's and Spartacus's skills roll their chance (ProbTrigger) at the end of each attack: the hero
-    // turns to its skill action, and at its hit Panda's Aurora sends a ball, Spartacus's Tornado another.
+    // turns to its skill action, and at its hit Panda's Aurora sends a ball, Spartacus's Tornado another;
+    // each hits the defence.
     [Fact]
     public void PandaAndSpartacusRollTheirSkillsAtTheEndOfAttacks()
     {
@@ -117,12 +118,12 @@ public class HeroSkillTests
         HeroPrefab(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
         HeroPrefab(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
         List<Hero> heroes = AttackWith(604, 606);
-        bool aurora = false, tornado = false;
+        int aurora = 0, tornado = 0;
         Assert.True(Host.RunUntil(() =>
         {
-            aurora |= GameObject.Find("Aurora(Clone)") != null;
-            tornado |= GameObject.Find("Tornado(Clone)") != null;
-            return aurora && tornado;
+            aurora = Math.Max(aurora, Hits("Aurora"));
+            tornado = Math.Max(tornado, Hits("Tornado"));
+            return aurora > 0 && tornado > 0;
         }, 20000), "aurora " + aurora + ", tornado " + tornado);
     }
 
