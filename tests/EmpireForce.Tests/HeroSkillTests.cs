@@ -66,6 +66,9 @@ public class HeroSkillTests
                 p.ShieldEnd = GameServer.Now + 3600;
             GameServerPlayer other = new GameServerPlayer { Uid = "skill-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
             other.AddStartingBase(GameServer.Now);
+            // Strong buildings: the heroes attack many times, each a roll for their skills.
+            foreach (Dictionary<string, object> b in other.Buildings)
+                b["level"] = 5;
             other.Buildings.Add(new Dictionary<string, object>
             {
                 { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
@@ -117,7 +120,7 @@ public class HeroSkillTests
         Own(604, 606);
         HeroPrefab(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
         HeroPrefab(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
-        List<Hero> heroes = AttackWith(604, 606);
+        AttackWith(604, 606);
         int aurora = 0, tornado = 0;
         Assert.True(Host.RunUntil(() =>
         {
@@ -164,5 +167,38 @@ public class HeroSkillTests
                     lights = Math.Max(lights, h.GetComponentsInChildren<LineRenderer>(true).Length);
             return wave > 0 && balls > 0 && lights > 0;
         }, 20000), "wave " + wave + ", balls " + balls + ", lights " + lights);
+    }
+
+    // A hero wearing a recall card (its ReCall) summons the card's troops beside it as soon as it is
+    // in battle: as many as the card's level gives, on the hero's side.
+    [Fact]
+    public void ARecallCardSummonsItsTroopsBesideTheHero()
+    {
+        lock (GameServer.Sync)
+        {
+            Dictionary<string, object> card = new Dictionary<string, object> { { "item_guid", "card-1" }, { "item_code", "2000202" }, { "stack", 1 }, { "level", 3 }, { "position", 4 } };
+            me.Items.Add(card);
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 2000 }, { "slot_index", -1 }, { "slot_attack_index", 1 },
+                { "equipment_list", new List<object> { card } } });
+        }
+        Own();
+        // The start loads no bag, so the worn card is not found at first (equipment_list holds null): the
+        // card comes into the bag as a reply's loot brings it, and the heroes are read again.
+        XCItemDataManager.CollectLoots(new System.Collections.ArrayList { new System.Collections.Hashtable { { "item_guid", "card-1" }, { "item_code", "2000202" }, { "stack", 1 }, { "level", 3 }, { "position", 4 } } });
+        EvtGetRoleVar role = new EvtGetRoleVar();
+        role.setData(0);
+        WorseAgent.PushMessage(role);
+        Assert.True(Host.RunUntil(() => role.RecvData != null, 3000));
+        role.getData();
+        Hero hero = Assert.Single(AttackWith(601));
+        Assert.NotNull(hero.mRecallConfig);
+        Host.Frame();
+        int called = 0;
+        foreach (EFObject army in hero.mRecall.mCallArmyList)
+        {
+            if (army != null && army.objectID == (EFObjectID)202 && ((EFAvatar)army).friend)
+                called++;
+        }
+        Assert.Equal(8, called);
     }
 }
