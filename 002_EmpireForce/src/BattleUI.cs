@@ -59,6 +59,8 @@ public class BattleUI : MonoBehaviour {
     public UILabel m_EmpireChallengeEnemyResourceValue;
 
     protected bool mIsLocalBattle;
+    // Shown as the replay screen (XCGameManager.ReplayUI): the recorded fight plays by itself.
+    protected bool mIsReplay;
     protected EmpireChallengeResourceBar mCurrentEmpireChallengeResourceBar;
     protected int mEmpireChallengeRobbedValue;
 
@@ -208,6 +210,11 @@ public class BattleUI : MonoBehaviour {
 
 
     void OnEnable() {
+        if (XCGameManager.instance.currentMode == GameMode.MODE_Replay) {
+            InitReplay();
+            return;
+        }
+        mIsReplay = false;
         EFGameManager battleManager = EFGameManager.instance;
         PlayerData player = XCPlayerManager.instance.Player;
         PlayerData opponent = XCPlayerManager.instance.Opponent;
@@ -265,7 +272,67 @@ public class BattleUI : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// The replay screen: the attacker's name, the defender's resources, the stars and damage as
+    /// the recorded fight makes them and the time left of the recording; there are no troops to
+    /// drop. The end of the replay (or its return button) takes the player home.
+    /// </summary>
+    void InitReplay() {
+        mIsReplay = true;
+        mIsLocalBattle = false;
+        PlayerData opponent = XCPlayerManager.instance.Opponent;
+        m_EnemyLevel.text = EFUtility.PlayerExp2Level(opponent.GetExp()).ToString();
+        m_EnemyName.text = opponent.GetNickName();
+        UpdateEnemyResource(opponent.GetGold(), opponent.GetFood());
+        m_OverallDamagePercent.text = "0%";
+        for (int i = 0; i != m_OverallDamageStars.Length; ++i) {
+            m_OverallDamageStars[i].grayScale = 1;
+        }
+        m_BattleStarAnimation.Init();
+        mPlayingStarAnimationCount = 0;
+        mBattleStarted = true;
+        mBattleEnded = false;
+        m_BattleRemainPrefix.text = COCLocalization.L.IBT_BATTLEENDSIN + ":";
+        m_BattleRemainPrefix.gameObject.SetActive(true);
+        m_BattleRemainTimeText.text = string.Empty;
+        m_BattleRemainTimeText.gameObject.SetActive(true);
+        m_FindNextButton.SetActive(false);
+        m_HandHintElements.SetActive(false);
+        m_NormalAndSingleBattleElements.SetActive(true);
+        m_NormalBattleElements.SetActive(false);
+        m_EmpireChallengeElements.SetActive(false);
+        EmpireInfo.gameObject.SetActive(opponent.GuildInfo.HasGuild);
+        if (opponent.GuildInfo.HasGuild) {
+            EmpireName.text = opponent.GuildInfo.GuildName;
+            EmpireBanner.spriteName = "ES" + opponent.GuildInfo.BannerId;
+        }
+        XCReplayManager.instance.replayUpdate = OnReplayUpdate;
+        XCReplayManager.instance.replayComplete = OnReplayComplete;
+    }
+
+    void OnReplayUpdate(int leftTime) {
+        m_BattleRemainTimeText.text = EFUtility.ConvertToString(leftTime);
+    }
+
+    /// <summary>
+    /// The replay is over or left (XCReplayManager.OnClickReplayReturn): home behind the cloud.
+    /// </summary>
+    void OnReplayComplete() {
+        XCReplayManager.instance.replayUpdate = null;
+        XCReplayManager.instance.replayComplete = null;
+        CloudFadeUI.instance.FadeIn();
+        CloudFadeUI.instance.animEndDelegate = CloudFadeInEnd_ReplayEnd;
+    }
+
+    void CloudFadeInEnd_ReplayEnd() {
+        XCGameManager.instance.ReplayToBuild(true);
+    }
+
     public void OnDisable() {
+        if (mIsReplay) {
+            XCReplayManager.instance.replayUpdate = null;
+            XCReplayManager.instance.replayComplete = null;
+        }
         // Cards are destroyed on disable because InternalInit builds a new set each time the
         // screen is enabled.
         Utility.ClearChildren(mTroopsGridTransform);
@@ -284,7 +351,7 @@ public class BattleUI : MonoBehaviour {
         float time = Time.time;
         // Countdown labels refresh every m_UpdateInterval seconds and only for non-local battles.
         // Local battles never show them.
-        if (!mIsLocalBattle && time - mLastUpdateTime >= m_UpdateInterval) {
+        if (!mIsLocalBattle && !mIsReplay && time - mLastUpdateTime >= m_UpdateInterval) {
             mLastUpdateTime = time;
             if (mBattleStarted) {
                 m_BattleRemainTimeText.text = EFUtility.ConvertToString((int)EFGameManager.instance.GetBattleCountDownTime());

@@ -53,6 +53,7 @@ public class EFCamera : MonoBehaviour
     /// </summary>
     void Start()
     {
+        XCReplayManager.instance.replayStart += EnterReplay;
         SetGameMode(mGameMode);
         Hashtable home = XCPlayerManager.instance.Player.BuildData;
         if (mGameMode == GameMode.MODE_Build && home != null)
@@ -86,6 +87,14 @@ public class EFCamera : MonoBehaviour
             next.Enter();
         if (XCGameManager.instance != null)
             XCGameManager.instance.currentMode = mode;
+    }
+
+    /// <summary>
+    /// A replay begins (its log has come): the defender's base is rebuilt in the replay scene.
+    /// </summary>
+    void EnterReplay()
+    {
+        SetGameMode(GameMode.MODE_Replay);
     }
 
     /// <summary>

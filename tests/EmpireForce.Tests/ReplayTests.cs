@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using EZProtocol;
+using UnityEngine;
+using Xunit;
+
+// Issue 12 from the Player's start: a defence watched again from the defence reports.
+public class ReplayTests
+{
+    static int sRuns;
+    const int Troops = 10;
+    readonly GameServerPlayer raider;
+    readonly GameServerPlayer guard;
+
+    // Two players past the tutorial on phones of their own; every other stored player is shielded away.
+    public ReplayTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        int n = ++sRuns;
+        lock (GameServer.Sync)
+        {
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+                p.ShieldEnd = GameServer.Now + 3600;
+            raider = Stored("raider-" + n);
+            guard = Stored("guard-" + n);
+            guard.ServerId = raider.ServerId;
+        }
+    }
+
+    static GameServerPlayer Stored(string id)
+    {
+        GameServerPlayer p = new GameServerPlayer { Uid = "r12-" + id, DeviceId = "sdk" + id, Nickname = id, Tutorial = -1, AchievePoint = 500 };
+        p.AddStartingBase(GameServer.Now - 86400);
+        GameServer.Players[p.Uid] = p;
+        return p;
+    }
+
+    // The Player's start on this phone, until in the home base.
+    static void Home(GameServerPlayer who)
+    {
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = who.DeviceId.Substring(3);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    static XCBattleSceneManager Battle()
+    {
+        return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+    }
+
+    // The raider attacks the guard with footmen dropped beside the town centre until the fight ends.
+    void Raid()
+    {
+        Home(raider);
+        ArmyData a = new ArmyData();
+        a.avatar_id = (int)EFObjectID.AID_Footman;
+        a.level = 1;
+        a.num = Troops;
+        XCPlayerManager.instance.mArmyData.storageList.Add(a);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(guard.Uid, XCPlayerManager.instance.Opponent.GUID);
+        MapPos p = EFUtility.OneDimenToTwoDimen(Battle().townCenter.data.leftTopPos, ObjectType.OT_Building);
+        for (int i = 0; i < Troops; i++)
+        {
+            MapPos q = p;
+            q.x = Mathf.Clamp(p.x - 3 - i % 3, 0, 43);
+            Battle().OnPress(null, EFUtility.MapPosToWorldPos(q, ObjectType.OT_Building));
+            Host.Frame();
+        }
+        // Over once the recording stops (its last frame saved with the log).
+        Assert.True(Host.RunUntil(() =>
+        {
+            int f = XCReplayManager.instance.fixedUpdateCount;
+            Host.Frame();
+            object log;
+            lock (GameServer.Sync)
+                return f == XCReplayManager.instance.fixedUpdateCount && guard.UnderAttackUntil == 0 && guard.Defences.Count > 0
+                    && GameServer.Battles[(string)guard.Defences[0]["battle_id"]].Saved.TryGetValue("log", out log)
+                    && Convert.ToInt32(((Dictionary<string, object>)log)["battle_end_time"]) == f - 1;
+        }, 20000));
+    }
+
+    // The guard signs in and presses Replay on the first card of his defence reports.
+    void ReplayFirstReport()
+    {
+        Home(guard);
+        // The card prefab is dragged with its list (the scene's prefab holds this part).
+        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
+        EmpireAndRankUI.instance.InboxRefreshed();
+        EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<BattleLogCardUI>().SendMessage("OnReplayClick");
+    }
+
+    static bool AtHome()
+    {
+        return XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock
+            && XCGameManager.instance.buildUI.gameObject.activeSelf && !XCGameManager.instance.ReplayUI.gameObject.activeSelf;
+    }
+
+    [Fact]
+    public void ADefenceReplaysToTheBattlesStarsAndDamage()
+    {
+        Raid();
+        int star = Battle().star, damage = Battle().overallDamageRatio, units = XCPlayerManager.instance.battleData.BattleReplayData.Count;
+        Assert.True(damage > 0 && damage < 100 && units > 0);
+
+        ReplayFirstReport();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Replay && !EFGameManager.instance.isLock, 3000));
+        XCReplaySceneManager replay = (XCReplaySceneManager)EFCamera.instance.activeSceneManager;
+        Assert.Equal(raider.Nickname, XCGameManager.instance.ReplayUI.m_EnemyName.text);
+        Assert.True(replay.GetBattleBuildingList().Count >= 5);
+        BattleData log = XCPlayerManager.instance.battleData;
+        Assert.Equal(units, log.BattleReplayData.Count);
+        // To the last recorded frame: the stars and damage the fight reached, then home.
+        Assert.True(Host.RunUntil(() => XCReplayManager.instance.fixedUpdateCount >= log.BattleTime, 20000));
+        Assert.Equal(star, replay.star);
+        Assert.Equal(damage, replay.overallDamageRatio);
+        Assert.Equal(damage + "%", XCGameManager.instance.ReplayUI.m_OverallDamagePercent.text);
+        Assert.True(Host.RunUntil(AtHome, 3000));
+    }
+}
