@@ -75,6 +75,8 @@ public class EFGlobal : MonoBehaviour
         }
         instance = this;
         DontDestroyOnLoad(gameObject);
+        // From the boot scene on, the texts are in the language the player saved.
+        COCLocalization.L.SetLanguage(ConfigData.LanguageName[(int)XCSaveDataManager.instance.configData.language]);
         WorseAgent.AddListener(this, OnServerReply);
     }
 
@@ -265,6 +267,9 @@ public class EFGlobal : MonoBehaviour
             return;
         if (EvtDTLogin.IsLogined && !isInResetMode)
         {
+            // What changed since the last periodic save goes out before the player signs off.
+            if (EFGameManager.instance != null)
+                EFGameManager.instance.QuitSave(true);
             // Sends itself.
             new EvtOffline();
         }
