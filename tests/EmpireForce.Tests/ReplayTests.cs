@@ -84,14 +84,29 @@ public class ReplayTests
         }, 20000));
     }
 
-    // The guard signs in and presses Replay on the first card of his defence reports.
+    // The guard, signed in, presses Replay on the card of that battle in his defence reports.
+    static void ReplayReport(string battleId)
+    {
+        // The card prefab is dragged with its list (the scene's prefab holds this part).
+        if (EmpireAndRankUI.instance.m_BattleLogCardPrefab.GetComponent<UIDragPanelContents>() == null)
+            EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
+        EmpireAndRankUI.instance.InboxRefreshed();
+        List<BattleLogData> logs = XCPlayerManager.instance.battleLog;
+        BattleLogCardUI[] cards = EmpireAndRankUI.instance.m_InboxGrid.GetComponentsInChildren<BattleLogCardUI>();
+        for (int i = 0; i < logs.Count; i++)
+            if (logs[i].BattleId == battleId)
+                cards[i].SendMessage("OnReplayClick");
+    }
+
     void ReplayFirstReport()
     {
         Home(guard);
-        // The card prefab is dragged with its list (the scene's prefab holds this part).
-        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
-        EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<BattleLogCardUI>().SendMessage("OnReplayClick");
+        ReplayReport((string)guard.Defences[0]["battle_id"]);
+    }
+
+    static bool InReplay()
+    {
+        return XCGameManager.instance.currentMode == GameMode.MODE_Replay && !EFGameManager.instance.isLock;
     }
 
     static bool AtHome()
@@ -108,7 +123,7 @@ public class ReplayTests
         Assert.True(damage > 0 && damage < 100 && units > 0);
 
         ReplayFirstReport();
-        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Replay && !EFGameManager.instance.isLock, 3000));
+        Assert.True(Host.RunUntil(InReplay, 3000));
         XCReplaySceneManager replay = (XCReplaySceneManager)EFCamera.instance.activeSceneManager;
         Assert.Equal(raider.Nickname, XCGameManager.instance.ReplayUI.m_EnemyName.text);
         Assert.True(replay.GetBattleBuildingList().Count >= 5);
@@ -120,5 +135,61 @@ public class ReplayTests
         Assert.Equal(damage, replay.overallDamageRatio);
         Assert.Equal(damage + "%", XCGameManager.instance.ReplayUI.m_OverallDamagePercent.text);
         Assert.True(Host.RunUntil(AtHome, 3000));
+    }
+
+    [Fact]
+    public void LeavingAReplayEarlyReturnsHome()
+    {
+        Raid();
+        ReplayFirstReport();
+        Assert.True(Host.RunUntil(InReplay, 3000));
+        BattleData log = XCPlayerManager.instance.battleData;
+        int first = ((RecordData)log.BattleReplayData[0]).ReleaseTime;
+        Assert.True(Host.RunUntil(() => XCReplayManager.instance.fixedUpdateCount > first + 50, 3000));
+        Assert.NotEqual("", XCGameManager.instance.ReplayUI.m_BattleRemainTimeText.text);
+        XCReplayManager.instance.OnClickReplayReturn();
+        Assert.True(Host.RunUntil(AtHome, 3000));
+        Assert.True(XCReplayManager.instance.fixedUpdateCount < log.BattleTime);
+        Assert.True(EFCamera.instance.buildSceneManager.gameObject.activeSelf);
+        Assert.False(EFCamera.instance.replaySceneManager.gameObject.activeSelf);
+    }
+
+    // A report of another version asks first (cancel: nothing is fetched); one of the same version
+    // but a later build replays, and with no log kept at the server gives its dialog, then home.
+    [Fact]
+    public void OtherVersionAsksAndAMissingLogIsToldThenHome()
+    {
+        lock (GameServer.Sync)
+        {
+            guard.Defences.Add(Report("old-" + sRuns, "2.0.9.1"));
+            guard.Defences.Add(Report("gone-" + sRuns, "2.1.0.9"));
+        }
+        Home(guard);
+        DialogUI dialog = EFGlobal.instance.dialogUI;
+        ReplayReport("old-" + sRuns);
+        Assert.True(dialog.m_Root.activeSelf);
+        Assert.Equal(COCLocalization.L.MSG_CannotReplayTips, dialog.m_Message.text);
+        dialog.SendMessage("OnCancelClick");
+        Host.Run(30);
+        Assert.True(AtHome());
+        Assert.False(dialog.m_Root.activeSelf);
+
+        ReplayReport("gone-" + sRuns);
+        Assert.True(Host.RunUntil(() => dialog.m_Root.activeSelf && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(COCLocalization.L.IET_NOBATTLELOG2, dialog.m_Message.text);
+        Assert.Equal("gone-" + sRuns, XCPlayerManager.instance.battleData.BattleID);
+        dialog.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(AtHome, 3000));
+    }
+
+    Dictionary<string, object> Report(string battleId, string version)
+    {
+        return new Dictionary<string, object>
+        {
+            { "battle_id", battleId }, { "battle_time", GameServer.Now - 60 }, { "achieve_point", -10 }, { "is_revenged", false },
+            { "attack_uid", raider.Uid }, { "nickname", raider.Nickname }, { "attack_achieve_point", 500 }, { "exp", 0 },
+            { "loot_gold", 100 }, { "loot_oil", 100 }, { "union_id", "-1" }, { "version", version }, { "star", 1 }, { "destroy_percent", 40 },
+            { "attack_spend", new List<object>() },
+        };
     }
 }
