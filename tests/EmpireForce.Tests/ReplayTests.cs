@@ -11,6 +11,28 @@ public class ReplayTests
     const int Troops = 10;
     readonly GameServerPlayer raider;
     readonly GameServerPlayer guard;
+    // The raid's stars, damage and units dropped.
+    int mStar, mDamage, mUnits;
+    string mHP;
+    // The frames at which the damage rose, and to what: the battle's, then the replay's.
+    string mTimeline = "";
+
+    bool Track(XCHighLimitSceneManger scene, bool done)
+    {
+        string step = XCReplayManager.instance.fixedUpdateCount + ":" + scene.overallDamageRatio + " ";
+        if (scene.overallDamageRatio > 0 && !mTimeline.EndsWith(":" + scene.overallDamageRatio + " "))
+            mTimeline += step;
+        return done;
+    }
+
+    // Each building's hit points left, in the base's order.
+    static string HitPoints(XCHighLimitSceneManger scene)
+    {
+        string s = "";
+        foreach (EFBuilding b in scene.GetBattleBuildingList())
+            s += b.data.uniqueID + ":" + b.curHP + " ";
+        return s;
+    }
 
     // Two players past the tutorial on phones of their own; every other stored player is shielded away.
     public ReplayTests()
@@ -71,17 +93,14 @@ public class ReplayTests
             Battle().OnPress(null, EFUtility.MapPosToWorldPos(q, ObjectType.OT_Building));
             Host.Frame();
         }
-        // Over once the recording stops (its last frame saved with the log).
-        Assert.True(Host.RunUntil(() =>
-        {
-            int f = XCReplayManager.instance.fixedUpdateCount;
-            Host.Frame();
-            object log;
-            lock (GameServer.Sync)
-                return f == XCReplayManager.instance.fixedUpdateCount && guard.UnderAttackUntil == 0 && guard.Defences.Count > 0
-                    && GameServer.Battles[(string)guard.Defences[0]["battle_id"]].Saved.TryGetValue("log", out log)
-                    && Convert.ToInt32(((Dictionary<string, object>)log)["battle_end_time"]) == f - 1;
-        }, 20000));
+        // The fight is over (all dropped units fallen): results, then home.
+        Assert.True(Host.RunUntil(() => Track(Battle(), ResultUI.instance.gameObject.activeSelf), 20000));
+        mStar = Battle().star;
+        mDamage = Battle().overallDamageRatio;
+        mUnits = XCPlayerManager.instance.battleData.BattleReplayData.Count;
+        mHP = HitPoints(Battle());
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(AtHome, 3000));
     }
 
     // The guard, signed in, presses Replay on the card of that battle in his defence reports.
@@ -119,7 +138,7 @@ public class ReplayTests
     public void ADefenceReplaysToTheBattlesStarsAndDamage()
     {
         Raid();
-        int star = Battle().star, damage = Battle().overallDamageRatio, units = XCPlayerManager.instance.battleData.BattleReplayData.Count;
+        int star = mStar, damage = mDamage, units = mUnits;
         Assert.True(damage > 0 && damage < 100 && units > 0);
 
         ReplayFirstReport();
@@ -130,9 +149,13 @@ public class ReplayTests
         BattleData log = XCPlayerManager.instance.battleData;
         Assert.Equal(units, log.BattleReplayData.Count);
         // To the last recorded frame: the stars and damage the fight reached, then home.
-        Assert.True(Host.RunUntil(() => XCReplayManager.instance.fixedUpdateCount >= log.BattleTime, 20000));
+        string battle = mTimeline;
+        mTimeline = "";
+        Assert.True(Host.RunUntil(() => Track(replay, XCReplayManager.instance.fixedUpdateCount >= log.BattleTime), 20000));
+        Assert.Equal(battle, mTimeline);
         Assert.Equal(star, replay.star);
         Assert.Equal(damage, replay.overallDamageRatio);
+        Assert.Equal(mHP, HitPoints(replay));
         Assert.Equal(damage + "%", XCGameManager.instance.ReplayUI.m_OverallDamagePercent.text);
         Assert.True(Host.RunUntil(AtHome, 3000));
     }
