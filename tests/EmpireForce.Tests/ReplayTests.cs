@@ -64,6 +64,8 @@ public class ReplayTests
     {
         Host.Reset(false);
         SystemInfo.deviceUniqueIdentifier = who.DeviceId.Substring(3);
+        // One fixed step a frame (the Host's frame is 1/30 s): the test sees the step each change happens in.
+        Time.fixedDeltaTime = 1f / 30f;
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
     }
@@ -100,7 +102,7 @@ public class ReplayTests
         mUnits = XCPlayerManager.instance.battleData.BattleReplayData.Count;
         mHP = HitPoints(Battle());
         ResultUI.instance.OnReturnHomeClick();
-        Assert.True(Host.RunUntil(AtHome, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return AtHome() && guard.UnderAttackUntil == 0; }, 3000));
     }
 
     // The guard, signed in, presses Replay on the card of that battle in his defence reports.
