@@ -11,7 +11,12 @@ namespace UnityEngine
         // name with '/' ("IconRoot/Icon") names a deeper part: the levels missing on the way are made too.
         public static GameObject AddPart(string path, string childName, params Type[] components)
         {
-            GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
+            return AddPart((GameObject)Resources.Load(path, typeof(GameObject)), childName, components);
+        }
+
+        // The same under a prefab already loaded (e.g. Resources.Load(path, typeof(SomeComponent)), or a part of one).
+        public static GameObject AddPart(GameObject prefab, string childName, params Type[] components)
+        {
             Transform child = prefab.transform;
             foreach (string level in childName.Split('/'))
             {

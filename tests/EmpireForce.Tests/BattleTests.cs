@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using EZProtocol;
 using UnityEngine;
 using Xunit;
@@ -194,6 +195,12 @@ public class BattleTests
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
     }
 
+    static void PrefabPart(Component prefab, string name, params Type[] components)
+    {
+        if (prefab.transform.Find(name) == null)
+            new GameObject(name, components).transform.SetParent(prefab.transform, false);
+    }
+
     static string Tip()
     {
         return EFGlobal.instance.popupTips.m_Label.text;
@@ -246,5 +253,128 @@ public class BattleTests
         Assert.True(XCPlayerManager.instance.battleLog[0].IsRevenged);
         Assert.True((bool)Me().Defences[0]["is_revenged"]);
         Assert.True(zed.UnderAttackUntil > GameServer.Now);
+    }
+
+    [Fact]
+    public void SpellsStrikeAndFreezeBuildings()
+    {
+        Other("Ann", 5000);
+        XCPlayerManager.instance.mArmyData.storageList.Clear();
+        List<ArmyData> spells = XCPlayerManager.instance.mMagicData.storageList;
+        spells.Clear();
+        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Metro, level = 1, num = 1 });
+        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Ice, level = 1, num = 1 });
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        EFBuilding town = Battle().townCenter;
+        // The spells' prefabs hold the falling stone ("M") and the frost overlay ("GEff").
+        PrefabPart(Battle().m_Meteor, "M");
+        PrefabPart(Battle().m_Frozen, "GEff", typeof(Renderer));
+        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Metro);
+        PressAt(21, 21);
+        Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 300));
+        Assert.True(EFGameManager.instance.IsRealBattle);
+        Assert.Empty(XCPlayerManager.instance.mMagicData.storageList.FindAll(a => a.avatar_id == (int)EFObjectID.TMID_Metro && a.num > 0));
+
+        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
+        PressAt(21, 21);
+        Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
+        // The freeze wears off.
+        Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
+    }
+
+    [Fact]
+    public void LocalBattlePaysTheLevelsLoot()
+    {
+        lock (GameServer.Sync) Me().Gold = 100;
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Troops(EFObjectID.AID_Footman, 40);
+        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal("3000", Hud().m_EnemyGold.text);
+        Assert.Equal("2500", Hud().m_EnemyFood.text);
+        Fight(EFObjectID.AID_Footman, 40);
+        Assert.True(Host.RunUntil(() => Battle().goldPlundered > 0, 3000));
+        Hud().OnBattleEndClick();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        // The loot went into the purse as it was taken; the result shows the purse.
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        Assert.Equal(100 + Battle().goldPlundered, gold);
+        Assert.Equal(gold.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.Equal(string.Empty, ResultUI.instance.m_Points.text);
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
+        Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
+    }
+
+    static string[] Errors()
+    {
+        lock (Host.Log) return Host.Log.Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+    }
+
+    static GameObject Part(Component prefab, string name, params Type[] components)
+    {
+        return UnityEngine.Prefabs.AddPart(prefab.gameObject, name, components);
+    }
+
+    // The building prefabs' animation parts: the mine's work sprite, the archer tower's timing, the
+    // ballista's animation control (its clips) and its fireballs (two points, two balls).
+    static void AnimationParts()
+    {
+        Part((Component)Resources.Load("Objects/BID_GoldMine", typeof(ResourceCollector)), "Anim", typeof(MineAnim));
+        Part((Component)Resources.Load("Objects/14", typeof(EFBuilding)), "Anim", typeof(TowerAnim));
+        Component ballista = (Component)Resources.Load("Objects/15", typeof(EFBuilding));
+        GameObject anim = Part(ballista, "Anim", typeof(tk2dAnimatedSprite), typeof(AttackAnim), typeof(AnimControl), typeof(BallistaAnim));
+        AnimControl control = anim.GetComponent<AnimControl>();
+        control.animStatus = new AnimationStat[] { new AnimationStat { Idle = "idle", Walk = "idle", Attack1 = "attack", StandBy = "idle" } };
+        control.attackAnim = anim.GetComponent<AttackAnim>();
+        anim.GetComponent<BallistaAnim>().attackAnimControl = control;
+        // In place of the blank parts the fields had.
+        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnim").gameObject);
+        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnimControl").gameObject);
+        GameObject fire = Part(ballista, "Fire", typeof(FireballManager));
+        FireballManager balls = fire.GetComponent<FireballManager>();
+        balls.firePoints = new Transform[] { Part(balls, "P1").transform, Part(balls, "P2").transform };
+        balls.fireballs = new Rigidbody[] { Part(balls, "B1", typeof(Rigidbody)).GetComponent<Rigidbody>(), Part(balls, "B2", typeof(Rigidbody)).GetComponent<Rigidbody>() };
+        Part(balls.fireballs[0], "Trail", typeof(ParticleSystem));
+        Part(balls.fireballs[1], "Trail", typeof(ParticleSystem));
+        balls.interval = 0.5f;
+        balls.delayRange = new Vector2(0.1f, 0.2f);
+        balls.force = 10f;
+    }
+
+    [Fact]
+    public void TowerAndMineAnimationsAndFireballsRunAtHomeAndInBattle()
+    {
+        // Home: the base with a ballista of its own.
+        lock (GameServer.Sync)
+        {
+            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        }
+        Host.Reset(true);
+        AnimationParts();
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(InHome, 3000));
+        Host.RunSeconds(5);
+        Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
+        FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();
+        Assert.True(fire.fireballs[0].transform.position == fire.firePoints[0].position || fire.fireballs[0].transform.position == fire.firePoints[1].position);
+        Assert.Empty(Errors());
+
+        // Battle: the local level's towers and ballista shoot the troops, its mines fall.
+        Troops(EFObjectID.AID_Footman, 40);
+        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Single(Battle().GetComponentsInChildren<MineAnim>());
+        Fight(EFObjectID.AID_Footman, 40);
+        Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<TowerAnim>().Any(t => t.attacking), 3000));
+        Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
+        Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
+        Host.RunSeconds(5);
+        Assert.Empty(Errors());
     }
 }
