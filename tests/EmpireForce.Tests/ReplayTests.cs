@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // Issue 12 from the Player's start: a defence watched again from the defence reports.
-public class ReplayTests
+public class ReplayTests : IDisposable
 {
     static int sRuns;
     const int Troops = 10;
@@ -16,6 +16,18 @@ public class ReplayTests
     string mHP;
     // The frames at which the damage rose, and to what: the battle's, then the replay's.
     string mTimeline = "";
+    readonly int mLogFrom = Host.Log.Count;
+
+    // Exceptions the game logged during this test.
+    List<string> Exceptions()
+    {
+        List<string> found = new List<string>();
+        lock (Host.Log)
+            for (int i = mLogFrom; i < Host.Log.Count; i++)
+                if (Host.Log[i].StartsWith("[Exception]"))
+                    found.Add(Host.Log[i]);
+        return found;
+    }
 
     bool Track(XCHighLimitSceneManger scene, bool done)
     {
@@ -51,6 +63,18 @@ public class ReplayTests
         }
     }
 
+    // The two leave the server's store (other areas' boards count its players), the troops not dropped the camps.
+    public void Dispose()
+    {
+        if (XCPlayerManager.instance != null)
+            XCPlayerManager.instance.mArmyData.storageList.Clear();
+        lock (GameServer.Sync)
+        {
+            GameServer.Players.Remove(raider.Uid);
+            GameServer.Players.Remove(guard.Uid);
+        }
+    }
+
     static GameServerPlayer Stored(string id)
     {
         GameServerPlayer p = new GameServerPlayer { Uid = "r12-" + id, DeviceId = "sdk" + id, Nickname = id, Tutorial = -1, AchievePoint = 500 };
@@ -67,7 +91,16 @@ public class ReplayTests
         // One fixed step a frame (the Host's frame is 1/30 s): the test sees the step each change happens in.
         Time.fixedDeltaTime = 1f / 30f;
         Scenes.Boot();
+        Host.SceneLoaded = FastLogRows;
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    // The scene's fast battle log (shown when the guard signs in after a defence) makes its rows of a prefab holding FastLogInfo.
+    static void FastLogRows(string name)
+    {
+        Scenes.Loaded(name);
+        if (name == EFGlobal.GameSceneName)
+            XCGameManager.instance.FastLogUI.GetComponent<CityBattleLog>().FastLogInfoPrefab.AddComponent<FastLogInfo>();
     }
 
     static XCBattleSceneManager Battle()
@@ -160,6 +193,7 @@ public class ReplayTests
         Assert.Equal(mHP, HitPoints(replay));
         Assert.Equal(damage + "%", XCGameManager.instance.ReplayUI.m_OverallDamagePercent.text);
         Assert.True(Host.RunUntil(AtHome, 3000));
+        Assert.Empty(Exceptions());
     }
 
     [Fact]
