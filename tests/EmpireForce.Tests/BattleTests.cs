@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using EZProtocol;
@@ -7,7 +8,7 @@ using Xunit;
 
 // Battles from the Player's start (signed in, home base loaded): an opponent found among the players
 // the server stores, the fight in the fixed-step logic, its end and save, revenge, the local battle.
-public class BattleTests
+public class BattleTests : IDisposable
 {
     static int sPhones;
     static int sNames;
@@ -17,21 +18,28 @@ public class BattleTests
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = "battle-phone-" + (++sPhones);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(InHome, 3000));
+        SignInOn("battle-phone-" + (++sPhones));
         // A player past the tutorial (it allows no search), the game started again.
         lock (GameServer.Sync) { Me().Tutorial = -1; }
-        Host.Reset(true);
-        Scenes.Boot();
-        Assert.True(Host.RunUntil(() => InHome() && !EmpireForce.TutRoot.sTutorialMode, 3000));
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Assert.False(EmpireForce.TutRoot.sTutorialMode);
         // Every stored player so far is signed off and fair game: shield the others' players away.
         lock (GameServer.Sync)
         {
             foreach (GameServerPlayer p in GameServer.Players.Values)
                 if (p != Me()) p.ShieldEnd = GameServer.Now + 3600;
         }
+    }
+
+    // The opponents made for a test leave the server with it (other tests rank the players).
+    readonly List<GameServerPlayer> mOthers = new List<GameServerPlayer>();
+    int mLogFrom;
+
+    public void Dispose()
+    {
+        lock (GameServer.Sync)
+            foreach (GameServerPlayer p in mOthers)
+                GameServer.Players.Remove(p.Uid);
     }
 
     static bool InHome()
@@ -44,7 +52,7 @@ public class BattleTests
         return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
     }
 
-    static GameServerPlayer Other(string name, int gold)
+    GameServerPlayer Other(string name, int gold)
     {
         lock (GameServer.Sync)
         {
@@ -57,6 +65,7 @@ public class BattleTests
             p.ServerId = Me().ServerId;
             p.AddStartingBase(GameServer.Now);
             GameServer.Players[p.Uid] = p;
+            mOthers.Add(p);
             return p;
         }
     }
@@ -71,15 +80,14 @@ public class BattleTests
         return XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock;
     }
 
-    // Troops as the camps hold them once trained (only these).
-    static void Troops(EFObjectID id, int num)
+    // Troops (or spells) the server keeps trained for the player; the game reads them at its start.
+    static void Stock(EFObjectID id, int num)
     {
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        ArmyData a = new ArmyData();
-        a.avatar_id = (int)id;
-        a.level = 1;
-        a.num = num;
-        XCPlayerManager.instance.mArmyData.storageList.Add(a);
+        lock (GameServer.Sync)
+        {
+            GameServerTrainingLine line = id >= EFObjectID.TMID_Metro ? Me().Magic : Me().Army;
+            line.Storage[EFUtility.TID_C2S(id)] = num;
+        }
     }
 
     static BattleUI Hud()
@@ -96,7 +104,6 @@ public class BattleTests
     [Fact]
     public void OpponentIsFoundAndNextSearchesAgain()
     {
-        Console.WriteLine("tut " + EmpireForce.TutRoot.sTutorialMode);
         GameServerPlayer ann = Other("Ann", 5000);
         GameServerPlayer bob = Other("Bob", 3000);
         XCGameManager.instance.BuildToBattle();
@@ -104,7 +111,6 @@ public class BattleTests
         GameServerPlayer first = XCPlayerManager.instance.Opponent.GUID == ann.Uid ? ann : bob;
         Assert.Equal(first.Nickname, Hud().m_EnemyName.text);
         Assert.Equal(Battle().canRobGoldCount.ToString(), Hud().m_EnemyGold.text);
-        Console.WriteLine("rob " + Battle().canRobGoldCount + " " + Battle().canRobFoodCount+ " opp gold " + XCPlayerManager.instance.Opponent.GetGold());
         Assert.True(Battle().canRobGoldCount > 0);
         Assert.True(first.UnderAttackUntil > GameServer.Now);
 
@@ -126,12 +132,20 @@ public class BattleTests
         return p;
     }
 
+    // The program started on a phone (a new process: no player data left in memory), up to the home base.
     static void SignInOn(string phone)
     {
-        Host.Reset(false);
-        SystemInfo.deviceUniqueIdentifier = phone;
-        Scenes.Boot();
+        Boot(phone);
         Assert.True(Host.RunUntil(InHome, 3000));
+    }
+
+    static void Boot(string phone)
+    {
+        Host.Reset(phone == SystemInfo.deviceUniqueIdentifier);
+        SystemInfo.deviceUniqueIdentifier = phone;
+        XCPlayerManager.instance.Reset();
+        EvtDTLogin.Clear();
+        Scenes.Boot();
     }
 
     static void Fight(EFObjectID troop, int num)
@@ -148,7 +162,8 @@ public class BattleTests
     {
         GameServerPlayer ann = WithPhone(Other("Ann", 5000), "ann-phone-" + sPhones);
         GameServerPlayer me = Me();
-        Troops(EFObjectID.AID_Footman, 40);
+        Stock(EFObjectID.AID_Footman, 40);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -156,6 +171,7 @@ public class BattleTests
         Fight(EFObjectID.AID_Footman, 40);
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.False(EFCamera.instance.buildSceneManager.HasArmy);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.Army.Stored(0) == 0; }, 3000));
         Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 3000));
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 3000));
         Assert.True(Host.RunUntil(() => town.curHP <= 0 && Battle().star >= 1, 3000));
@@ -166,6 +182,7 @@ public class BattleTests
         Assert.All(Hud().m_OverallDamageStars, s => Assert.Equal(0f, s.grayScale));
         Assert.Equal(COCLocalization.L.IRT_VICTORY, ResultUI.instance.m_Title.text);
         Assert.Equal(Battle().goldPlundered.ToString(), ResultUI.instance.m_Gold.text);
+        Assert.Equal((Battle().canRobGoldCount - Battle().goldPlundered).ToString(), Hud().m_EnemyGold.text);
         Assert.True(Battle().goldPlundered > 0);
         Assert.Equal(1, ResultUI.instance.m_TroopGrid.childCount);
 
@@ -178,7 +195,12 @@ public class BattleTests
         Assert.True(ann.ShieldEnd >= GameServer.Now + GameServer.ShieldHoursFull * 3600 - 60);
         GameServerBattle battle = GameServer.Battles[(string)log["battle_id"]];
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return battle.Saved.ContainsKey("log"); }, 3000));
-        Assert.Equal(40, ((List<object>)((Dictionary<string, object>)battle.Saved["log"])["playdata"]).Count);
+        Dictionary<string, object> moves = (Dictionary<string, object>)battle.Saved["log"];
+        Assert.Equal(40, ((List<object>)moves["playdata"]).Count);
+        Assert.True((long)moves["battle_end_time"] > 0);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.RandSeed, moves["battle_rand_seed"]);
+        Assert.Equal((long)XCPlayerManager.instance.battleData.InitTime, moves["battle_init_time"]);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Gold == 5000 - (int)log["loot_gold"]; }, 3000));
         Assert.Equal(ann.Buildings.Count, ((List<Dictionary<string, object>>)((Dictionary<string, object>)battle.Saved["map"])["map"]).Count);
 
         int gold = XCPlayerManager.instance.Player.GetGold();
@@ -193,6 +215,14 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
         Assert.Equal(me.Uid, XCPlayerManager.instance.battleLog[0].EnemyId);
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
+        // What a replay of it reads back.
+        EvtGetBattleLog replay = new EvtGetBattleLog();
+        replay.setData(battle.Id);
+        WorseAgent.PushMessage(replay);
+        Assert.True(Host.RunUntil(() => replay.RecvData != null, 3000));
+        Assert.True(replay.getData());
+        Assert.Equal(40, XCPlayerManager.instance.battleData.BattleReplayData.Count);
+        Assert.Equal(ann.Buildings.Count, ((ArrayList)XCPlayerManager.instance.Opponent.BuildData["map"]).Count);
     }
 
     static void PrefabPart(Component prefab, string name, params Type[] components)
@@ -211,6 +241,15 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Tip() == text, 3000), "tip shown: " + Tip());
     }
 
+    // The defence reports as the inbox shows them (its card prefab is dragged in the inbox's panel).
+    static BattleLogCardUI ReportCard()
+    {
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
+        EmpireAndRankUI.instance.InboxRefreshed();
+        return EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
+    }
+
     [Fact]
     public void RevengeAttacksTheAttackerUnlessOnlineUnderAttackOrShielded()
     {
@@ -223,16 +262,11 @@ public class BattleTests
                 { "version", Config.Version }, { "star", 1 }, { "destroy_percent", 55 }, { "attack_spend", new List<object>() } });
         }
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
-        // The report card's prefab is dragged in the inbox's panel.
-        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
-        BattleLogCardUI card = EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
-
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        card.SendMessage("OnRevengeClick");
+        ReportCard().SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.SCM_NOARMY);
-        Troops(EFObjectID.AID_Archer, 5);
+        Stock(EFObjectID.AID_Archer, 5);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        BattleLogCardUI card = ReportCard();
         lock (GameServer.Sync) zed.Online = true;
         card.SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORONLINE"));
@@ -259,11 +293,9 @@ public class BattleTests
     public void SpellsStrikeAndFreezeBuildings()
     {
         Other("Ann", 5000);
-        XCPlayerManager.instance.mArmyData.storageList.Clear();
-        List<ArmyData> spells = XCPlayerManager.instance.mMagicData.storageList;
-        spells.Clear();
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Metro, level = 1, num = 1 });
-        spells.Add(new ArmyData { avatar_id = (int)EFObjectID.TMID_Ice, level = 1, num = 1 });
+        Stock(EFObjectID.TMID_Metro, 1);
+        Stock(EFObjectID.TMID_Ice, 1);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
@@ -279,16 +311,17 @@ public class BattleTests
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
         PressAt(21, 21);
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
-        // The freeze wears off.
+        // The freeze wears off; both spells are gone from the server's stock.
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Magic.Storage.Count == 0; }, 3000));
     }
 
     [Fact]
     public void LocalBattlePaysTheLevelsLoot()
     {
         lock (GameServer.Sync) Me().Gold = 100;
+        Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -310,9 +343,11 @@ public class BattleTests
         Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
     }
 
-    static string[] Errors()
+    void AssertNoErrors()
     {
-        lock (Host.Log) return Host.Log.Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        string[] errors;
+        lock (Host.Log) errors = Host.Log.Skip(mLogFrom).Where(l => l.StartsWith("[Exception]") || l.StartsWith("[Error]")).ToArray();
+        Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
     static GameObject Part(Component prefab, string name, params Type[] components)
@@ -354,18 +389,18 @@ public class BattleTests
         {
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
-        Host.Reset(true);
+        Stock(EFObjectID.AID_Footman, 40);
+        lock (Host.Log) mLogFrom = Host.Log.Count;
+        Boot(SystemInfo.deviceUniqueIdentifier);
         AnimationParts();
-        Scenes.Boot();
         Assert.True(Host.RunUntil(InHome, 3000));
         Host.RunSeconds(5);
         Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
         FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();
         Assert.True(fire.fireballs[0].transform.position == fire.firePoints[0].position || fire.fireballs[0].transform.position == fire.firePoints[1].position);
-        Assert.Empty(Errors());
+        AssertNoErrors();
 
         // Battle: the local level's towers and ballista shoot the troops, its mines fall.
-        Troops(EFObjectID.AID_Footman, 40);
         EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(BattleReady, 3000));
@@ -375,6 +410,85 @@ public class BattleTests
         Assert.True(Host.RunUntil(() => Battle().GetComponentsInChildren<BallistaAnim>().Any(t => t.attackAnimControl.ActType == EmpireForce.AnimationType.Attack), 3000));
         Assert.True(Host.RunUntil(() => Battle().aliveArmyCount < 40, 6000));
         Host.RunSeconds(5);
-        Assert.Empty(Errors());
+        AssertNoErrors();
+    }
+
+    [Fact]
+    public void NextWithoutGoldOffersGemsAndWithNoOneLeftGoesHome()
+    {
+        lock (GameServer.Sync) { Me().Gold = 20; Me().Gem = 30; }
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        GameServerPlayer ann = Other("Ann", 800);
+        GameServerPlayer bob = Other("Bob", 800);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        string first = XCPlayerManager.instance.Opponent.GUID;
+
+        // 50 gold the search costs, 20 in the purse: the 30 missing are offered for a gem.
+        GemPromptBox prompt = XCGameManager.instance.gemPrompUI;
+        Hud().OnFindNextClick();
+        Host.Frame();
+        Assert.NotEqual(CocUIBase.State.Closed, prompt.UIState);
+        Assert.Equal(COCLocalization.L.WM_BUYMISS + " 30", prompt.m_Message.text);
+        Assert.Equal(20, XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(first, XCPlayerManager.instance.Opponent.GUID);
+        prompt.SendMessage("OnClickConfirm");
+        Assert.True(Host.RunUntil(() => BattleReady() && XCPlayerManager.instance.Opponent.GUID != first, 3000));
+        Assert.Equal(0, XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(29, XCPlayerManager.instance.Player.GetGem());
+
+        // Nobody else free (the others shielded): the search says so and the player goes home.
+        lock (GameServer.Sync) { ann.ShieldEnd = bob.ShieldEnd = GameServer.Now + 600; }
+        prompt.SendMessage("OnClickClose");
+        Host.Frame();
+        int gold = XCPlayerManager.instance.Player.GetGold();
+        Hud().OnFindNextClick();
+        Host.Frame();
+        prompt.SendMessage("OnClickConfirm");
+        Assert.True(Host.RunUntil(() => EFGlobal.instance.dialogUI.gameObject.activeSelf, 3000));
+        Assert.Equal("-1", XCPlayerManager.instance.Opponent.GUID);
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.Equal(0, ann.UnderAttackUntil + bob.UnderAttackUntil);
+        // The two gems spent reach the server with the next save.
+        Assert.Equal(28, XCPlayerManager.instance.Player.GetGem());
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Gem == 28; }, 6000));
+    }
+
+    [Fact]
+    public void BattleEndsWhenNoTroopsAreLeftOrTimeRunsOut()
+    {
+        // Ann's ballista stands over the landing place: one footman falls, none is left, defeat.
+        GameServerPlayer ann = Other("Ann", 800);
+        lock (GameServer.Sync)
+            ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        Stock(EFObjectID.AID_Footman, 2);
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Fight(EFObjectID.AID_Footman, 1);
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        Assert.Equal(0, Battle().aliveArmyCount);
+        Assert.Equal(COCLocalization.L.IRT_DEFEAT, ResultUI.instance.m_Title.text);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.Defences.Count == 1 && ann.UnderAttackUntil == 0; }, 3000));
+        Assert.Equal(0, ann.Defences[0]["star"]);
+        Assert.Equal(0, ann.ShieldEnd);
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+
+        // Against Bob the last footman fights on until the time is up.
+        lock (GameServer.Sync) ann.ShieldEnd = GameServer.Now + 600;
+        GameServerPlayer bob = Other("Bob", 800);
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Fight(EFObjectID.AID_Footman, 1);
+        Assert.Equal(COCLocalization.L.IBT_BATTLEENDSIN + ":", Hud().m_BattleRemainPrefix.text);
+        float start = Time.time;
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
+        Assert.True(Time.time - start >= EFGameManager.instance.BattleTime);
+        Assert.Equal(1, Battle().aliveArmyCount);
+        Assert.True(Battle().townCenter.curHP > 0);
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return bob.Defences.Count == 1 && bob.UnderAttackUntil == 0; }, 3000));
     }
 }
