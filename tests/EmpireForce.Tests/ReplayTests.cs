@@ -63,11 +63,9 @@ public class ReplayTests : IDisposable
         }
     }
 
-    // The two leave the server's store (other areas' boards count its players), the troops not dropped the camps.
+    // The two leave the server's store (other areas' boards count its players).
     public void Dispose()
     {
-        if (XCPlayerManager.instance != null)
-            XCPlayerManager.instance.mArmyData.storageList.Clear();
         lock (GameServer.Sync)
         {
             GameServer.Players.Remove(raider.Uid);
@@ -108,15 +106,12 @@ public class ReplayTests : IDisposable
         return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
     }
 
-    // The raider attacks the guard with footmen dropped beside the town centre until the fight ends.
+    // The raider, with footmen trained, attacks the guard, dropping them beside the town centre until the fight ends.
     void Raid()
     {
+        lock (GameServer.Sync)
+            raider.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = Troops;
         Home(raider);
-        ArmyData a = new ArmyData();
-        a.avatar_id = (int)EFObjectID.AID_Footman;
-        a.level = 1;
-        a.num = Troops;
-        XCPlayerManager.instance.mArmyData.storageList.Add(a);
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(guard.Uid, XCPlayerManager.instance.Opponent.GUID);
