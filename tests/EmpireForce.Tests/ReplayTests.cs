@@ -213,10 +213,11 @@ public class ReplayTests : IDisposable
     [Fact]
     public void OtherVersionAsksAndAMissingLogIsToldThenHome()
     {
+        string[] v = Config.Version.Split('.');
         lock (GameServer.Sync)
         {
-            guard.Defences.Add(Report("old-" + sRuns, "2.0.9.1"));
-            guard.Defences.Add(Report("gone-" + sRuns, "2.1.0.9"));
+            guard.Defences.Add(Report("old-" + sRuns, (int.Parse(v[0]) - 1) + "." + v[1] + "." + v[2] + "." + v[3]));
+            guard.Defences.Add(Report("gone-" + sRuns, v[0] + "." + v[1] + "." + v[2] + ".99"));
         }
         Home(guard);
         DialogUI dialog = EFGlobal.instance.dialogUI;
