@@ -73,6 +73,8 @@ public static class Scenes
                 Object.Destroy(gm.FastLogUI);
                 gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
                 gm.FastLogUI.transform.SetParent(go.transform, false);
+                // Its rows are copies of a prefab holding FastLogInfo.
+                gm.FastLogUI.GetComponent<CityBattleLog>().FastLogInfoPrefab.AddComponent<FastLogInfo>();
                 go.SetActive(true);
                 continue;
             }

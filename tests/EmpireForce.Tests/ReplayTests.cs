@@ -89,16 +89,7 @@ public class ReplayTests : IDisposable
         // One fixed step a frame (the Host's frame is 1/30 s): the test sees the step each change happens in.
         Time.fixedDeltaTime = 1f / 30f;
         Scenes.Boot();
-        Host.SceneLoaded = FastLogRows;
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-    }
-
-    // The scene's fast battle log (shown when the guard signs in after a defence) makes its rows of a prefab holding FastLogInfo.
-    static void FastLogRows(string name)
-    {
-        Scenes.Loaded(name);
-        if (name == EFGlobal.GameSceneName)
-            XCGameManager.instance.FastLogUI.GetComponent<CityBattleLog>().FastLogInfoPrefab.AddComponent<FastLogInfo>();
     }
 
     static XCBattleSceneManager Battle()
