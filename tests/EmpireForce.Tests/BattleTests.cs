@@ -341,7 +341,7 @@ public class BattleTests : IDisposable
         ResultUI.instance.OnReturnHomeClick();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
-        Assert.Empty(GameServer.Battles.Values.Where(b => b.AttackUid == Me().Uid));
+        Assert.DoesNotContain(GameServer.Battles.Values, b => b.AttackUid == Me().Uid);
     }
 
     void AssertNoErrors()
