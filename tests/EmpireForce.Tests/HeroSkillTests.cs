@@ -105,7 +105,7 @@ public class HeroSkillTests
         lock (GameServer.Sync)
         {
             for (int i = 0; i < ids.Length; i++)
-                me.Heroes.Add(new Dictionary<string, object> { { "hero_id", ids[i] }, { "level", 1 }, { "star", 1 }, { "hp", 2000 }, { "slot_index", -1 }, { "slot_attack_index", i + 1 } });
+                me.Heroes.Add(new Dictionary<string, object> { { "hero_id", ids[i] }, { "level", 3 }, { "star", 1 }, { "hp", 2000 }, { "slot_index", -1 }, { "slot_attack_index", i + 1 } });
         }
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
