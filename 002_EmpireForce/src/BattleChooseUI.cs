@@ -7,9 +7,41 @@ public class BattleChooseUI : CocUIBase
 {
     public static BattleChooseUI instance;
 
+    // Wired in the scene: the list of battle kinds and the city war map shown in its place.
+    public GameObject m_ChoosePanel;
+    public CW2CityManager m_CityWar2Root;
+
     void Awake()
     {
         instance = this;
+    }
+
+    /// <summary>
+    /// Opens the window on its list of battle kinds (also when the city war has ended).
+    /// </summary>
+    public void Init()
+    {
+        Open(true);
+        m_CityWar2Root.gameObject.SetActive(false);
+        m_ChoosePanel.SetActive(true);
+    }
+
+    /// <summary>
+    /// The city war entry: the map replaces the list and asks the server for the war.
+    /// </summary>
+    void OnCityWarClick()
+    {
+        m_ChoosePanel.SetActive(false);
+        m_CityWar2Root.gameObject.SetActive(true);
+        m_CityWar2Root.PreInit(true);
+    }
+
+    /// <summary>
+    /// Back from the city war map (it has hidden itself) to the list.
+    /// </summary>
+    public void OnCityWarReturn()
+    {
+        m_ChoosePanel.SetActive(true);
     }
 
     /// <summary>

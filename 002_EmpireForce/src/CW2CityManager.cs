@@ -747,7 +747,7 @@ public class CW2CityManager : MonoBehaviour
 
             mSelectedCity = null;
             m_PropRoot.SetActive(false);
-            CWCityOperationManager.CloseAll();
+            CW2CityOperationManager.CloseAll();
             Load(mapScale);
 
             FocusCity((int)CityWar2Data.Instance.mPlayerData.mCurPosCityID);

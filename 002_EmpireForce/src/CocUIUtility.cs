@@ -43,6 +43,17 @@ public static class CocUIUtility
     }
 
     /// <summary>
+    /// A copy of prefab as a child of parent, at the local place and size given.
+    /// </summary>
+    public static T CreateInstance<T>(T prefab, Transform parent, Vector3 localPosition, Vector3 localScale) where T : Component
+    {
+        T instance = CreateInstance(prefab, parent);
+        instance.transform.localPosition = localPosition;
+        instance.transform.localScale = localScale;
+        return instance;
+    }
+
+    /// <summary>
     /// Lets a card created in a scroll list drag the list: every drag handler under it moves panel.
     /// </summary>
     public static void SetDraggablePanel(Component card, UIDraggablePanel panel)

@@ -131,6 +131,39 @@ public static class EFUtility
     }
 
     /// <summary>
+    /// Sprite of a faction's flag; the neutral cities (FCID_NONE) have their own.
+    /// </summary>
+    public static string GetForceIcon(EFObjectID forceID)
+    {
+        switch (forceID)
+        {
+            case EFObjectID.FCID_ONE: return "Force1";
+            case EFObjectID.FCID_TWO: return "Force2";
+            case EFObjectID.FCID_THREE: return "Force3";
+            default: return "ForceNpc";
+        }
+    }
+
+    public static string GetForceName(EFObjectID forceID)
+    {
+        switch (forceID)
+        {
+            case EFObjectID.FCID_ONE: return COCLocalization.L.CW_FCID_ONE;
+            case EFObjectID.FCID_TWO: return COCLocalization.L.CW_FCID_TWO;
+            case EFObjectID.FCID_THREE: return COCLocalization.L.CW_FCID_THREE;
+            default: return COCLocalization.L.CW_FCID_NPC;
+        }
+    }
+
+    /// <summary>
+    /// The player level of the experience, as shown on cards.
+    /// </summary>
+    public static string ConvertExp2LevelStr(int exp)
+    {
+        return PlayerExp2Level(exp).ToString();
+    }
+
+    /// <summary>
     /// Seconds since 1970 on the device clock.
     /// </summary>
     public static long UnixTimeStamp

@@ -50,6 +50,20 @@ public class XCMusicManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Plays the sound effect Resources/Sound/name once.
+    /// </summary>
+    public void PlaySE(string name)
+    {
+        PlayOneShot(LoadClip("Sound/" + name));
+    }
+
+    public void StopBGM()
+    {
+        if (bgmSource != null)
+            bgmSource.Stop();
+    }
+
     public void SetMusicValume(float volume)
     {
         mMusicVolume = volume;

@@ -23,4 +23,22 @@ public class XCSocketMessageCenter
     }
 
     public SK_STATUS mStatus = SK_STATUS.closed;
+
+    public ExitGames.Client.Photon.PeerStateValue GetSocketStatus()
+    {
+        switch (mStatus)
+        {
+            case SK_STATUS.normal: return ExitGames.Client.Photon.PeerStateValue.Connected;
+            case SK_STATUS.connecting: return ExitGames.Client.Photon.PeerStateValue.Connecting;
+            default: return ExitGames.Client.Photon.PeerStateValue.Disconnected;
+        }
+    }
+
+    public void OpenCityBattleMap()
+    {
+    }
+
+    public void CloseCityBattleMap()
+    {
+    }
 }

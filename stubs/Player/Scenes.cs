@@ -62,7 +62,23 @@ public static class Scenes
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
+        BattleChooseUI choose = null;
         for (int i = 0; i < sGameSceneInactive.Length; i++)
-            Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
+        {
+            GameObject go = Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
+            if (sGameSceneInactive[i] == typeof(BattleChooseUI))
+                choose = go.GetComponent<BattleChooseUI>();
+        }
+
+        // The chat overlay's camera is an NGUI camera.
+        XCChatManager chat = Host.CreateSceneObject("XCChatManager", typeof(XCChatManager)).GetComponent<XCChatManager>();
+        chat.m_ChatCamera.gameObject.AddComponent<UICamera>();
+
+        // The city war map is a switched-off child of the battle choice window, with its own
+        // cards and panels as the scene wires them.
+        GameObject cityWar = Host.CreateSceneObject("CW2CityManager", false, typeof(CW2CityManager));
+        cityWar.transform.parent = choose.transform;
+        Object.Destroy(choose.m_CityWar2Root.gameObject);
+        choose.m_CityWar2Root = cityWar.GetComponent<CW2CityManager>();
     }
 }

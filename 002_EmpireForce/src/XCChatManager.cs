@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Owner of the chat overlay; screens that cover it raise its camera's depth while they show.
+/// </summary>
+public class XCChatManager : MonoBehaviour
+{
+    public static XCChatManager instance;
+
+    public Camera m_ChatCamera;
+
+    void Awake()
+    {
+        instance = this;
+    }
+}
