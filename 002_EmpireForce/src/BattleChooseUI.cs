@@ -27,10 +27,13 @@ public class BattleChooseUI : CocUIBase
     }
 
     /// <summary>
-    /// The city war entry: the map replaces the list and asks the server for the war.
+    /// The city war entry: the map replaces the list and asks the server for the war afresh
+    /// (factions, then the cities).
     /// </summary>
     void OnCityWarClick()
     {
+        CityWar2Data.Instance.forceData = null;
+        CityWar2Data.Instance.NeedServerData = true;
         m_ChoosePanel.SetActive(false);
         m_CityWar2Root.gameObject.SetActive(true);
         m_CityWar2Root.PreInit(true);

@@ -24,7 +24,7 @@ public static partial class GameServer
     /// Builds the world on first use: each faction holds the city of its own number (its capital),
     /// the others are neutral; the war runs a week from then.
     /// </summary>
-    static void CwEnsureWorld()
+    public static void CwEnsureWorld()
     {
         if (CwCities.Count > 0)
             return;

@@ -78,7 +78,10 @@ public static class Scenes
         // cards and panels as the scene wires them.
         GameObject cityWar = Host.CreateSceneObject("CW2CityManager", false, typeof(CW2CityManager));
         cityWar.transform.parent = choose.transform;
-        Object.Destroy(choose.m_CityWar2Root.gameObject);
+        UnityEngine.Object.Destroy(choose.m_CityWar2Root.gameObject);
         choose.m_CityWar2Root = cityWar.GetComponent<CW2CityManager>();
+        // Its map is a clipped panel that can be dragged.
+        choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
+        choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
     }
 }

@@ -93,6 +93,21 @@ namespace UnityEngine
             Engine.DestroyNow(obj);
         }
 
+        // The first live component of type T in the scene, switched-off objects too if asked.
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Component
+        {
+            for (int i = 0; i < Engine.s_GameObjects.Count; i++)
+            {
+                GameObject go = Engine.s_GameObjects[i];
+                if (go.m_Destroyed || (!includeInactive && !go.activeInHierarchy))
+                    continue;
+                T c = go.GetComponent<T>();
+                if (c != null)
+                    return c;
+            }
+            return null;
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject;

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using EZProtocol;
+using EmpireForce;
+using UnityEngine;
+using Xunit;
+
+// The city war (factions, the map of linked cities, walking, city battles, tasks, the result) and
+// the city battle, from the Player's start (signed in, home base loaded); other players are players
+// the server stores.
+public class CityWarTests
+{
+    static int sPhones;
+    static int sNames;
+
+    public CityWarTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = "citywar-phone-" + (++sPhones);
+        Scenes.Boot();
+        Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
+        // The English table leaves these texts blank; tips are told apart by them.
+        COCLocalization.L.CW_NotReachTips = "not reachable";
+        COCLocalization.L.CW_JoinCityError04 = "health under {0}%";
+        COCLocalization.L.CW_TipIdle = "idle in {0}";
+        COCLocalization.L.CW_LeftCityError01 = "cannot leave";
+    }
+
+    static GameServerPlayer Me()
+    {
+        return GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier);
+    }
+
+    // A player the server stores, in a faction, standing in a city.
+    static GameServerPlayer Other(string name, int power, int city)
+    {
+        lock (GameServer.Sync)
+        {
+            GameServerPlayer p = new GameServerPlayer();
+            p.Uid = "u13-" + (++sNames);
+            p.Nickname = name + sNames;
+            p.ServerId = Me().ServerId;
+            p.CwPower = power;
+            p.CwCity = city;
+            p.CwRecoverTs = GameServer.Now;
+            GameServer.Players[p.Uid] = p;
+            return p;
+        }
+    }
+
+    // Each test sets the holders it needs: the capitals to their factions, the rest neutral, then these.
+    static void Hold(params int[] cityAndPower)
+    {
+        lock (GameServer.Sync)
+        {
+            GameServer.CwEnsureWorld();
+            foreach (GameServerCity c in GameServer.CwCities.Values)
+                c.Power = c.Id <= GameServer.CwPowers ? c.Id : 0;
+            for (int i = 0; i < cityAndPower.Length; i += 2)
+                GameServer.CwCities[cityAndPower[i]].Power = cityAndPower[i + 1];
+        }
+    }
+
+    // The player is already in a faction, standing in a city: the war opens on the map.
+    static CW2CityManager OpenAsMember(int power, int city)
+    {
+        lock (GameServer.Sync)
+        {
+            Me().CwPower = power;
+            Me().CwCity = city;
+            Me().CwRecoverTs = GameServer.Now;
+        }
+        CW2CityManager map = OpenCityWar();
+        Until(() => map.AvaterObject.activeSelf);
+        Assert.Equal(city, (int)CityWar2Data.Instance.mPlayerData.mCurPosCityID);
+        return map;
+    }
+
+    static void Until(Func<bool> condition)
+    {
+        Assert.True(Host.RunUntil(condition, 3000), string.Join("\n", Host.Log.GetRange(Math.Max(0, Host.Log.Count - 15), Math.Min(15, Host.Log.Count))));
+    }
+
+    // The battle's cards are made anew on each refresh of the city.
+    static CW2ChoiceCard ChoiceCard(string name)
+    {
+        foreach (CW2ChoiceCard card in Map().m_BattleSelect.m_ChoiceGrid.GetComponentsInChildren<CW2ChoiceCard>(true))
+            if (card.lblName.text == name) return card;
+        return null;
+    }
+
+    // Time passes alike for the game (simulated) and the server.
+    static void Wait(float seconds)
+    {
+        Host.RunSeconds(seconds);
+        Interlocked.Add(ref GameServer.ClockOffset, (long)seconds);
+    }
+
+    static void NoExceptions()
+    {
+        Assert.DoesNotContain(Host.Log, l => l.StartsWith("[Exception]"));
+    }
+
+    static string Tip()
+    {
+        return EFGlobal.instance.popupTips.m_Label.text;
+    }
+
+    static CW2CityManager Map()
+    {
+        return BattleChooseUI.instance.m_CityWar2Root;
+    }
+
+    // The battle choice window opens on its list; its city war entry asks for the war.
+    static CW2CityManager OpenCityWar()
+    {
+        BattleChooseUI choose = UnityEngine.Object.FindObjectOfType<BattleChooseUI>(true);
+        choose.gameObject.SetActive(true);
+        BattleChooseUI.instance.Init();
+        BattleChooseUI.instance.SendMessage("OnCityWarClick");
+        return Map();
+    }
+
+    [Fact]
+    public void CityWarOpensOnFactionChoiceThenOnTheMap()
+    {
+        CW2CityManager map = OpenCityWar();
+        Until(() => CityWar2Data.Instance.forceData != null && map.cityWarSelect.activeSelf);
+        Assert.Equal(EFObjectID.FCID_NONE, XCPlayerManager.instance.Player.FORCE_ID);
+        Assert.Equal(3, CityWar2Data.Instance.forceData.Count);
+
+        map.SelectForce(EFObjectID.FCID_TWO);
+        Until(() => map.m_RootCity.gameObject.activeSelf && map.GetCityData(2) != null);
+        Assert.Equal(2, Me().CwPower);
+        Assert.Equal(EFObjectID.FCID_TWO, XCPlayerManager.instance.Player.FORCE_ID);
+        Assert.Equal(2, (int)CityWar2Data.Instance.mPlayerData.mCurPosCityID);
+        // Eight cities linked as the map data says, the roads drawn once each, focused on the capital.
+        Assert.Equal(8, map.m_RootCity.childCount);
+        Assert.Equal("Taurus", map.GetCityName(2));
+        Assert.Equal(new[] { "Cygnus", "Lynx" }, map.GetCityData(2).m_Connections.ConvertAll(c => c.name).ToArray());
+        Assert.Equal(11, map.m_RootConnect.childCount);
+        Assert.Equal(map.GetCityData(2).mCachedTransform.localPosition.x, map.m_CityWarPanel.GetComponent<UIPanel>().clipRange.x);
+        Assert.False(map.cityWarSelect.activeSelf);
+    }
+
+    [Fact]
+    public void AvatarWalksThroughOwnCitiesLegByLeg()
+    {
+        Hold(5, 2);
+        CW2CityManager map = OpenAsMember(2, 2);
+
+        // Leo lies behind Cygnus (held by the player's faction); Aquila only behind neutral cities.
+        map.AvaterMove(1);
+        Until(() => Tip() == "not reachable");
+        Assert.Empty(Me().CwPath);
+
+        map.AvaterMove(6);
+        Until(() => CityWar2Data.Instance.mPlayerData.isAvaterMove);
+        Assert.Equal(new List<int> { 2, 5, 6 }, Me().CwPath);
+        Host.RunSeconds(1.5f);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.Move, map.mLocalAvaterStatus);
+        Vector3 half = (map.GetCityData(2).mCachedTransform.localPosition + map.GetCityData(5).mCachedTransform.localPosition) * 0.5f;
+        Assert.True(Vector3.Distance(half, map.AvaterObject.transform.localPosition) < 40f);
+
+        Until(() => Me().CwCity == 6 && map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Idle);
+        Assert.Equal(6, (int)CityWar2Data.Instance.mPlayerData.mCurPosCityID);
+        Assert.Equal(map.GetCityData(6).mCachedTransform.localPosition.x, map.AvaterObject.transform.localPosition.x);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void CityBattleIsJoinedFoughtAndLeft()
+    {
+        Hold(5, 1);
+        GameServerPlayer bob = Other("Bob", 1, 5), dan = Other("Dan", 1, 5), eve = Other("Eve", 2, 5);
+        lock (GameServer.Sync)
+        {
+            bob.CwJoined = dan.CwJoined = eve.CwJoined = 5;
+            eve.CwFightWith = dan.Uid; eve.CwFightAttacker = true;
+            dan.CwFightWith = eve.Uid;
+        }
+        CW2CityManager map = OpenAsMember(2, 5);
+        map.JoinCity(5);
+        Until(() => map.m_BattleSelect.gameObject.activeSelf);
+        Assert.Equal(5, Me().CwJoined);
+        Assert.True(CityWar2Data.Instance.mPlayerData.isAttackForce);
+        CW2BattleSelect select = map.m_BattleSelect;
+        Assert.Equal(2, select.m_AttackGrid.transform.childCount);
+        Assert.Equal(2, select.m_DefenceGrid.transform.childCount);
+        Assert.Equal(1, select.m_FightGrid.transform.childCount);
+        Assert.False(ChoiceCard(bob.Nickname).lblInBattle.activeSelf);
+        Assert.True(ChoiceCard(dan.Nickname).lblInBattle.activeSelf);
+        select.m_FightGrid.GetComponentInChildren<CW2FightCard>().SendMessage("OnInfoClick");
+        Assert.True(map.m_FightInfo.gameObject.activeSelf);
+        Assert.Equal(eve.Nickname, map.m_FightInfo.m_LblName.text);
+
+        // The leave button unlocks after the lockout.
+        Assert.Equal(1f, map.btnLeftBattle.m_SprBackground.grayScale);
+        Wait(12f);
+        Assert.Equal(0f, map.btnLeftBattle.m_SprBackground.grayScale);
+
+        // Under 30% health the attack is refused at once; health comes back at 50 a second.
+        lock (GameServer.Sync) { Me().CwHp = 1000; Me().CwRecoverTs = GameServer.Now; }
+        map.UpdateCurrentCityNow();
+        Until(() => CityWar2Data.Instance.mPlayerData.mCurHP < 2000);
+        int hp = CityWar2Data.Instance.mPlayerData.mCurHP;
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => Tip() == "health under 30%");
+        Assert.Null(Me().CwFightWith);
+        Wait(40f);
+        Assert.InRange(CityWar2Data.Instance.mPlayerData.mCurHP - hp, 1950, 2100);
+
+        map.OnLeftClick();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Until(() => Me().CwJoined == 0 && !map.m_BattleSelect.gameObject.activeSelf);
+
+        map.JoinCity(5);
+        Until(() => map.m_BattleSelect.gameObject.activeSelf);
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Fight);
+        Assert.Equal(bob.Uid, Me().CwFightWith);
+        Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Assert.Equal(EFGameManager.BattleType.WarBattle, EFGameManager.instance.battleType);
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_WAR);
+    }
+}
