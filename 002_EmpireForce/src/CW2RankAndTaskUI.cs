@@ -5,6 +5,9 @@ using UnityEngine;
 /// </summary>
 public class CW2RankAndTaskUI : CocUIBase
 {
+    // Wired in the prefab: the tasks and ranks it shows.
+    public CW2TaskMain m_TaskMain;
+
     static CW2RankAndTaskUI _instance;
     public static CW2RankAndTaskUI instance
     {

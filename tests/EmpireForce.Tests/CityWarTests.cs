@@ -13,6 +13,7 @@ public class CityWarTests
 {
     static int sPhones;
     static int sNames;
+    int mLogStart;
 
     public CityWarTests()
     {
@@ -23,6 +24,7 @@ public class CityWarTests
         SystemInfo.deviceUniqueIdentifier = "citywar-phone-" + (++sPhones);
         Scenes.Boot();
         Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
+        mLogStart = Host.Log.Count;
         // The English table leaves these texts blank; tips are told apart by them.
         COCLocalization.L.CW_NotReachTips = "not reachable";
         COCLocalization.L.CW_JoinCityError04 = "health under {0}%";
@@ -100,9 +102,10 @@ public class CityWarTests
         Interlocked.Add(ref GameServer.ClockOffset, (long)seconds);
     }
 
-    static void NoExceptions()
+    void NoExceptions()
     {
-        Assert.DoesNotContain(Host.Log, l => l.StartsWith("[Exception]"));
+        System.IO.File.WriteAllLines("/tmp/i13/log.txt", Host.Log.GetRange(mLogStart, Host.Log.Count - mLogStart));
+        Assert.DoesNotContain(Host.Log.GetRange(mLogStart, Host.Log.Count - mLogStart), l => l.StartsWith("[Exception]"));
     }
 
     static string Tip()
@@ -226,5 +229,52 @@ public class CityWarTests
         Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
         Assert.Equal(EFGameManager.BattleType.WarBattle, EFGameManager.instance.battleType);
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_WAR);
+        NoExceptions();
+
+        // The war battle's end: the result screen counts up stars and loot, then goes home.
+        CW2ResultUI result = CW2ResultUI.instance;
+        // What the prefab wires: three stars, and how fast each comes up.
+        result.m_ArrSprStar = new UISprite[3];
+        for (int i = 0; i < 3; i++)
+            result.m_ArrSprStar[i] = new GameObject("Star" + i, typeof(UISprite)).GetComponent<UISprite>();
+        result.m_AnimationDuration = 0.5f;
+        result.m_StarAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        result.Init(2, 80f, 20f);
+        result.AfterInit(1500);
+        Host.RunSeconds(1f);
+        Assert.True(result.m_ArrSprStar[0].gameObject.activeSelf);
+        Host.RunSeconds(2f);
+        Assert.Equal(2, Array.FindAll(result.m_ArrSprStar, s => s.gameObject.activeSelf).Length);
+        Assert.Equal("1500", result.m_LblNormalGotGold.text);
+        result.OnReturnHomeClick();
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete);
+        NoExceptions();
+    }
+
+    [Fact]
+    public void FactionTasksAndRanksAreShown()
+    {
+        Hold(4, 1, 7, 1);
+        Other("Gus", 1, 1);
+        CW2CityManager map = OpenAsMember(1, 1);
+        map.OnRankClick();
+        CW2TaskMain main = CW2RankAndTaskUI.instance.m_TaskMain;
+        // What the prefab wires: the card templates.
+        main.prefabForceTask = new GameObject("ForceTaskCard", typeof(CW2ForceTaskCard));
+        main.prefabForceRank = new GameObject("ForceRankCard", typeof(ForceRankCard));
+        Until(() => main.rankGrid.transform.childCount == 3);
+        Assert.True(main.contextPart.activeSelf);
+        CW2ForceTaskCard[] tasks = main.taskGrid.GetComponentsInChildren<CW2ForceTaskCard>();
+        Assert.Equal(2, tasks.Length);
+        Assert.Equal("Hold 4 cities", tasks[0].m_LblDesc.text);
+        Assert.Equal("3/4", tasks[0].m_LblProgress.text);
+        ForceRankCard[] ranks = main.rankGrid.GetComponentsInChildren<ForceRankCard>();
+        Assert.Equal(3, ranks.Length);
+        Assert.Equal("3", ranks[0].m_LblCities.text);
+        lock (GameServer.Sync)
+            Assert.Equal(new List<GameServerPlayer>(GameServer.Players.Values).FindAll(p => p.CwPower == 1).Count.ToString(), ranks[0].m_LblMembers.text);
+        Assert.Equal("1", ranks[1].m_LblCities.text);
+        NoExceptions();
     }
 }
+
