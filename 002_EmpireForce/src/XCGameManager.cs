@@ -177,6 +177,9 @@ public class XCGameManager : MonoBehaviour
     void OnChangeModeComplete(GameMode mode)
     {
         ShowScreensOf(mode);
+        // The city battle screen is set up once the defender's base is there (not on enable).
+        if (mode == GameMode.MODE_CITY_Battle)
+            cityBattleUI.InitCityBattleUI();
         ConfigData config = XCSaveDataManager.instance.configData;
         SetSnowEffect(config.snowFlag != 0);
         SetRainEffect(config.rainFlag != 0);

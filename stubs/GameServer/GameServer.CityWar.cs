@@ -354,4 +354,43 @@ public static partial class GameServer
         res["e_hp"] = enemy.CwHp;
         res["atk_ts"] = player.CwAtkTs;
     }
+
+    /// <summary>
+    /// A city battle on a city of another faction, reached along linked cities: the defence left
+    /// and the defender, a player of the holding faction, whose city-war base is fought.
+    /// </summary>
+    [Api("cw.beginAttack")]
+    private static void CwBeginAttack(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        CwEnsureWorld();
+        res["code"] = -1;
+        GameServerCity city;
+        if (player.CwPower == 0 || !CwCities.TryGetValue(Int(req, "city_id"), out city) || city.Power == player.CwPower)
+            return;
+        List<int> path = new List<int>();
+        JsonElement arr;
+        if (req.TryGetProperty("path", out arr) && arr.ValueKind == JsonValueKind.Array)
+        {
+            foreach (JsonElement e in arr.EnumerateArray())
+                path.Add(e.ValueKind == JsonValueKind.String ? int.Parse(e.GetString()) : (int)e.GetDouble());
+        }
+        if (path.Count < 2 || path[0] != player.CwCity || path[path.Count - 1] != city.Id)
+            return;
+        for (int i = 1; i < path.Count; i++)
+        {
+            if (!CwLinked(path[i - 1], path[i]) || (i < path.Count - 1 && CwCities[path[i]].Power != player.CwPower))
+                return;
+        }
+        GameServerPlayer defender = null;
+        foreach (GameServerPlayer p in Players.Values)
+        {
+            if (city.Power != 0 && p.CwPower == city.Power && p.CwCity == city.Id)
+                defender = p;
+        }
+        if (defender == null)
+            return;
+        res["code"] = 0;
+        res["hp"] = city.Defense;
+        res["uid"] = defender.Uid;
+    }
 }

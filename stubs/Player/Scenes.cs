@@ -55,6 +55,10 @@ public static class Scenes
                 XCGameManager gm = go.GetComponent<XCGameManager>();
                 gm.battleUI.gameObject.SetActive(false);
                 gm.cityBattleUI.gameObject.SetActive(false);
+                // The city battle's defence bar, deeper than the blank parts reach, as the scene wires it.
+                UISlider bar = gm.cityBattleUI.HPBar;
+                bar.foreground = new GameObject("Foreground", typeof(UISprite)).GetComponent<UISprite>();
+                bar.foreground.transform.parent = bar.transform;
                 gm.ReplayUI.gameObject.SetActive(false);
                 gm.FastLogUI.SetActive(false);
                 go.SetActive(true);
@@ -62,13 +66,18 @@ public static class Scenes
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
-        BattleChooseUI choose = null;
         for (int i = 0; i < sGameSceneInactive.Length; i++)
-        {
-            GameObject go = Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
-            if (sGameSceneInactive[i] == typeof(BattleChooseUI))
-                choose = go.GetComponent<BattleChooseUI>();
-        }
+            Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
+
+        // The city battle's result screen wakes with the scene (the game finds it by its instance).
+        GameObject cityResult = UnityEngine.Object.FindObjectOfType<CityResultUI>(true).gameObject;
+        cityResult.SetActive(true);
+        cityResult.SetActive(false);
+
+        // The defence log shown on coming home is the city battle log, with its row template.
+        GameObject fastLog = Host.CreateSceneObject("CityBattleLog", false, typeof(CityBattleLog));
+        fastLog.GetComponent<CityBattleLog>().FastLogInfoPrefab = new GameObject("FastLogInfo", typeof(FastLogInfo));
+        UnityEngine.Object.FindObjectOfType<XCGameManager>(true).FastLogUI = fastLog;
 
         // The chat overlay's camera is an NGUI camera.
         XCChatManager chat = Host.CreateSceneObject("XCChatManager", typeof(XCChatManager)).GetComponent<XCChatManager>();
@@ -76,6 +85,7 @@ public static class Scenes
 
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
+        BattleChooseUI choose = UnityEngine.Object.FindObjectOfType<BattleChooseUI>(true);
         GameObject cityWar = Host.CreateSceneObject("CW2CityManager", false, typeof(CW2CityManager));
         cityWar.transform.parent = choose.transform;
         UnityEngine.Object.Destroy(choose.m_CityWar2Root.gameObject);

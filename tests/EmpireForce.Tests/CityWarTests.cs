@@ -84,7 +84,8 @@ public class CityWarTests
 
     static void Until(Func<bool> condition)
     {
-        Assert.True(Host.RunUntil(condition, 3000), string.Join("\n", Host.Log.GetRange(Math.Max(0, Host.Log.Count - 15), Math.Min(15, Host.Log.Count))));
+        if (!Host.RunUntil(condition, 3000)) System.IO.File.WriteAllLines("/tmp/i13/log.txt", Host.Log);
+        Assert.True(condition(), string.Join("\n", Host.Log.GetRange(Math.Max(0, Host.Log.Count - 15), Math.Min(15, Host.Log.Count))));
     }
 
     // The battle's cards are made anew on each refresh of the city.
@@ -276,5 +277,59 @@ public class CityWarTests
         Assert.Equal("1", ranks[1].m_LblCities.text);
         NoExceptions();
     }
-}
 
+    [Fact]
+    public void CityBattleSiegesTheDefenceAndEndsIntoTheResult()
+    {
+        Hold(5, 1);
+        GameServerPlayer hal = Other("Hal", 1, 5);
+        lock (GameServer.Sync)
+        {
+            hal.AddStartingBase(GameServer.Now);
+            GameServer.CwCities[5].Defense = 1500;
+        }
+        // A battle needs the empire castle at home; coming home (tutorial done) shows the attacks since the last visit.
+        lock (GameServer.Sync)
+        {
+            Me().Tutorial = -1;
+            Me().Defences.Add(new Dictionary<string, object>
+            {
+                { "battle_id", "b13" }, { "battle_time", GameServer.Now + 5 }, { "achieve_point", -12 }, { "is_revenged", false },
+                { "attack_uid", "131313" }, { "nickname", "Ivo" }, { "attack_achieve_point", 900 }, { "exp", 0 },
+                { "loot_gold", 350 }, { "loot_oil", 120 }, { "union_id", "-1" }, { "name", "" }, { "flag", 0 }, { "version", Config.Version },
+                { "star", 2 }, { "destroy_percent", 64 }, { "attack_spend", new List<object>() },
+            });
+            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 90 }, { "object_id", (int)EFObjectID.BID_SmallCastle },
+                { "pos", 26 * 44 + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+        }
+        Host.Reset(true);
+        Scenes.Boot();
+        Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
+        mLogStart = Host.Log.Count;
+        CityBattleLog log = XCGameManager.instance.FastLogUI.GetComponent<CityBattleLog>();
+        Assert.Single(XCPlayerManager.instance.fastBattleLog);
+        Assert.True(log.gameObject.activeSelf);
+        FastLogInfo row = log.FastLogInfoParent.GetComponentInChildren<FastLogInfo>();
+        Assert.Equal("Ivo", row.m_Name.text);
+        Assert.Equal("-12", row.m_Points.text);
+        Assert.Single(log.FastLogInfoParent.GetComponentsInChildren<FastLogInfo>());
+        log.SendMessage("OnClickClose");
+        Assert.False(log.gameObject.activeSelf);
+        Assert.False(EFGameManager.instance.NeedFastBattleLog);
+        OpenAsMember(2, 2);
+        CWCityData city = new CWCityData();
+        city.cityID = 5;
+        city.Name = "Cygnus";
+        city.mTierData.m_MaxDefense = 2000;
+        EFGameManager.instance.GoCityBattle(city, new int[] { 2, 5 });
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_CITY_Battle && XCGameManager.instance.cityBattleUI.gameObject.activeSelf);
+        CityBattleUI ui = XCGameManager.instance.cityBattleUI;
+        Assert.Equal(hal.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Assert.Equal(0.75f, ui.HPBar.sliderValue);
+        ui.OnClickEnd();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Until(() => CityResultUI.instance != null && CityResultUI.instance.gameObject.activeSelf);
+        Assert.False(ui.gameObject.activeSelf);
+        NoExceptions();
+    }
+}
