@@ -332,4 +332,70 @@ public class CityWarTests
         Assert.False(ui.gameObject.activeSelf);
         NoExceptions();
     }
+
+    static WWWMessage Send(WWWMessage m)
+    {
+        Until(() => m.RecvData != null);
+        return m;
+    }
+
+    [Fact]
+    public void ServerRefusesWhatTheRulesForbid()
+    {
+        Hold(5, 1, 4, 2);
+        GameServerPlayer bob = Other("Bob", 1, 5), cal = Other("Cal", 2, 5), dan = Other("Dan", 1, 5);
+        CW2CityManager map = OpenAsMember(2, 2);
+        // One faction per war.
+        bool? joined = null;
+        new EvtCityWar2AddPower(EFObjectID.FCID_ONE, 1, r => joined = r);
+        Until(() => joined != null);
+        Assert.False(joined.Value);
+        Assert.Equal(2, Me().CwPower);
+
+        // Walks: not from where he stands, not through other factions' cities, not between two
+        // cities of others; arrival only at the walk's end.
+        int[][] refused = { new[] { 4, 6 }, new[] { 2, 5, 6 }, new[] { 2, 8, 3 } };
+        foreach (int[] path in refused)
+        {
+            CityWar2Data.Instance.mPlayerData.mPathList = new List<int>(path);
+            Assert.Equal(-1, ((CommonWWWEvent)Send(new EvtCityWar2Move(r => { }))).GetInteger("code"));
+        }
+        Assert.Equal(-1, Send(new EvtCityWar2Reach(5, r => { })).GetInteger("code"));
+        Assert.Equal(2, Me().CwCity);
+        // The client finds no way through others' cities, and none between two cities of others.
+        Assert.False(map.TestAvaterMove(3));
+        lock (GameServer.Sync) Me().CwCity = 8;
+        CityWar2Data.Instance.mPlayerData.mCurPosCityID = 8;
+        Assert.False(map.TestAvaterMove(3));
+
+        // The battle of a city he does not stand in is closed to him; in it, only the other side,
+        // only one who is free, and one attack per wait; he cannot leave while fighting.
+        Assert.Equal(-1, Send(new EvtCityWar2JoinCity(5, (r, c) => { })).GetInteger("code"));
+        lock (GameServer.Sync)
+        {
+            Me().CwCity = 5;
+            bob.CwJoined = cal.CwJoined = dan.CwJoined = 5;
+            dan.CwFightWith = cal.Uid; cal.CwFightWith = dan.Uid; cal.CwFightAttacker = true;
+        }
+        Send(new EvtCityWar2JoinCity(5, (r, c) => { }));
+        Assert.Equal(-1, Send(new EvtCityWar2BeginAttack(5, cal.Uid, r => { })).GetInteger("code"));
+        Assert.Equal(-1, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+        lock (GameServer.Sync) Me().CwHp = 2500;
+        Assert.Equal(-2, Send(new EvtCityWar2BeginAttack(5, bob.Uid, r => { })).GetInteger("code"));
+        lock (GameServer.Sync) Me().CwHp = 10000;
+        Assert.Equal(0, Send(new EvtCityWar2BeginAttack(5, bob.Uid, r => { })).GetInteger("code"));
+        Assert.Equal(-2, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
+        lock (GameServer.Sync) { Me().CwFightWith = bob.CwFightWith = null; dan.CwFightWith = null; }
+        Assert.Equal(-3, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+
+        // A city battle only on another faction's city, along the player's own cities.
+        lock (GameServer.Sync) { Me().CwJoined = 0; Me().CwCity = 2; }
+        CWCityData own = new CWCityData();
+        own.cityID = 4;
+        Assert.Equal(-1, Send(new EvtCityWarBeginAttack(own, new[] { 2, 5, 4 })).GetInteger("code"));
+        CWCityData far = new CWCityData();
+        far.cityID = 6;
+        Assert.Equal(-1, Send(new EvtCityWarBeginAttack(far, new[] { 2, 5, 6 })).GetInteger("code"));
+        Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
+    }
 }
