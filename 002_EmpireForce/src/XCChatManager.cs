@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Owner of the chat overlay; screens that cover it raise its camera's depth while they show.
+/// Owner of the chat overlay; screens that cover it raise its camera's depth while they show. The
+/// notices of the socket link (XCSocketMessageCenter) are handled here, once a frame.
 /// </summary>
 public class XCChatManager : MonoBehaviour
 {
@@ -12,5 +13,10 @@ public class XCChatManager : MonoBehaviour
     void Awake()
     {
         instance = this;
+    }
+
+    void Update()
+    {
+        XCSocketMessageCenter.instance.Poll();
     }
 }

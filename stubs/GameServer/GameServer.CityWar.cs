@@ -256,6 +256,7 @@ public static partial class GameServer
         player.CwJoined = city;
         res["code"] = 0;
         res["attack"] = CwCities[city].Power != player.CwPower;
+        CwNotifyCity(CwCities[city]);
     }
 
     [Api("cw2.leftCity")]
@@ -271,8 +272,10 @@ public static partial class GameServer
             res["code"] = -2;
             return;
         }
+        GameServerCity left = CwCities[player.CwJoined];
         player.CwJoined = 0;
         res["code"] = 0;
+        CwNotifyCity(left);
     }
 
     static Dictionary<string, object> CwWaiting(GameServerPlayer p)

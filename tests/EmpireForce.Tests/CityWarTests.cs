@@ -54,7 +54,7 @@ public class CityWarTests
         }
     }
 
-    // Each test sets the holders it needs: the capitals to their factions, the rest neutral, then these.
+    // Each test sets the holders it needs: the capitals to their factions, the rest neutral, then these;
     static void Hold(params int[] cityAndPower)
     {
         lock (GameServer.Sync)
@@ -62,6 +62,12 @@ public class CityWarTests
             GameServer.CwEnsureWorld();
             foreach (GameServerCity c in GameServer.CwCities.Values)
                 c.Power = c.Id <= GameServer.CwPowers ? c.Id : 0;
+            // and no one of earlier tests is still in a city battle.
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+            {
+                p.CwJoined = 0;
+                p.CwFightWith = null;
+            }
             for (int i = 0; i < cityAndPower.Length; i += 2)
                 GameServer.CwCities[cityAndPower[i]].Power = cityAndPower[i + 1];
         }
@@ -84,8 +90,7 @@ public class CityWarTests
 
     static void Until(Func<bool> condition)
     {
-        if (!Host.RunUntil(condition, 3000)) System.IO.File.WriteAllLines("/tmp/i13/log.txt", Host.Log);
-        Assert.True(condition(), string.Join("\n", Host.Log.GetRange(Math.Max(0, Host.Log.Count - 15), Math.Min(15, Host.Log.Count))));
+        Assert.True(Host.RunUntil(condition, 3000), string.Join("\n", Host.Log.GetRange(Math.Max(0, Host.Log.Count - 15), Math.Min(15, Host.Log.Count))));
     }
 
     // The battle's cards are made anew on each refresh of the city.
@@ -105,7 +110,6 @@ public class CityWarTests
 
     void NoExceptions()
     {
-        System.IO.File.WriteAllLines("/tmp/i13/log.txt", Host.Log.GetRange(mLogStart, Host.Log.Count - mLogStart));
         Assert.DoesNotContain(Host.Log.GetRange(mLogStart, Host.Log.Count - mLogStart), l => l.StartsWith("[Exception]"));
     }
 
@@ -173,6 +177,12 @@ public class CityWarTests
         Until(() => Me().CwCity == 6 && map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Idle);
         Assert.Equal(6, (int)CityWar2Data.Instance.mPlayerData.mCurPosCityID);
         Assert.Equal(map.GetCityData(6).mCachedTransform.localPosition.x, map.AvaterObject.transform.localPosition.x);
+
+        // The socket server tells the open map that a battle began in Leo (the player joined it).
+        Assert.Equal(ExitGames.Client.Photon.PeerStateValue.Connected, XCSocketMessageCenter.instance.GetSocketStatus());
+        Assert.False(map.GetCityData(6).m_Battle.activeSelf);
+        map.JoinCity(6);
+        Until(() => map.GetCityData(6).m_Battle.activeSelf);
         NoExceptions();
     }
 
