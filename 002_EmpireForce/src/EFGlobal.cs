@@ -75,6 +75,8 @@ public class EFGlobal : MonoBehaviour
         }
         instance = this;
         DontDestroyOnLoad(gameObject);
+        // From the boot scene on, the texts are in the language the player saved.
+        COCLocalization.L.SetLanguage(ConfigData.LanguageName[(int)XCSaveDataManager.instance.configData.language]);
         WorseAgent.AddListener(this, OnServerReply);
     }
 
@@ -154,7 +156,9 @@ public class EFGlobal : MonoBehaviour
                 // progress is laid over it as it arrives.
                 AchievementPreData.Init();
                 WorseAgent.RegisterHeartBeat(true);
-                mLoginRepliesPending = 3;
+                mLoginRepliesPending = 4;
+                // The server's news come with the sign-in; the home base shows the new ones.
+                EvtGetAnnouncement.GetFromCacheOrServer(XCPlayerManager.instance.Player.SERVER_ID, LoginReplyArrived);
                 EvtGetServerTS ts = new EvtGetServerTS();
                 ts.setData();
                 WorseAgent.PushMessage(ts);
@@ -263,6 +267,9 @@ public class EFGlobal : MonoBehaviour
             return;
         if (EvtDTLogin.IsLogined && !isInResetMode)
         {
+            // What changed since the last periodic save goes out before the player signs off.
+            if (EFGameManager.instance != null)
+                EFGameManager.instance.QuitSave(true);
             // Sends itself.
             new EvtOffline();
         }

@@ -23,12 +23,54 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         base.OnCreate(initData);
         AssignArmyToCamps();
         RefreshStorages();
+        foreach (EFBuilding building in mDictBuilding.Values)
+        {
+            ShowUpgradeBar(building);
+        }
+    }
+
+    /// <summary>
+    /// A building whose upgrade is still running shows its bar, counting down to the end time; the
+    /// bar completes the upgrade at 0.
+    /// </summary>
+    void ShowUpgradeBar(EFBuilding building)
+    {
+        BuildingData data = building.data as BuildingData;
+        if (data == null || !IsUpgrading(building))
+        {
+            return;
+        }
+        // The time of the level being built: the next row of the table.
+        BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(building.objectID);
+        int total = 0;
+        if (pre != null && pre.upgradeData != null && building.level < pre.upgradeData.Length)
+        {
+            BuildingUpgradePredefinedData up = pre.upgradeData[building.level];
+            total = (((int)up.m_UpgradeTimeDay * 24 + (int)up.m_UpgradeTimeHour) * 60 + (int)up.m_UpgradeTimeMinute) * 60;
+        }
+        int left = (int)(data.upgradeEndTime - EFGlobal.ServerTimeStamp);
+        if (total < left)
+        {
+            total = left;
+        }
+        UpgradeBar bar = building.GetComponent<UpgradeBar>();
+        if (bar == null)
+        {
+            bar = building.gameObject.AddComponent<UpgradeBar>();
+        }
+        bar.Init(pre != null ? pre.uiYOffset : 0f, data.upgradeEndTime, total);
+    }
+
+    static bool IsUpgrading(EFBuilding building)
+    {
+        BuildingData data = building.data as BuildingData;
+        return data != null && data.upgradeEndTime > EFGlobal.ServerTimeStamp;
     }
 
     #region Army
     /// <summary>
     /// Queues one unit of a troop (spell ids 801 to 806 in the temple), paid with its training
-    /// cost; a full queue or a short purse refuses it.
+    /// cost; no room left (queue or camps) or a short purse refuses it.
     /// </summary>
     public void Train(EFObjectID id)
     {
@@ -41,13 +83,22 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
             return;
         }
 
-        if (train.GetLeftTrainCapacity() <= 0 || !HasEnoughResource(resource, -cost))
+        if (train.GetLeftTrainCapacity() <= 0)
+        {
+            PopupTips.Push(COCLocalization.L.ITT_NOMORESPACE);
+            return;
+        }
+        if (!HasEnoughResource(resource, -cost))
         {
             return;
         }
         if (train.Add(id, 1))
         {
             ChangeResource(resource, -cost, true);
+        }
+        else
+        {
+            PopupTips.Push(COCLocalization.L.ITT_NOMORESPACE);
         }
     }
 
@@ -167,45 +218,62 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
 
     /// <summary>
     /// Starts the research of a troop's or spell's next level in the laboratory, paid with its
-    /// upgrade cost.
+    /// upgrade cost. The row of the current level holds what the next one costs, how long it takes
+    /// and the laboratory level it needs (the last row is the top level). A running research, the
+    /// top level or too low a laboratory refuses it with its tip.
     /// </summary>
     public void Research(EFObjectID id)
     {
         Laboratory lab = GetLaboratory();
-        if (lab == null || lab.isResearch)
+        if (lab == null)
         {
+            return;
+        }
+        if (lab.isResearch)
+        {
+            PopupTips.Push(COCLocalization.L.MSG_InResearchNow);
             return;
         }
 
         Resource resource;
         int cost;
         int seconds;
+        int labLevel;
         PlayerData player = XCPlayerManager.instance.Player;
         if ((int)id > 800 && (int)id < 807)
         {
             TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
-            int next = player.GetMagicLevel(id);
-            if (pre == null || next >= pre.upgradeData.Length)
+            int level = player.GetMagicLevel(id);
+            if (pre == null || level < 1 || level >= pre.upgradeData.Length)
             {
+                PopupTips.Push(COCLocalization.L.LAB_MAXLEVELWARING);
                 return;
             }
-            TempleUpgradeData up = pre.upgradeData[next];
+            TempleUpgradeData up = pre.upgradeData[level - 1];
             resource = pre.upgradeResource;
             cost = up.upgradeCost;
+            labLevel = up.laboratoryLevel;
             seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
         }
         else
         {
             AvatarBasePredefinedData pre = EFUtility.GetAvatarPredefinedData().GetData(id);
-            int next = player.GetSoldierLevel(id);
-            if (pre == null || next >= pre.upgradeData.Length)
+            int level = player.GetSoldierLevel(id);
+            if (pre == null || level < 1 || level >= pre.upgradeData.Length)
             {
+                PopupTips.Push(COCLocalization.L.LAB_MAXLEVELWARING);
                 return;
             }
-            AvatarUpgradePredefinedData up = pre.upgradeData[next];
+            AvatarUpgradePredefinedData up = pre.upgradeData[level - 1];
             resource = pre.upgradeResource;
             cost = up.upgradeCost;
+            labLevel = up.laboratoryLevel;
             seconds = ((up.upgradeTimeDay * 24 + up.upgradeTimeHour) * 60 + up.upgradeTimeMinute) * 60;
+        }
+        if (lab.level < labLevel)
+        {
+            PopupTips.Push(string.Format(COCLocalization.L.LAB_REQUIREHIGHLEVELWARING, labLevel));
+            return;
         }
 
         if (!HasEnoughResource(resource, -cost))
@@ -324,6 +392,77 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     }
     #endregion
 
+    #region Selection
+    protected EFBuilding mSelectedBuilding;
+
+    /// <summary>
+    /// A tap on a building selects it: the HUD shows its name and level and the buttons of what can
+    /// be done with it. A tap on the ground (or on no building) unselects it.
+    /// </summary>
+    public override void OnPress(GameObject obj, Vector3 hitPos)
+    {
+        base.OnPress(obj, hitPos);
+        EFBuilding building = mSelectedObject as EFBuilding;
+        if (building == mSelectedBuilding)
+        {
+            return;
+        }
+        mSelectedBuilding = building;
+        CommomUI hud = XCGameManager.instance.commomUI;
+        if (building == null)
+        {
+            hud.OnUnSelect();
+        }
+        else
+        {
+            hud.OnSelect(GetOperates(building), building);
+        }
+    }
+
+    /// <summary>
+    /// The buttons a building gets (bits of BuildingOperate.Type): obstacles can only be removed;
+    /// an upgrade under way can be sped up or cancelled, otherwise a building below its top level
+    /// can be upgraded; collectors collect, barracks train, the laboratory researches.
+    /// </summary>
+    int GetOperates(EFBuilding building)
+    {
+        if (building is EFNatural)
+        {
+            return BuildingOperate.Type.OPERATE_Remove;
+        }
+        int operates = BuildingOperate.Type.OPERATE_Info;
+        if (building is EFDecoration)
+        {
+            return operates;
+        }
+        if (IsUpgrading(building))
+        {
+            operates |= BuildingOperate.Type.OPERATE_SpeedUp | BuildingOperate.Type.OPERATE_Cancel;
+        }
+        else
+        {
+            BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(building.objectID);
+            if (pre != null && pre.upgradeData != null && building.level < pre.upgradeData.Length)
+            {
+                operates |= BuildingOperate.Type.OPERATE_Upgrade;
+            }
+        }
+        if (building is ResourceCollector)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Collect;
+        }
+        else if (building is Barracks)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Train;
+        }
+        else if (building is Laboratory)
+        {
+            operates |= BuildingOperate.Type.OPERATE_Research;
+        }
+        return operates;
+    }
+    #endregion
+
     #region Resource
     static int GetResource(PlayerData player, Resource resource)
     {
@@ -418,8 +557,77 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
             return;
         }
         PlayerData player = XCPlayerManager.instance.Player;
+        // What the player can hold is what the town centre and the storages hold.
+        int goldMax = StorageCapacity(Resource.RESOURCE_Gold);
+        int foodMax = StorageCapacity(Resource.RESOURCE_Food);
+        if (player.GetGoldMax() != goldMax)
+        {
+            player.InitGoldMax(goldMax);
+        }
+        if (player.GetFoodMax() != foodMax)
+        {
+            player.InitFoodMax(foodMax);
+        }
         AssignStorages(Resource.RESOURCE_Gold, player.GetGold());
         AssignStorages(Resource.RESOURCE_Food, player.GetFood());
+    }
+
+    int StorageCapacity(Resource resource)
+    {
+        int capacity = mTownCenter != null ? mTownCenter.storageCapacity : 0;
+        foreach (EFBuilding building in mDictResource.Values)
+        {
+            ResourceGarage garage = building as ResourceGarage;
+            if (garage != null && garage.resource == resource)
+            {
+                capacity += garage.totalStorageCapacity;
+            }
+        }
+        return capacity;
+    }
+
+    /// <summary>
+    /// Takes what a mine or farm produced into the player's purse, as far as the storages have
+    /// room (the rest waits in the building), and shows the amount over the building.
+    /// </summary>
+    public void Collect(ResourceCollector collector)
+    {
+        int amount = collector.curCapacity;
+        if (amount <= 0)
+        {
+            return;
+        }
+        PlayerData player = XCPlayerManager.instance.Player;
+        bool gold = collector.resource == Resource.RESOURCE_Gold;
+        int room = gold ? player.GetGoldMax() - player.GetGold() : player.GetFoodMax() - player.GetFood();
+        if (room <= 0)
+        {
+            EFGlobal.instance.popupTips.PushTip(gold ? COCLocalization.L.SCM_BUILDMOREGOLD : COCLocalization.L.SCM_BUILDMOREBARN);
+            return;
+        }
+        BuildingData data = collector.data as BuildingData;
+        long now = EFGlobal.ServerTimeStamp;
+        if (amount > room)
+        {
+            // The production of the part left behind counts as not yet collected.
+            int left = amount - room;
+            amount = room;
+            int perHour = collector.productionPerHour;
+            data.collectTime = perHour > 0 ? now - (long)left * 3600 / perHour : now;
+        }
+        else
+        {
+            data.collectTime = now;
+        }
+        ChangeResource(collector.resource, amount, true);
+
+        ResourceCount count = collector.GetComponent<ResourceCount>();
+        if (count == null)
+        {
+            count = collector.gameObject.AddComponent<ResourceCount>();
+        }
+        BuildingBasePredefinedData pre = EFUtility.GetBuildingPredefinedData().GetData(collector.objectID);
+        count.Init(pre != null ? pre.uiYOffset : 0f, collector.resource, amount, collector.transform.position);
     }
 
     void AssignStorages(Resource resource, int total)

@@ -3,6 +3,7 @@
 // the tests build the game through this same code.
 using System;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Scenes
 {
@@ -11,15 +12,16 @@ public static class Scenes
     {
         typeof(EFGameManager), typeof(XCGameManager), typeof(EFCamera), typeof(XCMusicManager),
         typeof(XCEffectManager), typeof(XCBuildingAreaManager), typeof(XCReplayManager), typeof(ProcessingMask),
-        typeof(CloudFadeUI), typeof(InputNameUI), typeof(AnnounceLog), typeof(EmpireAndRankUI),
-        typeof(DailyTaskUI), typeof(WelfareUI), typeof(TournamentUI), typeof(TutWidgetReference),
+        typeof(CloudFadeUI), typeof(InputNameUI), typeof(EmpireAndRankUI), typeof(TutWidgetReference),
     };
 
-    // Screens the "Game" scene holds switched off until the game opens them.
-    static readonly Type[] sGameSceneInactive = new Type[]
+    // Screens that wake with the "Game" scene (the game finds them by their instance) and are hidden
+    // until the game opens them.
+    static readonly Type[] sGameSceneHidden = new Type[]
     {
-        typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI), typeof(SendGiftUI),
-        typeof(ArmyUI), typeof(PvPArrangeUI),
+        typeof(AnnounceLog), typeof(DailyTaskUI), typeof(WelfareUI),
+        typeof(TournamentUI), typeof(ResultUI), typeof(CityResultUI), typeof(BattleChooseUI),
+        typeof(SendGiftUI), typeof(ArmyUI), typeof(PvPArrangeUI),
     };
 
     /// <summary>
@@ -29,9 +31,20 @@ public static class Scenes
     public static void Boot()
     {
         Host.SceneLoaded = Loaded;
-        Host.CreateSceneObject("EFGlobal", typeof(EFGlobal));
+        // The dialog is held switched off until something asks.
+        GameObject global = Host.CreateSceneObject("EFGlobal", false, typeof(EFGlobal));
+        global.GetComponent<EFGlobal>().dialogUI.gameObject.SetActive(false);
+        global.SetActive(true);
         Host.CreateSceneObject("ProcessingMask", typeof(ProcessingMask));
         Host.CreateSceneObject("SplashScreen", typeof(SplashScreen));
+    }
+
+    /// <summary>
+    /// Signed in, the "Game" scene open and the home base's load chain done.
+    /// </summary>
+    public static bool InHomeBase()
+    {
+        return XCGameManager.instance != null && EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete;
     }
 
     public static void Loaded(string name)
@@ -60,35 +73,30 @@ public static class Scenes
                 bar.foreground = new GameObject("Foreground", typeof(UISprite)).GetComponent<UISprite>();
                 bar.foreground.transform.parent = bar.transform;
                 gm.ReplayUI.gameObject.SetActive(false);
-                gm.FastLogUI.SetActive(false);
+                // The fast battle log screen, shown after sign-in, closed by the player.
+                Object.Destroy(gm.FastLogUI);
+                gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
+                gm.FastLogUI.transform.SetParent(go.transform, false);
+                // Its rows are copies of a FastLogInfo template.
+                gm.FastLogUI.GetComponent<CityBattleLog>().FastLogInfoPrefab.AddComponent<FastLogInfo>();
                 go.SetActive(true);
                 continue;
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
-        for (int i = 0; i < sGameSceneInactive.Length; i++)
-            Host.CreateSceneObject(sGameSceneInactive[i].Name, false, sGameSceneInactive[i]);
-
-        // The city battle's result screen wakes with the scene (the game finds it by its instance).
-        GameObject cityResult = UnityEngine.Object.FindObjectOfType<CityResultUI>(true).gameObject;
-        cityResult.SetActive(true);
-        cityResult.SetActive(false);
-
-        // The defence log shown on coming home is the city battle log, with its row template.
-        GameObject fastLog = Host.CreateSceneObject("CityBattleLog", false, typeof(CityBattleLog));
-        fastLog.GetComponent<CityBattleLog>().FastLogInfoPrefab = new GameObject("FastLogInfo", typeof(FastLogInfo));
-        UnityEngine.Object.FindObjectOfType<XCGameManager>(true).FastLogUI = fastLog;
-
-        // The chat overlay's camera is an NGUI camera.
+        // The chat overlay's camera is an NGUI camera (the city war map raises it).
         XCChatManager chat = Host.CreateSceneObject("XCChatManager", typeof(XCChatManager)).GetComponent<XCChatManager>();
         chat.m_ChatCamera.gameObject.AddComponent<UICamera>();
 
+        for (int i = 0; i < sGameSceneHidden.Length; i++)
+            Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
+
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
-        BattleChooseUI choose = UnityEngine.Object.FindObjectOfType<BattleChooseUI>(true);
+        BattleChooseUI choose = BattleChooseUI.instance;
         GameObject cityWar = Host.CreateSceneObject("CW2CityManager", false, typeof(CW2CityManager));
         cityWar.transform.parent = choose.transform;
-        UnityEngine.Object.Destroy(choose.m_CityWar2Root.gameObject);
+        Object.Destroy(choose.m_CityWar2Root.gameObject);
         choose.m_CityWar2Root = cityWar.GetComponent<CW2CityManager>();
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
