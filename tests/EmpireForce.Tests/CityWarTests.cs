@@ -9,7 +9,7 @@ using Xunit;
 // The city war (factions, the map of linked cities, walking, city battles, tasks, the result) and
 // the city battle, from the Player's start (signed in, home base loaded); other players are players
 // the server stores.
-public class CityWarTests
+public class CityWarTests : IDisposable
 {
     static int sPhones;
     static int sNames;
@@ -30,6 +30,12 @@ public class CityWarTests
         COCLocalization.L.CW_JoinCityError04 = "health under {0}%";
         COCLocalization.L.CW_TipIdle = "idle in {0}";
         COCLocalization.L.CW_LeftCityError01 = "cannot leave";
+    }
+
+    // The server's clock, moved on with the game's in Wait, goes back for the other tests.
+    public void Dispose()
+    {
+        Interlocked.Exchange(ref GameServer.ClockOffset, 0);
     }
 
     static GameServerPlayer Me()
