@@ -79,13 +79,13 @@ public class XCSocketMessageCenter
             mStatus = SK_STATUS.closed;
             return;
         }
-        string host = new Uri(Environment.GetEnvironmentVariable("EF_SERVER_URL")).Host;
+        // The socket server runs on the game server's host.
         TcpClient tcp = new TcpClient();
         try
         {
-            tcp.Connect(host, port);
+            tcp.Connect(new Uri(Config.ServerUrl).Host, port);
         }
-        catch (SocketException e)
+        catch (Exception e)
         {
             Debug.LogWarning("Socket: " + e.Message);
             mStatus = SK_STATUS.closed;

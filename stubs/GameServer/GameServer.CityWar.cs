@@ -12,6 +12,8 @@ public static partial class GameServer
     public const int CwPowers = 3;
     /// <summary>Seconds between two attacks of a player, as the client waits (GetLastBattleTime).</summary>
     public const int CwAttackWait = 150;
+    /// <summary>Seconds a war fight lasts at most; then both players are free again.</summary>
+    public const int CwFightSeconds = 180;
 
     public static readonly Dictionary<int, GameServerCity> CwCities = new Dictionary<int, GameServerCity>();
     public static long CwWarStart;
@@ -62,6 +64,23 @@ public static partial class GameServer
         }
         p.CwRecoverTs = Now;
         return p.CwHp;
+    }
+
+    /// <summary>
+    /// Ends the war fights that have run their length.
+    /// </summary>
+    static void CwEndFights()
+    {
+        foreach (GameServerPlayer p in Players.Values)
+        {
+            GameServerPlayer e;
+            if (p.CwFightWith != null && p.CwFightAttacker && Now - p.CwAtkTs >= CwFightSeconds)
+            {
+                if (Players.TryGetValue(p.CwFightWith, out e))
+                    e.CwFightWith = null;
+                p.CwFightWith = null;
+            }
+        }
     }
 
     static bool CwLinked(int a, int b)
@@ -262,6 +281,7 @@ public static partial class GameServer
     [Api("cw2.leftCity")]
     private static void Cw2LeftCity(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
+        CwEndFights();
         if (player.CwJoined == 0 || player.CwJoined != Int(req, "city_id"))
         {
             res["code"] = -1;
@@ -287,6 +307,7 @@ public static partial class GameServer
     [Api("cw2.getCity")]
     private static void Cw2GetCity(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
+        CwEndFights();
         CwEnsureWorld();
         GameServerCity city;
         if (!CwCities.TryGetValue(Int(req, "city_id"), out city) || player.CwJoined != city.Id)
@@ -326,6 +347,7 @@ public static partial class GameServer
     [Api("cw2.beginAttack")]
     private static void Cw2BeginAttack(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
+        CwEndFights();
         int city = Int(req, "city_id");
         GameServerPlayer enemy;
         if (player.CwJoined == 0 || player.CwJoined != city || player.CwFightWith != null

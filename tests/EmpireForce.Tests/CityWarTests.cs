@@ -200,7 +200,7 @@ public class CityWarTests : IDisposable
         lock (GameServer.Sync)
         {
             bob.CwJoined = dan.CwJoined = eve.CwJoined = 5;
-            eve.CwFightWith = dan.Uid; eve.CwFightAttacker = true;
+            eve.CwFightWith = dan.Uid; eve.CwFightAttacker = true; eve.CwAtkTs = GameServer.Now;
             dan.CwFightWith = eve.Uid;
         }
         CW2CityManager map = OpenAsMember(2, 5);
@@ -391,7 +391,7 @@ public class CityWarTests : IDisposable
         {
             Me().CwCity = 5;
             bob.CwJoined = cal.CwJoined = dan.CwJoined = 5;
-            dan.CwFightWith = cal.Uid; cal.CwFightWith = dan.Uid; cal.CwFightAttacker = true;
+            dan.CwFightWith = cal.Uid; cal.CwFightWith = dan.Uid; cal.CwFightAttacker = true; cal.CwAtkTs = GameServer.Now;
         }
         Send(new EvtCityWar2JoinCity(5, (r, c) => { }));
         Assert.Equal(-1, Send(new EvtCityWar2BeginAttack(5, cal.Uid, r => { })).GetInteger("code"));
@@ -403,6 +403,12 @@ public class CityWarTests : IDisposable
         Assert.Equal(-2, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
         lock (GameServer.Sync) { Me().CwFightWith = bob.CwFightWith = null; dan.CwFightWith = null; }
         Assert.Equal(-3, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+        // A war fight ends after its length; then he may leave.
+        lock (GameServer.Sync) Me().CwAtkTs = 0;
+        Assert.Equal(0, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+        Interlocked.Add(ref GameServer.ClockOffset, GameServer.CwFightSeconds);
+        Assert.Equal(0, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
+        Assert.Null(dan.CwFightWith);
 
         // A city battle only on another faction's city, along the player's own cities.
         lock (GameServer.Sync) { Me().CwJoined = 0; Me().CwCity = 2; }
