@@ -14,6 +14,7 @@ public class CityWarTests : IDisposable
     static int sPhones;
     static int sNames;
     int mLogStart;
+    static readonly List<string> mOthers = new List<string>();
 
     public CityWarTests()
     {
@@ -32,10 +33,20 @@ public class CityWarTests : IDisposable
         COCLocalization.L.CW_LeftCityError01 = "cannot leave";
     }
 
-    // The server's clock, moved on with the game's in Wait, goes back for the other tests.
+    // The server's clock, moved on with the game's in Wait, goes back for the other tests, and the
+    // players of these tests leave (other tests' rankings count the stored players).
     public void Dispose()
     {
         Interlocked.Exchange(ref GameServer.ClockOffset, 0);
+        lock (GameServer.Sync)
+        {
+            foreach (string uid in mOthers)
+                GameServer.Players.Remove(uid);
+            mOthers.Clear();
+            GameServerPlayer me = Me();
+            if (me != null)
+                GameServer.Players.Remove(me.Uid);
+        }
     }
 
     static GameServerPlayer Me()
@@ -56,6 +67,7 @@ public class CityWarTests : IDisposable
             p.CwCity = city;
             p.CwRecoverTs = GameServer.Now;
             GameServer.Players[p.Uid] = p;
+            mOthers.Add(p.Uid);
             return p;
         }
     }
@@ -132,8 +144,7 @@ public class CityWarTests : IDisposable
     // The battle choice window opens on its list; its city war entry asks for the war.
     static CW2CityManager OpenCityWar()
     {
-        BattleChooseUI choose = UnityEngine.Object.FindObjectOfType<BattleChooseUI>(true);
-        choose.gameObject.SetActive(true);
+        BattleChooseUI.instance.gameObject.SetActive(true);
         BattleChooseUI.instance.Init();
         BattleChooseUI.instance.SendMessage("OnCityWarClick");
         return Map();

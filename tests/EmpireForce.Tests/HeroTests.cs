@@ -1,0 +1,345 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using EZProtocol;
+using UnityEngine;
+using Xunit;
+
+// Issue 11 from the Player's start (signed in, in the home base): the hero screens, heroes and their
+// skills in battle, the PvP line-up, skills and hero positions kept at the server.
+public class HeroTests
+{
+    static int sPhones;
+    readonly GameServerPlayer me;
+    const EFObjectID Hero1 = (EFObjectID)601;
+
+    // A returning player past the tutorial whose base holds a shrine (heroes need one), on a phone of its own.
+    public HeroTests()
+    {
+        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
+        Android.BaseProxy.LoginErr = 0;
+        Android.BaseProxy.PayErr = 1;
+        Host.Reset(false);
+        XCPlayerManager.instance.Reset();
+        SystemInfo.deviceUniqueIdentifier = "hero-phone-" + (++sPhones);
+        lock (GameServer.Sync)
+        {
+            me = new GameServerPlayer { Uid = "hero-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = "Hero" + sPhones };
+            me.AddStartingBase(GameServer.Now - 86400);
+            me.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", 2 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
+            GameServer.Players[me.Uid] = me;
+        }
+    }
+
+    static void Home()
+    {
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+    }
+
+    static MePlayerData Player { get { return XCPlayerManager.instance.Player; } }
+
+    // Soul items as a reply's loot brings them: at the server and in the bag.
+    void GiveSouls(string guid, string code, int stack)
+    {
+        Hashtable loot = new Hashtable { { "item_guid", guid }, { "item_code", code }, { "stack", stack }, { "level", 1 }, { "position", -1 } };
+        lock (GameServer.Sync)
+        {
+            me.Items.Add(new Dictionary<string, object> { { "item_guid", guid }, { "item_code", code }, { "stack", stack }, { "level", 1 }, { "position", -1 } });
+        }
+        XCItemDataManager.CollectLoots(new ArrayList { loot });
+    }
+
+    static HeroIcon Icon(EFObjectID id)
+    {
+        foreach (HeroIcon icon in HeroUI.instance.m_IconGrid.GetComponentsInChildren<HeroIcon>(true))
+        {
+            if ((EFObjectID)typeof(HeroIcon).GetField("mObjectID", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(icon) == id)
+                return icon;
+        }
+        return null;
+    }
+
+    // A wounded hero's card counts its recovery down; a press offers the rest of it for gems, which heals it.
+    [Fact]
+    public void AWoundedHeroRecoversForGems()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Gem = 100;
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 450 }, { "recover_start_time", GameServer.Now } });
+        }
+        Home();
+        HeroUI.Init(EFObjectID.ID_None);
+        HeroIcon icon = Icon(Hero1);
+        Host.Frame();
+        HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
+        Assert.False(state.isHealth);
+        Assert.Equal(EFUtility.ConvertToString(state.recoverTime), icon.lblTime.text);
+        Assert.Equal(1 - state.ratio, icon.mask.fillAmount, 2);
+
+        icon.SendMessage("Press");
+        GemPromptBox box = XCGameManager.instance.gemPrompUI;
+        int gems = int.Parse(box.m_GemCount.text);
+        Assert.True(gems > 0);
+        box.SendMessage("OnClickConfirm");
+        Assert.Equal(900, (int)Player.heroDict[Hero1].hp);
+        Assert.Equal(100 - gems, Player.GetGem());
+        Assert.True(HeroUI.GetHeroState(Player.heroDict[Hero1]).isHealth);
+        Host.Frame();
+        Assert.Equal("", Icon(Hero1).lblTime.text);
+    }
+
+    [Fact]
+    public void HeroScreensUnlockAHeroWithSoulsAssignItAndShowItsPage()
+    {
+        Home();
+        GiveSouls("soul-1", "4000601", 12);
+        HeroUI.Init(EFObjectID.ID_None);
+        HeroIcon icon = Icon(Hero1);
+        Assert.True(icon.lblLevelRequireOk.gameObject.activeSelf);
+        icon.SendMessage("Press");
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => Player.heroDict.ContainsKey(Hero1), 3000));
+        Assert.Equal(2, XCItemDataManager.Instance.GetItemCount("4000601"));
+        lock (GameServer.Sync)
+        {
+            Assert.Single(me.Heroes);
+            Assert.Equal(2, Convert.ToInt32(me.Items[0]["stack"]));
+        }
+        icon = Icon(Hero1);
+        icon.SendMessage("OnClickAttack");
+        icon.SendMessage("OnClickDefence");
+        Assert.Equal(1, Player.heroDict[Hero1].slotAttackIndex);
+        Assert.Equal(1, Player.heroDict[Hero1].slotIndex);
+        Assert.True(icon.goUnFight.activeSelf);
+
+        // A healthy hero's card opens its page: base values of level 1, one star, and the GS score.
+        icon.SendMessage("Press");
+        HeroInfoUI info = HeroUI.instance.m_InfoUI;
+        Assert.True(info.gameObject.activeSelf);
+        Assert.False(HeroUI.instance.m_ListPanel.activeSelf);
+        Assert.Equal("900", info.hp.text);
+        Assert.Equal("70", info.damage.text);
+        Assert.Equal("92", info.hit.text);
+        Assert.NotEqual("", HeroUI.instance.m_GsValue.text);
+    }
+
+    static T Send<T>(T msg) where T : WWWMessage
+    {
+        WorseAgent.PushMessage(msg);
+        Assert.True(Host.RunUntil(() => msg.RecvData != null, 3000));
+        return msg;
+    }
+
+    // Skills set (api.setSkill) are kept at the server; a formation's hero positions (api.getRoleVar hero_list, li)
+    // reach the heroes' edit positions; a skill the player does not own is refused.
+    [Fact]
+    public void SkillsAndFormationHeroPositionsRoundTripThroughTheServer()
+    {
+        lock (GameServer.Sync)
+        {
+            me.SkillExp["5000101"] = 30;
+            me.SkillExp["5000102"] = 0;
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 3 }, { "slot_index", -1 }, { "slot_attack_index", 0 } });
+            me.HeroLayouts[2] = new Dictionary<string, int> { { "601", 1234 } };
+        }
+        Home();
+        Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
+        Player.mSkillAvaterData.mArrangedSkillList.Add("5000102");
+        EvtSetSkill set = new EvtSetSkill();
+        Assert.True(set.setData());
+        Assert.Equal(0, Send(set).getData());
+        lock (GameServer.Sync)
+            Assert.Equal(new List<string> { "5000102" }, me.SkillUse);
+
+        Player.mSkillAvaterData.mArrangedSkillList.Add("5999999");
+        set = new EvtSetSkill();
+        set.setData();
+        Assert.Equal(-1, Send(set).getData());
+
+        XCGameManager.instance.FormMapNo = 2;
+        EmpireForce.EvtGetHeroPos pos = new EmpireForce.EvtGetHeroPos();
+        pos.setData();
+        Send(pos).getData();
+        Assert.Equal(1234, Player.heroDict[Hero1].defenceEditPos);
+
+    }
+
+    static XCBattleSceneManager Battle()
+    {
+        return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+    }
+
+    // An attack on another stored player (the only one not shielded) with the hero in its attack slot.
+    static Hero AttackWithHero()
+    {
+        lock (GameServer.Sync)
+        {
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+                p.ShieldEnd = GameServer.Now + 3600;
+            GameServerPlayer other = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones, ServerId = GameServer.FindByDevice("sdk" + SystemInfo.deviceUniqueIdentifier).ServerId };
+            other.AddStartingBase(GameServer.Now);
+            other.Buildings.Add(new Dictionary<string, object>
+            {
+                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 31 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+            });
+            GameServer.Players[other.Uid] = other;
+        }
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        BattleUI hud = XCGameManager.instance.battleUI;
+        foreach (SoldierCard_Camp card in hud.m_TroopsGrid.GetComponentsInChildren<SoldierCard_Camp>(true))
+        {
+            if (card.Id == Hero1)
+                hud.OnSoldierCardSelected(card);
+        }
+        Assert.Equal(Hero1, Battle().curArmyID);
+        Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
+        Host.Frame();
+        List<Hero> heroes = Heroes();
+        return heroes.Count > 0 ? heroes[0] : null;
+    }
+
+    // The heroes standing in the active scene (units are numbered from AVATAR_UID_MIN).
+    static List<Hero> Heroes()
+    {
+        List<Hero> heroes = new List<Hero>();
+        for (int uid = XCSceneManager.AVATAR_UID_MIN; uid < XCSceneManager.AVATAR_UID_MIN + 50; uid++)
+        {
+            Hero hero = EFCamera.instance.activeSceneManager.GetObjectByUID(uid) as Hero;
+            if (hero != null)
+                heroes.Add(hero);
+        }
+        return heroes;
+    }
+
+    // The hero deployed in battle is the player's own hero (its HeroData), fights the buildings with critical hits shown as fight tips, and the hits
+    // an archer tower lands on it are written back to its HeroData (hit points, recovery start): it is wounded.
+    [Fact]
+    public void AHeroDeployedInBattleFights()
+    {
+        lock (GameServer.Sync)
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_index", 0 }, { "slot_attack_index", 1 } });
+        Home();
+        Hero hero = AttackWithHero();
+        Assert.NotNull(hero);
+        Assert.Same(Player.heroDict[Hero1], hero.heroData);
+        Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 5000));
+        Assert.True(Host.RunUntil(() => Player.heroDict[Hero1].hp < 900, 5000));
+        // Its critical hits (rolled on its own random stream) show fight tips over it.
+        Assert.True(Host.RunUntil(() => hero.GetComponent<HeroFightTips>() != null, 5000));
+        Assert.True(Player.heroDict[Hero1].IsDirty);
+        // Wounded: the hero screens count its recovery down.
+        HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
+        Assert.False(state.isHealth);
+        Assert.True(state.recoverTime > 0);
+    }
+
+    // The PvP line-up: heroes dropped on formation places, places swapped, the formation cycled with its bonus,
+    // a place emptied on the check area; a hero already placed is refused another place; the PvP battle takes the line-up.
+    [Fact]
+    public void PvPLineUpPlacesSwapsCyclesTheFormationAndRemoves()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 2 }, { "star", 1 }, { "hp", 900 } });
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 900 } });
+        }
+        Home();
+        HeroData ann = Player.heroDict[Hero1], bob = Player.heroDict[(EFObjectID)602];
+        PvPHeroArrange panel = Host.CreateSceneObject("PvPHeroArrange", typeof(PvPHeroArrange)).GetComponent<PvPHeroArrange>();
+        HeroPvPArrange first = Host.CreateSceneObject("Place0", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
+        HeroPvPArrange second = Host.CreateSceneObject("Place1", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
+        first.Init(0, panel);
+        second.Init(1, panel);
+        HeroPvPSlot annCard = Host.CreateSceneObject("AnnCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
+        HeroPvPSlot bobCard = Host.CreateSceneObject("BobCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
+        annCard.mHero = ann;
+        bobCard.mHero = bob;
+
+        first.SendMessage("OnDrop", annCard.gameObject);
+        Assert.Equal(0, ann.PvPPos);
+        Assert.Equal("1", panel.m_PlacedCount.text);
+        Assert.True(panel.m_BtnFight.activeSelf);
+        Assert.Equal("2", first.lblLevel.text);
+        second.SendMessage("OnDrop", annCard.gameObject);
+        Assert.Same(ann, first.mHero);
+        AssertTip(COCLocalization.L.IBT_PVP_FightTips);
+        second.SendMessage("OnDrop", bobCard.gameObject);
+
+        second.SendMessage("OnDrop", first.gameObject);
+        Assert.Equal(1, ann.PvPPos);
+        Assert.Equal(0, bob.PvPPos);
+        second.SendMessage("OnClick");
+        Assert.Equal(1, ann.PvPFormID);
+        Assert.Equal(COCLocalization.L.GetString("IBT_Circle"), second.lblForm.text);
+        for (int i = 1; i < PvPPredefinedData.Instance.pvpForm.Length; i++)
+            second.SendMessage("OnClick");
+        Assert.Equal(0, ann.PvPFormID);
+        Assert.Equal(COCLocalization.L.IBT_LifeUp + Mathf.RoundToInt((Shrine.GetPvpAddtionalEffect() + 0.1f) * 100f) + "%", second.lblFormDesp.text);
+
+        HeroPvPCheckArea area = Host.CreateSceneObject("CheckArea", typeof(HeroPvPCheckArea)).GetComponent<HeroPvPCheckArea>();
+        area.SendMessage("OnDrop", second.gameObject);
+        Assert.Equal(-1, ann.PvPPos);
+        Assert.Null(second.mHero);
+        Assert.Equal("1", panel.m_PlacedCount.text);
+
+        // The PvP battle takes the line-up: only the placed hero enters the hero fight, on its side.
+        EFGameManager.instance.OnPvPBattleClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && !EFGameManager.instance.isLock, 3000));
+        Assert.True(Host.RunUntil(() => Heroes().Count > 0, 3000));
+        Hero fighter = Assert.Single(Heroes());
+        Assert.Equal((EFObjectID)602, fighter.objectID);
+        Assert.True(fighter.friend);
+        Assert.Equal(0, fighter.PVPStartPos);
+    }
+
+    static void AssertTip(string text)
+    {
+        Assert.True(Host.RunUntil(() => EFGlobal.instance.popupTips.m_Label.text == text, 3000), "tip: " + EFGlobal.instance.popupTips.m_Label.text);
+    }
+
+    static int Unlock(EFObjectID id, string guid)
+    {
+        EmpireForce.EvtUnlockHero msg = new EmpireForce.EvtUnlockHero(id, guid, null);
+        WorseAgent.PushMessage(msg);
+        Assert.True(Host.RunUntil(() => msg.RecvData != null, 3000));
+        return Convert.ToInt32(msg.RecvData["code"]);
+    }
+
+    // Unlock refusals at the server (too few souls, another hero's souls, a hero owned) and at the card (a
+    // tip, nothing sent); the shrine's level caps the attack heroes.
+    [Fact]
+    public void UnlockIsRefusedWithoutTheSoulsAndTheShrineCapsTheAttackers()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_attack_index", 1 } });
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 603 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "slot_attack_index", 2 } });
+        }
+        Home();
+        GiveSouls("few", "4000601", 9);
+        GiveSouls("other", "4000604", 30);
+        Assert.Equal(-2, Unlock(Hero1, "few"));
+        Assert.Equal(-1, Unlock(Hero1, "other"));
+        Assert.Equal(0, Unlock((EFObjectID)604, "other"));
+        Assert.Equal(-3, Unlock((EFObjectID)604, "other"));
+        Assert.False(Player.heroDict.ContainsKey(Hero1));
+        lock (GameServer.Sync)
+            Assert.Equal(3, me.Heroes.Count);
+
+        HeroUI.Init(EFObjectID.ID_None);
+        Icon(Hero1).SendMessage("Press");
+        AssertTip(string.Format(COCLocalization.L.HM_SoulLimit, 10));
+        Icon((EFObjectID)604).SendMessage("OnClickAttack");
+        Assert.Equal(0, Player.heroDict[(EFObjectID)604].slotAttackIndex);
+        AssertTip(COCLocalization.L.HM_MaxHeros);
+        Icon((EFObjectID)602).SendMessage("OnClickUnAttack");
+        Icon((EFObjectID)604).SendMessage("OnClickAttack");
+        Assert.Equal(1, Player.heroDict[(EFObjectID)604].slotAttackIndex);
+    }
+}
