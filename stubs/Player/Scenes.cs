@@ -68,6 +68,10 @@ public static class Scenes
                 XCGameManager gm = go.GetComponent<XCGameManager>();
                 gm.battleUI.gameObject.SetActive(false);
                 gm.cityBattleUI.gameObject.SetActive(false);
+                // The city battle's defence bar, deeper than the blank parts reach, as the scene wires it.
+                UISlider bar = gm.cityBattleUI.HPBar;
+                bar.foreground = new GameObject("Foreground", typeof(UISprite)).GetComponent<UISprite>();
+                bar.foreground.transform.parent = bar.transform;
                 gm.ReplayUI.gameObject.SetActive(false);
                 // The fast battle log screen, shown after sign-in, closed by the player.
                 Object.Destroy(gm.FastLogUI);
@@ -80,7 +84,22 @@ public static class Scenes
             }
             Host.CreateSceneObject(sGameScene[i].Name, sGameScene[i]);
         }
+        // The chat overlay's camera is an NGUI camera (the city war map raises it).
+        XCChatManager chat = Host.CreateSceneObject("XCChatManager", typeof(XCChatManager)).GetComponent<XCChatManager>();
+        chat.m_ChatCamera.gameObject.AddComponent<UICamera>();
+
         for (int i = 0; i < sGameSceneHidden.Length; i++)
             Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
+
+        // The city war map is a switched-off child of the battle choice window, with its own
+        // cards and panels as the scene wires them.
+        BattleChooseUI choose = BattleChooseUI.instance;
+        GameObject cityWar = Host.CreateSceneObject("CW2CityManager", false, typeof(CW2CityManager));
+        cityWar.transform.parent = choose.transform;
+        Object.Destroy(choose.m_CityWar2Root.gameObject);
+        choose.m_CityWar2Root = cityWar.GetComponent<CW2CityManager>();
+        // Its map is a clipped panel that can be dragged.
+        choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
+        choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
     }
 }
