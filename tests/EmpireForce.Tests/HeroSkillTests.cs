@@ -100,6 +100,16 @@ public class HeroSkillTests
         return heroes;
     }
 
+    // The battle ended and the player back home, as a player leaves it (its last messages answered).
+    static void EndBattle()
+    {
+        XCGameManager.instance.battleUI.OnBattleEndClick();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+    }
+
     void Own(params int[] ids)
     {
         lock (GameServer.Sync)
@@ -128,6 +138,7 @@ public class HeroSkillTests
             tornado = Math.Max(tornado, Hits("Tornado"));
             return aurora > 0 && tornado > 0;
         }, 20000), "aurora " + aurora + ", tornado " + tornado);
+        EndBattle();
     }
 
     // The targets a skill ball has hit (each once).
@@ -167,6 +178,7 @@ public class HeroSkillTests
                     lights = Math.Max(lights, h.GetComponentsInChildren<LineRenderer>(true).Length);
             return wave > 0 && balls > 0 && lights > 0;
         }, 20000), "wave " + wave + ", balls " + balls + ", lights " + lights);
+        EndBattle();
     }
 
     // A hero wearing a recall card (its ReCall) summons the card's troops beside it as soon as it is
@@ -200,5 +212,6 @@ public class HeroSkillTests
                 called++;
         }
         Assert.Equal(8, called);
+        EndBattle();
     }
 }

@@ -55,7 +55,11 @@ public class HomeTests
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
         if (!again)
+        {
+            // A new phone: nothing of an earlier test's player (troops, purse) stays in the client.
+            XCPlayerManager.instance.Reset();
             SystemInfo.deviceUniqueIdentifier = "home-phone-" + (++sPhones);
+        }
         Scenes.Boot();
         Action<string> loaded = Host.SceneLoaded;
         Host.SceneLoaded = name =>
