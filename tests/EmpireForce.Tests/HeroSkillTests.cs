@@ -69,10 +69,12 @@ public class HeroSkillTests
             // Strong buildings: the heroes attack many times, each a roll for their skills.
             foreach (Dictionary<string, object> b in other.Buildings)
                 b["level"] = 5;
-            other.Buildings.Add(new Dictionary<string, object>
-            {
-                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
-            });
+            // An archer tower beside the place of the chain hero (it shoots the heroes: only where needed).
+            if (Array.IndexOf(ids, 603) >= 0)
+                other.Buildings.Add(new Dictionary<string, object>
+                {
+                    { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+                });
             GameServer.Players[other.Uid] = other;
         }
         XCGameManager.instance.BuildToBattle();
@@ -130,14 +132,14 @@ public class HeroSkillTests
         Own(604, 606);
         HeroPrefab(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
         HeroPrefab(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
-        AttackWith(604, 606);
+        List<Hero> heroes = AttackWith(604, 606);
         int aurora = 0, tornado = 0;
         Assert.True(Host.RunUntil(() =>
         {
             aurora = Math.Max(aurora, Hits("Aurora"));
             tornado = Math.Max(tornado, Hits("Tornado"));
             return aurora > 0 && tornado > 0;
-        }, 20000), "aurora " + aurora + ", tornado " + tornado);
+        }, 20000), "aurora " + aurora + ", tornado " + tornado + "; " + heroes[0].State + " " + heroes[1].State);
         EndBattle();
     }
 
