@@ -465,7 +465,7 @@ public class UnionTests
         // A fight between two others is in the whole log, not in mine.
         lock (GameServer.Sync)
         {
-            GameServer.ChallengeLogs.Add(new object[] { ann.Uid, ann.Nickname, 1, sun.Name, sun.Flag, bob.Uid, bob.Nickname, 2, "", -1, 3, GameServer.Now - 60 });
+            GameServer.ChallengeLogs.Add(new object[] { ann.Uid, ann.Nickname, 1, sun.Name, sun.Flag, bob.Uid, bob.Nickname, 2, "", -1, 3, GameServer.Now - 90 });
         }
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 0 && XCPlayerManager.instance.challengeLog.Count == 0, 3000));
