@@ -79,6 +79,8 @@ public class HeroSkillTests
         }
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        // The battle's seed is the server's clock: a fixed one makes the skills' chance rolls repeat.
+        RandomManager.instance.seed = 7;
         BattleUI hud = XCGameManager.instance.battleUI;
         List<Hero> heroes = new List<Hero>();
         for (int i = 0; i < ids.Length; i++)
