@@ -191,6 +191,8 @@ public class HeroTests
         }
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
+        // The battle's seed is the server's clock: a fixed one makes the hits' chance rolls repeat.
+        RandomManager.instance.seed = 7;
         BattleUI hud = XCGameManager.instance.battleUI;
         foreach (SoldierCard_Camp card in hud.m_TroopsGrid.GetComponentsInChildren<SoldierCard_Camp>(true))
         {
