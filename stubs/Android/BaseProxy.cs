@@ -1,4 +1,4 @@
-// Stands in for the phone SDK's Java side (com.lanvenor.sdkproxy3.BaseProxy): platform sign-in, exit, payment and
+// Stands in for the phone SDK's Java side (its BaseProxy class): platform sign-in, exit, payment and
 // toasts. Answers reach the game's bridge object "_SDKProxy3" by SendMessage on a later frame, as Java would.
 // The platform account's session comes from the sign-in stand-in at EF_SERVER_URL, which later checks it.
 using System;
