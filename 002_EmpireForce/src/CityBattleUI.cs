@@ -134,6 +134,7 @@ public class CityBattleUI : BattleUI
         // stop battle
         XCBattleSceneManager xcBattleSceneManager = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         xcBattleSceneManager.EndBattle();
+        EFGameManager.instance.EndBattle();
 
         // save consumed troop count
         Transform grid = mTroopsGridTransform;

@@ -4,6 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A hero fight (MODE_PVP, MODE_WAR): the player's heroes against the opponent's, each placed at
 /// its PvP position (HeroData.PvPPos) with its formation; the side whose heroes all fall loses.
+/// A war fight's end goes to the server and into the war's result screen.
 /// </summary>
 public class XCPVPSceneManager : XCHighLimitSceneManger
 {
@@ -93,6 +94,56 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
             mPlayerWin = false;
             EndBattle();
         }
+    }
+
+    /// <summary>
+    /// A war fight (MODE_WAR) ends into the war's result: the server ends it with its stars and
+    /// both sides' strength left, and the result screen shows them with the gold the win took.
+    /// </summary>
+    public override void EndBattle()
+    {
+        base.EndBattle();
+        if (XCGameManager.instance.currentMode == GameMode.MODE_WAR)
+        {
+            EndWarBattle();
+        }
+    }
+
+    /// <summary>
+    /// A side's strength is its heroes' hit points: what is left is the percent of their full hit
+    /// points that the side's heroes still have (a fallen hero has none, so the beaten side has
+    /// 0%). Stars go by the strength kept, as a siege's go by the damage done: one for the win,
+    /// the second for keeping half of it, the third for keeping all of it; a lost fight has none.
+    /// </summary>
+    void EndWarBattle()
+    {
+        float friendPercent = StrengthLeft(mFriendHeroes);
+        float enemyPercent = StrengthLeft(mEnemyHeroes);
+        int star = 0;
+        if (mPlayerWin)
+        {
+            star = 1 + (friendPercent >= 50f ? 1 : 0) + (friendPercent >= 100f ? 1 : 0);
+        }
+        CW2ResultUI.instance.Init(star, friendPercent, enemyPercent);
+        new EmpireForce.EvtCityWar2EndAttack(XCPlayerManager.instance.Opponent.GUID, star, friendPercent, enemyPercent, OnWarBattleEnded);
+    }
+
+    void OnWarBattleEnded(int gold)
+    {
+        CW2ResultUI.instance.AfterInit(gold);
+    }
+
+    static float StrengthLeft(List<Hero> heroes)
+    {
+        int left = 0;
+        int full = 0;
+        // A fallen hero's object may be gone already; its hit points (0) and full hit points stay.
+        foreach (Hero hero in heroes)
+        {
+            left += hero.curHP;
+            full += hero.totalHP;
+        }
+        return full > 0 ? left * 100f / full : 0f;
     }
 
     static bool AnyAlive(List<Hero> heroes)

@@ -168,6 +168,7 @@ public static partial class GameServer
                 spend.Add(Plain(a));
         }
         log["attack_spend"] = spend;
+        CwSiege(battle, player, Int(req, "destroy_percent"));
         res["code"] = 0;
     }
 

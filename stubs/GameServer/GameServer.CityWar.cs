@@ -1,6 +1,6 @@
 // Stand-in for the game server, city-war part: the factions, the cities of the war's world
-// (cw2.*) and the city battle's start (cw.beginAttack), answered from the stored cities and
-// players. The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json.
+// (cw2.*), the war fights' end (cw2.endAttack), the city battle's start (cw.beginAttack) and its
+// damage to the city (from api.saveBattleResult), answered from the stored cities and players. The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,7 +40,7 @@ public static partial class GameServer
                 city.Id = c.GetProperty("m_Id").GetInt32();
                 city.Tier = c.GetProperty("m_Tier").GetInt32();
                 city.Power = city.Id <= CwPowers ? city.Id : 0;
-                city.Defense = 1000 * (city.Tier + 1);
+                city.Defense = CwFullDefense(city);
                 List<int> links = new List<int>();
                 foreach (JsonElement l in c.GetProperty("m_Connections").EnumerateArray())
                     links.Add(l.GetInt32());
@@ -50,6 +50,11 @@ public static partial class GameServer
         }
         CwWarStart = Now;
         CwWarEnd = Now + 7 * 86400;
+    }
+
+    static int CwFullDefense(GameServerCity city)
+    {
+        return 1000 * (city.Tier + 1);
     }
 
     /// <summary>
@@ -381,8 +386,43 @@ public static partial class GameServer
     }
 
     /// <summary>
+    /// The attacker's client reports how his war fight ended: the stars (any for a win) and the
+    /// share (percent) of each side's strength left. A fight ends only when one side has nothing
+    /// left. Each one's health, kept since the fight began, shrinks to the share his side has
+    /// left; a winning attacker takes a twentieth of the loser's gold per star.
+    /// </summary>
+    [Api("cw2.endAttack")]
+    private static void Cw2EndAttack(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        CwEndFights();
+        GameServerPlayer enemy;
+        int star = Int(req, "star");
+        double hp = Double(req, "hp"), eHp = Double(req, "e_hp");
+        if (player.CwFightWith == null || !player.CwFightAttacker || !Players.TryGetValue(player.CwFightWith, out enemy)
+            || Str(req, "uid") != enemy.Uid || star < 0 || star > 3 || hp < 0 || hp > 100 || eHp < 0 || eHp > 100
+            || (star > 0 ? eHp : hp) > 0)
+        {
+            res["code"] = -1;
+            return;
+        }
+        player.CwHp = (int)(player.CwHp * hp / 100);
+        enemy.CwHp = (int)(enemy.CwHp * eHp / 100);
+        player.CwRecoverTs = enemy.CwRecoverTs = Now;
+        player.CwFightWith = enemy.CwFightWith = null;
+        int loot = (int)((long)enemy.Gold * star / 20);
+        enemy.Gold -= loot;
+        player.Gold += loot;
+        res["code"] = 0;
+        res["hp"] = player.CwHp;
+        res["recover_ts"] = player.CwRecoverTs;
+        res["e_hp"] = enemy.CwHp;
+        res["loot"] = loot;
+    }
+
+    /// <summary>
     /// A city battle on a city of another faction, reached along linked cities: the defence left
-    /// and the defender, a player of the holding faction, whose city-war base is fought.
+    /// and the defender, a player of the holding faction, whose city-war base is fought in a
+    /// battle like any other (its id and stars' points), which also besieges the city.
     /// </summary>
     [Api("cw.beginAttack")]
     private static void CwBeginAttack(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
@@ -414,8 +454,39 @@ public static partial class GameServer
         }
         if (defender == null)
             return;
+        EndAttack(player);
+        GameServerBattle battle = StartBattle(player, defender);
+        battle.CwCity = city.Id;
         res["code"] = 0;
         res["hp"] = city.Defense;
         res["uid"] = defender.Uid;
+        res["battle_id"] = battle.Id;
+        res["attack"] = StarTable(battle.Attack);
+        res["beattack"] = StarTable(battle.BeAttack);
+    }
+
+    /// <summary>
+    /// A city battle's damage (the share of the defender's base destroyed, api.saveBattleResult)
+    /// costs the city that share of its full defence, as the client's bar shows it
+    /// (CityWarData.ConvertDamagePercent2DefenseLoss); results are saved again as a battle goes
+    /// on, so only what is new is taken. A city left without defence passes to the attacker's
+    /// faction, at full defence.
+    /// </summary>
+    static void CwSiege(GameServerBattle battle, GameServerPlayer attacker, int destroyPercent)
+    {
+        GameServerCity city;
+        if (battle.CwCity == 0 || !CwCities.TryGetValue(battle.CwCity, out city) || city.Power == attacker.CwPower)
+            return;
+        int loss = Math.Max(0, Math.Min(100, destroyPercent)) * CwFullDefense(city) / 100;
+        if (loss <= battle.CwLoss)
+            return;
+        city.Defense -= loss - battle.CwLoss;
+        battle.CwLoss = loss;
+        if (city.Defense <= 0)
+        {
+            city.Power = attacker.CwPower;
+            city.Defense = CwFullDefense(city);
+        }
+        CwNotifyCity(city);
     }
 }

@@ -13,4 +13,7 @@ public class GameServerBattle
     public int[] BeAttack;
     /// <summary>api.getBattleLog's fields but "ret": map, gold, food, acheivePoint, hero_list, banner_id, guild_name, log.</summary>
     public readonly Dictionary<string, object> Saved = new Dictionary<string, object>();
+    /// <summary>The city-war city a city battle besieges (cw.beginAttack), 0 for other fights, and the defence it took so far.</summary>
+    public int CwCity;
+    public int CwLoss;
 }

@@ -21,8 +21,14 @@ public class CityWarTests : IDisposable
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
-        Host.Reset(false);
         SystemInfo.deviceUniqueIdentifier = "citywar-phone-" + (++sPhones);
+        Boot(false);
+    }
+
+    // The game started (again) on the phone, up to the home base: it reads what the server stores.
+    void Boot(bool samePhone)
+    {
+        Host.Reset(samePhone);
         Scenes.Boot();
         Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
         mLogStart = Host.Log.Count;
@@ -213,7 +219,13 @@ public class CityWarTests : IDisposable
             bob.CwJoined = dan.CwJoined = eve.CwJoined = 5;
             eve.CwFightWith = dan.Uid; eve.CwFightAttacker = true; eve.CwAtkTs = GameServer.Now;
             dan.CwFightWith = eve.Uid;
+            // The heroes of the war fight, at their PvP places: the player's the stronger.
+            Me().Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 20 }, { "star", 1 }, { "hp", 1755 }, { "pvp_pos", 0 } });
+            bob.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 1100 }, { "pvp_pos", 0 } });
+            bob.Gold = 4000;
+            Me().Gold = 200;
         }
+        Boot(true);
         CW2CityManager map = OpenAsMember(2, 5);
         map.JoinCity(5);
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
@@ -253,13 +265,15 @@ public class CityWarTests : IDisposable
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
         ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
         Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Fight);
+        int hpAtAttack = CityWar2Data.Instance.mPlayerData.mCurHP;
         Assert.Equal(bob.Uid, Me().CwFightWith);
         Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
         Assert.Equal(EFGameManager.BattleType.WarBattle, EFGameManager.instance.battleType);
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_WAR);
         NoExceptions();
 
-        // The war battle's end: the result screen counts up stars and loot, then goes home.
+        // The fight ends when Bob's hero falls: the server ends it (both players' health shrinks to
+        // the strength left, Bob's gold is taken) and the result screen counts up stars and gold.
         CW2ResultUI result = CW2ResultUI.instance;
         // What the prefab wires: three stars, and how fast each comes up.
         result.m_ArrSprStar = new UISprite[3];
@@ -267,13 +281,25 @@ public class CityWarTests : IDisposable
             result.m_ArrSprStar[i] = new GameObject("Star" + i, typeof(UISprite)).GetComponent<UISprite>();
         result.m_AnimationDuration = 0.5f;
         result.m_StarAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-        result.Init(2, 80f, 20f);
-        result.AfterInit(1500);
-        Host.RunSeconds(1f);
-        Assert.True(result.m_ArrSprStar[0].gameObject.activeSelf);
-        Host.RunSeconds(2f);
-        Assert.Equal(2, Array.FindAll(result.m_ArrSprStar, s => s.gameObject.activeSelf).Length);
-        Assert.Equal("1500", result.m_LblNormalGotGold.text);
+        COCLocalization.L.IBT_PVPResultScoreFriend = "{0}";
+        Until(() => result.m_LblScoreNum.text != "");
+        Host.RunSeconds(3f);
+        int stars = Array.FindAll(result.m_ArrSprStar, s => s.gameObject.activeSelf).Length;
+        float left = float.Parse(result.m_LblScoreNum.text, System.Globalization.CultureInfo.InvariantCulture);
+        Assert.InRange(stars, 1, 2);
+        Assert.Equal(stars, left >= 50f ? 2 : 1);
+        lock (GameServer.Sync)
+        {
+            Assert.Null(Me().CwFightWith);
+            Assert.Null(bob.CwFightWith);
+            Assert.Equal(0, bob.CwHp);
+            Assert.InRange(Me().CwHp, (int)(hpAtAttack * left / 100) - 2, (int)(hpAtAttack * left / 100) + 2);
+            Assert.Equal(4000 * stars / 20, 4000 - bob.Gold);
+            Assert.Equal((4000 - bob.Gold).ToString(), result.m_LblNormalGotGold.text);
+        }
+        Assert.Equal(Me().CwHp, CityWar2Data.Instance.mPlayerData.mCurHP);
+        Assert.Equal(200 + 4000 - bob.Gold, XCPlayerManager.instance.Player.GetGold());
+        Assert.Equal(XCPlayerManager.instance.Player.GetGold(), Me().Gold);
         result.OnReturnHomeClick();
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete);
         NoExceptions();
@@ -305,44 +331,24 @@ public class CityWarTests : IDisposable
         NoExceptions();
     }
 
-    [Fact]
-    public void CityBattleSiegesTheDefenceAndEndsIntoTheResult()
+    // Hal's faction (1) holds Cygnus at the defence given, Hal's city-war base in it. The player of
+    // faction 2 (past the tutorial, the empire castle a battle needs at home, ten footmen) comes home,
+    // then besieges it from Taurus and sends the footmen in on free ground east of the town centre.
+    XCBattleSceneManager Besiege(int defense, Action atHome)
     {
         Hold(5, 1);
         GameServerPlayer hal = Other("Hal", 1, 5);
         lock (GameServer.Sync)
         {
             hal.AddStartingBase(GameServer.Now);
-            GameServer.CwCities[5].Defense = 1500;
-        }
-        // A battle needs the empire castle at home; coming home (tutorial done) shows the attacks since the last visit.
-        lock (GameServer.Sync)
-        {
+            GameServer.CwCities[5].Defense = defense;
             Me().Tutorial = -1;
-            Me().Defences.Add(new Dictionary<string, object>
-            {
-                { "battle_id", "b13" }, { "battle_time", GameServer.Now + 5 }, { "achieve_point", -12 }, { "is_revenged", false },
-                { "attack_uid", "131313" }, { "nickname", "Ivo" }, { "attack_achieve_point", 900 }, { "exp", 0 },
-                { "loot_gold", 350 }, { "loot_oil", 120 }, { "union_id", "-1" }, { "name", "" }, { "flag", 0 }, { "version", Config.Version },
-                { "star", 2 }, { "destroy_percent", 64 }, { "attack_spend", new List<object>() },
-            });
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 90 }, { "object_id", (int)EFObjectID.BID_SmallCastle },
                 { "pos", 26 * 44 + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+            Me().Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = 10;
         }
-        Host.Reset(true);
-        Scenes.Boot();
-        Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
-        mLogStart = Host.Log.Count;
-        CityBattleLog log = XCGameManager.instance.FastLogUI.GetComponent<CityBattleLog>();
-        Assert.Single(XCPlayerManager.instance.fastBattleLog);
-        Assert.True(log.gameObject.activeSelf);
-        FastLogInfo row = log.FastLogInfoParent.GetComponentInChildren<FastLogInfo>();
-        Assert.Equal("Ivo", row.m_Name.text);
-        Assert.Equal("-12", row.m_Points.text);
-        Assert.Single(log.FastLogInfoParent.GetComponentsInChildren<FastLogInfo>());
-        log.SendMessage("OnClickClose");
-        Assert.False(log.gameObject.activeSelf);
-        Assert.False(EFGameManager.instance.NeedFastBattleLog);
+        Boot(true);
+        atHome();
         OpenAsMember(2, 2);
         CWCityData city = new CWCityData();
         city.cityID = 5;
@@ -350,13 +356,70 @@ public class CityWarTests : IDisposable
         city.mTierData.m_MaxDefense = 2000;
         EFGameManager.instance.GoCityBattle(city, new int[] { 2, 5 });
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_CITY_Battle && XCGameManager.instance.cityBattleUI.gameObject.activeSelf);
-        CityBattleUI ui = XCGameManager.instance.cityBattleUI;
         Assert.Equal(hal.Uid, XCPlayerManager.instance.Opponent.GUID);
-        Assert.Equal(0.75f, ui.HPBar.sliderValue);
-        ui.OnClickEnd();
+        Assert.Equal(defense / 2000f, XCGameManager.instance.cityBattleUI.HPBar.sliderValue);
+        XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+        for (int i = 0; i < 10; i++)
+        {
+            battle.OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29 + i % 3, 17), ObjectType.OT_Building));
+            Host.Frame();
+        }
+        return battle;
+    }
+
+    // Ends the city battle as the player does, once some of the base is down, into the result.
+    static void EndSiege(XCBattleSceneManager battle)
+    {
+        Until(() => battle.overallDamageRatio > 0);
+        XCGameManager.instance.cityBattleUI.OnClickEnd();
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Until(() => CityResultUI.instance != null && CityResultUI.instance.gameObject.activeSelf);
-        Assert.False(ui.gameObject.activeSelf);
+        Assert.False(XCGameManager.instance.cityBattleUI.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void CityBattleSiegesTheDefenceAndEndsIntoTheResult()
+    {
+        // Coming home shows the attacks since the last visit.
+        lock (GameServer.Sync)
+        {
+            Me().Defences.Add(new Dictionary<string, object>
+            {
+                { "battle_id", "b13" }, { "battle_time", GameServer.Now + 5 }, { "achieve_point", -12 }, { "is_revenged", false },
+                { "attack_uid", "131313" }, { "nickname", "Ivo" }, { "attack_achieve_point", 900 }, { "exp", 0 },
+                { "loot_gold", 350 }, { "loot_oil", 120 }, { "union_id", "-1" }, { "name", "" }, { "flag", 0 }, { "version", Config.Version },
+                { "star", 2 }, { "destroy_percent", 64 }, { "attack_spend", new List<object>() },
+            });
+        }
+        XCBattleSceneManager battle = Besiege(1500, () =>
+        {
+            CityBattleLog log = XCGameManager.instance.FastLogUI.GetComponent<CityBattleLog>();
+            Assert.Single(XCPlayerManager.instance.fastBattleLog);
+            Assert.True(log.gameObject.activeSelf);
+            FastLogInfo row = log.FastLogInfoParent.GetComponentInChildren<FastLogInfo>();
+            Assert.Equal("Ivo", row.m_Name.text);
+            Assert.Equal("-12", row.m_Points.text);
+            Assert.Single(log.FastLogInfoParent.GetComponentsInChildren<FastLogInfo>());
+            log.SendMessage("OnClickClose");
+            Assert.False(log.gameObject.activeSelf);
+            Assert.False(EFGameManager.instance.NeedFastBattleLog);
+        });
+        EndSiege(battle);
+        // The damage done costs the city as much of its defence as the bar showed; Hal's faction still holds it.
+        int percent = battle.overallDamageRatio;
+        Assert.Equal(percent + "%", CityResultUI.instance.m_DefenseLost.text);
+        Until(() => { lock (GameServer.Sync) return GameServer.CwCities[5].Defense == 1500 - percent * 20; });
+        Assert.Equal(1, GameServer.CwCities[5].Power);
+        NoExceptions();
+    }
+
+    // A siege that takes more than the defence left gives the city to the player's faction, at full defence.
+    [Fact]
+    public void SiegeBreakingTheDefenceTakesTheCity()
+    {
+        EndSiege(Besiege(100, () => { }));
+        Until(() => { lock (GameServer.Sync) return GameServer.CwCities[5].Power == 2; });
+        Assert.Equal(2000, GameServer.CwCities[5].Defense);
         NoExceptions();
     }
 
@@ -414,12 +477,16 @@ public class CityWarTests : IDisposable
         Assert.Equal(-2, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
         lock (GameServer.Sync) { Me().CwFightWith = bob.CwFightWith = null; dan.CwFightWith = null; }
         Assert.Equal(-3, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
-        // A war fight ends after its length; then he may leave.
+        // A fight's end as it cannot end (a win that leaves the enemy strength) is refused; a war
+        // fight ends after its length, then he may leave, and a late end changes nothing.
         lock (GameServer.Sync) Me().CwAtkTs = 0;
         Assert.Equal(0, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+        Assert.Equal(-1, Send(new EvtCityWar2EndAttack(dan.Uid, 1, 80f, 20f, g => { })).GetInteger("code"));
         Interlocked.Add(ref GameServer.ClockOffset, GameServer.CwFightSeconds);
         Assert.Equal(0, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
         Assert.Null(dan.CwFightWith);
+        Assert.Equal(-1, Send(new EvtCityWar2EndAttack(dan.Uid, 1, 80f, 0f, g => { })).GetInteger("code"));
+        Assert.Equal(GameServer.CwFullHp, dan.CwHp);
 
         // A city battle only on another faction's city, along the player's own cities.
         lock (GameServer.Sync) { Me().CwJoined = 0; Me().CwCity = 2; }
