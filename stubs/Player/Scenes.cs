@@ -91,6 +91,10 @@ public static class Scenes
         for (int i = 0; i < sGameSceneHidden.Length; i++)
             Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
 
+        // The hero prefabs' parts, from the hero data.
+        foreach (HeroBasePredefinedData hero in EFUtility.GetHeroPreData().heroes)
+            HeroPrefab(hero);
+
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
         BattleChooseUI choose = BattleChooseUI.instance;
@@ -101,5 +105,30 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+    }
+
+    // A hero's prefab (Objects/<id>, loaded with the hero's class as the scene loads it: Panda's and
+    // Spartacus's classes require their skills, Aurora and Tornado) holds its AnimControl (3D, with
+    // its Animator) under Root/Avatar, and on its root, in place of the bare EFSkill, the skill its
+    // data names with the skill's trigger. Only Panda and Spartacus roll their chance triggers (their
+    // attacks call TriggerCheck): the other skills' prefabs would hold a timed trigger. Whirlwind has
+    // no skill data: its hero keeps the bare EFSkill.
+    static void HeroPrefab(HeroBasePredefinedData data)
+    {
+        Type type = data.skillID == EFSkillID.Aurora ? typeof(Panda) : data.skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
+        Hero prefab = (Hero)Resources.Load(XCSceneManager.OBJECT_PREFAB_PATH + data.id, type);
+        Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl)).GetComponent<AnimControl>().Control3D = true;
+        Type skill = data.skillID == EFSkillID.ShockWave ? typeof(ShockWave) : data.skillID == EFSkillID.ChainLightning ? typeof(ChainLighting)
+            : data.skillID == EFSkillID.IceBall ? typeof(ThunderBolt) : null;
+        EFSkill bare = prefab.GetComponent<EFSkill>();
+        if (skill == null || bare.GetType() != typeof(EFSkill))
+            return;
+        Object.DestroyImmediate(bare);
+        Prefabs.AddPart(prefab.gameObject, "", typeof(TimeTrigger), skill);
+        prefab.GetComponent<TimeTrigger>().interval = 2f;
+        // ThunderBolt's fan sends copies of its ball part.
+        ThunderBolt thunder = prefab.GetComponent<ThunderBolt>();
+        if (thunder != null)
+            thunder.effectMaker.ballPrefab = Prefabs.AddPart(prefab.gameObject, "Thunder", typeof(ThunderBall)).GetComponent<ThunderBall>();
     }
 }

@@ -4,9 +4,8 @@ using EZProtocol;
 using UnityEngine;
 using Xunit;
 
-// Issue 11, the heroes' skills in battle, from the Player's start. The hero prefabs' parts that the
-// skill code finds are declared here (prefabs are not written): each hero's AnimControl (3D, with its
-// Animator) under its avatar, and on the prefab's root its skill and the skill's trigger.
+// Issue 11, the heroes' skills in battle, from the Player's start (its Game scene declares the hero
+// prefabs' parts: AnimControl, skill and trigger).
 public class HeroSkillTests
 {
     static int sPhones;
@@ -37,24 +36,11 @@ public class HeroSkillTests
         return EFCamera.instance.activeSceneManager as XCBattleSceneManager;
     }
 
-    // The hero prefab of an id (as the scene loads it: Objects/<id> with the hero's class), its
-    // AnimControl under Root/Avatar, and, where given, the skill with its trigger on the root in place
-    // of the bare EFSkill.
-    static Hero HeroPrefab(int id, params Type[] skill)
+    // The hero prefab of an id as the scene loads it (Objects/<id> with the hero's class); the Player's
+    // Game scene declares its parts.
+    static T HeroPrefab<T>(int id) where T : Hero
     {
-        EFSkillID skillID = EFUtility.GetHeroPreData().GetData((EFObjectID)id).skillID;
-        Type type = skillID == EFSkillID.Aurora ? typeof(Panda) : skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
-        Hero prefab = (Hero)Resources.Load("Objects/" + id, type);
-        GameObject avatar = Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl));
-        avatar.GetComponent<AnimControl>().Control3D = true;
-        if (skill.Length > 0)
-        {
-            EFSkill bare = prefab.GetComponent<EFSkill>();
-            if (bare != null && bare.GetType() == typeof(EFSkill))
-                UnityEngine.Object.DestroyImmediate(bare);
-            Prefabs.AddPart(prefab.gameObject, "", skill);
-        }
-        return prefab;
+        return Resources.Load<T>("Objects/" + id);
     }
 
     // An attack on another stored player (the only one not shielded) with the given heroes put down.
@@ -132,8 +118,8 @@ public class HeroSkillTests
     public void PandaAndSpartacusRollTheirSkillsAtTheEndOfAttacks()
     {
         Own(604, 606);
-        HeroPrefab(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
-        HeroPrefab(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
+        HeroPrefab<Panda>(604).GetComponent<Aurora>().ballPrefab.name = "Aurora";
+        HeroPrefab<Spartacus>(606).GetComponent<Tornado>().ballPrefab.name = "Tornado";
         List<Hero> heroes = AttackWith(604, 606);
         int aurora = 0, tornado = 0;
         Assert.True(Host.RunUntil(() =>
@@ -164,12 +150,7 @@ public class HeroSkillTests
     public void TimedSkillsSendTheirWavesChainsAndBalls()
     {
         Own(602, 603, 605);
-        HeroPrefab(602, typeof(TimeTrigger), typeof(ShockWave)).GetComponent<ShockWave>().ballPrefab.name = "ShockWave";
-        ChainLighting chain = HeroPrefab(603, typeof(TimeTrigger), typeof(ChainLighting)).GetComponent<ChainLighting>();
-        ThunderBolt thunder = HeroPrefab(605, typeof(TimeTrigger), typeof(ThunderBolt)).GetComponent<ThunderBolt>();
-        thunder.effectMaker.ballPrefab = Prefabs.AddPart(thunder.gameObject, "Thunder", typeof(ThunderBall)).GetComponent<ThunderBall>();
-        foreach (int id in new int[] { 602, 603, 605 })
-            ((Component)Resources.Load("Objects/" + id, typeof(Hero))).GetComponent<TimeTrigger>().interval = id == 603 ? 0.2f : 2f;
+        HeroPrefab<Hero>(602).GetComponent<ShockWave>().ballPrefab.name = "ShockWave";
         // The chain hero is put down last, beside the foe's archer tower: the chain's first jump reaches 2 cells only.
         List<Hero> heroes = AttackWith(602, 605, 603);
         int wave = 0, balls = 0, lights = 0;
