@@ -98,6 +98,13 @@ public class EFSkill : MonoBehaviour
         {
             mHero.anim.DirectChange(target.transform.position - mHero.transform.position);
         }
+        // In a hero fight the skill's hit shows its cut-in.
+        if (EFCamera.instance.activeSceneManager is XCPVPSceneManager)
+        {
+            CutScreenUI cut = XCGameManager.instance.cutScreenUI;
+            cut.gameObject.SetActive(true);
+            cut.InitSkillCutIn(mHero.objectID, mHero.friend, EFUtility.GetHeroPreData().GetData(mHero.objectID).skillID, mHero.transform.position);
+        }
     }
 
     /// <summary>

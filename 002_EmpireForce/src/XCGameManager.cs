@@ -25,6 +25,8 @@ public class XCGameManager : MonoBehaviour
     public CityBattleUI cityBattleUI;
     public BattleUI ReplayUI;
     public GemPromptBox gemPrompUI;
+    // The hero fight's cut-in (a hero's skill or fall), hidden until the fight shows it.
+    public CutScreenUI cutScreenUI;
     public GameObject FastLogUI;
     public GameObject tutorialRoot;
     public GameObject snowEffect;

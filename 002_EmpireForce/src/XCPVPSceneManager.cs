@@ -83,6 +83,10 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
         {
             return;
         }
+        // The fall shows its cut-in.
+        CutScreenUI cut = XCGameManager.instance.cutScreenUI;
+        cut.gameObject.SetActive(true);
+        cut.InitDeadCutIn(obj.objectID, ((Hero)obj).friend, obj.transform.position);
         if (!AnyAlive(mEnemyHeroes))
         {
             mPlayerWin = true;

@@ -1,10 +1,13 @@
 // Stands in for NGUI's UITweener: base of the Tween* components, which play while enabled, from 0 to 1 over
-// duration seconds of real time (so they run while the game is paused), then disable themselves.
+// duration seconds of real time (so they run while the game is paused), then disable themselves and send
+// callWhenFinished to eventReceiver.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
+    public GameObject eventReceiver;
+    public string callWhenFinished;
 
     float mFactor;
     float mLastTime = -1f;
@@ -25,6 +28,8 @@ public abstract class UITweener : MonoBehaviour
             mFactor = 1f;
             OnUpdate(1f);
             enabled = false;
+            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
+                eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
         }
         else
         {

@@ -73,6 +73,12 @@ public static class Scenes
                 bar.foreground = new GameObject("Foreground", typeof(UISprite)).GetComponent<UISprite>();
                 bar.foreground.transform.parent = bar.transform;
                 gm.ReplayUI.gameObject.SetActive(false);
+                // The hero fight's cut-in: each side's banner slides in, and the end of its tween
+                // tells the screen (NGUI's callWhenFinished).
+                CutScreenUI cut = gm.cutScreenUI;
+                cut.tweensL = new UITweener[] { CutInTween(cut, cut.bannerL) };
+                cut.tweensR = new UITweener[] { CutInTween(cut, cut.bannerR) };
+                cut.gameObject.SetActive(false);
                 // The fast battle log screen, shown after sign-in, closed by the player.
                 Object.Destroy(gm.FastLogUI);
                 gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
@@ -105,6 +111,16 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+    }
+
+    static UITweener CutInTween(CutScreenUI cut, UISprite banner)
+    {
+        TweenPosition tween = banner.gameObject.AddComponent<TweenPosition>();
+        tween.duration = 0.5f;
+        tween.enabled = false;
+        tween.eventReceiver = cut.gameObject;
+        tween.callWhenFinished = "CutInFinish";
+        return tween;
     }
 
     // A hero's prefab (Objects/<id>, loaded with the hero's class as the scene loads it: Panda's and

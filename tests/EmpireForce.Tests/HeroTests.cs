@@ -300,6 +300,43 @@ public class HeroTests
         Assert.Equal(0, fighter.PVPStartPos);
     }
 
+    // A hero fight shows its cut-ins: a hero's skill stops time and shows the hero and the skill on its
+    // side; the end of the banner's tween lets time run again and the screen closes after its wait. A
+    // fallen foe shows on the other side.
+    [Fact]
+    public void AHeroFightShowsTheSkillAndFallCutIns()
+    {
+        lock (GameServer.Sync)
+        {
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "star", 1 }, { "hp", 2000 }, { "pvp_pos", 0 } });
+            GameServerPlayer foe = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones };
+            foe.AddStartingBase(GameServer.Now);
+            foe.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "pvp_pos", 0 } });
+            GameServer.Players[foe.Uid] = foe;
+        }
+        Home();
+        // The arena's choice of opponent is not in the game's code: the foe is set as it would be.
+        XCPlayerManager.instance.Opponent.GUID = "hero-foe-" + sPhones;
+        EFGameManager.instance.OnPvPBattleClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && Heroes().Count == 2, 3000));
+        CutScreenUI cut = XCGameManager.instance.cutScreenUI;
+        Assert.True(Host.RunUntil(() => cut.inCutInEffect, 3000));
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(Host.RunUntil(() => cut.heroL.gameObject.activeSelf, 100));
+        Assert.Equal("602F", cut.heroL.spriteName);
+        Assert.Equal("CS_ShockWave", cut.skillL.spriteName);
+        Assert.True(Host.RunUntil(() => Time.timeScale == 1f, 100));
+        Assert.False(cut.heroL.gameObject.activeSelf);
+        Assert.True(Host.RunUntil(() => !cut.gameObject.activeSelf && !cut.inCutInEffect, 100));
+
+        // No more skills (each would show its own cut-in): a fall while one shows is dropped.
+        Assert.Single(Heroes(), h => h.friend).GetComponent<TimeTrigger>().interval = 1000f;
+        Assert.True(Host.RunUntil(() => cut.inCutInEffect, 3000));
+        Assert.Equal("601F", cut.heroR.spriteName);
+        Assert.Equal("CS_Defeat", cut.skillR.spriteName);
+        Assert.True(Host.RunUntil(() => !cut.gameObject.activeSelf && Time.timeScale == 1f, 200));
+    }
+
     static void AssertTip(string text)
     {
         Assert.True(Host.RunUntil(() => EFGlobal.instance.popupTips.m_Label.text == text, 3000), "tip: " + EFGlobal.instance.popupTips.m_Label.text);
