@@ -91,7 +91,10 @@ public class DressSystem : MonoBehaviour
 
 		foreach( Item item in equipList )
 		{
-			EquipmentConfig data = item.ItCf as EquipmentConfig;
+			// Only equipment is worn (the list also holds cards, and null for an item not in the bag).
+			EquipmentConfig data = item != null ? item.ItCf as EquipmentConfig : null;
+			if (data == null)
+				continue;
 			EConfig.Parts part = data.part;
 			string partStr = part.ToString();
 			// The first item for a part wins; later duplicates are skipped.

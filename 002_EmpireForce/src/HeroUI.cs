@@ -23,6 +23,10 @@ public class HeroUI : CocUIBase
     public UILabel m_Halo;
 
     private List<HeroIcon> mIcons = new List<HeroIcon>();
+    // The recovery states the cards were given (a card hands its own to the recovery window),
+    // counted down in place once a second.
+    private Dictionary<HeroData, HeroState> mStates = new Dictionary<HeroData, HeroState>();
+    private float mStateTime;
 
     void Awake()
     {
@@ -55,6 +59,7 @@ public class HeroUI : CocUIBase
                 Destroy(mIcons[i].gameObject);
         }
         mIcons.Clear();
+        mStates.Clear();
         m_ListPanel.SetActive(true);
         m_InfoUI.gameObject.SetActive(false);
         Dictionary<EFObjectID, HeroData> owned = XCPlayerManager.instance.Player.heroDict;
@@ -63,7 +68,10 @@ public class HeroUI : CocUIBase
             HeroIcon icon = CocUIUtility.CreateInstance(m_IconPrefab, m_IconGrid.transform);
             HeroData data;
             if (owned.TryGetValue(id, out data))
-                icon.Init(this, id, true, GetHeroState(data));
+            {
+                mStates[data] = GetHeroState(data);
+                icon.Init(this, id, true, mStates[data]);
+            }
             else
                 icon.Init(this, id, false);
             mIcons.Add(icon);
@@ -91,6 +99,21 @@ public class HeroUI : CocUIBase
             return new HeroState(true, 0, 1f);
         int left = Mathf.CeilToInt((full - now) * HeroFullRecoverSeconds / full);
         return new HeroState(false, left, now / full);
+    }
+
+    void Update()
+    {
+        mStateTime += Time.deltaTime;
+        if (mStateTime < 1f)
+            return;
+        mStateTime = 0f;
+        foreach (KeyValuePair<HeroData, HeroState> pair in mStates)
+        {
+            HeroState now = GetHeroState(pair.Key);
+            pair.Value.isHealth = now.isHealth;
+            pair.Value.recoverTime = now.recoverTime;
+            pair.Value.ratio = now.ratio;
+        }
     }
 
     void RefreshStatus()

@@ -100,6 +100,9 @@ public static class Scenes
         // The hero prefabs' parts, from the hero data.
         foreach (HeroBasePredefinedData hero in EFUtility.GetHeroPreData().heroes)
             HeroPrefab(hero);
+        // The heroes window's recovery panel holds its potion button.
+        HeroRecoverUI recover = ((HeroUI)Resources.Load("UI/HeroUI", typeof(HeroUI))).recoverUI;
+        recover.btnSpeedUps = new HeroRecoverButton[] { Prefabs.AddPart(recover.gameObject, "Potion", typeof(HeroRecoverButton)).GetComponent<HeroRecoverButton>() };
 
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
@@ -125,7 +128,7 @@ public static class Scenes
 
     // A hero's prefab (Objects/<id>, loaded with the hero's class as the scene loads it: Panda's and
     // Spartacus's classes require their skills, Aurora and Tornado) holds its AnimControl (3D, with
-    // its Animator) under Root/Avatar, and on its root, in place of the bare EFSkill, the skill its
+    // its Animator) and its dress under Root/Avatar, and on its root, in place of the bare EFSkill, the skill its
     // data names with the skill's trigger. Only Panda and Spartacus roll their chance triggers (their
     // attacks call TriggerCheck): the other skills' prefabs would hold a timed trigger. Whirlwind has
     // no skill data: its hero keeps the bare EFSkill.
@@ -134,6 +137,19 @@ public static class Scenes
         Type type = data.skillID == EFSkillID.Aurora ? typeof(Panda) : data.skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
         Hero prefab = (Hero)Resources.Load(XCSceneManager.OBJECT_PREFAB_PATH + data.id, type);
         Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl)).GetComponent<AnimControl>().Control3D = true;
+        // Its dress: a mesh for each piece of equipment the data has, named c_<part>_<piece> as
+        // DressSystem finds them (body pieces dress the shoulders too, neck pieces coded 2 are wings),
+        // and a default mesh for each part.
+        Prefabs.AddPart(prefab.gameObject, "", typeof(DressSystem));
+        foreach (EquipmentConfig e in ItemConfigAssets.Instance.equipments)
+        {
+            string part = e.part == EConfig.Parts.neck && e.item_code[3] == '2' ? "wing" : e.part.ToString();
+            foreach (string slot in e.part == EConfig.Parts.body ? new string[] { part, "shoulder" } : new string[] { part })
+            {
+                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_" + e.equipName, typeof(Renderer));
+                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_default", typeof(Renderer));
+            }
+        }
         Type skill = data.skillID == EFSkillID.ShockWave ? typeof(ShockWave) : data.skillID == EFSkillID.ChainLightning ? typeof(ChainLighting)
             : data.skillID == EFSkillID.IceBall ? typeof(ThunderBolt) : null;
         EFSkill bare = prefab.GetComponent<EFSkill>();
