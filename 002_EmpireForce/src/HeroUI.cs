@@ -101,8 +101,9 @@ public class HeroUI : CocUIBase
         return new HeroState(false, left, now / full);
     }
 
-    void Update()
+    protected override void Update()
     {
+        base.Update();
         mStateTime += Time.deltaTime;
         if (mStateTime < 1f)
             return;

@@ -93,6 +93,67 @@ public class HeroTests
         Assert.Equal("", Icon(Hero1).lblTime.text);
     }
 
+    // With recovery potions in the bag a wounded hero's card opens the recovery panel: its button shows the
+    // potions the wound takes and those held, its time counts down; the gems button goes on to the gem prompt.
+    [Fact]
+    public void AWoundedHeroWithPotionsOpensTheRecoveryPanelWhichCountsDown()
+    {
+        lock (GameServer.Sync)
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 450 }, { "recover_start_time", GameServer.Now } });
+        Home();
+        GiveSouls("potion", "5000001", 3);
+        HeroUI.Init(EFObjectID.ID_None);
+        Icon(Hero1).SendMessage("Press");
+        HeroRecoverUI panel = HeroUI.instance.recoverUI;
+        Assert.True(panel.gameObject.activeSelf);
+        HeroRecoverButton button = Assert.Single(panel.btnSpeedUps);
+        Assert.Equal("3", button.m_Have.text);
+        Assert.Equal(EFUtility.ConvertTrainTimeToGem(HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime).ToString(), button.m_Need.text);
+        Host.RunSeconds(1.5f);
+        int left = HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime;
+        Assert.Equal(EFUtility.ConvertToString(left), panel.mLeftTime.text);
+        Host.RunSeconds(2f);
+        Assert.Equal(EFUtility.ConvertToString(left - 2), panel.mLeftTime.text);
+        Assert.Equal(panel.mLeftTime.text, Icon(Hero1).lblTime.text);
+        panel.SendMessage("OnClickUseDiamond");
+        Assert.False(panel.gameObject.activeSelf);
+        Assert.True(XCGameManager.instance.gemPrompUI.gameObject.activeSelf);
+    }
+
+    // What a hero wears: its enhancement slot selects it and the window lists its equipment; in battle
+    // the hero is dressed in it.
+    [Fact]
+    public void AHerosEquipmentShowsInTheEnhancementWindowAndOnItInBattle()
+    {
+        Dictionary<string, object> helmet = new Dictionary<string, object> { { "item_guid", "helmet" }, { "item_code", "1010001" }, { "stack", 1 }, { "level", 10 }, { "position", 0 } };
+        lock (GameServer.Sync)
+        {
+            me.Items.Add(helmet);
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 2 }, { "hp", 900 }, { "slot_attack_index", 1 }, { "equipment_list", new List<object> { helmet } } });
+        }
+        Home();
+        // The start loads no bag: the helmet comes in as loot, and the heroes are read again.
+        XCItemDataManager.CollectLoots(new ArrayList { new Hashtable(helmet) });
+        EvtGetRoleVar role = new EvtGetRoleVar();
+        role.setData(0);
+        Send(role).getData();
+
+        UIEnhancement window = Host.CreateSceneObject("UIEnhancement", typeof(UIEnhancement)).GetComponent<UIEnhancement>();
+        HeroEnhanceSlot slot = Host.CreateSceneObject("HeroSlot", typeof(HeroEnhanceSlot)).GetComponent<HeroEnhanceSlot>();
+        slot.Init(Hero1);
+        Assert.Equal("601F", slot.icon.spriteName);
+        Assert.Equal(EFUtility.GetHeroColor(2), slot.heroBG.spriteName);
+        Assert.True(slot.fightRoot.activeSelf);
+        slot.SendMessage("OnHeroSelectClick");
+        Assert.Equal(COCLocalization.L.GetString("ITEM_IceHelmet") + " +10", window.m_Equipment.text);
+
+        Transform avatar = AttackWithHero().transform.Find("Root/Avatar");
+        Assert.True(avatar.Find("c_head_IceHelmet").gameObject.activeSelf);
+        Assert.False(avatar.Find("c_head_default").gameObject.activeSelf);
+        Assert.True(avatar.Find("c_body_default").gameObject.activeSelf);
+        Assert.False(avatar.Find("c_body_IceArmor").gameObject.activeSelf);
+    }
+
     [Fact]
     public void HeroScreensUnlockAHeroWithSoulsAssignItAndShowItsPage()
     {
@@ -135,8 +196,8 @@ public class HeroTests
         return msg;
     }
 
-    // Skills set (api.setSkill) are kept at the server; a formation's hero positions (api.getRoleVar hero_list, li)
-    // reach the heroes' edit positions; a skill the player does not own is refused.
+    // Skills set (api.setSkill) are kept at the server, a skill the player does not own is refused; the
+    // formation editor's hero positions come from the server (api.getRoleVar hero_list, li) and go back to it.
     [Fact]
     public void SkillsAndFormationHeroPositionsRoundTripThroughTheServer()
     {
@@ -144,7 +205,7 @@ public class HeroTests
         {
             me.SkillExp["5000101"] = 30;
             me.SkillExp["5000102"] = 0;
-            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 3 }, { "slot_index", -1 }, { "slot_attack_index", 0 } });
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
             me.HeroLayouts[2] = new Dictionary<string, int> { { "601", 1234 } };
         }
         Home();
@@ -161,12 +222,19 @@ public class HeroTests
         set.setData();
         Assert.Equal(-1, Send(set).getData());
 
-        XCGameManager.instance.FormMapNo = 2;
-        EmpireForce.EvtGetHeroPos pos = new EmpireForce.EvtGetHeroPos();
-        pos.setData();
-        Send(pos).getData();
+        // The formation editor (map 2) reads the heroes' positions; a hero moved there is saved with the
+        // layout (api.setLayout, as the editor's save sends it), then back home.
+        EFGameManager.instance.OnFormEditClick(2);
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_FORMEDIT && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(1234, Player.heroDict[Hero1].defenceEditPos);
-
+        Player.heroDict[Hero1].defenceEditPos = 1300;
+        bool saved = false;
+        new EmpireForce.EvtSetLayout(() => saved = true, XCGameManager.instance.FormMapNo);
+        Assert.True(Host.RunUntil(() => saved, 3000));
+        lock (GameServer.Sync)
+            Assert.Equal(1300, me.HeroLayouts[2]["601"]);
+        XCGameManager.instance.BattleToBuild();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
     }
 
     static XCBattleSceneManager Battle()
