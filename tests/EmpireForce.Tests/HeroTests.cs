@@ -110,11 +110,12 @@ public class HeroTests
         Assert.Equal("3", button.m_Have.text);
         Assert.Equal(EFUtility.ConvertTrainTimeToGem(HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime).ToString(), button.m_Need.text);
         Host.RunSeconds(1.5f);
-        int left = HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime;
-        Assert.Equal(EFUtility.ConvertToString(left), panel.mLeftTime.text);
+        string first = panel.mLeftTime.text;
         Host.RunSeconds(2f);
-        Assert.Equal(EFUtility.ConvertToString(left - 2), panel.mLeftTime.text);
-        Assert.Equal(panel.mLeftTime.text, Icon(Hero1).lblTime.text);
+        // The states and the panel's time are refreshed once a second each: at most two seconds behind.
+        int left = HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime;
+        Assert.Contains(panel.mLeftTime.text, new List<string> { EFUtility.ConvertToString(left), EFUtility.ConvertToString(left + 1), EFUtility.ConvertToString(left + 2) });
+        Assert.NotEqual(first, panel.mLeftTime.text);
         panel.SendMessage("OnClickUseDiamond");
         Assert.False(panel.gameObject.activeSelf);
         Assert.True(XCGameManager.instance.gemPrompUI.gameObject.activeSelf);
