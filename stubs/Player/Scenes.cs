@@ -128,10 +128,11 @@ public static class Scenes
 
     // A hero's prefab (Objects/<id>, loaded with the hero's class as the scene loads it: Panda's and
     // Spartacus's classes require their skills, Aurora and Tornado) holds its AnimControl (3D, with
-    // its Animator) and its dress under Root/Avatar, and on its root, in place of the bare EFSkill, the skill its
-    // data names with the skill's trigger. Only Panda and Spartacus roll their chance triggers (their
-    // attacks call TriggerCheck): the other skills' prefabs would hold a timed trigger. Whirlwind has
-    // no skill data: its hero keeps the bare EFSkill.
+    // its Animator) and its dress under Root/Avatar, and on its root, in place of the bare EFSkill,
+    // the skill its data names (ShockWave; ChainLightning: ChainLighting; IceBall: ThunderBolt) with
+    // the skill's trigger. Only Panda and Spartacus roll chance triggers (their attacks call
+    // TriggerCheck): these prefabs would hold a timed trigger (every 2 s, as the skill tests chose).
+    // Whirlwind has no skill data: its hero keeps the bare EFSkill.
     static void HeroPrefab(HeroBasePredefinedData data)
     {
         Type type = data.skillID == EFSkillID.Aurora ? typeof(Panda) : data.skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
