@@ -73,6 +73,12 @@ public static class Scenes
                 bar.foreground = new GameObject("Foreground", typeof(UISprite)).GetComponent<UISprite>();
                 bar.foreground.transform.parent = bar.transform;
                 gm.ReplayUI.gameObject.SetActive(false);
+                // The hero fight's cut-in: each side's banner slides in, and the end of its tween
+                // tells the screen (NGUI's callWhenFinished).
+                CutScreenUI cut = gm.cutScreenUI;
+                cut.tweensL = new UITweener[] { CutInTween(cut, cut.bannerL) };
+                cut.tweensR = new UITweener[] { CutInTween(cut, cut.bannerR) };
+                cut.gameObject.SetActive(false);
                 // The fast battle log screen, shown after sign-in, closed by the player.
                 Object.Destroy(gm.FastLogUI);
                 gm.FastLogUI = Host.CreateSceneObject("FastLogUI", false, typeof(CityBattleLog));
@@ -91,6 +97,13 @@ public static class Scenes
         for (int i = 0; i < sGameSceneHidden.Length; i++)
             Host.CreateSceneObject(sGameSceneHidden[i].Name, sGameSceneHidden[i]).SetActive(false);
 
+        // The hero prefabs' parts, from the hero data.
+        foreach (HeroBasePredefinedData hero in EFUtility.GetHeroPreData().heroes)
+            HeroPrefab(hero);
+        // The heroes window's recovery panel holds its potion button.
+        HeroRecoverUI recover = ((HeroUI)Resources.Load("UI/HeroUI", typeof(HeroUI))).recoverUI;
+        recover.btnSpeedUps = new HeroRecoverButton[] { Prefabs.AddPart(recover.gameObject, "Potion", typeof(HeroRecoverButton)).GetComponent<HeroRecoverButton>() };
+
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
         BattleChooseUI choose = BattleChooseUI.instance;
@@ -101,5 +114,54 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+    }
+
+    static UITweener CutInTween(CutScreenUI cut, UISprite banner)
+    {
+        TweenPosition tween = banner.gameObject.AddComponent<TweenPosition>();
+        tween.duration = 0.5f;
+        tween.enabled = false;
+        tween.eventReceiver = cut.gameObject;
+        tween.callWhenFinished = "CutInFinish";
+        return tween;
+    }
+
+    // A hero's prefab (Objects/<id>, loaded with the hero's class as the scene loads it: Panda's and
+    // Spartacus's classes require their skills, Aurora and Tornado) holds its AnimControl (3D, with
+    // its Animator) and its dress under Root/Avatar, and on its root, in place of the bare EFSkill,
+    // the skill its data names (ShockWave; ChainLightning: ChainLighting; IceBall: ThunderBolt) with
+    // the skill's trigger. Only Panda and Spartacus roll chance triggers (their attacks call
+    // TriggerCheck): these prefabs would hold a timed trigger (every 2 s, as the skill tests chose).
+    // Whirlwind has no skill data: its hero keeps the bare EFSkill.
+    static void HeroPrefab(HeroBasePredefinedData data)
+    {
+        Type type = data.skillID == EFSkillID.Aurora ? typeof(Panda) : data.skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
+        Hero prefab = (Hero)Resources.Load(XCSceneManager.OBJECT_PREFAB_PATH + data.id, type);
+        Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl)).GetComponent<AnimControl>().Control3D = true;
+        // Its dress: a mesh for each piece of equipment the data has, named c_<part>_<piece> as
+        // DressSystem finds them (body pieces dress the shoulders too, neck pieces coded 2 are wings),
+        // and a default mesh for each part.
+        Prefabs.AddPart(prefab.gameObject, "", typeof(DressSystem));
+        foreach (EquipmentConfig e in ItemConfigAssets.Instance.equipments)
+        {
+            string part = e.part == EConfig.Parts.neck && e.item_code[3] == '2' ? "wing" : e.part.ToString();
+            foreach (string slot in e.part == EConfig.Parts.body ? new string[] { part, "shoulder" } : new string[] { part })
+            {
+                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_" + e.equipName, typeof(Renderer));
+                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_default", typeof(Renderer));
+            }
+        }
+        Type skill = data.skillID == EFSkillID.ShockWave ? typeof(ShockWave) : data.skillID == EFSkillID.ChainLightning ? typeof(ChainLighting)
+            : data.skillID == EFSkillID.IceBall ? typeof(ThunderBolt) : null;
+        EFSkill bare = prefab.GetComponent<EFSkill>();
+        if (skill == null || bare.GetType() != typeof(EFSkill))
+            return;
+        Object.DestroyImmediate(bare);
+        Prefabs.AddPart(prefab.gameObject, "", typeof(TimeTrigger), skill);
+        prefab.GetComponent<TimeTrigger>().interval = 2f;
+        // ThunderBolt's fan sends copies of its ball part.
+        ThunderBolt thunder = prefab.GetComponent<ThunderBolt>();
+        if (thunder != null)
+            thunder.effectMaker.ballPrefab = Prefabs.AddPart(prefab.gameObject, "Thunder", typeof(ThunderBall)).GetComponent<ThunderBall>();
     }
 }
