@@ -32,11 +32,12 @@ public class CityWarTests : IDisposable
         Scenes.Boot();
         Until(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete);
         mLogStart = Host.Log.Count;
-        // The English table leaves these texts blank; tips are told apart by them.
+        // The English table leaves these texts blank; tips and the strength left are told by them.
         COCLocalization.L.CW_NotReachTips = "not reachable";
         COCLocalization.L.CW_JoinCityError04 = "health under {0}%";
         COCLocalization.L.CW_TipIdle = "idle in {0}";
         COCLocalization.L.CW_LeftCityError01 = "cannot leave";
+        COCLocalization.L.IBT_PVPResultScoreFriend = "{0}";
     }
 
     // The server's clock, moved on with the game's in Wait, goes back for the other tests, and the
@@ -281,7 +282,6 @@ public class CityWarTests : IDisposable
             result.m_ArrSprStar[i] = new GameObject("Star" + i, typeof(UISprite)).GetComponent<UISprite>();
         result.m_AnimationDuration = 0.5f;
         result.m_StarAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-        COCLocalization.L.IBT_PVPResultScoreFriend = "{0}";
         Until(() => result.m_LblScoreNum.text != "");
         Host.RunSeconds(3f);
         int stars = Array.FindAll(result.m_ArrSprStar, s => s.gameObject.activeSelf).Length;
