@@ -38,4 +38,19 @@ public class CityResultUI : MonoBehaviour
         m_Defense.sliderValue = curPercent;
         m_DefenseLost.text = Mathf.RoundToInt((orgPercent - curPercent) * 100f) + "%";
     }
+
+    /// <summary>
+    /// The return button: home behind the cloud fade.
+    /// </summary>
+    public void OnReturnHomeClick()
+    {
+        CloudFadeUI.instance.FadeIn();
+        CloudFadeUI.instance.animEndDelegate = CloudFadeInEnd_BattleEnd;
+    }
+
+    void CloudFadeInEnd_BattleEnd()
+    {
+        gameObject.SetActive(false);
+        XCGameManager.instance.BattleToBuild();
+    }
 }

@@ -40,6 +40,12 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
         CreateHeroes(XCPlayerManager.instance.Opponent, false, mEnemyHeroes);
         StartBattle();
         UpdateAI();
+        // A side without a hero placed has lost before the fight begins.
+        if (!AnyAlive(mEnemyHeroes) || !AnyAlive(mFriendHeroes))
+        {
+            mPlayerWin = AnyAlive(mFriendHeroes);
+            EndBattle();
+        }
     }
 
     void CreateHeroes(PlayerData player, bool friend, List<Hero> list)

@@ -305,6 +305,32 @@ public class CityWarTests : IDisposable
         NoExceptions();
     }
 
+    // A foe without a hero placed has lost the war fight before it begins: all the strength kept, three stars.
+    [Fact]
+    public void WarFightOnAFoeWithoutHeroesIsWonAtOnce()
+    {
+        Hold(5, 1);
+        GameServerPlayer bob = Other("Bob", 1, 5);
+        lock (GameServer.Sync)
+        {
+            bob.CwJoined = 5;
+            bob.Gold = 2000;
+            Me().Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 20 }, { "star", 1 }, { "hp", 1755 }, { "pvp_pos", 0 } });
+        }
+        Boot(true);
+        CW2CityManager map = OpenAsMember(2, 5);
+        map.JoinCity(5);
+        Until(() => map.m_BattleSelect.gameObject.activeSelf);
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_WAR && CW2ResultUI.instance.m_LblNormalGotGold.text == "300");
+        lock (GameServer.Sync)
+        {
+            Assert.Null(Me().CwFightWith);
+            Assert.Equal(1700, bob.Gold);
+        }
+        NoExceptions();
+    }
+
     [Fact]
     public void FactionTasksAndRanksAreShown()
     {
@@ -420,6 +446,9 @@ public class CityWarTests : IDisposable
         EndSiege(Besiege(100, () => { }));
         Until(() => { lock (GameServer.Sync) return GameServer.CwCities[5].Power == 2; });
         Assert.Equal(2000, GameServer.CwCities[5].Defense);
+        CityResultUI.instance.OnReturnHomeClick();
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete);
+        Assert.False(CityResultUI.instance.gameObject.activeSelf);
         NoExceptions();
     }
 
