@@ -107,16 +107,14 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
     }
 
     /// <summary>
-    /// A war fight (MODE_WAR) ends into the war's result: the server ends it with its stars and
-    /// both sides' strength left, and the result screen shows them with the gold the win took.
+    /// A hero fight ends into its result screen: a war fight (MODE_WAR) through the server's war,
+    /// which gives the gold the win took; an arena fight (MODE_PVP, the colosseum's) with the score
+    /// it changes.
     /// </summary>
     public override void EndBattle()
     {
         base.EndBattle();
-        if (XCGameManager.instance.currentMode == GameMode.MODE_WAR)
-        {
-            EndWarBattle();
-        }
+        EndHeroBattle();
     }
 
     /// <summary>
@@ -125,7 +123,7 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
     /// 0%). Stars go by the strength kept, as a siege's go by the damage done: one for the win,
     /// the second for keeping half of it, the third for keeping all of it; a lost fight has none.
     /// </summary>
-    void EndWarBattle()
+    void EndHeroBattle()
     {
         float friendPercent = StrengthLeft(mFriendHeroes);
         float enemyPercent = StrengthLeft(mEnemyHeroes);
@@ -135,12 +133,27 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
             star = 1 + (friendPercent >= 50f ? 1 : 0) + (friendPercent >= 100f ? 1 : 0);
         }
         CW2ResultUI.instance.Init(star, friendPercent, enemyPercent);
-        new EmpireForce.EvtCityWar2EndAttack(XCPlayerManager.instance.Opponent.GUID, star, friendPercent, enemyPercent, OnWarBattleEnded);
+        if (XCGameManager.instance.currentMode == GameMode.MODE_WAR)
+        {
+            new EmpireForce.EvtCityWar2EndAttack(XCPlayerManager.instance.Opponent.GUID, star, friendPercent, enemyPercent, OnWarBattleEnded);
+        }
+        else
+        {
+            new EmpireForce.EvtColosseoChallengeComplete(mPlayerWin, OnColosseoBattleEnded);
+        }
     }
 
     void OnWarBattleEnded(int gold)
     {
         CW2ResultUI.instance.AfterInit(gold);
+    }
+
+    /// <summary>
+    /// The score change the arena fight reported is what it got.
+    /// </summary>
+    void OnColosseoBattleEnded(bool ok, int score)
+    {
+        CW2ResultUI.instance.AfterInit(ok ? (mPlayerWin ? PvPPredefinedData.Instance.pvpWin : PvPPredefinedData.Instance.pvpFailed) : 0);
     }
 
     static float StrengthLeft(List<Hero> heroes)

@@ -384,7 +384,7 @@ public class HeroTests
             GameServer.Players[foe.Uid] = foe;
         }
         Home();
-        // The arena's choice of opponent is not in the game's code: the foe is set as it would be.
+        // The foe as the colosseum sets it (its challenge runs in UnionTests).
         XCPlayerManager.instance.Opponent.GUID = "hero-foe-" + sPhones;
         EFGameManager.instance.OnPvPBattleClick();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && Heroes().Count == 2, 3000));

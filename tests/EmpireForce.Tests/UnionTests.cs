@@ -296,7 +296,18 @@ public class UnionTests
     {
         GameServerPlayer me = Me();
         GameServerPlayer ann = Other("Ann", 0);
-        lock (GameServer.Sync) { ann.ColosseoScore = 1000000; }
+        // Both line up a hero (the game starts again to read the player's).
+        lock (GameServer.Sync)
+        {
+            ann.ColosseoScore = 1000000;
+            // Next to her in the standings: the opponents found are the players ranked nearest.
+            me.ColosseoScore = 999999;
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 20 }, { "star", 1 }, { "hp", 1755 }, { "pvp_pos", 0 } });
+            ann.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "pvp_pos", 0 } });
+        }
+        Host.Reset(true);
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
         FALeaderboard.Show(true);
         Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0, 3000));
         Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
@@ -318,17 +329,19 @@ public class UnionTests
         Assert.Equal(5, me.ColosseoEnergy);
         Assert.Equal(5, FAData.sChallengeCount);
 
-        started = null;
-        new EvtColosseoChallenge(ok => started = ok);
-        Assert.True(Host.RunUntil(() => started != null, 3000));
-        Assert.True(started);
+        // The challenge button finds Ann; fighting her spends energy, her hero falls to the player's
+        // and the fight's end reports the win: the result screen shows the score it got.
+        FALeaderboard window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
+        // Taps while the window waits for the standings are ignored.
+        Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Contains(ann.Nickname)) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
+        window.Challenge(Array.FindIndex(FAData.sOpponentsData, o => o.mPlayerGUID == ann.Uid));
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP, 3000));
         Assert.Equal(4, me.ColosseoEnergy);
-        XCPlayerManager.instance.Opponent.GUID = ann.Uid;
-        int score = 0;
-        new EvtColosseoChallengeComplete(true, (ok, s) => score = s);
-        Assert.True(Host.RunUntil(() => score != 0, 3000));
-        Assert.Equal(GameServer.ColosseoStartScore + PvPPredefinedData.Instance.pvpWin, score);
+        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == PvPPredefinedData.Instance.pvpWin.ToString(), 6000));
+        Assert.Equal(999999 + PvPPredefinedData.Instance.pvpWin, me.ColosseoScore);
         Assert.Equal(1000000 - PvPPredefinedData.Instance.pvpWin, ann.ColosseoScore);
+        CW2ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete, 3000));
     }
 
     [Fact]

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace EmpireForce
 {
     /// <summary>
-    /// The colosseum window: the top players, the player's energy (challenges left) and the
-    /// challenge button. One request at a time: the window locks while a colosseum request is out
+    /// The colosseum window: the top players, the player's energy (challenges left), the
+    /// challenge button and the opponents it finds, each of whom can be fought. One request at a time: the window locks while a colosseum request is out
     /// and every reply unlocks it.
     /// </summary>
     public class FALeaderboard : MonoBehaviour
@@ -16,6 +16,7 @@ namespace EmpireForce
         // Wired in the prefab.
         public UILabel m_List;
         public UILabel m_Energy;
+        public UILabel m_Opponents;
 
         void Awake()
         {
@@ -59,6 +60,38 @@ namespace EmpireForce
                 sInstance.Refresh();
         }
 
+        /// <summary>
+        /// The challenge button: the opponents the server finds near the player's rank.
+        /// </summary>
+        void OnChallengeClick()
+        {
+            if (sLocked)
+                return;
+            sLocked = true;
+            new EvtGetColosseoOpponents(Refresh);
+        }
+
+        /// <summary>
+        /// An opponent's row: the server starts the battle (one energy), then the hero fight against
+        /// him begins.
+        /// </summary>
+        public void Challenge(int index)
+        {
+            if (sLocked)
+                return;
+            sLocked = true;
+            XCPlayerManager.instance.Opponent.GUID = FAData.sOpponentsData[index].mPlayerGUID;
+            new EvtColosseoChallenge(OnChallengeStarted);
+        }
+
+        void OnChallengeStarted(bool ok)
+        {
+            if (!ok)
+                return;
+            gameObject.SetActive(false);
+            EFGameManager.instance.OnPvPBattleClick();
+        }
+
         void Refresh()
         {
             m_Energy.text = FAData.sChallengeCount.ToString();
@@ -77,6 +110,17 @@ namespace EmpireForce
                 }
             }
             m_List.text = sb.ToString();
+            sb.Length = 0;
+            if (FAData.sOpponentsData != null)
+            {
+                for (int i = 0; i < FAData.sOpponentsData.Length; i++)
+                {
+                    if (sb.Length > 0)
+                        sb.Append('\n');
+                    sb.Append(FAData.sOpponentsData[i].mRank).Append(". ").Append(FAData.sOpponentsData[i].mPlayerName).Append("  ").Append(FAData.sOpponentsData[i].mScore);
+                }
+            }
+            m_Opponents.text = sb.ToString();
         }
 
         void OnCloseClick()
