@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// A hero fight (MODE_PVP, MODE_WAR): the player's heroes against the opponent's, each placed at
 /// its PvP position (HeroData.PvPPos) with its formation; the side whose heroes all fall loses.
-/// A war fight's end goes to the server and into the war's result screen.
+/// Its end goes to the server (the war's or the colosseum's) and into the hero fight's result screen.
 /// </summary>
 public class XCPVPSceneManager : XCHighLimitSceneManger
 {

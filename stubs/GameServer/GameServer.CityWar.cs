@@ -1,6 +1,7 @@
 // Stand-in for the game server, city-war part: the factions, the cities of the war's world
 // (cw2.*), the war fights' end (cw2.endAttack), the city battle's start (cw.beginAttack) and its
-// damage to the city (from api.saveBattleResult), answered from the stored cities and players. The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json.
+// damage to the city (from api.saveBattleResult), answered from the stored cities and players.
+// The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json.
 using System;
 using System.Collections.Generic;
 using System.IO;

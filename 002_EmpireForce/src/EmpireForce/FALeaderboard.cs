@@ -5,8 +5,8 @@ namespace EmpireForce
 {
     /// <summary>
     /// The colosseum window: the top players, the player's energy (challenges left), the
-    /// challenge button and the opponents it finds, each of whom can be fought. One request at a time: the window locks while a colosseum request is out
-    /// and every reply unlocks it.
+    /// challenge button and the opponents it finds, each of whom can be fought. One request at a
+    /// time: the window locks while a colosseum request is out and every reply unlocks it.
     /// </summary>
     public class FALeaderboard : MonoBehaviour
     {
