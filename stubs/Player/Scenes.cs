@@ -104,6 +104,18 @@ public static class Scenes
         HeroRecoverUI recover = ((HeroUI)Resources.Load("UI/HeroUI", typeof(HeroUI))).recoverUI;
         recover.btnSpeedUps = new HeroRecoverButton[] { Prefabs.AddPart(recover.gameObject, "Potion", typeof(HeroRecoverButton)).GetComponent<HeroRecoverButton>() };
 
+        // The hero fight's result screen shows three stars, each coming up in half a second.
+        CW2ResultUI result = (CW2ResultUI)Resources.Load("UI/CW2ResultUIRoot", typeof(CW2ResultUI));
+        result.m_ArrSprStar = new UISprite[3];
+        for (int i = 0; i < 3; i++)
+            result.m_ArrSprStar[i] = Prefabs.AddPart(result.gameObject, "Star" + i, typeof(UISprite)).GetComponent<UISprite>();
+        result.m_AnimationDuration = 0.5f;
+        result.m_StarAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        // The faction window's card templates.
+        CW2TaskMain tasks = ((CW2RankAndTaskUI)Resources.Load("UI/CW2RankAndTaskUIRoot", typeof(CW2RankAndTaskUI))).m_TaskMain;
+        tasks.prefabForceTask = Prefabs.AddPart(tasks.gameObject, "ForceTaskCard", typeof(CW2ForceTaskCard));
+        tasks.prefabForceRank = Prefabs.AddPart(tasks.gameObject, "ForceRankCard", typeof(ForceRankCard));
+
         // The city war map is a switched-off child of the battle choice window, with its own
         // cards and panels as the scene wires them.
         BattleChooseUI choose = BattleChooseUI.instance;

@@ -276,12 +276,6 @@ public class CityWarTests : IDisposable
         // The fight ends when Bob's hero falls: the server ends it (both players' health shrinks to
         // the strength left, Bob's gold is taken) and the result screen counts up stars and gold.
         CW2ResultUI result = CW2ResultUI.instance;
-        // What the prefab wires: three stars, and how fast each comes up.
-        result.m_ArrSprStar = new UISprite[3];
-        for (int i = 0; i < 3; i++)
-            result.m_ArrSprStar[i] = new GameObject("Star" + i, typeof(UISprite)).GetComponent<UISprite>();
-        result.m_AnimationDuration = 0.5f;
-        result.m_StarAnimation = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
         Until(() => result.m_LblScoreNum.text != "");
         Host.RunSeconds(3f);
         int stars = Array.FindAll(result.m_ArrSprStar, s => s.gameObject.activeSelf).Length;
@@ -339,9 +333,6 @@ public class CityWarTests : IDisposable
         CW2CityManager map = OpenAsMember(1, 1);
         map.OnRankClick();
         CW2TaskMain main = CW2RankAndTaskUI.instance.m_TaskMain;
-        // What the prefab wires: the card templates.
-        main.prefabForceTask = new GameObject("ForceTaskCard", typeof(CW2ForceTaskCard));
-        main.prefabForceRank = new GameObject("ForceRankCard", typeof(ForceRankCard));
         Until(() => main.rankGrid.transform.childCount == 3);
         Assert.True(main.contextPart.activeSelf);
         CW2ForceTaskCard[] tasks = main.taskGrid.GetComponentsInChildren<CW2ForceTaskCard>();
