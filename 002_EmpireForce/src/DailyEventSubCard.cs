@@ -10,7 +10,7 @@ public class DailyEventSubCard : MonoBehaviour
     public UILabel m_Value;
     public UILabel m_Time;
 
-    private DiscntEventData mData;
+    protected DiscntEventData mData;
 
     public void Init(DiscntEventData data, DailyEventCard owner)
     {
@@ -20,7 +20,7 @@ public class DailyEventSubCard : MonoBehaviour
         Refresh();
     }
 
-    void Refresh()
+    protected virtual void Refresh()
     {
         m_Time.text = EFUtility.ConvertToString((int)mData.endTime - (int)EFGlobal.ServerTimeStamp);
     }
