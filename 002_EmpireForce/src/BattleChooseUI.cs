@@ -40,6 +40,35 @@ public class BattleChooseUI : CocUIBase
     }
 
     /// <summary>
+    /// The match entry: a search for an opponent (after a revenge too), behind the cloud fade.
+    /// </summary>
+    void OnMatchClick()
+    {
+        StartBattle(EFGameManager.BattleType.NormalBattle);
+    }
+
+    /// <summary>
+    /// The local battle entry: the bundled single-player map, behind the cloud fade.
+    /// </summary>
+    void OnLocalBattleClick()
+    {
+        StartBattle(EFGameManager.BattleType.LocalBattle);
+    }
+
+    void StartBattle(EFGameManager.BattleType type)
+    {
+        EFGameManager.instance.battleType = type;
+        CloudFadeUI.instance.FadeIn();
+        CloudFadeUI.instance.animEndDelegate = BattleCloudFadeInEnd;
+    }
+
+    void BattleCloudFadeInEnd()
+    {
+        Close(true);
+        XCGameManager.instance.BuildToBattle();
+    }
+
+    /// <summary>
     /// Back from the city war map (it has hidden itself) to the list.
     /// </summary>
     public void OnCityWarReturn()

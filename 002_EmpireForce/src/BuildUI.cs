@@ -34,6 +34,14 @@ public class BuildUI : MonoBehaviour
             bagWindow.SetActive(true);
     }
 
+    /// <summary>
+    /// The battle button: the window where the player picks a kind of battle.
+    /// </summary>
+    public void OnBattleClick()
+    {
+        BattleChooseUI.instance.Init();
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

@@ -1505,9 +1505,19 @@ public class EFGameManager : MonoBehaviour
         WorseAgent.PushMessage(eBC);
     }
 
+    /// <summary>
+    /// The local battle's end: the level's stars go into single (the rebirth count kept) and are
+    /// saved with the purse, which the loot filled as it was taken.
+    /// </summary>
     public void SetSingleLevelData(int star)
     {
-
+        int played;
+        int rebirth = RuntimeSingle.Unpack((int)single, out played);
+        single = (WorseInt)(rebirth * RuntimeSingle.StarsPerRebirth + star);
+        EvtSetRoleVar save = new EvtSetRoleVar();
+        save.setData(true);
+        save.AddData("single", (int)single);
+        WorseAgent.PushMessage(save);
     }
 
     #region Check Red and Speed

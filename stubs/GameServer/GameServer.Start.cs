@@ -208,6 +208,8 @@ public static partial class GameServer
             p.Town = Int(req, "town");
         if (Has(req, "tutorial"))
             p.Tutorial = Int(req, "tutorial");
+        if (Has(req, "single"))
+            p.Single = Int(req, "single");
         JsonElement heroes;
         if (req.TryGetProperty("hero_list", out heroes) && heroes.ValueKind == JsonValueKind.Array)
         {

@@ -571,7 +571,9 @@ namespace UnityEngine
                 s_FixedAccumulator -= Time.fixedDeltaTime;
                 List<MonoBehaviour> fixedList = Behaviours();
                 CallStarts(fixedList);
+                Time.s_InFixedStep = true;
                 CallAll(fixedList, "FixedUpdate");
+                Time.s_InFixedStep = false;
                 ResumeWhere(delegate(Coroutine co) { return co.m_Wait is WaitForFixedUpdate; });
             }
 

@@ -9,11 +9,13 @@ namespace UnityEngine
         static float s_Time;
         static float s_UnscaledTime;
         static int s_FrameCount;
+        // True while the engine runs FixedUpdate: deltaTime is then the fixed step, as in Unity.
+        internal static bool s_InFixedStep;
 
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
 
-        public static float deltaTime { get { return s_DeltaTime; } }
+        public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
         public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static float time { get { return s_Time; } }
         public static float unscaledTime { get { return s_UnscaledTime; } }

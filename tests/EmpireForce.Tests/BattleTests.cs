@@ -95,6 +95,13 @@ public class BattleTests : IDisposable
         return XCGameManager.instance.battleUI;
     }
 
+    // The home HUD's battle button, then an entry of the battle choice window.
+    static void Choose(string entry)
+    {
+        XCGameManager.instance.buildUI.OnBattleClick();
+        BattleChooseUI.instance.SendMessage(entry);
+    }
+
     // A press on the map's building grid cell x, y.
     static void PressAt(int x, int y)
     {
@@ -106,7 +113,7 @@ public class BattleTests : IDisposable
     {
         GameServerPlayer ann = Other("Ann", 5000);
         GameServerPlayer bob = Other("Bob", 3000);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         GameServerPlayer first = XCPlayerManager.instance.Opponent.GUID == ann.Uid ? ann : bob;
         Assert.Equal(first.Nickname, Hud().m_EnemyName.text);
@@ -165,7 +172,7 @@ public class BattleTests : IDisposable
         GameServerPlayer me = Me();
         Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
         Assert.Equal(EFObjectID.AID_Footman, Battle().curArmyID);
@@ -288,6 +295,17 @@ public class BattleTests : IDisposable
         Assert.True(XCPlayerManager.instance.battleLog[0].IsRevenged);
         Assert.True((bool)Me().Defences[0]["is_revenged"]);
         Assert.True(zed.UnderAttackUntil > GameServer.Now);
+
+        // Home again, the match entry searches anew (Zed now shielded) and offers Next.
+        Hud().OnBattleEndClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        GameServerPlayer ann = Other("Ann", 800);
+        lock (GameServer.Sync) zed.ShieldEnd = GameServer.Now + 600;
+        Choose("OnMatchClick");
+        Assert.True(Host.RunUntil(BattleReady, 3000));
+        Assert.Equal(EFGameManager.BattleType.NormalBattle, EFGameManager.instance.battleType);
+        Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
+        Assert.True(Hud().m_FindNextButton.activeSelf);
     }
 
     [Fact]
@@ -297,7 +315,7 @@ public class BattleTests : IDisposable
         Stock(EFObjectID.TMID_Metro, 1);
         Stock(EFObjectID.TMID_Ice, 1);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
         // The spells' prefabs hold the falling stone ("M") and the frost overlay ("GEff").
@@ -323,8 +341,7 @@ public class BattleTests : IDisposable
         lock (GameServer.Sync) Me().Gold = 100;
         Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnLocalBattleClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Equal("3000", Hud().m_EnemyGold.text);
         Assert.Equal("2500", Hud().m_EnemyFood.text);
@@ -338,10 +355,15 @@ public class BattleTests : IDisposable
         Assert.Equal(100 + Battle().goldPlundered, gold);
         Assert.Equal(gold.ToString(), ResultUI.instance.m_Gold.text);
         Assert.Equal(string.Empty, ResultUI.instance.m_Points.text);
+        int star = Battle().star;
         ResultUI.instance.OnReturnHomeClick();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
         Assert.DoesNotContain(GameServer.Battles.Values, b => b.AttackUid == Me().Uid);
+        // Saved with the level's stars: the purse is kept when the game starts again.
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Me().Single == star; }, 3000));
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
+        Assert.Equal(gold, XCPlayerManager.instance.Player.GetGold());
     }
 
     void AssertNoErrors()
@@ -402,8 +424,7 @@ public class BattleTests : IDisposable
         AssertNoErrors();
 
         // Battle: the local level's towers and ballista shoot the troops, its mines fall.
-        EFGameManager.instance.battleType = EFGameManager.BattleType.LocalBattle;
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnLocalBattleClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Single(Battle().GetComponentsInChildren<MineAnim>());
         Fight(40);
@@ -421,7 +442,7 @@ public class BattleTests : IDisposable
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         GameServerPlayer ann = Other("Ann", 800);
         GameServerPlayer bob = Other("Bob", 800);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         string first = XCPlayerManager.instance.Opponent.GUID;
 
@@ -465,7 +486,7 @@ public class BattleTests : IDisposable
             ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         Stock(EFObjectID.AID_Footman, 2);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Fight(1);
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
@@ -480,7 +501,7 @@ public class BattleTests : IDisposable
         // Against Bob the last footman fights on until the time is up.
         lock (GameServer.Sync) ann.ShieldEnd = GameServer.Now + 600;
         GameServerPlayer bob = Other("Bob", 800);
-        XCGameManager.instance.BuildToBattle();
+        Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Equal(bob.Uid, XCPlayerManager.instance.Opponent.GUID);
         Fight(1);

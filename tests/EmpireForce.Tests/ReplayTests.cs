@@ -103,7 +103,8 @@ public class ReplayTests : IDisposable
         lock (GameServer.Sync)
             raider.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = Troops;
         Home(raider);
-        XCGameManager.instance.BuildToBattle();
+        XCGameManager.instance.buildUI.OnBattleClick();
+        BattleChooseUI.instance.SendMessage("OnMatchClick");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(guard.Uid, XCPlayerManager.instance.Opponent.GUID);
         MapPos p = EFUtility.OneDimenToTwoDimen(Battle().townCenter.data.leftTopPos, ObjectType.OT_Building);
@@ -191,7 +192,9 @@ public class ReplayTests : IDisposable
         BattleData log = XCPlayerManager.instance.battleData;
         int first = ((RecordData)log.BattleReplayData[0]).ReleaseTime;
         Assert.True(Host.RunUntil(() => XCReplayManager.instance.fixedUpdateCount > first + 50, 3000));
-        Assert.NotEqual("", XCGameManager.instance.ReplayUI.m_BattleRemainTimeText.text);
+        // The time left: the steps still to replay (the label was set before the last one) at the fixed step's length.
+        int left = log.BattleTime - XCReplayManager.instance.fixedUpdateCount + 1;
+        Assert.Equal(EFUtility.ConvertToString(Mathf.CeilToInt(left * Time.fixedDeltaTime)), XCGameManager.instance.ReplayUI.m_BattleRemainTimeText.text);
         XCReplayManager.instance.OnClickReplayReturn();
         Assert.True(Host.RunUntil(AtHome, 3000));
         Assert.True(XCReplayManager.instance.fixedUpdateCount < log.BattleTime);
