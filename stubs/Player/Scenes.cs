@@ -126,6 +126,81 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+
+        BattleStars(XCGameManager.instance);
+        BuildingAnimations();
+    }
+
+    // The battle's stars, three on each screen that shows them: the damage stars of the battle HUD,
+    // the replay's and the city battle's, with the star that zooms, shines and fades over each one
+    // won; the result screen's, and those of the inbox's report card and the challenge-log card.
+    static void BattleStars(XCGameManager gm)
+    {
+        foreach (BattleUI hud in new BattleUI[] { gm.battleUI, gm.ReplayUI, gm.cityBattleUI })
+        {
+            hud.m_OverallDamageStars = Stars(hud);
+            BattleStarAnimation anim = hud.m_BattleStarAnimation;
+            anim.mBattleUI = hud;
+            anim.m_Star = Sprite(anim, "Star");
+            anim.m_Shine = Sprite(anim, "Shine");
+            anim.m_Shine2 = Sprite(anim, "Shine2");
+            anim.m_ZoomCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+            anim.m_ZoomDuration = 0.3f;
+            anim.m_ShineCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f));
+            anim.m_ShineOffset = 0.2f;
+            anim.m_ShineDuration = 0.4f;
+            anim.m_FadeCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
+            anim.m_FadeOffset = 0.5f;
+            anim.m_FadeDuration = 0.3f;
+        }
+        ResultUI.instance.m_Stars = Array.ConvertAll(Stars(ResultUI.instance), s => s.gameObject);
+        EmpireAndRankUI inbox = EmpireAndRankUI.instance;
+        inbox.m_BattleLogCardPrefab.stars = Array.ConvertAll(Stars(inbox.m_BattleLogCardPrefab), s => s.gameObject);
+        inbox.m_ChallengeLogCardPrefab.mStar = Stars(inbox.m_ChallengeLogCardPrefab);
+    }
+
+    static UISprite[] Stars(Component holder)
+    {
+        return new UISprite[] { Sprite(holder, "Star0"), Sprite(holder, "Star1"), Sprite(holder, "Star2") };
+    }
+
+    static UISprite Sprite(Component holder, string name)
+    {
+        GameObject part = new GameObject(name, typeof(UISprite));
+        part.transform.SetParent(holder.transform, false);
+        return part.GetComponent<UISprite>();
+    }
+
+    // The building prefabs' animation parts: the gold mine's work sprite, the archer tower's timing,
+    // the ballista's animation control (its clips) and its fireballs (two points, two balls).
+    static void BuildingAnimations()
+    {
+        Prefabs.AddPart(((Component)Resources.Load("Objects/BID_GoldMine", typeof(ResourceCollector))).gameObject, "Anim", typeof(MineAnim));
+        Prefabs.AddPart(((Component)Resources.Load("Objects/14", typeof(EFBuilding))).gameObject, "Anim", typeof(TowerAnim));
+        GameObject ballista = ((Component)Resources.Load("Objects/15", typeof(EFBuilding))).gameObject;
+        GameObject anim = Prefabs.AddPart(ballista, "Anim", typeof(tk2dAnimatedSprite), typeof(AttackAnim), typeof(AnimControl), typeof(BallistaAnim));
+        AnimControl control = anim.GetComponent<AnimControl>();
+        control.animStatus = new AnimationStat[] { new AnimationStat { Idle = "idle", Walk = "idle", Attack1 = "attack", StandBy = "idle" } };
+        BallistaAnim tower = anim.GetComponent<BallistaAnim>();
+        if (tower.attackAnimControl != control)
+        {
+            // In place of the blank parts the fields had.
+            Object.DestroyImmediate(tower.attackAnimControl.gameObject);
+            Object.DestroyImmediate(control.attackAnim.gameObject);
+            control.attackAnim = anim.GetComponent<AttackAnim>();
+            tower.attackAnimControl = control;
+        }
+        FireballManager balls = Prefabs.AddPart(ballista, "Fire", typeof(FireballManager)).GetComponent<FireballManager>();
+        balls.firePoints = new Transform[] { Prefabs.AddPart(balls.gameObject, "P1").transform, Prefabs.AddPart(balls.gameObject, "P2").transform };
+        balls.fireballs = new Rigidbody[2];
+        for (int i = 0; i < 2; i++)
+        {
+            balls.fireballs[i] = Prefabs.AddPart(balls.gameObject, "B" + (i + 1), typeof(Rigidbody)).GetComponent<Rigidbody>();
+            Prefabs.AddPart(balls.fireballs[i].gameObject, "Trail", typeof(ParticleSystem));
+        }
+        balls.interval = 0.5f;
+        balls.delayRange = new Vector2(0.1f, 0.2f);
+        balls.force = 10f;
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

@@ -187,7 +187,9 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
         Assert.Equal(3, Battle().star);
         Assert.Equal("100%", Hud().m_OverallDamagePercent.text);
-        Assert.All(Hud().m_OverallDamageStars, s => Assert.Equal(0f, s.grayScale));
+        // Lit on the HUD (its grey cleared as each star's animation ends) and on the result screen.
+        Assert.Equal(3, Hud().m_OverallDamageStars.Count(s => s.grayScale == 0f));
+        Assert.Equal(3, ResultUI.instance.m_Stars.Count(s => s.activeSelf));
         Assert.Equal(COCLocalization.L.IRT_VICTORY, ResultUI.instance.m_Title.text);
         Assert.Equal(Battle().goldPlundered.ToString(), ResultUI.instance.m_Gold.text);
         Assert.Equal((Battle().canRobGoldCount - Battle().goldPlundered).ToString(), Hud().m_EnemyGold.text);
@@ -220,7 +222,7 @@ public class BattleTests : IDisposable
 
         // The defender signs in and finds the attack in his reports.
         SignInOn("ann-phone-" + sPhones);
-        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
+        Assert.Equal(3, ReportCard().stars.Count(s => s.activeSelf));
         Assert.Equal(me.Uid, XCPlayerManager.instance.battleLog[0].EnemyId);
         Assert.Equal(3, XCPlayerManager.instance.battleLog[0].Star);
         // What a replay of it reads back.
@@ -373,37 +375,6 @@ public class BattleTests : IDisposable
         Assert.True(errors.Length == 0, string.Join("\n", errors));
     }
 
-    static GameObject Part(Component prefab, string name, params Type[] components)
-    {
-        return UnityEngine.Prefabs.AddPart(prefab.gameObject, name, components);
-    }
-
-    // The building prefabs' animation parts: the mine's work sprite, the archer tower's timing, the
-    // ballista's animation control (its clips) and its fireballs (two points, two balls).
-    static void AnimationParts()
-    {
-        Part((Component)Resources.Load("Objects/BID_GoldMine", typeof(ResourceCollector)), "Anim", typeof(MineAnim));
-        Part((Component)Resources.Load("Objects/14", typeof(EFBuilding)), "Anim", typeof(TowerAnim));
-        Component ballista = (Component)Resources.Load("Objects/15", typeof(EFBuilding));
-        GameObject anim = Part(ballista, "Anim", typeof(tk2dAnimatedSprite), typeof(AttackAnim), typeof(AnimControl), typeof(BallistaAnim));
-        AnimControl control = anim.GetComponent<AnimControl>();
-        control.animStatus = new AnimationStat[] { new AnimationStat { Idle = "idle", Walk = "idle", Attack1 = "attack", StandBy = "idle" } };
-        control.attackAnim = anim.GetComponent<AttackAnim>();
-        anim.GetComponent<BallistaAnim>().attackAnimControl = control;
-        // In place of the blank parts the fields had.
-        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnim").gameObject);
-        UnityEngine.Object.DestroyImmediate(anim.transform.Find("attackAnimControl").gameObject);
-        GameObject fire = Part(ballista, "Fire", typeof(FireballManager));
-        FireballManager balls = fire.GetComponent<FireballManager>();
-        balls.firePoints = new Transform[] { Part(balls, "P1").transform, Part(balls, "P2").transform };
-        balls.fireballs = new Rigidbody[] { Part(balls, "B1", typeof(Rigidbody)).GetComponent<Rigidbody>(), Part(balls, "B2", typeof(Rigidbody)).GetComponent<Rigidbody>() };
-        Part(balls.fireballs[0], "Trail", typeof(ParticleSystem));
-        Part(balls.fireballs[1], "Trail", typeof(ParticleSystem));
-        balls.interval = 0.5f;
-        balls.delayRange = new Vector2(0.1f, 0.2f);
-        balls.force = 10f;
-    }
-
     [Fact]
     public void TowerAndMineAnimationsAndFireballsRunAtHomeAndInBattle()
     {
@@ -414,9 +385,7 @@ public class BattleTests : IDisposable
         }
         Stock(EFObjectID.AID_Footman, 40);
         lock (Host.Log) mLogFrom = Host.Log.Count;
-        Boot(SystemInfo.deviceUniqueIdentifier);
-        AnimationParts();
-        Assert.True(Host.RunUntil(InHome, 3000));
+        SignInOn(SystemInfo.deviceUniqueIdentifier);
         Host.RunSeconds(5);
         Assert.Single(EFCamera.instance.buildSceneManager.GetComponentsInChildren<MineAnim>());
         FireballManager fire = EFCamera.instance.buildSceneManager.GetComponentInChildren<FireballManager>();

@@ -148,11 +148,10 @@ public class CityWarTests : IDisposable
         return BattleChooseUI.instance.m_CityWar2Root;
     }
 
-    // The battle choice window opens on its list; its city war entry asks for the war.
+    // The home HUD's battle button opens the battle choice window on its list; its city war entry asks for the war.
     static CW2CityManager OpenCityWar()
     {
-        BattleChooseUI.instance.gameObject.SetActive(true);
-        BattleChooseUI.instance.Init();
+        XCGameManager.instance.buildUI.OnBattleClick();
         BattleChooseUI.instance.SendMessage("OnCityWarClick");
         return Map();
     }

@@ -8,7 +8,7 @@ using Xunit;
 public class ReplayTests : IDisposable
 {
     static int sRuns;
-    const int Troops = 10;
+    const int Troops = 20;
     readonly GameServerPlayer raider;
     readonly GameServerPlayer guard;
     // The raid's stars, damage and units dropped.
@@ -161,7 +161,7 @@ public class ReplayTests : IDisposable
     {
         Raid();
         int star = mStar, damage = mDamage, units = mUnits;
-        Assert.True(damage > 0 && damage < 100 && units > 0);
+        Assert.True(star > 0 && damage > 0 && damage < 100 && units > 0);
 
         ReplayFirstReport();
         Assert.True(Host.RunUntil(InReplay, 3000));
@@ -179,6 +179,7 @@ public class ReplayTests : IDisposable
         Assert.Equal(damage, replay.overallDamageRatio);
         Assert.Equal(mHP, HitPoints(replay));
         Assert.Equal(damage + "%", XCGameManager.instance.ReplayUI.m_OverallDamagePercent.text);
+        Assert.Equal(star, Array.FindAll(XCGameManager.instance.ReplayUI.m_OverallDamageStars, s => s.grayScale == 0f).Length);
         Assert.True(Host.RunUntil(AtHome, 3000));
         Assert.Empty(Exceptions());
     }

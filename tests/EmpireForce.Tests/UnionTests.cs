@@ -372,6 +372,7 @@ public class UnionTests
         Assert.False(row.mDefenceEmpirePart.activeSelf);
         Assert.Equal(COCLocalization.L.CT_RIGHTNOW, row.mTime.text);
         Assert.Equal(2, XCPlayerManager.instance.challengeLog[0].star);
+        Assert.Equal(2, Array.FindAll(row.mStar, s => s.gameObject.activeSelf).Length);
     }
 
     [Fact]
