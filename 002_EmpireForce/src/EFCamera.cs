@@ -33,6 +33,9 @@ public class EFCamera : MonoBehaviour
     // Touches now on the screen belong to a gesture that was cut short: they move nothing until
     // every finger has been lifted.
     private bool mIgnoreTouches = false;
+    // A finger is on the screen, at this point at the last frame.
+    private bool mTouching = false;
+    private Vector3 mTouchPoint;
 
     void Awake()
     {
@@ -109,6 +112,51 @@ public class EFCamera : MonoBehaviour
     {
         if (mIgnoreTouches && Input.touchCount == 0)
             mIgnoreTouches = false;
+        HandTouches();
+    }
+
+    /// <summary>
+    /// Hands the first finger to the active scene: its press, its hold (OnContinuePress), its
+    /// moves (OnDrag; a drag the scene does not take moves the view, the ground under the finger
+    /// staying under it) and its lift, each with what the ray through its point meets.
+    /// </summary>
+    void HandTouches()
+    {
+        XCSceneManager scene = activeSceneManager;
+        bool touching = !mIgnoreTouches && Input.touchCount > 0 && scene != null;
+        if (!touching)
+        {
+            if (mTouching && scene != null)
+                scene.OnRelease();
+            mTouching = false;
+            return;
+        }
+        Vector3 point = Input.mousePosition;
+        Vector3 ground = GroundAt(point);
+        GameObject hit = BuildingAt(scene, ground);
+        if (!mTouching)
+            scene.OnPress(hit, ground);
+        else if (point == mTouchPoint)
+            scene.OnContinuePress(hit, ground);
+        else if (!scene.OnDrag(hit, ground))
+            transform.position += GroundAt(mTouchPoint) - ground;
+        mTouching = true;
+        mTouchPoint = point;
+    }
+
+    /// <summary>
+    /// The building whose cells hold the ground point, as the ray to the ground meets it.
+    /// </summary>
+    static GameObject BuildingAt(XCSceneManager scene, Vector3 ground)
+    {
+        MapPos cell = EFUtility.WorldPosToMapPos(ground, ObjectType.OT_Building);
+        foreach (EFBuilding b in scene.buildings.Values)
+        {
+            MapPos at = b.mapPos;
+            if (cell.x >= at.x && cell.x < at.x + b.width && cell.y >= at.y && cell.y < at.y + b.width)
+                return b.gameObject;
+        }
+        return null;
     }
 
     XCSceneManager SceneManagerOf(GameMode mode)
@@ -148,7 +196,7 @@ public class EFCamera : MonoBehaviour
         bool overSea = false;
         if (mGameMode == GameMode.MODE_Build)
         {
-            MapPos pos = EFUtility.WorldPosToMapPos(GroundCenter(), ObjectType.OT_Building);
+            MapPos pos = EFUtility.WorldPosToMapPos(GroundAt(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f)), ObjectType.OT_Building);
             overSea = pos.x < 0 || pos.y < 0 || pos.x >= MapPos.MACRO_SIZE || pos.y >= MapPos.MACRO_SIZE;
         }
         if (overSea != mOverSea)
@@ -158,11 +206,18 @@ public class EFCamera : MonoBehaviour
         }
     }
 
-    Vector3 GroundCenter()
+    /// <summary>
+    /// Where the ray through a screen point meets the ground plane y = 0; straight below when the
+    /// view looks level. The view is orthographic: its rays run along it, from points off the
+    /// camera as far as the screen point is off the middle (the screen's height is twice
+    /// orthographicSize).
+    /// </summary>
+    Vector3 GroundAt(Vector3 screenPoint)
     {
-        Vector3 p = transform.position;
+        float unit = 2f * orthographicSize / Screen.height;
+        Vector3 p = transform.position + transform.right * ((screenPoint.x - Screen.width * 0.5f) * unit)
+            + transform.up * ((screenPoint.y - Screen.height * 0.5f) * unit);
         Vector3 f = transform.forward;
-        // Where the view ray meets the ground plane y = 0; straight below when it looks level.
         if (f.y < -0.0001f)
             return p + f * (-p.y / f.y);
         return new Vector3(p.x, 0f, p.z);

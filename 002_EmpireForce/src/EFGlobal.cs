@@ -217,6 +217,8 @@ public class EFGlobal : MonoBehaviour
     /// </summary>
     public void MessageNeedReset(int code, string message)
     {
+        if (isInResetMode)
+            return;
         Debug.LogWarning("EFGlobal: reset needed, code " + code + " " + message);
         MessageNeedReset(message);
     }

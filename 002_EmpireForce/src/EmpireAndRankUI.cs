@@ -34,6 +34,16 @@ public class EmpireAndRankUI : MonoBehaviour
     }
 
     /// <summary>
+    /// Opened at the home base: the mails and reports are asked for again, and the inbox is
+    /// rebuilt when they come (InboxRefreshed).
+    /// </summary>
+    void OnEnable()
+    {
+        if (EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete)
+            EFGameManager.instance.UpdateAllMails();
+    }
+
+    /// <summary>
     /// Rebuilds the inbox from the battle logs last fetched.
     /// </summary>
     public void InboxRefreshed()

@@ -126,6 +126,23 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+
+        HomeBase(XCGameManager.instance);
+    }
+
+    // The home base's view and HUD: the camera looks straight down on the middle of the map; the
+    // HUD holds the resource bar with the gem count; the tutorial's root (its tips) and the
+    // windows the game opens itself wait hidden; the options window shows a flag per language.
+    static void HomeBase(XCGameManager gm)
+    {
+        EFCamera.instance.transform.position = new Vector3(MapPos.MACRO_SIZE * 0.5f, 20f, MapPos.MACRO_SIZE * 0.5f);
+        EFCamera.instance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        Prefabs.AddPart(gm.commomUI.gameObject, "ResourceBar", typeof(UpdateResource));
+        gm.tutorialRoot.SetActive(false);
+        Prefabs.AddPart(gm.tutorialRoot, "", typeof(EmpireForce.TutRoot));
+        gm.gemPrompUI.gameObject.SetActive(false);
+        EmpireAndRankUI.instance.gameObject.SetActive(false);
+        ((OptionUI)Resources.Load("UI/Option", typeof(OptionUI))).spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

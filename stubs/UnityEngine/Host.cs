@@ -60,7 +60,13 @@ namespace UnityEngine
         // Fingers on the screen and whether a key or button is held, from the next frame on.
         public static void SetInput(int touchCount, bool anyKey)
         {
-            Input.Set(touchCount, anyKey);
+            Input.Set(touchCount, anyKey, Input.mousePosition);
+        }
+
+        // The same with the first finger at a screen point (pixels from the bottom left).
+        public static void SetInput(int touchCount, bool anyKey, Vector3 position)
+        {
+            Input.Set(touchCount, anyKey, position);
         }
 
         public static GameObject CreateSceneObject(string name, params Type[] components)

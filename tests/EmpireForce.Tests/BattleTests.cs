@@ -95,10 +95,15 @@ public class BattleTests : IDisposable
         return XCGameManager.instance.battleUI;
     }
 
-    // A press on the map's building grid cell x, y.
+    // A touch on the map's building grid cell x, y: the finger put on the screen over it (the
+    // camera looks straight down, the screen's height twice its orthographic size), then lifted.
     static void PressAt(int x, int y)
     {
-        Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(x, y), ObjectType.OT_Building));
+        float unit = 2f * EFCamera.instance.orthographicSize / Screen.height;
+        Vector3 d = EFUtility.MapPosToWorldPos(new MapPos(x, y), ObjectType.OT_Building) - EFCamera.instance.transform.position;
+        Host.SetInput(1, false, new Vector3(Screen.width / 2 + d.x / unit, Screen.height / 2 + d.z / unit, 0f));
+        Host.Frame();
+        Host.SetInput(0, false);
     }
 
     [Fact]
@@ -247,7 +252,9 @@ public class BattleTests : IDisposable
     {
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
         EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
+        // Opened, the inbox asks for the mails and reports and fills when they come.
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_InboxGrid.transform.childCount == 1, 3000));
         return EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
     }
 
@@ -328,7 +335,7 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(BattleReady, 3000));
         Assert.Equal("3000", Hud().m_EnemyGold.text);
         Assert.Equal("2500", Hud().m_EnemyFood.text);
-        Fight(40);
+        Fight(10);
         Assert.True(Host.RunUntil(() => Battle().goldPlundered > 0, 3000));
         Hud().OnBattleEndClick();
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");

@@ -77,7 +77,6 @@ public class HomeTests
     /// </summary>
     static void Prefabs(CommomUI hud)
     {
-        Resources.Load<OptionUI>("UI/Option").spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
         UnityEngine.Prefabs.AddPart("ObjectUI/ResourceCount", "Label", typeof(UILabel));
@@ -258,7 +257,7 @@ public class HomeTests
     {
         XCBuildSceneManager scene = Home(p => SmallBase(p, 0));
         PlayerData player = XCPlayerManager.instance.Player;
-        UpdateResource bar = Screen<UpdateResource>();
+        UpdateResource bar = XCGameManager.instance.commomUI.GetComponentInChildren<UpdateResource>();
         EmpireTaskExtraData.Instance.EventScore = 12;
         player.AddFood(-3);
         Host.Frame();
@@ -278,8 +277,9 @@ public class HomeTests
         Assert.Equal(scene.townCenter.storageCapacity.ToString(), hud.GoldMaxNumTxt.text);
         Assert.Equal((float)player.GetGold() / scene.townCenter.storageCapacity, hud.GoldBar.sliderValue, 3);
 
+        // A touch on the town centre: the ray from the camera meets its cells.
         EFBuilding center = scene.townCenter;
-        scene.OnPress(center.gameObject, center.transform.position);
+        Touch(center.transform.position + new Vector3(1f, 0f, 1f));
         Host.RunSeconds(2f);
         string name = COCLocalization.L.GetString(EFUtility.GetBuildingPredefinedData().GetData(center.objectID).name);
         Assert.StartsWith(name + " (", hud.m_SelectionName.text);
@@ -287,10 +287,35 @@ public class HomeTests
         Assert.True(hud.m_SelectionName.gameObject.activeSelf);
         Assert.Equal(new string[] { "OPERATE_Info", "OPERATE_Upgrade" }, Shown(hud));
 
-        scene.OnPress(null, Vector3.zero);
+        // A touch on open ground unselects it; a drag there moves the view with the finger.
+        Vector3 ground = new Vector3(35f, 0f, 14f);
+        Touch(ground);
         Host.RunSeconds(2f);
         Assert.Empty(Shown(hud));
         Assert.False(hud.m_SelectionName.gameObject.activeSelf);
+        Vector3 view = EFCamera.instance.transform.position;
+        Host.SetInput(1, false, ScreenPointOf(ground));
+        Host.Frame();
+        Touch(ground + new Vector3(-3f, 0f, 2f));
+        Assert.Equal(view + new Vector3(3f, 0f, -2f), EFCamera.instance.transform.position);
+    }
+
+    // A finger put on the screen over a ground point, then lifted.
+    static void Touch(Vector3 ground)
+    {
+        Host.SetInput(1, false, ScreenPointOf(ground));
+        Host.Frame();
+        Host.SetInput(0, false);
+        Host.Frame();
+    }
+
+    // The screen point over a ground point: the camera looks straight down, the screen's height
+    // twice its orthographic size.
+    static Vector3 ScreenPointOf(Vector3 ground)
+    {
+        float unit = 2f * EFCamera.instance.orthographicSize / UnityEngine.Screen.height;
+        Vector3 d = ground - EFCamera.instance.transform.position;
+        return new Vector3(UnityEngine.Screen.width / 2 + d.x / unit, UnityEngine.Screen.height / 2 + d.z / unit, 0f);
     }
 
     static BuildingOperate Operate(CommomUI hud, string type)
@@ -388,7 +413,7 @@ public class HomeTests
 
         // The menu of a building under upgrade offers to speed it up.
         CommomUI hud = XCGameManager.instance.commomUI;
-        scene.OnPress(mine.gameObject, mine.transform.position);
+        Touch(mine.transform.position);
         Host.RunSeconds(2f);
         Assert.Contains("OPERATE_SpeedUp", Shown(hud));
         Assert.DoesNotContain("OPERATE_Upgrade", Shown(hud));
@@ -559,7 +584,7 @@ public class HomeTests
         EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
         int gold = XCPlayerManager.instance.Player.GetGold();
         int hour = ((ResourceCollector)mine).productionPerHour;
-        scene.OnPress(mine.gameObject, mine.transform.position);
+        Touch(mine.transform.position);
         Host.RunSeconds(2f);
         Operate(XCGameManager.instance.commomUI, "OPERATE_Collect").SendMessage("OnClick");
         Assert.Equal(gold + hour, XCPlayerManager.instance.Player.GetGold());

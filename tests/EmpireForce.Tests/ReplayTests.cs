@@ -130,8 +130,10 @@ public class ReplayTests : IDisposable
         // The card prefab is dragged with its list (the scene's prefab holds this part).
         if (EmpireAndRankUI.instance.m_BattleLogCardPrefab.GetComponent<UIDragPanelContents>() == null)
             EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
-        EmpireAndRankUI.instance.InboxRefreshed();
+        // Opened, the inbox asks for the reports and fills when they come.
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
         List<BattleLogData> logs = XCPlayerManager.instance.battleLog;
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_InboxGrid.transform.childCount == logs.Count, 3000));
         BattleLogCardUI[] cards = EmpireAndRankUI.instance.m_InboxGrid.GetComponentsInChildren<BattleLogCardUI>();
         for (int i = 0; i < logs.Count; i++)
             if (logs[i].BattleId == battleId)

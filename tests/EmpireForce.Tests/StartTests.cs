@@ -69,6 +69,9 @@ public class StartTests
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Same(EFCamera.instance.buildSceneManager, EFCamera.instance.activeSceneManager);
         Assert.False(ProcessingMask.IsActive);
+        // The windows the game opens itself wait hidden.
+        Assert.False(XCGameManager.instance.gemPrompUI.gameObject.activeSelf);
+        Assert.False(EmpireAndRankUI.instance.gameObject.activeSelf);
         int beats = ServerPlayer().Heartbeats;
         Host.RunSeconds(WorseAgent.kHeartBeatInterval + 1f);
         Assert.True(ServerPlayer().Heartbeats > beats);
@@ -153,17 +156,42 @@ public class StartTests
         prompt.SendMessage("OnOkClick");
         Assert.False(prompt.m_Root.activeSelf);
         Assert.Equal("Ann", Me.GetNickName());
-        Assert.True(XCGameManager.instance.tutorialRoot.activeSelf);
+        EmpireForce.TutRoot tutorial = XCGameManager.instance.tutorialRoot.GetComponent<EmpireForce.TutRoot>();
+        Assert.True(tutorial.gameObject.activeSelf);
+        Assert.Equal(COCLocalization.L.TUT_TIP_WELCOME, tutorial.m_Tip.text);
 
-        // No save runs during the tutorial; its end (the tutorial's steps are not in the code)
-        // lets the next periodic save send the name.
+        // No save runs during the tutorial but its steps': a tap moves on to the next tip, and a
+        // start in the middle (the name asked again) resumes there.
+        Tap();
+        Tap();
         Host.RunSeconds(16f);
         Assert.Equal("", ServerPlayer().Nickname);
-        Me.SetTutorial(-1);
-        EmpireForce.TutRoot.sTutorialMode = false;
+        Assert.Equal(2, ServerPlayer().Tutorial);
+        Boot(true);
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
+        InputNameUI.instance.m_Input.text = "Ann";
+        InputNameUI.instance.SendMessage("OnOkClick");
+        tutorial = XCGameManager.instance.tutorialRoot.GetComponent<EmpireForce.TutRoot>();
+        Assert.True(tutorial.gameObject.activeSelf);
+        Assert.Equal(2, Me.GetTutorial());
+        Assert.Equal(COCLocalization.L.TUT_TIP_02, tutorial.m_Tip.text);
+        // The last tip's tap ends it; the next periodic save sends the name.
+        for (int i = 2; i <= EmpireForce.TutRoot.LastTip; i++)
+            Tap();
+        Assert.False(tutorial.gameObject.activeSelf);
+        Assert.False(EmpireForce.TutRoot.sTutorialMode);
         Host.RunSeconds(16f);
         Assert.Equal("Ann", ServerPlayer().Nickname);
         Assert.Equal(-1, ServerPlayer().Tutorial);
+    }
+
+    // A finger put anywhere on the screen and lifted.
+    static void Tap()
+    {
+        Host.SetInput(1, false, new Vector3(100f, 100f, 0f));
+        Host.Frame();
+        Host.SetInput(0, false);
+        Host.Frame();
     }
 
     [Fact]
@@ -248,11 +276,14 @@ public class StartTests
         Boot(true);
         Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
         DialogUI dialog = EFGlobal.instance.dialogUI;
+        int logged = Host.Log.Count;
         Host.RunSeconds(EFGameManager.instance.m_NoOpInterval - 10f);
         Assert.False(dialog.m_Root.activeInHierarchy);
         Host.RunSeconds(11f);
         Assert.True(dialog.m_Root.activeInHierarchy);
         Assert.True(EFGlobal.isInResetMode);
+        // Asked every idle frame, it is told once.
+        Assert.Single(Host.Log.GetRange(logged, Host.Log.Count - logged).FindAll(delegate(string line) { return line.Contains("reset needed"); }));
 
         // the player confirms: the game starts over and signs in again
         EFGameManager before = EFGameManager.instance;

@@ -263,6 +263,7 @@ public class UnionTests
         }
         EvtGetTopUnionsAwardsDetail.Clear();
 
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
         XCPlayerManager pm = XCPlayerManager.instance;
         Assert.True(Host.RunUntil(() => pm.playerRank.Count > 1 && pm.guildRank.Count > 1 && pm.actieveRank.Count > 1
@@ -480,6 +481,7 @@ public class UnionTests
         {
             GameServer.ChallengeLogs.Add(new object[] { ann.Uid, ann.Nickname, 1, sun.Name, sun.Flag, bob.Uid, bob.Nickname, 2, "", -1, 3, GameServer.Now - 90 });
         }
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 0 && XCPlayerManager.instance.challengeLog.Count == 0, 3000));
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", false);
