@@ -129,6 +129,7 @@ public static class Scenes
 
         BattleStars(XCGameManager.instance);
         BuildingAnimations();
+        HomeBase(XCGameManager.instance);
     }
 
     // The battle's stars, three on each screen that shows them: the damage stars of the battle HUD,
@@ -201,6 +202,25 @@ public static class Scenes
         balls.interval = 0.5f;
         balls.delayRange = new Vector2(0.1f, 0.2f);
         balls.force = 10f;
+    }
+
+    // The home base's view and HUD: the camera looks straight down on the middle of the map; the
+    // HUD holds the resource bar with the gem count; the tutorial's root (its tips) and the
+    // windows the game opens itself wait hidden; the options window shows a flag per language.
+    static void HomeBase(XCGameManager gm)
+    {
+        // The worlds the camera shows are roots of the scene, not parts that move with the camera.
+        EFCamera cam = EFCamera.instance;
+        foreach (XCSceneManager world in new XCSceneManager[] { cam.buildSceneManager, cam.battleSceneManager, cam.replaySceneManager, cam.pvpSceneManager, cam.friendSceneManager })
+            world.transform.SetParent(null, true);
+        EFCamera.instance.transform.position = new Vector3(MapPos.MACRO_SIZE * 0.5f, 20f, MapPos.MACRO_SIZE * 0.5f);
+        EFCamera.instance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+        Prefabs.AddPart(gm.commomUI.gameObject, "ResourceBar", typeof(UpdateResource));
+        gm.tutorialRoot.SetActive(false);
+        Prefabs.AddPart(gm.tutorialRoot, "", typeof(EmpireForce.TutRoot));
+        gm.gemPrompUI.gameObject.SetActive(false);
+        EmpireAndRankUI.instance.gameObject.SetActive(false);
+        ((OptionUI)Resources.Load("UI/Option", typeof(OptionUI))).spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)
