@@ -48,6 +48,20 @@ public class BattleChooseUI : CocUIBase
     }
 
     /// <summary>
+    /// Back home from a war fight: the city war map of its world opens again, asking the server
+    /// afresh, on the city battle where the player waits out the time after his attack.
+    /// </summary>
+    public void OnWarFightReturn(int worldId)
+    {
+        Open(true);
+        m_ChoosePanel.SetActive(false);
+        m_CityWar2Root.gameObject.SetActive(true);
+        m_CityWar2Root.mLocalAvaterStatus = CW2CityManager.LocalAvaterStatus.FightWaiting;
+        CityWar2Data.Instance.NeedServerData = true;
+        m_CityWar2Root.Init(worldId);
+    }
+
+    /// <summary>
     /// Leaves the window as the chosen battle starts (by SendMessage, withAnim as given).
     /// </summary>
     void Close(bool withAnim)

@@ -581,6 +581,11 @@ public class CW2CityManager : MonoBehaviour
             mLocalAvaterStatus = LocalAvaterStatus.Fight;
             EFGameManager.instance.OnWarBattleClick();
         }
+        else
+        {
+            // Refused: the city's battle is asked for at once, and the status follows it.
+            UpdateCurrentCityNow();
+        }
     }
 
     public string GetCityName(int cityID)
@@ -968,7 +973,8 @@ public class CW2CityManager : MonoBehaviour
         {
             CityWar2Data.Instance.mPlayerData.mPathList.Clear();
             CityWar2Data.Instance.mPlayerData.avaterMoveTargetCity = (int)CityWar2Data.Instance.mPlayerData.mCurPosCityID;
-            mLocalAvaterStatus = LocalAvaterStatus.Idle;
+            // Refused: the player may be held in the battle of the city he stands in.
+            GetCityStatus((int)CityWar2Data.Instance.mPlayerData.mCurPosCityID, true);
         }
         mLockStatus = LockStatus.Normal;
     }
@@ -1080,6 +1086,14 @@ public class CW2CityManager : MonoBehaviour
     {
         if(ret)
         {
+            // The status follows the server's answer: attacked by another player, waiting after
+            // an attack, or free to attack.
+            mLocalAvaterStatus = GetLastBattleTime() > 0 ? LocalAvaterStatus.FightWaiting : LocalAvaterStatus.Choice;
+            foreach (BattleFightData fight in CityWar2Data.Instance.mPlayerData.mFightCardList)
+            {
+                if (fight.eUid == XCPlayerManager.instance.Player.GUID)
+                    mLocalAvaterStatus = LocalAvaterStatus.BeAttack;
+            }
             m_BattleSelect.gameObject.SetActive(true);
             m_BattleSelect.Init(cityID);
             CloudFadeUI.instance.FadeOut();
@@ -1238,7 +1252,7 @@ public class CW2CityManager : MonoBehaviour
         }
     }
 
-    private BFS mBfs = new BFS();
+    public BFS mBfs = new BFS();
 
     /// <summary>
     /// Builds the city objects only when the array is null or empty, so a world switch relies on

@@ -28,4 +28,11 @@ public class CW2RankAndTaskUI : CocUIBase
     {
         Close();
     }
+
+    protected override void OnClose()
+    {
+        base.OnClose();
+        // Made anew on the next opening, which asks for the tasks again.
+        Destroy(gameObject);
+    }
 }

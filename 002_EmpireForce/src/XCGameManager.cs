@@ -156,7 +156,11 @@ public class XCGameManager : MonoBehaviour
 
     public void WarBattleToBuild()
     {
+        // A war fight begun on the city war map (CityWarUIOpenState 100 + its world) goes back to it.
+        bool toCityWar = currentMode == GameMode.MODE_WAR && CityWar2Data.CityWarUIOpenState >= 100;
         ChangeMode(GameMode.MODE_Build);
+        if (toCityWar)
+            BattleChooseUI.instance.OnWarFightReturn(CityWar2Data.CityWarUIOpenState - 100);
     }
 
     /// <summary>

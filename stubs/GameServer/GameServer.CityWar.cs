@@ -1,7 +1,8 @@
 // Stand-in for the game server, city-war part: the factions, the cities of the war's world
 // (cw2.*), the war fights' end (cw2.endAttack), the city battle's start (cw.beginAttack) and its
 // damage to the city (from api.saveBattleResult), answered from the stored cities and players.
-// The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json.
+// The world's map (cities, tiers, links) is the game's own data file, Data/CityWar2.json, and the
+// tiers' full defence is the game's Data/CityWar.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,8 @@ public static partial class GameServer
     public static int CwRecHpPerSec;
     /// <summary>Attacks made by each faction (index 1..3).</summary>
     public static readonly int[] CwAttacks = new int[CwPowers + 1];
+    /// <summary>A city's full defence, by its tier.</summary>
+    static readonly List<int> CwTierDefense = new List<int>();
 
     /// <summary>
     /// Builds the world on first use: each faction holds the city of its own number (its capital),
@@ -31,7 +34,13 @@ public static partial class GameServer
     {
         if (CwCities.Count > 0)
             return;
-        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "CityWar2.json");
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "CityWar.json");
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
+        {
+            foreach (JsonElement tier in doc.RootElement.GetProperty("m_Tiers").EnumerateArray())
+                CwTierDefense.Add(tier.GetProperty("m_MaxDefense").GetInt32());
+        }
+        path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "CityWar2.json");
         using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(path)))
         {
             CwRecHpPerSec = (int)doc.RootElement.GetProperty("m_RecHpPerSec").GetDouble();
@@ -55,17 +64,18 @@ public static partial class GameServer
 
     static int CwFullDefense(GameServerCity city)
     {
-        return 1000 * (city.Tier + 1);
+        return CwTierDefense[city.Tier];
     }
 
     /// <summary>
-    /// The player's health now, regained since CwRecoverTs and kept there (no regain in a fight).
+    /// The player's health now, regained since CwRecoverTs and kept there (no regain in a fight,
+    /// nor in the wait after his own attack, as the client counts it).
     /// </summary>
     static int CwHpNow(GameServerPlayer p)
     {
-        if (p.CwFightWith == null)
+        if (p.CwFightWith == null && Now > p.CwAtkTs + CwAttackWait)
         {
-            long hp = p.CwHp + (Now - p.CwRecoverTs) * CwRecHpPerSec;
+            long hp = p.CwHp + (Now - Math.Max(p.CwRecoverTs, p.CwAtkTs + CwAttackWait)) * CwRecHpPerSec;
             p.CwHp = (int)Math.Min(CwFullHp, hp);
         }
         p.CwRecoverTs = Now;
@@ -348,7 +358,8 @@ public static partial class GameServer
 
     /// <summary>
     /// Starts a fight with a free player of the other side of the same city battle; the attacker
-    /// needs 30% health and CwAttackWait seconds since his last attack.
+    /// needs 30% health (else -2) and CwAttackWait seconds since his last attack (else -3); neither
+    /// he (-4) nor the enemy (-5) may be in a fight.
     /// </summary>
     [Api("cw2.beginAttack")]
     private static void Cw2BeginAttack(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
@@ -356,11 +367,16 @@ public static partial class GameServer
         CwEndFights();
         int city = Int(req, "city_id");
         GameServerPlayer enemy;
-        if (player.CwJoined == 0 || player.CwJoined != city || player.CwFightWith != null
+        if (player.CwJoined == 0 || player.CwJoined != city
             || !Players.TryGetValue(Str(req, "uid") ?? "", out enemy) || enemy.CwJoined != city
-            || enemy.CwFightWith != null || (CwCities[city].Power == player.CwPower) == (CwCities[city].Power == enemy.CwPower))
+            || (CwCities[city].Power == player.CwPower) == (CwCities[city].Power == enemy.CwPower))
         {
             res["code"] = -1;
+            return;
+        }
+        if (player.CwFightWith != null || enemy.CwFightWith != null)
+        {
+            res["code"] = player.CwFightWith != null ? -4 : -5;
             return;
         }
         if (CwHpNow(player) * 10 < CwFullHp * 3)

@@ -126,6 +126,20 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+        CityWarButtons(choose.m_CityWar2Root);
+    }
+
+    // The city war map's faction choice holds a button for each faction; the leave button sends
+    // its click to the map.
+    static void CityWarButtons(CW2CityManager map)
+    {
+        for (int power = 1; power <= 3; power++)
+        {
+            CW2ForceButton button = Prefabs.AddPart(map.cityWarSelect, "Force" + power, typeof(CW2ForceButton)).GetComponent<CW2ForceButton>();
+            button.m_ForceID = EFUtility.ConvertServerForce(power);
+        }
+        map.btnLeftBattle.m_Target = map.gameObject;
+        map.btnLeftBattle.m_FunctionName = "OnLeftClick";
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

@@ -38,6 +38,16 @@ public class CityWarTests : IDisposable
         COCLocalization.L.CW_TipIdle = "idle in {0}";
         COCLocalization.L.CW_LeftCityError01 = "cannot leave";
         COCLocalization.L.IBT_PVPResultScoreFriend = "{0}";
+        COCLocalization.L.CW_JoinForceTips = "join {0}?";
+        COCLocalization.L.CW_FCID_TWO = "Two";
+        COCLocalization.L.CW_TipFight = "wait {0}";
+        COCLocalization.L.CW_TipBeAttack = "attacked in {0}";
+        COCLocalization.L.CW_CannotAttackTips = "not yet";
+        COCLocalization.L.CW_AttackCityError01 = "you are attacked";
+        COCLocalization.L.CW_AttackCityError02 = "the enemy is attacked";
+        COCLocalization.L.CW_MoveCityErrorAll = "held";
+        // The English text leaves out the code.
+        COCLocalization.L.WM_OTHERERROR = "error {0}";
     }
 
     // The server's clock, moved on with the game's in Wait, goes back for the other tests, and the
@@ -148,6 +158,13 @@ public class CityWarTests : IDisposable
         return BattleChooseUI.instance.m_CityWar2Root;
     }
 
+    // A click on the city on the map opens its buttons.
+    static CW2CityOperationManager Select(CW2CityManager map, int city)
+    {
+        map.GetCityData(city).SendMessage("OnClick");
+        return map.m_RootOperation.GetComponentInChildren<CW2CityOperationManager>();
+    }
+
     // The battle choice window opens on its list; its city war entry asks for the war.
     static CW2CityManager OpenCityWar()
     {
@@ -165,7 +182,12 @@ public class CityWarTests : IDisposable
         Assert.Equal(EFObjectID.FCID_NONE, XCPlayerManager.instance.Player.FORCE_ID);
         Assert.Equal(3, CityWar2Data.Instance.forceData.Count);
 
-        map.SelectForce(EFObjectID.FCID_TWO);
+        // Each faction has its button; the player asks to join the second and says yes.
+        CW2ForceButton[] buttons = map.cityWarSelect.GetComponentsInChildren<CW2ForceButton>();
+        Assert.Equal(new[] { EFObjectID.FCID_ONE, EFObjectID.FCID_TWO, EFObjectID.FCID_THREE }, Array.ConvertAll(buttons, b => b.m_ForceID));
+        buttons[1].SendMessage("OnClick");
+        Assert.Equal("join Two?", EFGlobal.instance.dialogUI.m_Message.text);
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Until(() => map.m_RootCity.gameObject.activeSelf && map.GetCityData(2) != null);
         Assert.Equal(2, Me().CwPower);
         Assert.Equal(EFObjectID.FCID_TWO, XCPlayerManager.instance.Player.FORCE_ID);
@@ -242,8 +264,10 @@ public class CityWarTests : IDisposable
         Assert.True(map.m_FightInfo.gameObject.activeSelf);
         Assert.Equal(eve.Nickname, map.m_FightInfo.m_LblName.text);
 
-        // The leave button unlocks after the lockout.
+        // The leave button does nothing until the lockout is over.
         Assert.Equal(1f, map.btnLeftBattle.m_SprBackground.grayScale);
+        map.btnLeftBattle.SendMessage("OnClick");
+        Assert.False(EFGlobal.instance.dialogUI.gameObject.activeSelf);
         Wait(12f);
         Assert.Equal(0f, map.btnLeftBattle.m_SprBackground.grayScale);
 
@@ -258,7 +282,7 @@ public class CityWarTests : IDisposable
         Wait(40f);
         Assert.InRange(CityWar2Data.Instance.mPlayerData.mCurHP - hp, 1950, 2100);
 
-        map.OnLeftClick();
+        map.btnLeftBattle.SendMessage("OnClick");
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Until(() => Me().CwJoined == 0 && !map.m_BattleSelect.gameObject.activeSelf);
 
@@ -294,8 +318,86 @@ public class CityWarTests : IDisposable
         Assert.Equal(Me().CwHp, CityWar2Data.Instance.mPlayerData.mCurHP);
         Assert.Equal(200 + 4000 - bob.Gold, XCPlayerManager.instance.Player.GetGold());
         Assert.Equal(XCPlayerManager.instance.Player.GetGold(), Me().Gold);
+
+        // Home again, the city war map opens on the city's battle: the player waits out the time
+        // after his attack, no health coming back, and an attack in it (health enough, as the test
+        // gives it) is refused.
+        lock (GameServer.Sync) Me().CwHp = 9000;
         result.OnReturnHomeClick();
-        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete);
+        Until(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && map.m_BattleSelect.gameObject.activeInHierarchy);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.FightWaiting, map.mLocalAvaterStatus);
+        Wait(10f);
+        Assert.StartsWith("wait ", map.m_PlayerInfo.m_LblStatus.text);
+        Assert.InRange(map.GetLastBattleTime(), 1, 140);
+        Assert.Equal(9000, CityWar2Data.Instance.mPlayerData.mCurHP);
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => Tip() == "not yet");
+        Assert.Null(Me().CwFightWith);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.FightWaiting, map.mLocalAvaterStatus);
+        NoExceptions();
+    }
+
+    // Another player's attack holds the player: the map shows it, and each refused attack its reason.
+    [Fact]
+    public void AttackedPlayerIsHeldAndEachRefusalSaysWhy()
+    {
+        Hold(5, 1);
+        GameServerPlayer bob = Other("Bob", 1, 5), dan = Other("Dan", 1, 5), eve = Other("Eve", 2, 5);
+        lock (GameServer.Sync) bob.CwJoined = dan.CwJoined = eve.CwJoined = 5;
+        CW2CityManager map = OpenAsMember(2, 5);
+        Select(map, 5).SendMessage("OnJoinClick");
+        Until(() => map.m_BattleSelect.gameObject.activeSelf);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.Choice, map.mLocalAvaterStatus);
+
+        lock (GameServer.Sync)
+        {
+            dan.CwFightWith = Me().Uid; dan.CwFightAttacker = true; dan.CwAtkTs = GameServer.Now;
+            Me().CwFightWith = dan.Uid;
+        }
+        Wait(5f);
+        Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.BeAttack);
+        Host.RunSeconds(1f);
+        Assert.Equal("attacked in Cygnus", map.m_PlayerInfo.m_LblStatus.text);
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => Tip() == "you are attacked");
+
+        // Dan's fight is over; Eve attacks Bob before the player's card shows it.
+        lock (GameServer.Sync)
+        {
+            Me().CwFightWith = dan.CwFightWith = null;
+            eve.CwFightWith = bob.Uid; eve.CwFightAttacker = true; eve.CwAtkTs = GameServer.Now;
+            bob.CwFightWith = eve.Uid;
+        }
+        ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
+        Until(() => Tip() == "the enemy is attacked");
+        Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Choice);
+        Assert.Null(Me().CwFightWith);
+        NoExceptions();
+    }
+
+    // Held in a city battle, the player is offered no walk; when the map has forgotten it (opened
+    // anew), the refused walk finds him in the battle again.
+    [Fact]
+    public void PlayerHeldInACityBattleDoesNotWalk()
+    {
+        Hold(5, 1);
+        CW2CityManager map = OpenAsMember(2, 5);
+        map.JoinCity(5);
+        Until(() => map.m_BattleSelect.gameObject.activeSelf);
+        Assert.False(Select(map, 2).m_BtnMove.activeSelf);
+
+        map.SendMessage("OnReturnClick");
+        Until(() => !map.gameObject.activeSelf && BattleChooseUI.instance.m_ChoosePanel.activeSelf);
+        BattleChooseUI.instance.SendMessage("OnCityWarClick");
+        Until(() => map.AvaterObject.activeSelf);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.Idle, map.mLocalAvaterStatus);
+        CW2CityOperationManager taurus = Select(map, 2);
+        Assert.True(taurus.m_BtnMove.activeSelf);
+        taurus.SendMessage("OnMoveClick");
+        Until(() => Tip() == "held" && map.m_BattleSelect.gameObject.activeSelf);
+        Assert.Equal(CW2CityManager.LocalAvaterStatus.Choice, map.mLocalAvaterStatus);
+        Assert.Equal(5, Me().CwCity);
+        Assert.False(Select(map, 2).m_BtnMove.activeSelf);
         NoExceptions();
     }
 
@@ -345,6 +447,16 @@ public class CityWarTests : IDisposable
         lock (GameServer.Sync)
             Assert.Equal(new List<GameServerPlayer>(GameServer.Players.Values).FindAll(p => p.CwPower == 1).Count.ToString(), ranks[0].m_LblMembers.text);
         Assert.Equal("1", ranks[1].m_LblCities.text);
+
+        // Closed, and opened again after the faction took Lynx: the tasks are asked for anew.
+        CW2RankAndTaskUI window = CW2RankAndTaskUI.instance;
+        window.SendMessage("OnCloseClick");
+        Until(() => window == null);
+        lock (GameServer.Sync) GameServer.CwCities[8].Power = 1;
+        map.OnRankClick();
+        CW2TaskMain again = CW2RankAndTaskUI.instance.m_TaskMain;
+        Until(() => again.taskGrid.GetComponentInChildren<CW2ForceTaskCard>() != null);
+        Assert.Equal("4/4", again.taskGrid.GetComponentInChildren<CW2ForceTaskCard>().m_LblProgress.text);
         NoExceptions();
     }
 
@@ -366,14 +478,14 @@ public class CityWarTests : IDisposable
         }
         Boot(true);
         atHome();
-        OpenAsMember(2, 2);
-        CWCityData city = new CWCityData();
-        city.cityID = 5;
-        city.Name = "Cygnus";
-        city.mTierData.m_MaxDefense = 2000;
-        EFGameManager.instance.GoCityBattle(city, new int[] { 2, 5 });
+        CW2CityManager map = OpenAsMember(2, 2);
+        Assert.False(Select(map, 8).m_BtnAttack.activeSelf);
+        CW2CityOperationManager cygnus = Select(map, 5);
+        Assert.True(cygnus.m_BtnAttack.activeSelf);
+        cygnus.SendMessage("OnAttackClick");
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_CITY_Battle && XCGameManager.instance.cityBattleUI.gameObject.activeSelf);
         Assert.Equal(hal.Uid, XCPlayerManager.instance.Opponent.GUID);
+        // Out of Cygnus's full defence (its tier's).
         Assert.Equal(defense / 2000f, XCGameManager.instance.cityBattleUI.HPBar.sliderValue);
         XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         for (int i = 0; i < 10; i++)
@@ -489,7 +601,7 @@ public class CityWarTests : IDisposable
         }
         Send(new EvtCityWar2JoinCity(5, (r, c) => { }));
         Assert.Equal(-1, Send(new EvtCityWar2BeginAttack(5, cal.Uid, r => { })).GetInteger("code"));
-        Assert.Equal(-1, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
+        Assert.Equal(-5, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
         lock (GameServer.Sync) Me().CwHp = 2500;
         Assert.Equal(-2, Send(new EvtCityWar2BeginAttack(5, bob.Uid, r => { })).GetInteger("code"));
         lock (GameServer.Sync) Me().CwHp = 10000;
@@ -516,6 +628,7 @@ public class CityWarTests : IDisposable
         CWCityData far = new CWCityData();
         far.cityID = 6;
         Assert.Equal(-1, Send(new EvtCityWarBeginAttack(far, new[] { 2, 5, 6 })).GetInteger("code"));
+        Until(() => Tip() == "error -1");
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
     }
 }

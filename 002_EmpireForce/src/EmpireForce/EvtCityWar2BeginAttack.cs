@@ -4,7 +4,8 @@ namespace EmpireForce
 {
     /// <summary>
     /// Attacks a waiting player of the other side in the city battle (cw2.beginAttack); the
-    /// answer gives the health of both, which the war battle scales the troops by. done(started).
+    /// answer gives the health of both, which the war battle scales the troops by; a refusal shows
+    /// its reason. done(started).
     /// </summary>
     public class EvtCityWar2BeginAttack : CommonWWWEvent
     {
@@ -23,7 +24,13 @@ namespace EmpireForce
         {
             if (code != 0)
             {
-                EFGlobal.instance.popupTips.PushTip(COCLocalization.L.CW_AttackCityError01, UnityEngine.Color.red);
+                // Under 30% health, inside the wait after an attack, being attacked, the enemy in a fight.
+                string tip = code == -2 ? string.Format(COCLocalization.L.CW_JoinCityError04, 30)
+                    : code == -3 ? COCLocalization.L.CW_CannotAttackTips
+                    : code == -4 ? COCLocalization.L.CW_AttackCityError01
+                    : code == -5 ? COCLocalization.L.CW_AttackCityError02
+                    : string.Format(COCLocalization.L.WM_OTHERERROR, code);
+                EFGlobal.instance.popupTips.PushTip(tip, UnityEngine.Color.red);
                 mDone(false);
                 return;
             }

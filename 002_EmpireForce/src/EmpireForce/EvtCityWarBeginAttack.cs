@@ -20,7 +20,7 @@ namespace EmpireForce
             ProcessingMask.Hide();
             if (code != 0)
             {
-                EFGlobal.instance.popupTips.PushTip(COCLocalization.L.WM_OTHERERROR, UnityEngine.Color.red);
+                EFGlobal.instance.popupTips.PushTip(string.Format(COCLocalization.L.WM_OTHERERROR, code), UnityEngine.Color.red);
                 return;
             }
             XCPlayerManager.instance.CityBattleHP = GetInteger("hp");
