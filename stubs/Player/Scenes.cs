@@ -130,6 +130,7 @@ public static class Scenes
         BattleStars(XCGameManager.instance);
         BuildingAnimations();
         HomeBase(XCGameManager.instance);
+        CityWarButtons(choose.m_CityWar2Root);
     }
 
     // The battle's stars, three on each screen that shows them: the damage stars of the battle HUD,
@@ -221,6 +222,19 @@ public static class Scenes
         gm.gemPrompUI.gameObject.SetActive(false);
         EmpireAndRankUI.instance.gameObject.SetActive(false);
         ((OptionUI)Resources.Load("UI/Option", typeof(OptionUI))).spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
+    }
+
+    // The city war map's faction choice holds a button for each faction; the leave button sends
+    // its click to the map.
+    static void CityWarButtons(CW2CityManager map)
+    {
+        for (int power = 1; power <= 3; power++)
+        {
+            CW2ForceButton button = Prefabs.AddPart(map.cityWarSelect, "Force" + power, typeof(CW2ForceButton)).GetComponent<CW2ForceButton>();
+            button.m_ForceID = EFUtility.ConvertServerForce(power);
+        }
+        map.btnLeftBattle.m_Target = map.gameObject;
+        map.btnLeftBattle.m_FunctionName = "OnLeftClick";
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)
