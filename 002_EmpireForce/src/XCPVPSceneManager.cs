@@ -153,7 +153,7 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
     /// </summary>
     void OnColosseoBattleEnded(bool ok, int score)
     {
-        CW2ResultUI.instance.AfterInit(ok ? (mPlayerWin ? PvPPredefinedData.Instance.pvpWin : PvPPredefinedData.Instance.pvpFailed) : 0);
+        CW2ResultUI.instance.AfterInit(ok ? score : 0);
     }
 
     static float StrengthLeft(List<Hero> heroes)

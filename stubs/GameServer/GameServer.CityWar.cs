@@ -22,6 +22,8 @@ public static partial class GameServer
     public static int CwRecHpPerSec;
     /// <summary>Attacks made by each faction (index 1..3).</summary>
     public static readonly int[] CwAttacks = new int[CwPowers + 1];
+    /// <summary>What an attack adds to its faction's score and to its player's (his medals).</summary>
+    public const int CwAttackScore = 10;
 
     /// <summary>
     /// Builds the world on first use: each faction holds the city of its own number (its capital),
@@ -108,7 +110,7 @@ public static partial class GameServer
             int members = 0;
             foreach (GameServerPlayer p in Players.Values)
                 if (p.CwPower == power) members++;
-            powers.Add(new Dictionary<string, object> { { "power", power }, { "score", cities * 100 + CwAttacks[power] * 10 },
+            powers.Add(new Dictionary<string, object> { { "power", power }, { "score", cities * 100 + CwAttacks[power] * CwAttackScore },
                 { "cities", cities }, { "members", members } });
         }
         int unionPower = 0;
@@ -380,6 +382,7 @@ public static partial class GameServer
         enemy.CwFightAttacker = false;
         player.CwAtkTs = Now;
         CwAttacks[player.CwPower]++;
+        player.CwAttackCount++;
         res["code"] = 0;
         res["hp"] = player.CwHp;
         res["e_hp"] = enemy.CwHp;

@@ -16,6 +16,8 @@ public static partial class GameServer
     public static int ChallengeStarPoint = 10;
     /// <summary>Cross-server challenge fights: [attId, attName, attSrv, attUnion, attFlag, defId, defName, defSrv, defUnion, defFlag, star, time].</summary>
     public static readonly List<object[]> ChallengeLogs = new List<object[]>();
+    /// <summary>Achievement points (honour) a player needs to be in the league, as its join tip says.</summary>
+    public static int LeagueMinAchievePoint = 100;
 
     public static int ColosseoStartScore = 1000;
     public static int ColosseoEnergyMax = 5;
@@ -193,8 +195,13 @@ public static partial class GameServer
     [Api("leaderboard.getLeagueList")]
     private static void LeaderboardGetLeagueList(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
-        // The players of this player's league by achievement points.
-        List<GameServerPlayer> ranked = RankedPlayers(ByAchievePoint, delegate(GameServerPlayer p) { return p.League == player.League; });
+        // The players of this player's league by achievement points; under the honour it needs, none.
+        if (player.AchievePoint < LeagueMinAchievePoint)
+        {
+            res["code"] = -1;
+            return;
+        }
+        List<GameServerPlayer> ranked = RankedPlayers(ByAchievePoint, delegate(GameServerPlayer p) { return p.League == player.League && p.AchievePoint >= LeagueMinAchievePoint; });
         List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
         for (int i = 0; i < ranked.Count; i++)
         {
@@ -271,8 +278,9 @@ public static partial class GameServer
             return;
         }
         player.ColosseoBattleId = null;
-        int change = Int(req, "result");
-        player.ColosseoScore = Math.Max(0, player.ColosseoScore + change);
+        // The score falls no lower than 0: the change is what it really moved.
+        int change = Math.Max(-player.ColosseoScore, Int(req, "result"));
+        player.ColosseoScore += change;
         GameServerPlayer opponent;
         if (Players.TryGetValue(Str(req, "id") ?? "", out opponent) && opponent != player)
         {
@@ -281,7 +289,7 @@ public static partial class GameServer
             opponent.ColosseoRecent.Add(new object[] { -1, player.Uid, player.Nickname, -change, Now });
         }
         res["code"] = 0;
-        res["score"] = player.ColosseoScore;
+        res["score"] = change;
     }
 
     [Api("leaderboard.buyenergy")]
@@ -386,6 +394,7 @@ public static partial class GameServer
         player.ChallengeLeft--;
         player.ChallengeBattleId = Guid.NewGuid().ToString("N");
         player.ChallengeOpponent = defender.Uid;
+        player.ChallengeStartPoint = player.AchievePoint;
         res["data"] = ChallengeData(player, player.ChallengeBattleId);
     }
 
@@ -414,7 +423,8 @@ public static partial class GameServer
         string battleId = player.ChallengeBattleId;
         player.ChallengeBattleId = null;
         player.ChallengeOpponent = null;
-        player.AchievePoint += star * ChallengeStarPoint;
+        // The client's battle save may carry the gain already (from two stars): it counts once.
+        player.AchievePoint = player.ChallengeStartPoint + star * ChallengeStarPoint;
         defender.AchievePoint = Math.Max(0, defender.AchievePoint - star * ChallengeStarPoint);
         ChallengeLogs.Add(new object[] { player.Uid, player.Nickname, player.ServerId, UnionNameOf(player), UnionFlagOf(player),
             defender.Uid, defender.Nickname, defender.ServerId, UnionNameOf(defender), UnionFlagOf(defender), star, Now });

@@ -13,6 +13,8 @@ public static partial class GameServer
     /// <summary>Code of the "e" answer to a training change that the stored state does not allow.</summary>
     public const int kTrainingError = 3101;
 
+    /// <summary>The client's id of the first soldier (server id 0).</summary>
+    const int kFirstSoldierId = 202;
     const int kBarracksId = 6;
     const int kTempleId = 8;
 
@@ -163,11 +165,14 @@ public static partial class GameServer
                 break;
             case 6:
             case 7:
-                if (line.Stored(id) < num)
+                // The castle's troops stand in the client's stock too: used ones beyond the stock are theirs.
+                int fromCastle = Math.Max(0, num - line.Stored(id));
+                if (fromCastle > CastleTroopCount(player, id))
                 {
                     return false;
                 }
-                line.Storage[id] = line.Stored(id) - num;
+                TakeCastleTroops(player, id, fromCastle);
+                line.Storage[id] = line.Stored(id) - num + fromCastle;
                 if (line.Storage[id] == 0)
                 {
                     line.Storage.Remove(id);
@@ -213,15 +218,57 @@ public static partial class GameServer
         return true;
     }
 
+    static int CastleTroopCount(GameServerPlayer player, int serverId)
+    {
+        int n = 0;
+        foreach (object[] troop in player.CastleTroops)
+        {
+            if ((int)troop[2] - kFirstSoldierId == serverId)
+            {
+                n += (int)troop[4];
+            }
+        }
+        return n;
+    }
+
+    static void TakeCastleTroops(GameServerPlayer player, int serverId, int num)
+    {
+        for (int i = 0; i < player.CastleTroops.Count && num > 0; i++)
+        {
+            object[] troop = player.CastleTroops[i];
+            if ((int)troop[2] - kFirstSoldierId != serverId)
+            {
+                continue;
+            }
+            int take = Math.Min((int)troop[4], num);
+            troop[4] = (int)troop[4] - take;
+            num -= take;
+        }
+        player.CastleTroops.RemoveAll(t => (int)t[4] <= 0);
+    }
+
     /// <summary>
     /// The "tr" of getRoleVar $p: queue (a/b), the levels of the barracks and temples (ar/br),
-    /// when the head of the queue started (at/bt) and what is stored (as/bs), as flat id/count pairs.
+    /// when the head of the queue started (at/bt), what is stored (as/bs) and the troops members
+    /// sent into the castle (c), as flat id/count pairs.
     /// </summary>
     public static Dictionary<string, object> TrainingRoleVar(GameServerPlayer player)
     {
         Dictionary<string, object> tr = new Dictionary<string, object>();
         LineRoleVar(player.Army, tr, "a");
         LineRoleVar(player.Magic, tr, "b");
+        SortedDictionary<int, int> castle = new SortedDictionary<int, int>();
+        foreach (object[] troop in player.CastleTroops)
+        {
+            castle[(int)troop[2] - kFirstSoldierId] = CastleTroopCount(player, (int)troop[2] - kFirstSoldierId);
+        }
+        List<int> pairs = new List<int>();
+        foreach (KeyValuePair<int, int> kv in castle)
+        {
+            pairs.Add(kv.Key);
+            pairs.Add(kv.Value);
+        }
+        tr["c"] = pairs;
         tr["ar"] = BuildingLevels(player, kBarracksId);
         tr["br"] = BuildingLevels(player, kTempleId);
         return tr;

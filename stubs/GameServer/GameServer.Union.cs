@@ -246,9 +246,10 @@ public static partial class GameServer
                 m["role_grade"] = p.UnionRole;
                 m["send_solider_num"] = p.SentSoldiers;
                 m["receive_solider_num"] = p.ReceivedSoldiers;
-                m["star"] = 0;
+                // The member's empire-task points, and his medals: what his war fights added to his faction's score.
+                m["star"] = p.Star;
                 m["head"] = p.Head;
-                m["power_score"] = 0;
+                m["power_score"] = p.CwAttackCount * CwAttackScore;
                 members.Add(m);
             }
             res["ret"] = true;
@@ -388,19 +389,28 @@ public static partial class GameServer
         else
         {
             int num = 0, space = 0;
+            bool inStock = true;
             foreach (JsonElement row in data.EnumerateArray())
             {
                 num += row[2].GetInt32();
                 space += row[3].GetInt32();
+                inStock = inStock && player.Army.Stored(row[0].GetInt32() - kFirstSoldierId) >= row[2].GetInt32();
             }
-            if (num <= 0 || receiver.SoldierVolCur + space > receiver.SoldierVolTotal)
+            if (num <= 0 || receiver.SoldierVolCur + space > receiver.SoldierVolTotal || !inStock)
             {
                 code = -2;
             }
             else
             {
+                // The troops leave the sender's stock for the receiver's castle.
                 foreach (JsonElement row in data.EnumerateArray())
                 {
+                    int serverId = row[0].GetInt32() - kFirstSoldierId;
+                    player.Army.Storage[serverId] = player.Army.Stored(serverId) - row[2].GetInt32();
+                    if (player.Army.Storage[serverId] == 0)
+                    {
+                        player.Army.Storage.Remove(serverId);
+                    }
                     receiver.CastleTroops.Add(new object[] { player.Uid, Str(req, "message_id"), row[0].GetInt32(), row[1].GetInt32(), row[2].GetInt32() });
                 }
                 receiver.SoldierVolCur += space;

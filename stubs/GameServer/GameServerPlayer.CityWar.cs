@@ -10,6 +10,8 @@ public partial class GameServerPlayer
     public int CwHp = 10000;
     public long CwRecoverTs;
     public long CwAtkTs;
+    /// <summary>The war fights the player began.</summary>
+    public int CwAttackCount;
     /// <summary>The walk the player announced (cw2.move), city ids from where he stood.</summary>
     public readonly List<int> CwPath = new List<int>();
     /// <summary>The city whose battle the player has joined, 0 for none.</summary>

@@ -18,8 +18,9 @@ public partial class GameServerPlayer
     public int LastLeagueRank = -1;
     public int League;
 
-    // Cross-server challenge: tries left today and the battle under way.
+    // Cross-server challenge: tries left today, the battle under way and the honour before it.
     public int ChallengeLeft = GameServer.ChallengeTimes;
+    public int ChallengeStartPoint;
     public string ChallengeBattleId;
     public string ChallengeOpponent;
 

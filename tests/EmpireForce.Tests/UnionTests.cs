@@ -105,6 +105,11 @@ public class UnionTests
         GameServerPlayer me = Me();
         GameServerPlayer ann = Other("Ann", 4000);
         GameServerUnion sun = UnionOf(ann, "Sun Riders");
+        lock (GameServer.Sync)
+        {
+            ann.Star = 7;
+            ann.CwAttackCount = 2;
+        }
 
         EvtGetUnionWithName search = new EvtGetUnionWithName();
         search.setData(sun.Name.ToLowerInvariant(), 10);
@@ -129,7 +134,8 @@ public class UnionTests
         GuildDetailData detail = XCPlayerManager.instance.guildDetail;
         Assert.Equal("Ride at dawn", detail.Description);
         Assert.Equal(2, detail.guildMemberDetail.Count);
-        Assert.Contains(detail.guildMemberDetail, m => m.UID == ann.Uid && m.Job == GameServer.RoleCaesar);
+        // Her empire-task points and her medals (what her war fights added to her faction's score).
+        Assert.Contains(detail.guildMemberDetail, m => m.UID == ann.Uid && m.Job == GameServer.RoleCaesar && m.Pep == 7 && m.Medal == 2 * GameServer.CwAttackScore);
 
         EvtUnionOpEvent quit = new EvtUnionOpEvent();
         quit.setDataQuit();
@@ -199,6 +205,7 @@ public class UnionTests
         lock (GameServer.Sync)
         {
             me.UnionId = sun.Id;
+            me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)] = 6;
             ann.SoldierVolCur = 5;
             ann.SoldierVolTotal = 20;
         }
@@ -219,6 +226,7 @@ public class UnionTests
         Assert.Equal(4, ann.ReceivedSoldiers);
         Assert.Equal(4, me.SentSoldiers);
         Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4 }, ann.CastleTroops[0]);
+        Assert.Equal(2, me.Army.Stored(EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)));
 
         // More than the room left is refused whole.
         card.Init(new ArmyData { avatar_id = (int)EFObjectID.AID_BombTrojans, level = 2, num = 6 }, 6);
@@ -242,6 +250,32 @@ public class UnionTests
         AssertTip(COCLocalization.L.SCM_TROOPREQUEST);
         view.SendMessage("OnRequestArmyClick");
         AssertTip(COCLocalization.L.SCM_WAITFORDONATE);
+
+        // Ann's next start: her castle's troops come with her role data, into her stock (Cat's base is hers to attack).
+        GameServerPlayer cat = Other("Cat", 0);
+        lock (GameServer.Sync)
+        {
+            foreach (GameServerPlayer p in GameServer.Players.Values)
+                if (p != cat) p.ShieldEnd = GameServer.Now + 3600;
+            ann.DeviceId = "sdkann-phone-" + sPhones;
+            ann.Tutorial = -1;
+        }
+        Host.Reset(false);
+        SystemInfo.deviceUniqueIdentifier = "ann-phone-" + sPhones;
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+        ArmyData troops = Assert.Single(XCPlayerManager.instance.mArmyData.storageList);
+        Assert.Equal((int)EFObjectID.AID_BombTrojans, troops.avatar_id);
+        Assert.Equal(4, troops.num);
+        // Sent into battle, they leave her castle at the server.
+        XCGameManager.instance.BuildToBattle();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && !EFGameManager.instance.isLock, 3000));
+        for (int i = 0; i < 4; i++)
+        {
+            (EFCamera.instance.activeSceneManager as XCBattleSceneManager).OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
+            Host.Frame();
+        }
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.CastleTroops.Count == 0; }, 3000));
     }
 
     [Fact]
@@ -265,8 +299,12 @@ public class UnionTests
 
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
         XCPlayerManager pm = XCPlayerManager.instance;
+        // Under the honour the league's join tip names, the league shows the tip instead.
         Assert.True(Host.RunUntil(() => pm.playerRank.Count > 1 && pm.guildRank.Count > 1 && pm.actieveRank.Count > 1
-            && pm.challengeRank.Count > 1 && pm.mTournamentRankData.Count > 1, 3000));
+            && pm.challengeRank.Count > 1 && !TournamentUI.instance.m_ListRoot.activeSelf, 3000));
+        Assert.True(TournamentUI.instance.m_EmptyRoot.activeSelf);
+        Assert.Contains(GameServer.LeagueMinAchievePoint + "[-]", COCLocalization.CN.DAILY_TournamentJoinTips);
+        Assert.Equal(COCLocalization.L.DAILY_TournamentJoinTips, TournamentUI.instance.m_Empty.text);
         Assert.Equal(ann.Uid, pm.playerRank[0].UID);
         Assert.Equal(bob.Uid, pm.playerRank[1].UID);
         Assert.Equal(sun.Name, pm.playerRank[0].GuildName);
@@ -278,17 +316,19 @@ public class UnionTests
         Assert.Equal(moon.Id, pm.actieveRank[0].GuildID);
         Assert.Equal(1000000, pm.actieveRank[0].ReputationPoint);
         Assert.Equal(ann.Uid, pm.challengeRank[0].UID);
-        Assert.Equal(ann.Uid, pm.mTournamentRankData[0].uid);
-        Assert.StartsWith("1. " + ann.Nickname, TournamentUI.instance.m_List.text);
 
         Assert.True(Host.RunUntil(() => EvtGetTopUnionsAwardsDetail.mTotalCount == 5 + 3 + 10 * 2, 3000));
         Assert.Equal(GameServer.Players.Count, EvtGetTopUnionsAwardsDetail.sEffectPlayerCount);
         EFGameManager.instance.NeedUpdateAwardTime();
         Assert.True(Host.RunUntil(() => pm.PlayerRankAwardTime == GameServer.PlayerAwardTime, 3000));
         GameServer.PlayerAwardTime = awardTime;
-        // A board asked for again shows where each one stood before.
+        // A board asked for again shows where each one stood before; with the honour, the league is open.
+        lock (GameServer.Sync) { Me().AchievePoint = GameServer.LeagueMinAchievePoint; }
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
-        Assert.True(Host.RunUntil(() => pm.guildRank.Count > 0 && pm.guildRank[0].OldRank == 1, 3000));
+        Assert.True(Host.RunUntil(() => pm.guildRank.Count > 0 && pm.guildRank[0].OldRank == 1 && pm.mTournamentRankData.Count > 1, 3000));
+        Assert.Equal(ann.Uid, pm.mTournamentRankData[0].uid);
+        Assert.StartsWith("1. " + ann.Nickname, TournamentUI.instance.m_List.text);
+        Assert.False(TournamentUI.instance.m_EmptyRoot.activeSelf);
     }
 
     [Fact]
@@ -342,12 +382,36 @@ public class UnionTests
         Assert.Equal(1000000 - PvPPredefinedData.Instance.pvpWin, ann.ColosseoScore);
         CW2ResultUI.instance.OnReturnHomeClick();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && EFGameManager.instance.IsLoadDataComplete, 3000));
+
+        // Without a hero in the line-up the next fight is lost; the score falls no lower than 0, and
+        // the result screen shows the change the server made.
+        lock (GameServer.Sync)
+        {
+            me.ColosseoScore = 5;
+            me.Heroes[0]["pvp_pos"] = -1;
+        }
+        Host.Reset(true);
+        FAData.sOpponentsData = null; // a new process has found no opponents yet
+        Scenes.Boot();
+        Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
+        FALeaderboard.Show(true);
+        window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
+        Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Length > 0) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
+        window.Challenge(0);
+        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == "-5", 6000));
+        Assert.Equal(0, me.ColosseoScore);
     }
 
     [Fact]
     public void CrossServerChallengeTellsWhyItIsRefusedFightsAndLogs()
     {
         GameServerPlayer me = Me();
+        // Past the tutorial (its battles count no honour), with footmen trained.
+        lock (GameServer.Sync)
+        {
+            me.Tutorial = -1;
+            me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = 40;
+        }
         StartAgainWithCastle();
         GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint);
         EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
@@ -360,9 +424,17 @@ public class UnionTests
         Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
         Assert.Equal(GameServer.ChallengeTimes - 1, me.ChallengeLeft);
 
-        EFGameManager.instance.EndChallengeBattle(2);
-        Assert.True(Host.RunUntil(() => me.ChallengeBattleId == null, 3000));
-        Assert.Equal(2 * GameServer.ChallengeStarPoint, me.AchievePoint);
+        // Her base falls to the footmen: the battle's save carries the honour won, the end counts it no second time.
+        XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
+        for (int i = 0; i < 40; i++)
+        {
+            battle.OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29 + i % 3, 17), ObjectType.OT_Building));
+            Host.Frame();
+        }
+        Assert.True(Host.RunUntil(() => me.ChallengeBattleId == null, 20000));
+        Assert.Equal(3, battle.star);
+        Assert.Equal((3 * GameServer.ChallengeStarPoint).ToString(), ResultUI.instance.m_Points.text);
+        Assert.Equal(3 * GameServer.ChallengeStarPoint, me.AchievePoint);
 
         EmpireAndRankUI.instance.gameObject.SetActive(true);
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
@@ -370,8 +442,9 @@ public class UnionTests
         ChallengeLogCardUI row = EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.GetChild(0).GetComponent<ChallengeLogCardUI>();
         Assert.Equal(ann.Nickname, row.mDefenceName.text);
         Assert.False(row.mDefenceEmpirePart.activeSelf);
-        Assert.Equal(COCLocalization.L.CT_RIGHTNOW, row.mTime.text);
-        Assert.Equal(2, XCPlayerManager.instance.challengeLog[0].star);
+        // The fight took the game's clock past the "just now" of the log's first seconds.
+        Assert.Matches("^[0-9]+s$", row.mTime.text);
+        Assert.Equal(3, XCPlayerManager.instance.challengeLog[0].star);
     }
 
     [Fact]
