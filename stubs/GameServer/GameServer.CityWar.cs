@@ -25,6 +25,8 @@ public static partial class GameServer
     public static readonly int[] CwAttacks = new int[CwPowers + 1];
     /// <summary>A city's full defence, by its tier.</summary>
     static readonly List<int> CwTierDefense = new List<int>();
+    /// <summary>What an attack adds to its faction's score and to its player's (his medals).</summary>
+    public const int CwAttackScore = 10;
 
     /// <summary>
     /// Builds the world on first use: each faction holds the city of its own number (its capital),
@@ -118,7 +120,7 @@ public static partial class GameServer
             int members = 0;
             foreach (GameServerPlayer p in Players.Values)
                 if (p.CwPower == power) members++;
-            powers.Add(new Dictionary<string, object> { { "power", power }, { "score", cities * 100 + CwAttacks[power] * 10 },
+            powers.Add(new Dictionary<string, object> { { "power", power }, { "score", cities * 100 + CwAttacks[power] * CwAttackScore },
                 { "cities", cities }, { "members", members } });
         }
         int unionPower = 0;
@@ -396,6 +398,7 @@ public static partial class GameServer
         enemy.CwFightAttacker = false;
         player.CwAtkTs = Now;
         CwAttacks[player.CwPower]++;
+        player.CwAttackCount++;
         res["code"] = 0;
         res["hp"] = player.CwHp;
         res["e_hp"] = enemy.CwHp;
