@@ -29,6 +29,10 @@ public class BuildingOperate : MonoBehaviour
     public float m_FlyTime = 0.15f;
     public float m_FlyDistance = 0.2f;
 
+    // The windows the train and research buttons open, made from their prefabs at the first press.
+    private static TrainingUI sTrainingUI;
+    private static ResearchUI sResearchUI;
+
     private EFBuilding mBuilding;
     private Vector3 mHome;
     private bool mHomeSet;
@@ -68,7 +72,9 @@ public class BuildingOperate : MonoBehaviour
     }
 
     /// <summary>
-    /// The button pressed: a mine's or farm's collect button takes in what it produced.
+    /// The button pressed: a mine's or farm's collect button takes in what it produced; train opens
+    /// the training window on the barracks' troops or the temple's spells, research the
+    /// laboratory's window.
     /// </summary>
     void OnClick()
     {
@@ -77,6 +83,20 @@ public class BuildingOperate : MonoBehaviour
             return;
         if (type == "OPERATE_Collect" && mBuilding is ResourceCollector)
             home.Collect(mBuilding as ResourceCollector);
+        else if (type == "OPERATE_Train")
+        {
+            if (sTrainingUI == null)
+                sTrainingUI = CocUIUtility.CreateUI<TrainingUI>("TrainingUI");
+            sTrainingUI.gameObject.SetActive(true);
+            sTrainingUI.Init(mBuilding.objectID);
+        }
+        else if (type == "OPERATE_Research" && mBuilding is Laboratory)
+        {
+            if (sResearchUI == null)
+                sResearchUI = CocUIUtility.CreateUI<ResearchUI>("ResearchUI");
+            sResearchUI.Init(mBuilding as Laboratory);
+            sResearchUI.gameObject.SetActive(true);
+        }
     }
 
     void SetHome()
@@ -104,15 +124,7 @@ public class BuildingOperate : MonoBehaviour
         if (mLeft <= 0f)
         {
             mPlaying = false;
-            for (Transform p = transform.parent; p != null; p = p.parent)
-            {
-                CommomUI ui = p.GetComponent<CommomUI>();
-                if (ui != null)
-                {
-                    ui.OnOperateFlyEnd(this, mTarget);
-                    break;
-                }
-            }
+            XCGameManager.instance.commomUI.OnOperateFlyEnd(this, mTarget);
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The laboratory: it researches one troop or spell at a time (researchID) up by one level; the
 /// research ends at a server time (the research bar over it counts down and calls
-/// CompleteResearch).
+/// CompleteResearch). The research is kept in the laboratory's data, which the saves send.
 /// </summary>
 public class Laboratory : EFBuilding
 {
@@ -36,6 +36,22 @@ public class Laboratory : EFBuilding
     }
 
     /// <summary>
+    /// A research the saved data holds (from before a restart) goes on to its end time.
+    /// </summary>
+    public override void Init(ObjectData data)
+    {
+        base.Init(data);
+        BuildingData saved = data as BuildingData;
+        if (saved != null && saved.researchID != 0)
+        {
+            mResearchID = (EFObjectID)saved.researchID;
+            mResearchEndTime = saved.researchEndTime;
+            mResearchTime = saved.researchTime;
+            ShowResearchBar();
+        }
+    }
+
+    /// <summary>
     /// Starts researching a troop or spell for researchTime seconds.
     /// </summary>
     public void StartResearch(EFObjectID id, int researchTime)
@@ -43,13 +59,29 @@ public class Laboratory : EFBuilding
         mResearchID = id;
         mResearchTime = researchTime;
         mResearchEndTime = EFGlobal.ServerTimeStamp + researchTime;
+        SaveResearch();
+        ShowResearchBar();
+    }
 
+    void SaveResearch()
+    {
+        BuildingData saved = mData as BuildingData;
+        if (saved != null)
+        {
+            saved.researchID = (int)mResearchID;
+            saved.researchEndTime = mResearchEndTime;
+            saved.researchTime = mResearchTime;
+        }
+    }
+
+    void ShowResearchBar()
+    {
         ResearchBar bar = GetComponent<ResearchBar>();
         if (bar == null)
         {
             bar = gameObject.AddComponent<ResearchBar>();
         }
-        bar.Init(mUIYOffset, mResearchEndTime, researchTime, id);
+        bar.Init(mUIYOffset, mResearchEndTime, mResearchTime, mResearchID);
     }
 
     /// <summary>
@@ -73,6 +105,7 @@ public class Laboratory : EFBuilding
         }
         mResearchID = EFObjectID.ID_None;
         mResearchEndTime = 0;
+        SaveResearch();
 
         ResearchBar bar = GetComponent<ResearchBar>();
         if (bar != null)

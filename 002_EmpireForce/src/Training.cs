@@ -309,6 +309,35 @@ public abstract class Training
         Storage.AddStorage(head.id, 1);
         EFGameManager.instance.AddToTrainData(head.id, ToStorageType, head.slotID, 1);
         MoveBufferToTrain();
+        // A trained troop takes its place in a camp at once.
+        if (this is Army)
+        {
+            EFCamera.instance.buildSceneManager.AssignArmyToCamps();
+        }
+    }
+
+    /// <summary>
+    /// Finish now: every queued and waiting unit goes to the storage at once (the server is told by
+    /// the save's finish flag). False when nothing was queued.
+    /// </summary>
+    public bool FinishAll()
+    {
+        bool finished = false;
+        foreach (List<Slot> list in new List<Slot>[] { mTrainList, mBufferList })
+        {
+            foreach (Slot slot in list)
+            {
+                if (slot.num > 0)
+                {
+                    Storage.AddStorage(slot.id, slot.num);
+                    // Empty slots stay until their positions were sent (ClearEmptyInList).
+                    slot.num = 0;
+                    finished = true;
+                }
+            }
+        }
+        mTimer = 0f;
+        return finished;
     }
 
     void MoveBufferToTrain()

@@ -24,6 +24,8 @@ public class TrainingUI : MonoBehaviour {
 		public float				mTappedTime;
 		public SoldierCard_Train	mTrainCard;
 		public TrainingSoldierCard	mTrainingCard;
+		// The queue slot a held queue card showed when the hold began.
+		public System.Guid			mSlotID;
 		
 		public ContinuesTap(ContinuesTapMode m, SoldierCard_Train c) {
 			mContinuesTapMode	= m;
@@ -39,6 +41,7 @@ public class TrainingUI : MonoBehaviour {
 			mTappedTime			= Time.time;
 			mTrainCard			= null;
 			mTrainingCard		= c;
+			mSlotID				= c.mSlotID;
 		}
 	}
 	
@@ -68,6 +71,42 @@ public class TrainingUI : MonoBehaviour {
 	protected List<TrainingSoldierCard>				mBufferSoldierCards = new List<TrainingSoldierCard>();
 	protected Dictionary<EFObjectID, SoldierCard_Train>	mSoldierCards = new Dictionary<EFObjectID, SoldierCard_Train>();
 	protected List<ContinuesTap>					mContinuesTaps = new List<ContinuesTap>();
+	
+	// The window opened on the temple holds a card per spell the temple's level offers, on the
+	// barracks one per troop the barracks' level offers.
+	public void Init(EFObjectID building) {
+		ClearSoldierCards();
+		EFObjectID last = EFObjectID.ID_None;
+		if(building == EFObjectID.BID_Temple) {
+			int templeLevel = XCPlayerManager.instance.mMagicData.GetMaxBuildingLevel();
+			foreach(TemplePre pre in EFUtility.GetTemplePreData().GetDict().Values) {
+				if(pre.isOpen && templeLevel >= (int)pre.templeLevel) {
+					last = AddSoldierCard(pre.magicID, pre.housingSpace, pre.iconName);
+				}
+			}
+		} else {
+			int barrackLevel = XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel();
+			foreach(AvatarBasePredefinedData pre in EFUtility.GetAvatarPredefinedData().GetData().Values) {
+				if(pre.isOpen && barrackLevel >= (int)pre.barrackLevel) {
+					last = AddSoldierCard(pre.id, pre.housingSpace, pre.name);
+				}
+			}
+		}
+		m_SoldierCardsRoot.Reposition();
+		if(last != EFObjectID.ID_None) {
+			UpdateCardEnable(last);
+		}
+	}
+	
+	EFObjectID AddSoldierCard(EFObjectID id, int space, string spriteName) {
+		Resource resource;
+		int cost;
+		EFCamera.instance.buildSceneManager.GetTrainingCost(id, out resource, out cost);
+		SoldierCard_Train card = CocUIUtility.CreateInstance<SoldierCard_Train>(m_SoldierCardPrefab, m_SoldierCardsRoot.transform);
+		card.Init(this, id, space, cost, spriteName);
+		mSoldierCards[id] = card;
+		return id;
+	}
 	
 	// Actions
 	public void OnTrain(EFObjectID id){
@@ -239,9 +278,20 @@ public class TrainingUI : MonoBehaviour {
 			}
 			if(c.mContinuesTapMode == ContinuesTapMode.AddTrain) {
 				OnTrain(c.mTappedId);
-			} else {
+			} else if(c.mTrainingCard.mSlotID == c.mSlotID) {
 				OnCancelTrain(c.mTrainingCard);
+			} else {
+				// The held slot ran out and its card now shows the next one: the hold ends there.
+				c.mContinuesTapMode = ContinuesTapMode.None;
 			}
+		}
+	}
+	
+	// Finish now: both queues end at once for the gems their time left costs.
+	void OnFinishNow() {
+		XCBuildSceneManager sceneManager = (EFCamera.instance.activeSceneManager) as XCBuildSceneManager;
+		if(mCanFinishNow && sceneManager != null) {
+			sceneManager.FinishNow_Train();
 		}
 	}
 	

@@ -160,7 +160,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         }
     }
 
-    bool GetTrainingCost(EFObjectID id, out Resource resource, out int cost)
+    public bool GetTrainingCost(EFObjectID id, out Resource resource, out int cost)
     {
         resource = Resource.RESOURCE_Gold;
         cost = 0;
@@ -303,6 +303,27 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         lab.FinishNow();
     }
 
+    /// <summary>
+    /// Ends both training queues at once for gems (by the time left): what they hold goes to the
+    /// storages, and the next save has the server finish its queues too.
+    /// </summary>
+    public void FinishNow_Train()
+    {
+        EFGameManager game = EFGameManager.instance;
+        int gem = EFUtility.ConvertTrainTimeToGem(Mathf.Max(game.armyTrain.GetLeftTrainTime(), game.magicTrain.GetLeftTrainTime()));
+        if (!HasEnoughResource(Resource.RESOURCE_Diamond, -gem))
+        {
+            return;
+        }
+        // What was queued since the last save reaches the server before the finish does.
+        game.BindAllSendData();
+        ChangeResource(Resource.RESOURCE_Diamond, -gem, 0);
+        game.mNeedUpdateFinishArmy = game.armyTrain.FinishAll();
+        game.mNeedUpdateFinishMagic = game.magicTrain.FinishAll();
+        AssignArmyToCamps();
+        game.NeedSaveMapData();
+    }
+
     static void AddToCamp(MilitaryCamp camp, int avatarID, int level, int num)
     {
         foreach (ArmyData army in camp.militaryList)
@@ -423,7 +444,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     /// <summary>
     /// The buttons a building gets (bits of BuildingOperate.Type): obstacles can only be removed;
     /// an upgrade under way can be sped up or cancelled, otherwise a building below its top level
-    /// can be upgraded; collectors collect, barracks train, the laboratory researches.
+    /// can be upgraded; collectors collect, barracks and the temple train, the laboratory researches.
     /// </summary>
     int GetOperates(EFBuilding building)
     {
@@ -452,7 +473,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         {
             operates |= BuildingOperate.Type.OPERATE_Collect;
         }
-        else if (building is Barracks)
+        else if (building is Barracks || building.objectID == EFObjectID.BID_Temple)
         {
             operates |= BuildingOperate.Type.OPERATE_Train;
         }

@@ -170,6 +170,12 @@ public class XCDataManager
                 data.upgradeEndTime = Convert.ToInt64(e["upgrade_end"]);
             if (e.ContainsKey("collect_time"))
                 data.collectTime = Convert.ToInt64(e["collect_time"]);
+            if (e.ContainsKey("research_id"))
+            {
+                data.researchID = Convert.ToInt32(e["research_id"]);
+                data.researchEndTime = Convert.ToInt64(e["research_end"]);
+                data.researchTime = Convert.ToInt32(e["research_time"]);
+            }
             list.Add(data);
         }
         return list;
@@ -187,6 +193,9 @@ public class XCDataManager
         {
             e["upgrade_end"] = b.upgradeEndTime;
             e["collect_time"] = b.collectTime;
+            e["research_id"] = b.researchID;
+            e["research_end"] = b.researchEndTime;
+            e["research_time"] = b.researchTime;
         }
         return e;
     }
@@ -195,6 +204,6 @@ public class XCDataManager
     {
         BuildingData b = data as BuildingData;
         return data.objectID + ":" + data.leftTopPos + ":" + (int)data.level
-            + (b != null ? ":" + b.upgradeEndTime + ":" + b.collectTime : "");
+            + (b != null ? ":" + b.upgradeEndTime + ":" + b.collectTime + ":" + b.researchID + ":" + b.researchEndTime : "");
     }
 }

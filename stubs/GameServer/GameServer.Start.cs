@@ -523,6 +523,13 @@ public static partial class GameServer
                 b["upgrade_end"] = Long(e, "upgrade_end");
             if (Has(e, "collect_time"))
                 b["collect_time"] = Long(e, "collect_time");
+            // The laboratory's research under way.
+            if (Has(e, "research_id"))
+            {
+                b["research_id"] = Int(e, "research_id");
+                b["research_end"] = Long(e, "research_end");
+                b["research_time"] = Int(e, "research_time");
+            }
         }
     }
 

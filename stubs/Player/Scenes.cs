@@ -126,6 +126,36 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+
+        BuildingMenu(XCGameManager.instance.commomUI);
+    }
+
+    // The menu under a selected building: the HUD's buttons (children of its operate grid, sorted by
+    // name) and the building's name fading in and out. The training window the train button opens
+    // refreshes five times a second; a card held for half a second repeats every tenth of a second.
+    static readonly string[] sOperates = new string[]
+    {
+        "OPERATE_Info", "OPERATE_Upgrade", "OPERATE_SpeedUp", "OPERATE_Cancel", "OPERATE_Collect",
+        "OPERATE_Train", "OPERATE_Research", "OPERATE_Remove",
+    };
+
+    static void BuildingMenu(CommomUI hud)
+    {
+        for (int i = 0; i < sOperates.Length; i++)
+        {
+            GameObject button = new GameObject("Button" + i);
+            button.transform.SetParent(hud.m_OperateGrid.transform, false);
+            button.AddComponent<BuildingOperate>().type = sOperates[i];
+            button.SetActive(false);
+        }
+        hud.m_BOFlyDeltaValue = 5f;
+        hud.m_SelectionName.gameObject.AddComponent<CardFadeEffect>().enabled = false;
+        hud.m_SelectionName.gameObject.AddComponent<UpdateObjectNameLabel>();
+
+        TrainingUI training = (TrainingUI)Resources.Load("UI/TrainingUI", typeof(TrainingUI));
+        training.m_UpdateInterval = 0.2f;
+        training.m_ContinuesTapInterval = 0.1f;
+        training.m_ContinuesTapStartInterval = 0.5f;
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

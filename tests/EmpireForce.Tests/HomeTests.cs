@@ -8,13 +8,6 @@ using Xunit;
 
 public class HomeTests
 {
-    // The buttons of the building menu as the HUD prefab holds them (children of its operate grid).
-    static readonly string[] sOperates = new string[]
-    {
-        "OPERATE_Info", "OPERATE_Upgrade", "OPERATE_SpeedUp", "OPERATE_Cancel", "OPERATE_Collect",
-        "OPERATE_Train", "OPERATE_Research", "OPERATE_Remove",
-    };
-
     static int sPhones;
 
     /// <summary>
@@ -66,32 +59,21 @@ public class HomeTests
         {
             loaded(name);
             if (name == EFGlobal.GameSceneName)
-                Prefabs(XCGameManager.instance.commomUI);
+                Prefabs();
         };
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
     }
 
     /// <summary>
-    /// What the prefabs hold that the code looks up: the HUD's menu buttons and name label, the parts
-    /// of the bars over buildings, the options' language flags.
+    /// What the prefabs hold that the code looks up: the parts of the bars over buildings, the
+    /// options' language flags.
     /// </summary>
-    static void Prefabs(CommomUI hud)
+    static void Prefabs()
     {
         Resources.Load<OptionUI>("UI/Option").spriteName = new string[] { "flag_en", "flag_cn", "flag_hk" };
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
         UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
         UnityEngine.Prefabs.AddPart("ObjectUI/ResourceCount", "Label", typeof(UILabel));
-        for (int i = 0; i < sOperates.Length; i++)
-        {
-            GameObject go = new GameObject("Button" + i);
-            go.transform.SetParent(hud.m_OperateGrid.transform, false);
-            go.AddComponent<BuildingOperate>().type = sOperates[i];
-            go.SetActive(false);
-        }
-        // The name fades at the speed the prefab gives, and waits switched off until the HUD plays it.
-        hud.m_BOFlyDeltaValue = 5f;
-        hud.m_SelectionName.gameObject.AddComponent<CardFadeEffect>().enabled = false;
-        hud.m_SelectionName.gameObject.AddComponent<UpdateObjectNameLabel>();
     }
 
     /// <summary>
@@ -286,6 +268,11 @@ public class HomeTests
         Assert.Contains(center.level.ToString(), hud.m_SelectionName.text);
         Assert.True(hud.m_SelectionName.gameObject.activeSelf);
         Assert.Equal(new string[] { "OPERATE_Info", "OPERATE_Upgrade" }, Shown(hud));
+        // A second building tapped straight after: the first one's buttons fly out, its own in.
+        EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
+        scene.OnPress(mine.gameObject, mine.transform.position);
+        Host.RunSeconds(2f);
+        Assert.Equal(new string[] { "OPERATE_Info", "OPERATE_Upgrade", "OPERATE_Collect" }, Shown(hud));
 
         scene.OnPress(null, Vector3.zero);
         Host.RunSeconds(2f);

@@ -42,7 +42,8 @@ public class TrainingTests : IDisposable
     }
 
     // A new account past the tutorial, whose base the server gives barracks, a rally point, a temple,
-    // a laboratory and big storages; then the game is started again on it.
+    // a laboratory and big storages; then the game is started again on it, and the barracks' menu
+    // opens the training window.
     void SignIn(int gems, int gold = 20000)
     {
         Host.Reset(false);
@@ -66,10 +67,61 @@ public class TrainingTests : IDisposable
             mServer.Oil = 20000;
             mServer.Gem = gems;
         }
+        Restart();
+        mUI = OpenTraining(EFObjectID.BID_Barracks);
+    }
+
+    static void Restart()
+    {
         Host.Reset(true);
         Scenes.Boot();
         Assert.True(Host.RunUntil(InHome, 3000));
-        mUI = Host.CreateSceneObject("TrainingUI", typeof(TrainingUI)).GetComponent<TrainingUI>();
+    }
+
+    // Taps a building of the home base and presses a button of the menu shown under it.
+    static void Press(EFObjectID building, string operate)
+    {
+        XCBuildSceneManager scene = EFCamera.instance.buildSceneManager;
+        EFObject b = scene.GetBuilding(building)[0];
+        scene.OnPress(b.gameObject, b.transform.position);
+        Host.RunSeconds(1f);
+        foreach (BuildingOperate button in XCGameManager.instance.commomUI.m_OperateGrid.GetComponentsInChildren<BuildingOperate>())
+        {
+            if (button.type == operate)
+                button.SendMessage("OnClick");
+        }
+    }
+
+    static TrainingUI OpenTraining(EFObjectID building)
+    {
+        Press(building, "OPERATE_Train");
+        return GameObject.Find("TrainingUI(Clone)").GetComponent<TrainingUI>();
+    }
+
+    static SoldierCard_Train Card(TrainingUI ui, EFObjectID id)
+    {
+        foreach (SoldierCard_Train card in ui.m_SoldierCardsRoot.GetComponentsInChildren<SoldierCard_Train>())
+        {
+            if (card.GetItemId() == id)
+                return card;
+        }
+        return null;
+    }
+
+    // A short tap on a card (pressed for a frame).
+    static void Tap(Component card)
+    {
+        card.SendMessage("OnPress", true);
+        Host.Frame();
+        card.SendMessage("OnPress", false);
+    }
+
+    static int InCamps()
+    {
+        int shown = 0;
+        foreach (MilitaryCamp camp in EFCamera.instance.buildSceneManager.militaryCampList)
+            shown += camp.curHoursed;
+        return shown;
     }
 
     static bool Saved(Func<bool> serverState)
@@ -99,28 +151,49 @@ public class TrainingTests : IDisposable
         SignIn(0);
         MePlayerData me = XCPlayerManager.instance.Player;
         int food = me.GetFood();
-        mUI.OnTrain(EFObjectID.AID_Footman);
-        mUI.OnTrain(EFObjectID.AID_Footman);
+        // the level 2 barracks offers footmen and archers, each card with its price
+        SoldierCard_Train footman = Card(mUI, EFObjectID.AID_Footman);
+        Assert.Equal("25", footman.m_Cost.text);
+        Assert.NotNull(Card(mUI, EFObjectID.AID_Archer));
+        Assert.Null(Card(mUI, EFObjectID.AID_Thief));
+        Tap(footman);
+        Tap(footman);
         Assert.Equal(food - 50, me.GetFood());
-        Host.Frame();
+        Host.RunSeconds(0.3f);
         TrainingSoldierCard card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[0];
         Assert.Equal("x2", card.m_Count.text);
-        card.SendMessage("OnPress", true);
-        card.SendMessage("OnPress", false);
+        Tap(card);
         Assert.Equal(food - 25, me.GetFood());
 
+        // the trained footman stands in the camp at once
         Host.RunSeconds(21f);
         Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        Assert.Equal(1, InCamps());
         Assert.Empty(mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>());
         Assert.True(Saved(() => mServer.Army.Stored(0) == 1 && mServer.Army.Queue.Count == 0 && mServer.Oil == food - 25));
 
-        // the rally point houses 20: the 20th more is refused with its tip, and costs nothing
-        for (int i = 0; i < 19; i++)
-            mUI.OnTrain(EFObjectID.AID_Footman);
+        // holding the archers' card takes back the two archers, and not the footmen queued after them
+        SoldierCard_Train archer = Card(mUI, EFObjectID.AID_Archer);
+        foreach (SoldierCard_Train c in new SoldierCard_Train[] { footman, archer, archer, footman, footman })
+            Tap(c);
+        food = me.GetFood();
+        Host.RunSeconds(0.3f);
+        card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[1];
+        Assert.Equal("x2", card.m_Count.text);
+        card.SendMessage("OnPress", true);
+        Host.RunSeconds(1f);
+        card.SendMessage("OnPress", false);
+        Assert.Equal(food + 100, me.GetFood());
+
+        // the rally point houses 20 (one stored, three footmen queued): the 20th is refused with its
+        // tip, and costs nothing
+        for (int i = 0; i < 16; i++)
+            Tap(footman);
         int left = me.GetFood();
-        mUI.OnTrain(EFObjectID.AID_Footman);
+        Tap(footman);
         Assert.Equal(left, me.GetFood());
         Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
+        Assert.True(footman.m_Disabled.activeSelf);
         Assert.True(Saved(() => mServer.Army.Queued(0) == 19));
     }
 
@@ -128,7 +201,7 @@ public class TrainingTests : IDisposable
     public void TroopsTheServerNeverQueuedStopTheGameAndTheRestartTakesTheServersArmy()
     {
         SignIn(0);
-        mUI.OnTrain(EFObjectID.AID_Footman);
+        Tap(Card(mUI, EFObjectID.AID_Footman));
         Assert.True(Saved(() => mServer.Army.Queued(0) == 1));
         lock (GameServer.Sync)
             mServer.Army.Queue.Clear();
@@ -158,15 +231,18 @@ public class TrainingTests : IDisposable
     {
         SignIn(0, 31000);
         MePlayerData me = XCPlayerManager.instance.Player;
-        mUI.OnTrain(EFObjectID.TMID_Metro);
-        mUI.OnTrain(EFObjectID.TMID_Metro);
+        // the level 1 temple's window offers its one spell
+        mUI = OpenTraining(EFObjectID.BID_Temple);
+        Assert.Single(mUI.m_SoldierCardsRoot.GetComponentsInChildren<SoldierCard_Train>());
+        SoldierCard_Train metro = Card(mUI, EFObjectID.TMID_Metro);
+        Tap(metro);
+        Tap(metro);
         Assert.Equal(1000, me.GetGold());
-        mUI.OnTrain(EFObjectID.TMID_Metro);
+        Tap(metro);
         Assert.Equal(COCLocalization.L.ITT_NOMORESPACE, Tip());
-        Host.Frame();
+        Host.RunSeconds(0.3f);
         TrainingSoldierCard card = mUI.m_SoldierCardsRoot.GetComponentsInChildren<TrainingSoldierCard>()[0];
-        card.SendMessage("OnPress", true);
-        card.SendMessage("OnPress", false);
+        Tap(card);
         Assert.Equal(16000, me.GetGold());
 
         // the player stays at it (a key held), or the game would sign off after 5 idle minutes
@@ -187,7 +263,7 @@ public class TrainingTests : IDisposable
         Assert.Equal(10, me.GetGem());
         lock (GameServer.Sync)
             Assert.Equal(10, mServer.Gem);
-        mUI.OnTrain(EFObjectID.AID_Footman);
+        Tap(Card(mUI, EFObjectID.AID_Footman));
         Host.RunSeconds(5.5f);
         Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
 
@@ -199,18 +275,29 @@ public class TrainingTests : IDisposable
         Assert.Equal(0, EFGameManager.instance.magicTrain.speedUpEndTime);
     }
 
-    // The laboratory's research window, opened on the laboratory; its cards and research bar get their prefabs' parts.
+    [Fact]
+    public void FinishNowTrainsTheQueueAtOnceForTheGemsOfItsTime()
+    {
+        SignIn(5);
+        MePlayerData me = XCPlayerManager.instance.Player;
+        for (int i = 0; i < 10; i++)
+            Tap(Card(mUI, EFObjectID.AID_Footman));
+        Host.Run(15);
+        // ten footmen of 20 s: a gem per started two minutes
+        Assert.Equal("2", mUI.m_FinishNowDiamondCount.text);
+        mUI.SendMessage("OnFinishNow");
+        Assert.Equal(10, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
+        Assert.Equal(10, InCamps());
+        Assert.Equal(3, me.GetGem());
+        Assert.True(Saved(() => mServer.Army.Stored(0) == 10 && mServer.Army.Queue.Count == 0 && mServer.Gem == 3));
+    }
+
+    // The laboratory's research window, opened by its menu's research button.
     static ResearchUI OpenResearch(out Laboratory lab)
     {
-        Prefabs.AddPart("ObjectUI/ResearchBar", "IconRoot/Icon", typeof(UISprite));
-        Prefabs.AddPart("ObjectUI/ResearchBar", "Progress Bar", typeof(UISlider));
-        Prefabs.AddPart("ObjectUI/ResearchBar", "Time", typeof(UILabel));
         lab = (Laboratory)EFCamera.instance.buildSceneManager.GetBuilding(EFObjectID.BID_Laboratory)[0];
-        ResearchUI ui = Host.CreateSceneObject("ResearchUI", false, typeof(ResearchUI)).GetComponent<ResearchUI>();
-        ui.itemCardPrefab.gameObject.AddComponent<UIDisabled2>();
-        ui.Init(lab);
-        ui.gameObject.SetActive(true);
-        return ui;
+        Press(EFObjectID.BID_Laboratory, "OPERATE_Research");
+        return GameObject.Find("ResearchUI(Clone)").GetComponent<ResearchUI>();
     }
 
     static ResearchItemCard Card(ResearchUI ui, EFObjectID id)
@@ -241,10 +328,17 @@ public class TrainingTests : IDisposable
         ui.SendMessage("OnClickResearch");
         Assert.Equal(food - 5000, me.GetFood());
         Assert.Equal(EFObjectID.AID_Footman, lab.researchID);
+        Assert.True(Saved(() => ServerLab().ContainsKey("research_id") && Convert.ToInt32(ServerLab()["research_id"]) == (int)EFObjectID.AID_Footman));
+
+        // a restart: the laboratory goes on with the research the save kept
+        Restart();
+        me = XCPlayerManager.instance.Player;
+        lab = (Laboratory)EFCamera.instance.buildSceneManager.GetBuilding(EFObjectID.BID_Laboratory)[0];
+        Assert.Equal(EFObjectID.AID_Footman, lab.researchID);
         Host.Run(2);
         ResearchBar bar = lab.GetComponent<ResearchBar>();
         Assert.Equal(EFUtility.ConvertToString(bar.leftTime), bar.timeText);
-        Assert.InRange(bar.leftTime, 6 * 3600 - 5, 6 * 3600);
+        Assert.InRange(bar.leftTime, 6 * 3600 - 60, 6 * 3600 + 60);
 
         // six hours on: the game takes the server's clock (as at each sign-in), the bar runs out
         Interlocked.Add(ref GameServer.ClockOffset, 6 * 3600);
@@ -253,7 +347,17 @@ public class TrainingTests : IDisposable
         WorseAgent.PushMessage(ts);
         Assert.True(Host.RunUntil(() => me.GetSoldierLevel(EFObjectID.AID_Footman) == 2, 600));
         Assert.False(lab.isResearch);
-        Assert.True(Saved(() => mServer.SoldierLevels.StartsWith("2;1;") && mServer.Oil == food - 5000));
+        Assert.True(Saved(() => mServer.SoldierLevels.StartsWith("2;1;") && mServer.Oil == food - 5000 && Convert.ToInt32(ServerLab()["research_id"]) == 0));
+    }
+
+    Dictionary<string, object> ServerLab()
+    {
+        foreach (Dictionary<string, object> b in mServer.Buildings)
+        {
+            if (Convert.ToInt32(b["object_id"]) == (int)EFObjectID.BID_Laboratory)
+                return b;
+        }
+        return null;
     }
 
     [Fact]
@@ -267,8 +371,7 @@ public class TrainingTests : IDisposable
         ui.SendMessage("OnClickResearch");
         Assert.True(lab.isResearch);
 
-        ui.Init(lab);
-        ui.gameObject.SetActive(true);
+        ui = OpenResearch(out lab);
         Assert.Equal("360", ui.genNeed.text);
         // a second research while one runs: only its tip (blank in English), no info view
         Card(ui, EFObjectID.AID_Footman).SendMessage("OnClick");
@@ -282,8 +385,7 @@ public class TrainingTests : IDisposable
 
         // level 2 of the archer needs a level 2 laboratory
         Host.RunSeconds(3f);
-        ui.Init(lab);
-        ui.gameObject.SetActive(true);
+        ui = OpenResearch(out lab);
         ResearchItemCard archer = Card(ui, EFObjectID.AID_Archer);
         Assert.True(archer.disableRoot.activeSelf);
         archer.SendMessage("OnClick");
