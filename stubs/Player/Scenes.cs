@@ -131,6 +131,7 @@ public static class Scenes
         BuildingAnimations();
         HomeBase(XCGameManager.instance);
         CityWarButtons(choose.m_CityWar2Root);
+        BuildingMenu(XCGameManager.instance.commomUI);
     }
 
     // The battle's stars, three on each screen that shows them: the damage stars of the battle HUD,
@@ -235,6 +236,34 @@ public static class Scenes
         }
         map.btnLeftBattle.m_Target = map.gameObject;
         map.btnLeftBattle.m_FunctionName = "OnLeftClick";
+    }
+
+    // The menu under a selected building: the HUD's buttons (children of its operate grid, sorted by
+    // name) and the building's name fading in and out. The training window the train button opens
+    // refreshes five times a second; a card held for half a second repeats every tenth of a second.
+    static readonly string[] sOperates = new string[]
+    {
+        "OPERATE_Info", "OPERATE_Upgrade", "OPERATE_SpeedUp", "OPERATE_Cancel", "OPERATE_Collect",
+        "OPERATE_Train", "OPERATE_Research", "OPERATE_Remove",
+    };
+
+    static void BuildingMenu(CommomUI hud)
+    {
+        for (int i = 0; i < sOperates.Length; i++)
+        {
+            GameObject button = new GameObject("Button" + i);
+            button.transform.SetParent(hud.m_OperateGrid.transform, false);
+            button.AddComponent<BuildingOperate>().type = sOperates[i];
+            button.SetActive(false);
+        }
+        hud.m_BOFlyDeltaValue = 5f;
+        hud.m_SelectionName.gameObject.AddComponent<CardFadeEffect>().enabled = false;
+        hud.m_SelectionName.gameObject.AddComponent<UpdateObjectNameLabel>();
+
+        TrainingUI training = (TrainingUI)Resources.Load("UI/TrainingUI", typeof(TrainingUI));
+        training.m_UpdateInterval = 0.2f;
+        training.m_ContinuesTapInterval = 0.1f;
+        training.m_ContinuesTapStartInterval = 0.5f;
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)
