@@ -1,16 +1,20 @@
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The news window: the announcements of the server, most important first.
+/// The news window: one card per announcement of the server, most important first; the board
+/// shows the news of the card picked.
 /// </summary>
 public class AnnounceLog : MonoBehaviour
 {
     public static AnnounceLog instance;
 
-    // Wired in the scene.
-    public UILabel m_Content;
+    // Wired in the scene: the board, the cards' root and the card template.
+    public UILabelEx m_Content;
+    public Transform m_CardRoot;
+    public AnnounceCardUI m_CardPrefab;
+
+    private List<AnnounceCardUI> mCards = new List<AnnounceCardUI>();
 
     void Awake()
     {
@@ -18,20 +22,26 @@ public class AnnounceLog : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the news; they count as read from now on.
+    /// Opens the news, the first one picked; they count as read from now on.
     /// </summary>
     public void Display()
     {
         gameObject.SetActive(true);
-        StringBuilder sb = new StringBuilder();
+        for (int i = 0; i < mCards.Count; i++)
+            Destroy(mCards[i].gameObject);
+        mCards.Clear();
         List<Announcement> news = XCPlayerManager.instance.announcemnets;
+        float y = 0f;
         for (int i = 0; i < news.Count; i++)
         {
-            if (sb.Length > 0)
-                sb.Append("\n\n");
-            sb.Append(news[i].Title).Append('\n').Append(news[i].Message);
+            // Each card hangs from the bottom of the one above it.
+            AnnounceCardUI card = CocUIUtility.CreateInstance(m_CardPrefab, m_CardRoot, new Vector3(0f, y, 0f), Vector3.one);
+            card.InitAnnounce(news[i], m_Content, this);
+            y -= card.Height;
+            mCards.Add(card);
         }
-        m_Content.text = sb.ToString();
+        if (mCards.Count > 0)
+            mCards[0].SendMessage("OnAnnounceClick");
         XCPlayerManager.instance.SetNewsRead();
     }
 
@@ -40,9 +50,8 @@ public class AnnounceLog : MonoBehaviour
     /// </summary>
     public void OnClickChoice(string id)
     {
-        AnnounceCardUI[] cards = GetComponentsInChildren<AnnounceCardUI>(true);
-        for (int i = 0; i < cards.Length; i++)
-            cards[i].SetActiveStatus(cards[i].ID == id);
+        for (int i = 0; i < mCards.Count; i++)
+            mCards[i].SetActiveStatus(mCards[i].ID == id);
     }
 
     void OnCloseClick()

@@ -4,7 +4,9 @@ using UnityEngine;
 using EZProtocol;
 
 /// <summary>
-/// The daily events window: the events running, an event's ranking and its rewards.
+/// The daily events window: the events running, an event's ranking and its rewards, and the
+/// discount events. Its tabs and buttons act on the event picked (the first one until another is
+/// picked).
 /// </summary>
 public class DailyTaskUI : MonoBehaviour
 {
@@ -17,14 +19,112 @@ public class DailyTaskUI : MonoBehaviour
     public UILabel m_TaskList;
     public UILabel m_RankList;
     public UILabel m_RewardList;
+    public DailyEventCard m_DiscountEvents;
 
     // Filled by event.getActivityRange.
     public List<TaskRankData> taskRankData = new List<TaskRankData>();
     public int RankCount;
 
+    private int mPicked;
+
     void Awake()
     {
         instance = this;
+    }
+
+    /// <summary>
+    /// Opened at the home base: the events running and the discount events (they come with the
+    /// achievements) are asked for; their replies show them.
+    /// </summary>
+    void OnEnable()
+    {
+        if (EFGameManager.instance == null || !EFGameManager.instance.IsLoadDataComplete)
+            return;
+        ProcessingMask.Show();
+        EvtGetActivities list = new EvtGetActivities();
+        list.setData();
+        WorseAgent.PushMessage(list);
+        EvtGetAllMissions missions = new EvtGetAllMissions();
+        missions.setData();
+        WorseAgent.PushMessage(missions);
+        WorseAgent.AddListener(this, OnDiscountEvents);
+    }
+
+    bool OnDiscountEvents(WWWObject evt)
+    {
+        if (!(evt is EvtGetAllMissions))
+            return true;
+        ((EvtGetAllMissions)evt).getData();
+        m_DiscountEvents.Init();
+        return false;
+    }
+
+    void OnDestroy()
+    {
+        if (WorseAgent.IsCreated)
+            WorseAgent.RemoveListener(this);
+    }
+
+    void OnNextClick()
+    {
+        mPicked++;
+        ShowTask();
+    }
+
+    void OnTaskClick()
+    {
+        ShowTask();
+    }
+
+    void OnRankClick()
+    {
+        if (Picked() == null)
+            return;
+        EvtGetActivitiesRange range = new EvtGetActivitiesRange();
+        range.setData(Picked());
+        WorseAgent.PushMessage(range);
+    }
+
+    void OnRewardClick()
+    {
+        if (Picked() == null)
+            return;
+        ProcessingMask.Show();
+        EvtGetActivitieConfig config = new EvtGetActivitieConfig();
+        config.setData(Picked());
+        WorseAgent.PushMessage(config);
+    }
+
+    /// <summary>
+    /// Opens the score chests reached.
+    /// </summary>
+    void OnChestClick()
+    {
+        if (Picked() == null)
+            return;
+        ProcessingMask.Show();
+        EvtGetActivitiesTaskReward chest = new EvtGetActivitiesTaskReward();
+        chest.setData(Picked());
+        WorseAgent.PushMessage(chest);
+    }
+
+    void OnRankRewardClick()
+    {
+        if (Picked() == null)
+            return;
+        ProcessingMask.Show();
+        EvtGetActivitiesRankReward rank = new EvtGetActivitiesRankReward();
+        rank.setData(Picked());
+        WorseAgent.PushMessage(rank);
+    }
+
+    /// <summary>
+    /// The id of the event picked, null while none runs.
+    /// </summary>
+    string Picked()
+    {
+        List<DailyTaskPreData> tasks = XCPlayerManager.instance.mDailyTaskList;
+        return tasks.Count > 0 ? ((int)tasks[mPicked % tasks.Count].taskID).ToString() : null;
     }
 
     void ShowPanel(GameObject panel)
@@ -49,7 +149,7 @@ public class DailyTaskUI : MonoBehaviour
             if (sb.Length > 0)
                 sb.Append('\n');
             int left = t.endTime - (int)EFGlobal.ServerTimeStamp;
-            sb.Append(COCLocalization.L.GetString("DAILY_" + t.taskID.ToString()))
+            sb.Append(i == mPicked % tasks.Count ? "> " : "").Append(COCLocalization.L.GetString("DAILY_" + t.taskID.ToString()))
               .Append("  ").Append((int)t.curScore)
               .Append("  #").Append((int)t.rank)
               .Append("  ").Append(EFUtility.ConvertToString(left));

@@ -5,7 +5,9 @@ using UnityEngine;
 /// The inbox and rankings window. Its inbox lists the battles fought against the player
 /// (BattleLogCardUI); a card's menu opens in the pop-up. The rankings tab asks for the player,
 /// union, active-union and cross-server boards (the league board goes to TournamentUI), and the
-/// challenge log tab lists the cross-server challenge fights (ChallengeLogCardUI).
+/// challenge log tab lists the cross-server challenge fights (ChallengeLogCardUI). The inbox also
+/// lists the gift mails (MailCardUI), whose read button collects them; the achievements tab lists
+/// one card per achievement (AchievementCardUI), those to claim first.
 /// </summary>
 public class EmpireAndRankUI : MonoBehaviour
 {
@@ -18,14 +20,18 @@ public class EmpireAndRankUI : MonoBehaviour
     public UILabel m_RankList;
     public UIGrid m_ChallengeLogGrid;
     public ChallengeLogCardUI m_ChallengeLogCardPrefab;
+    public MailCardUI m_MailCardPrefab;
+    public UIGrid m_AchievementGrid;
+    public AchievementCardUI m_AchievementCardPrefab;
 
     // Rows asked for on each board.
     public const int RankRows = 50;
 
-    private List<BattleLogCardUI> mCards = new List<BattleLogCardUI>();
+    private List<InboxCardUI> mCards = new List<InboxCardUI>();
     // The battle whose menu is open.
     private BattleLogData mPopupData;
     private List<ChallengeLogCardUI> mLogCards = new List<ChallengeLogCardUI>();
+    private List<AchievementCardUI> mAchievementCards = new List<AchievementCardUI>();
     private bool mListening;
 
     void Awake()
@@ -49,6 +55,15 @@ public class EmpireAndRankUI : MonoBehaviour
         {
             BattleLogCardUI card = CocUIUtility.CreateInstance(m_BattleLogCardPrefab, m_InboxGrid.transform);
             card.Init(this, logs[i]);
+            mCards.Add(card);
+        }
+        List<EFMailData> mails = XCPlayerManager.instance.mails;
+        for (int i = 0; i < mails.Count; i++)
+        {
+            if (!(mails[i] is EFMailData.SystemGift))
+                continue;
+            MailCardUI card = CocUIUtility.CreateInstance(m_MailCardPrefab, m_InboxGrid.transform);
+            card.Init(this, (EFMailData.SystemGift)mails[i]);
             mCards.Add(card);
         }
         m_InboxGrid.Reposition();
@@ -145,7 +160,57 @@ public class EmpireAndRankUI : MonoBehaviour
             ((EvtLBGetChallengeLog)evt).getData();
             ChallengeLogRefreshed();
         }
+        else if (evt is EvtGetAllMissions)
+        {
+            ((EvtGetAllMissions)evt).getData();
+            AchievementsRefreshed();
+        }
+        else if (evt is EvtReadMail && ((EvtReadMail)evt).getData())
+        {
+            EFGameManager.instance.UpdateAllMails();
+        }
         return true;
+    }
+
+    /// <summary>
+    /// A mail card's read button: the mail's gifts are collected, then the inbox is asked for again.
+    /// </summary>
+    void OnReadMail(string mailId)
+    {
+        Listen();
+        EvtReadMail read = new EvtReadMail();
+        read.setData(mailId);
+        WorseAgent.PushMessage(read);
+    }
+
+    /// <summary>
+    /// The achievements tab: their progress (and the discount events) is asked for again.
+    /// </summary>
+    void OnAchievementClick()
+    {
+        Listen();
+        EvtGetAllMissions missions = new EvtGetAllMissions();
+        missions.setData();
+        WorseAgent.PushMessage(missions);
+    }
+
+    /// <summary>
+    /// One card per achievement, named by its state ('A' to claim, 'B' under way, 'C' done) so the
+    /// grid sorts those to claim first.
+    /// </summary>
+    void AchievementsRefreshed()
+    {
+        for (int i = 0; i < mAchievementCards.Count; i++)
+            Destroy(mAchievementCards[i].gameObject);
+        mAchievementCards.Clear();
+        AchievementBasePreData[] all = AchievementPreData.sInstance.data;
+        for (int i = 0; i < all.Length; i++)
+        {
+            AchievementCardUI card = CocUIUtility.CreateInstance(m_AchievementCardPrefab, m_AchievementGrid.transform);
+            card.name = card.Init(this, all[i]) + all[i].Id.ToString("D3");
+            mAchievementCards.Add(card);
+        }
+        m_AchievementGrid.Reposition();
     }
 
     /// <summary>

@@ -24,10 +24,12 @@ public class EvtAnswerLantern : CommonWWWEvent
                 XCPlayerManager.instance.Player.InitGem(GetInteger("gem"));
             if (RecvData["items"] is System.Collections.ArrayList)
                 EFGlobal.instance.popupItems.pushItems(XCItemDataManager.CollectLoots(this), COCLocalization.L.DAILY_MailGet);
+            EFGlobal.instance.popupTips.PushTip(COCLocalization.L.ITEM_Lantern_AnswerOK, Color.green);
         }
         else
         {
-            EFGlobal.instance.popupTips.PushTip(COCLocalization.L.WM_OTHERERROR, Color.red);
+            // -2: the answer is wrong; anything else: the riddle could not be answered (unknown, or answered before).
+            EFGlobal.instance.popupTips.PushTip(code == -2 ? COCLocalization.L.ITEM_Lantern_AnswerWrong : COCLocalization.L.ITEM_Lantern_AnswerFail, Color.red);
         }
         if (mCallback != null)
             mCallback();

@@ -2,8 +2,8 @@ using System;
 using EZProtocol;
 
 /// <summary>
-/// How the client presents one welfare event: its texts (localization keys) and the gems joining
-/// costs.
+/// How the client presents one welfare event: its texts (localization keys), the gems joining
+/// costs and the gems each score point claimed brings.
 /// </summary>
 [Serializable]
 public class WelfareConfigData
@@ -12,4 +12,5 @@ public class WelfareConfigData
     public string title;
     public string desc;
     public int joinGem;
+    public int gemPerScore;
 }

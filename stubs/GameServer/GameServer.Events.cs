@@ -1,8 +1,10 @@
 // Stand-in for the game server, events part: the server's news, daily activities (score chests and
 // rankings), welfare events, lantern riddles and shop gifts to other players. Each API answers from
-// the tables below and the players' stored state.
+// the tables below and the players' stored state; achievement and welfare rewards are the game's
+// own data (Resources/Data/Achievement.json, WelfareConfig.json beside the program).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text.Json;
 
 public static partial class GameServer
@@ -17,16 +19,18 @@ public static partial class GameServer
         public int[] ChestGems = new int[0];
         /// <summary>Rank bands: {first rank, last rank, gems}.</summary>
         public List<int[]> RankGems = new List<int[]>();
+        /// <summary>What the game's saves report that scores, while it runs: "gem" (gems spent) or "achieve_point" (honour won).</summary>
+        public string Counts;
     }
 
-    /// <summary>A welfare event: joining costs JoinGem; each score point claimed pays GemPerScore.</summary>
+    /// <summary>A welfare event: joining costs JoinGem; each score point claimed pays the gems the
+    /// game's welfare data gives (gemPerScore). The accumulative one scores the days signed in.</summary>
     public class Welfare
     {
         public int Id;
         public long End;
         public long RewardEnd;
         public int JoinGem;
-        public int GemPerScore;
         /// <summary>Days of login the accumulative event asks before it may start over.</summary>
         public int Reset;
     }
@@ -257,7 +261,7 @@ public static partial class GameServer
             res["code"] = -1;
             return;
         }
-        int gem = (state[1] - state[2]) * w.GemPerScore;
+        int gem = (state[1] - state[2]) * GameData("WelfareConfig", "welfares", "welfareID", w.Id).GetProperty("gemPerScore").GetInt32();
         state[2] = state[1];
         player.Gem += gem;
         res["code"] = 0;
@@ -335,19 +339,71 @@ public static partial class GameServer
             return;
         }
         player.Gem -= price;
-        Dictionary<string, object> mail = new Dictionary<string, object>();
-        mail["msg_type"] = 2;
-        mail["reward_reason"] = "gift";
-        mail["msg_guid"] = Guid.NewGuid().ToString("N");
-        mail["sent_ts"] = Now;
+        Dictionary<string, object> mail = GiftMail("gift", "", code, 1);
         mail["send_id"] = player.Uid;
         mail["send_name"] = player.Nickname;
-        mail["content"] = "";
-        mail["attach"] = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "id", code }, { "num", 1 } } };
-        mail["items"] = new List<object>();
         receiver.Messages.Add(mail);
         res["code"] = 0;
         res["gem"] = player.Gem;
+    }
+
+    /// <summary>A gift mail (msg_type 2) holding num of the gift id.</summary>
+    static Dictionary<string, object> GiftMail(string reason, string content, int id, int num)
+    {
+        Dictionary<string, object> mail = new Dictionary<string, object>();
+        mail["msg_type"] = 2;
+        mail["reward_reason"] = reason;
+        mail["msg_guid"] = Guid.NewGuid().ToString("N");
+        mail["sent_ts"] = Now;
+        mail["content"] = content;
+        mail["attach"] = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "id", id }, { "num", num } } };
+        mail["items"] = new List<object>();
+        return mail;
+    }
+
+    /// <summary>The entry of a game data table (Resources/Data/file.json, the array named list) whose key is id.</summary>
+    static JsonElement GameData(string file, string list, string key, int id)
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", file + ".json");
+        foreach (JsonElement e in JsonDocument.Parse(File.ReadAllText(path)).RootElement.GetProperty(list).EnumerateArray())
+        {
+            if (e.GetProperty(key).GetInt32() == id)
+                return e;
+        }
+        return default(JsonElement);
+    }
+
+    /// <summary>An achievement's step: {goal, gems} from the game's achievement data; null past its steps.</summary>
+    static int[] AchievementStep(int id, int step)
+    {
+        JsonElement a = GameData("Achievement", "data", "mId", id);
+        if (a.ValueKind != JsonValueKind.Object || step >= a.GetProperty("completeValue").GetArrayLength())
+            return null;
+        return new int[] { a.GetProperty("completeValue")[step].GetInt32(), a.GetProperty("rewardGem")[step].GetInt32() };
+    }
+
+    /// <summary>A save reports amount of what the running activities that count it score.</summary>
+    static void CountActivity(GameServerPlayer player, string counts, int amount)
+    {
+        foreach (Activity a in Activities)
+        {
+            if (amount > 0 && a.Counts == counts && a.Start <= Now && a.End > Now)
+                player.ActivityScores[a.Id] = Score(player.ActivityScores, a.Id) + amount;
+        }
+    }
+
+    /// <summary>The first sign-in of a day adds a day to each running accumulative welfare (WEL_Accumulative).</summary>
+    static void CountSignIn(GameServerPlayer player)
+    {
+        long day = Now / 86400;
+        if (day == player.SignInDay)
+            return;
+        player.SignInDay = day;
+        foreach (Welfare w in Welfares)
+        {
+            if (w.Id == 11001 && w.End > Now)
+                WelfareState(player, w)[1]++;
+        }
     }
 
     private static int Score(Dictionary<int, int> scores, int id)

@@ -257,7 +257,19 @@ public static partial class GameServer
         {
             foreach (JsonElement m in list.EnumerateArray())
             {
-                player.Missions[Int(m, "id")] = new int[] { Int(m, "compelete_lv"), Int(m, "value") };
+                // Each step newly claimed pays the gems the game's achievement data gives it, once
+                // its goal is reached; a step short of its goal stays unclaimed.
+                int id = Int(m, "id"), lv = Int(m, "compelete_lv"), value = Int(m, "value");
+                int[] before;
+                int step = player.Missions.TryGetValue(id, out before) ? before[0] : 0;
+                for (; step < lv && step < 3; step++)
+                {
+                    int[] goal = AchievementStep(id, step);
+                    if (goal == null || value < goal[0])
+                        break;
+                    player.Gem += goal[1];
+                }
+                player.Missions[id] = new int[] { lv > step ? step : lv, value };
             }
         }
         if (Has(req, "timestamp"))
@@ -268,7 +280,10 @@ public static partial class GameServer
         {
             int spent = Int(req, "gem");
             if (spent > 0 && spent <= player.Gem)
+            {
                 player.Gem -= spent;
+                CountActivity(player, "gem", spent);
+            }
         }
         // What they went on: "reason x gems" joined by 'z', e.g. "3x5z7x2".
         foreach (string use in (Str(req, "geu") ?? "").Split('z', StringSplitOptions.RemoveEmptyEntries))
@@ -292,7 +307,9 @@ public static partial class GameServer
                 bought.Add(code);
             }
         }
+        int honour = Has(req, "achieve_point") ? Int(req, "achieve_point") - player.AchievePoint : 0;
         SetRole(req, player);
+        CountActivity(player, "achieve_point", honour);
         JsonElement tr;
         if (req.TryGetProperty("tr", out tr))
             ApplyTraining(tr, player, res);

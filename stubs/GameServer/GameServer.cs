@@ -20,7 +20,7 @@ public static partial class GameServer
     public static readonly object Sync = new object();
 
     public static readonly Dictionary<string, GameServerPlayer> Players = new Dictionary<string, GameServerPlayer>();
-    /// <summary>Gift codes and the gems each grants; a player may redeem a code once.</summary>
+    /// <summary>Gift codes and the gems each sends by mail; a player may redeem a code once.</summary>
     public static readonly Dictionary<string, int> GiftCodes = new Dictionary<string, int>();
     /// <summary>Accepted client md5 per client version.</summary>
     public static readonly Dictionary<string, string> ClientMd5 = new Dictionary<string, string>();
@@ -296,6 +296,7 @@ public static partial class GameServer
         }
         player.Online = true;
         player.CountOnline(Now, true);
+        CountSignIn(player);
         // The fast battle log shows the attacks since the last sign-off.
         player.FastLogSince = player.LogoutTs;
         res["login"] = 0;
@@ -360,10 +361,10 @@ public static partial class GameServer
         }
         else
         {
+            // The gems wait in the player's mail (read with message.readMessages).
             player.UsedGiftCodes.Add(code);
-            player.Gem += gem;
+            player.Messages.Add(GiftMail("gift_code", code, 5003, gem));
             res["code"] = 0;
-            res["gem"] = player.Gem;
         }
     }
 

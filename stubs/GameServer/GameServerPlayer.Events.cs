@@ -11,6 +11,8 @@ public partial class GameServerPlayer
 
     /// <summary>Welfare events by id: {status (0 not joined, 1 joined, 2 finished), score, claimed score}.</summary>
     public readonly Dictionary<int, int[]> Welfares = new Dictionary<int, int[]>();
+    /// <summary>The day (server time / 86400) of the last sign-in.</summary>
+    public long SignInDay;
 
     /// <summary>Lantern riddles answered, by id.</summary>
     public readonly List<int> LanternsAnswered = new List<int>();

@@ -126,6 +126,38 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+
+        EventScreens();
+    }
+
+    // The events screens' card templates (prefabs) and parts: the news card (with its collider),
+    // the inbox's mail card, the achievement card with its three stars in a sorted grid, the
+    // welfare reward card, the discount event card's two sub-cards, the lantern riddle's four
+    // answer buttons, and the home screen's online bonus.
+    static void EventScreens()
+    {
+        AnnounceLog.instance.m_CardPrefab = (AnnounceCardUI)Resources.Load("UI/AnnounceCard", typeof(AnnounceCardUI));
+        Prefabs.AddPart(AnnounceLog.instance.m_CardPrefab.gameObject, "", typeof(BoxCollider));
+        EmpireAndRankUI inbox = EmpireAndRankUI.instance;
+        inbox.m_MailCardPrefab = (MailCardUI)Resources.Load("UI/MailCard", typeof(MailCardUI));
+        inbox.m_AchievementCardPrefab = (AchievementCardUI)Resources.Load("UI/AchievementCard", typeof(AchievementCardUI));
+        inbox.m_AchievementCardPrefab.m_Stars = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+            inbox.m_AchievementCardPrefab.m_Stars[i] = Prefabs.AddPart(inbox.m_AchievementCardPrefab.gameObject, "Star" + i, typeof(UISprite), typeof(AchievementStarAnimation));
+        inbox.m_AchievementGrid.sorted = true;
+        WelfareUI.instance.m_RewardCardPrefab = (WelfareItemCard)Resources.Load("UI/WelfareItemCard", typeof(WelfareItemCard));
+        DailyEventCard discounts = DailyTaskUI.instance.m_DiscountEvents;
+        discounts.PrefabCurrent = ((Component)Resources.Load("UI/DailyEventSubCard", typeof(DailyEventSubCard))).gameObject;
+        discounts.PrefabNext = ((Component)Resources.Load("UI/DailyEventSubCardS", typeof(DailyEventSubCardS))).gameObject;
+        LanternUI lantern = (LanternUI)Resources.Load("UI/LanternUI", typeof(LanternUI));
+        lantern.objBtn = new GameObject[4];
+        lantern.lblAnswer = new UILabelEx[4];
+        for (int i = 0; i < 4; i++)
+        {
+            lantern.objBtn[i] = Prefabs.AddPart(lantern.gameObject, "Answer" + i, typeof(UILabelEx));
+            lantern.lblAnswer[i] = lantern.objBtn[i].GetComponent<UILabelEx>();
+        }
+        Host.CreateSceneObject("OnlineBonus", typeof(OnlineBonusClick));
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

@@ -18,6 +18,7 @@ public class EventsTests
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Host.Reset(false);
+        XCPlayerManager.instance.Reset();
         SystemInfo.deviceUniqueIdentifier = "events-phone-" + (++sPhones);
         lock (GameServer.Sync)
         {
@@ -38,14 +39,6 @@ public class EventsTests
     {
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-    }
-
-    // Sends a request the way its (unwritten) window would and waits for the reply.
-    static T Send<T>(T msg) where T : WWWMessage
-    {
-        WorseAgent.PushMessage(msg);
-        Assert.True(Host.RunUntil(() => msg.RecvData != null, 3000));
-        return msg;
     }
 
     static MePlayerData Player { get { return XCPlayerManager.instance.Player; } }
@@ -95,14 +88,27 @@ public class EventsTests
         Assert.Equal("Sorry for the downtime", mail.Message);
         Assert.Equal(EFObjectID.GID_DIAMOND, mail.GiftId[0]);
 
+        // The inbox lists it on a card; its read button collects the gems and the inbox is asked for again.
+        MailCardUI card = InboxMail();
+        Assert.Equal("Sorry for the downtime", card.m_Message.text);
         int gem = Player.GetGem();
-        EvtReadMail read = new EvtReadMail();
-        read.setData(mail.MailId);
-        Assert.True(Send(read).getData());
+        card.SendMessage("OnReadClick");
+        Assert.True(ProcessingMask.IsActive);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == 0, 3000));
         Assert.Equal(gem + 30, Player.GetGem());
         Assert.False(ProcessingMask.IsActive);
+        Host.Frame();
+        Assert.Null(EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>());
+    }
+
+    // The inbox opened (as the game asks for the mails then) and its first mail card.
+    static MailCardUI InboxMail()
+    {
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
         EFGameManager.instance.UpdateAllMails();
-        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == 0, 3000));
+        MailCardUI card = null;
+        Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
+        return card;
     }
 
     static Dictionary<string, object> News(string id, string title, string content, long ts)
@@ -116,17 +122,31 @@ public class EventsTests
     }
 
     [Fact]
-    public void NewsComeWithTheSignInAreCachedAndShownOnACard()
+    public void NewsComeWithTheSignInAreCachedAndShownOnCards()
     {
         EvtGetAnnouncement.Clear();
         lock (GameServer.Sync)
+        {
             GameServer.News.Add(News("n1", "Spring festival", "Lanterns all week", GameServer.Now - 30));
+            GameServer.News.Add(News("n0", "Welcome", "Glad to have you", GameServer.Now - 90));
+        }
         Home();
-        Announcement news = Assert.Single(XCPlayerManager.instance.announcemnets);
-        Assert.Equal("Spring festival", news.Title);
+        List<Announcement> news = XCPlayerManager.instance.announcemnets;
+        Assert.Equal(2, news.Count);
         Assert.Contains("Lanterns all week", PlayerPrefs.GetString("AnnoCache"));
-        Assert.True(AnnounceLog.instance.gameObject.activeSelf);
-        Assert.Contains("Lanterns all week", AnnounceLog.instance.m_Content.text);
+
+        // One card per news, the first one picked: the board shows it. Picking the other shows that.
+        AnnounceLog log = AnnounceLog.instance;
+        Assert.True(log.gameObject.activeSelf);
+        AnnounceCardUI[] cards = log.m_CardRoot.GetComponentsInChildren<AnnounceCardUI>();
+        Assert.Equal(2, cards.Length);
+        Assert.Equal(news[0].Message, log.m_Content.text);
+        Assert.True(cards[1].transform.localPosition.y < cards[0].transform.localPosition.y);
+        cards[1].SendMessage("OnAnnounceClick");
+        Assert.Equal(news[1].Title, cards[1].txtTitle.text);
+        Assert.Equal(news[1].Message, log.m_Content.text);
+        Assert.Equal("V2-ProgressYellow", cards[1].backGround.spriteName);
+        Assert.Equal("V2-ProgressGray", cards[0].backGround.spriteName);
 
         // Within half an hour the next call is answered from memory, at once, whatever the server has.
         lock (GameServer.Sync)
@@ -134,21 +154,14 @@ public class EventsTests
         int calls = 0;
         EvtGetAnnouncement.GetFromCacheOrServer(XCPlayerManager.instance.Player.SERVER_ID, () => calls++);
         Assert.Equal(1, calls);
-        Assert.Same(news, Assert.Single(XCPlayerManager.instance.announcemnets));
+        Assert.Equal(2, XCPlayerManager.instance.announcemnets.Count);
 
-        AnnounceCardUI card = Host.CreateSceneObject("AnnounceCard", typeof(BoxCollider), typeof(AnnounceCardUI)).GetComponent<AnnounceCardUI>();
-        card.transform.SetParent(AnnounceLog.instance.transform, false);
-        UILabelEx board = Host.CreateSceneObject("Board", typeof(UILabelEx)).GetComponent<UILabelEx>();
-        card.InitAnnounce(news, board, AnnounceLog.instance);
-        Assert.Equal("Spring festival", card.txtTitle.text);
-        card.SendMessage("OnAnnounceClick");
-        Assert.Equal("Lanterns all week", board.text);
-        Assert.Equal("V2-ProgressYellow", card.backGround.spriteName);
-
-        // Closing the news lets the home base go on to the daily welfare (fetched in the background).
+        // Closing the news, then the fast battle log, lets the home base go on to the daily welfare (fetched in the background).
         lock (GameServer.Sync)
             GameServer.Welfares.Add(new GameServer.Welfare { Id = (int)EFObjectID.WEL_Accumulative, End = GameServer.Now + 600, RewardEnd = GameServer.Now + 600 });
         AnnounceLog.instance.SendMessage("OnCloseClick");
+        Assert.True(XCGameManager.instance.FastLogUI.activeSelf);
+        XCGameManager.instance.FastLogUI.SendMessage("OnClickClose");
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mWelfareDataList.Count == 1, 3000));
     }
 
@@ -187,6 +200,12 @@ public class EventsTests
             results[i] = ui.m_Result.text;
         }
         Assert.Equal(new[] { COCLocalization.L.OM_SuccessGiftCode, COCLocalization.L.OM_UsedGiftCode, COCLocalization.L.OM_InvaildGiftCode }, results);
+
+        // The gems come by mail, as the success text says: read from the inbox.
+        Assert.Equal(gem, me.Gem);
+        InboxMail().SendMessage("OnReadClick");
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 3000));
+        Assert.Equal(gem + 50, Player.GetGem());
         Assert.Equal(gem + 50, me.Gem);
     }
 
@@ -201,32 +220,37 @@ public class EventsTests
         }
         Home();
         Assert.Equal(bought, XCPlayerManager.instance.items.GetItemData(EFObjectID.IID_SHIELD_DAY).lastBuyTime);
-        EvtGetAllMissions missions = new EvtGetAllMissions();
-        missions.setData();
-        Send(missions).getData();
+
+        // The inbox's achievements tab: one card per achievement, the one to claim first.
+        EmpireAndRankUI inbox = EmpireAndRankUI.instance;
+        inbox.gameObject.SetActive(true);
+        inbox.SendMessage("OnAchievementClick");
+        AchievementCardUI[] cards = null;
+        Assert.True(Host.RunUntil(() => (cards = inbox.m_AchievementGrid.GetComponentsInChildren<AchievementCardUI>()).Length > 0, 3000));
+        Assert.Equal(AchievementPreData.sInstance.data.Length, cards.Length);
         AchievementBasePreData data = AchievementPreData.GetData(4);
         Assert.Equal(3, data.CurrentValue);
         Assert.Equal(1, AchievementPreData.sClaimableCount);
+        AchievementCardUI card = Assert.Single(cards, c => c.m_BtnClaimRoot.activeSelf);
+        Assert.Equal(0f, card.transform.localPosition.x);
+        Assert.False(card.m_Stars[0].activeSelf);
 
-        // The card as the inbox's prefab holds it: in a grid of a draggable panel, with its three stars.
-        GameObject panel = Host.CreateSceneObject("Panel", typeof(UIDraggablePanel));
-        GameObject grid = Host.CreateSceneObject("Grid");
-        grid.transform.SetParent(panel.transform, false);
-        AchievementCardUI card = Host.CreateSceneObject("AchievementCard", typeof(AchievementCardUI)).GetComponent<AchievementCardUI>();
-        card.transform.SetParent(grid.transform, false);
-        card.m_Stars = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-            card.m_Stars[i] = Host.CreateSceneObject("Star", typeof(AchievementStarAnimation));
-        Assert.Equal('A', card.Init(EmpireAndRankUI.instance, data));
+        // Claimed: the exp at once, the step's gems (5 in the achievement data) paid by the server with the save.
         int exp = Player.GetExp();
+        int gem = Player.GetGem();
         card.SendMessage("OnClaimClick");
         Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 3000));
         Assert.Equal(exp + 10, Player.GetExp());
+        Assert.Equal(gem + 5, Player.GetGem());
         Assert.Equal(0, AchievementPreData.sClaimableCount);
         Assert.True(card.m_Stars[0].activeSelf);
+        Assert.False(card.m_Stars[1].activeSelf);
         Assert.Equal("x10", card.rewardGemNum.text);
         lock (GameServer.Sync)
+        {
             Assert.Equal(new[] { 1, 3 }, me.Missions[4]);
+            Assert.Equal(gem + 5, me.Gem);
+        }
     }
 
     [Fact]
@@ -248,46 +272,47 @@ public class EventsTests
             me.Nickname = "Me";
         }
         Home();
-        EvtGetActivities list = new EvtGetActivities();
-        list.setData();
-        Send(list);
+        // Opened, the window asks for the events running.
+        DailyTaskUI ui = DailyTaskUI.instance;
+        ui.gameObject.SetActive(true);
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mDailyTaskList.Count > 0 && !ProcessingMask.IsActive, 3000));
         DailyTaskPreData task = Assert.Single(XCPlayerManager.instance.mDailyTaskList);
         Assert.Equal(2, (int)task.rank);
         Assert.Equal(50, (int)task.rewardData.gem);
         Assert.Equal(2, task.rewardChest.Count);
-        Assert.Contains("150  #2", DailyTaskUI.instance.m_TaskList.text);
+        Assert.Contains("150  #2", ui.m_TaskList.text);
 
-        EvtGetActivitiesRange range = new EvtGetActivitiesRange();
-        range.setData("12001");
-        Send(range);
-        Assert.Equal("1. Rival  300\n2. Me  150\n2/2", DailyTaskUI.instance.m_RankList.text);
+        ui.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => ui.m_RankList.text.Length > 0, 3000));
+        Assert.Equal("1. Rival  300\n2. Me  150\n2/2", ui.m_RankList.text);
 
-        EvtGetActivitieConfig config = new EvtGetActivitieConfig();
-        config.setData("12001");
-        Send(config);
-        Assert.StartsWith("1-1: 200 ", DailyTaskUI.instance.m_RewardList.text);
+        ui.SendMessage("OnRewardClick");
+        Assert.True(Host.RunUntil(() => ui.m_RewardList.text.Length > 0, 3000));
+        Assert.StartsWith("1-1: 200 ", ui.m_RewardList.text);
 
         // The chest of 100 points is open, the one of 500 left.
-        EvtGetActivitiesTaskReward chest = new EvtGetActivitiesTaskReward();
-        chest.setData("12001");
-        Send(chest);
+        Click(ui, "OnChestClick");
         Assert.Equal(me.Gem, Player.GetGem());
         Assert.Equal(150, (int)task.lastScore);
         Assert.Equal(1, (int)task.status);
 
         // The rank reward only once the activity is over.
         int gem = me.Gem;
-        EvtGetActivitiesRankReward early = new EvtGetActivitiesRankReward();
-        early.setData("12001");
-        Send(early);
+        Click(ui, "OnRankRewardClick");
         Assert.Equal(gem, me.Gem);
         lock (GameServer.Sync)
             act.End = GameServer.Now - 1;
-        EvtGetActivitiesRankReward rank = new EvtGetActivitiesRankReward();
-        rank.setData("12001");
-        Send(rank);
+        Click(ui, "OnRankRewardClick");
         Assert.Equal(gem + 50, me.Gem);
         Assert.Equal(-1, (int)task.status);
+    }
+
+    // A button whose request shows the processing mask until its reply.
+    static void Click(Component ui, string handler)
+    {
+        ui.SendMessage(handler);
+        Assert.True(ProcessingMask.IsActive);
+        Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 3000));
     }
 
     [Fact]
@@ -299,19 +324,24 @@ public class EventsTests
             {
                 { "type", 1 }, { "tar", 1 }, { "vt", 0 }, { "val", 20 }, { "start", GameServer.Now - 60 }, { "end", GameServer.Now + 7200 },
             });
+            GameServer.Sales.Add(new Dictionary<string, object>
+            {
+                { "type", 1 }, { "tar", 1 }, { "vt", 0 }, { "val", 5 }, { "start", GameServer.Now + 3600 }, { "end", GameServer.Now + 7200 },
+            });
         }
         Home();
-        EvtGetAllMissions missions = new EvtGetAllMissions();
-        missions.setData();
-        Send(missions).getData();
-        DailyEventCard card = Host.CreateSceneObject("DailyEventCard", typeof(DailyEventCard)).GetComponent<DailyEventCard>();
-        card.PrefabCurrent = Host.CreateSceneObject("DailyEventSubCard", typeof(DailyEventSubCard));
-        card.Init();
-        DailyEventSubCard sub = card.contextRoot.GetComponentInChildren<DailyEventSubCard>();
+        // Opened, the daily events window asks for them (they come with the achievements).
+        DailyEventCard card = DailyTaskUI.instance.m_DiscountEvents;
+        DailyTaskUI.instance.gameObject.SetActive(true);
+        DailyEventSubCard sub = null;
+        Assert.True(Host.RunUntil(() => (sub = card.contextRoot.GetComponentInChildren<DailyEventSubCard>()) != null, 3000));
+        DailyEventSubCardS next = card.contextRoot.GetComponentInChildren<DailyEventSubCardS>();
+        Assert.NotSame(sub, next);
         Assert.Equal("20%", sub.m_Value.text);
         Assert.Equal(COCLocalization.L.GetString("DAILY_ArmyCostDiscount"), sub.m_Title.text);
+        Assert.Equal("5%", next.m_Value.text);
         Assert.True(card.lblTitleCurrent.gameObject.activeSelf);
-        Assert.False(card.lblTitleNext.gameObject.activeSelf);
+        Assert.True(card.lblTitleNext.gameObject.activeSelf);
     }
 
     [Fact]
@@ -321,43 +351,99 @@ public class EventsTests
         {
             GameServer.Welfares.Add(new GameServer.Welfare
             {
-                Id = (int)EFObjectID.WEL_ReputFund, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 2 * 86400, JoinGem = 100, GemPerScore = 2,
+                Id = (int)EFObjectID.WEL_ReputFund, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 2 * 86400, JoinGem = 100,
             });
             me.Gem = 500;
         }
         Home();
-        EvtGetWelfares list = new EvtGetWelfares();
-        list.setData(false);
-        Send(list);
+        WelfareUI ui = OpenWelfare();
         WelfareData fund = Assert.Single(XCPlayerManager.instance.mWelfareDataList);
         Assert.Equal(100, fund.mJoinRequire);
-        Assert.True(WelfareUI.instance.gameObject.activeSelf);
-        Assert.Contains("NotJoined  0/0", WelfareUI.instance.m_List.text);
+        Assert.Contains("NotJoined  0/0", ui.m_List.text);
 
-        EvtJoinWelfare join = new EvtJoinWelfare();
-        join.setData(EFObjectID.WEL_ReputFund);
-        Send(join);
+        Click(ui, "OnJoinClick");
         Assert.Equal(400, Player.GetGem());
         Assert.Equal(WelFareStatus.Joined, fund.mStatus);
 
+        // 30 points made: opened again, its reward card shows the 60 gems (the welfare data's 2 a point) a claim brings.
         lock (GameServer.Sync)
             me.Welfares[(int)EFObjectID.WEL_ReputFund][1] = 30;
-        EvtGetWelfareReward reward = new EvtGetWelfareReward();
-        reward.setData(EFObjectID.WEL_ReputFund);
-        Send(reward);
-        Assert.Equal(460, Player.GetGem());
-        Assert.Equal(30, fund.mReceiveScore);
-
-        EvtResetWelfare reset = new EvtResetWelfare(EFObjectID.WEL_ReputFund);
-        Assert.True(Host.RunUntil(() => reset.RecvData != null, 3000));
-        Assert.Equal(WelFareStatus.NotJoined, fund.mStatus);
-        Assert.False(ProcessingMask.IsActive);
-
-        WelfareItemCard card = Host.CreateSceneObject("WelfareItemCard", typeof(WelfareItemCard)).GetComponent<WelfareItemCard>();
-        card.InitWelfareResource(EFObjectID.GID_DIAMOND, 60);
+        ui = OpenWelfare();
+        fund = XCPlayerManager.instance.mWelfareDataList[0];
+        WelfareItemCard card = ui.m_RewardGrid.GetComponentInChildren<WelfareItemCard>();
         Assert.Equal("60", card.giftResource.m_Count.text);
         Assert.Equal("Frame_orange", card.giftResource.m_Frame.spriteName);
         Assert.False(card.giftItemRef.gameObject.activeSelf);
+        Click(ui, "OnClaimClick");
+        Assert.Equal(460, Player.GetGem());
+        Assert.Equal(30, fund.mReceiveScore);
+
+        Click(ui, "OnResetClick");
+        Assert.Equal(WelFareStatus.NotJoined, fund.mStatus);
+    }
+
+    // The welfare window opened: it asks for the events and lists them anew (the home base's own fetch
+    // waits for the fast battle log, left open).
+    static WelfareUI OpenWelfare()
+    {
+        List<WelfareData> list = XCPlayerManager.instance.mWelfareDataList;
+        WelfareData before = list.Count > 0 ? list[0] : null;
+        WelfareUI ui = WelfareUI.instance;
+        ui.gameObject.SetActive(false);
+        ui.gameObject.SetActive(true);
+        Assert.True(Host.RunUntil(() => list.Count > 0 && list[0] != before, 3000));
+        Host.Frame();
+        return ui;
+    }
+
+    [Fact]
+    public void TheFirstSignInOfADayCountsADayOfTheLoginWelfare()
+    {
+        int loginId = (int)EFObjectID.WEL_Accumulative;
+        lock (GameServer.Sync)
+        {
+            GameServer.Welfares.Add(new GameServer.Welfare { Id = loginId, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 86400 });
+            me.Welfares[loginId] = new[] { 1, 2, 2 };
+            me.SignInDay = GameServer.Now / 86400 - 1;
+        }
+        Home();
+        // The same day again counts nothing more.
+        Host.Reset(true);
+        Home();
+        WelfareUI ui = OpenWelfare();
+        Assert.Contains("Joined  2/3", ui.m_List.text);
+        Assert.Equal("10", ui.m_RewardGrid.GetComponentInChildren<WelfareItemCard>().giftResource.m_Count.text);
+    }
+
+    [Fact]
+    public void WelfareRefusesAJoinShortOfGemsAResetWithScoreUnclaimedAndAClaimTwice()
+    {
+        int fundId = (int)EFObjectID.WEL_ReputFund;
+        lock (GameServer.Sync)
+        {
+            GameServer.Welfares.Add(new GameServer.Welfare { Id = fundId, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 86400, JoinGem = 100 });
+            me.Gem = 60;
+        }
+        Home();
+        WelfareUI ui = OpenWelfare();
+        Click(ui, "OnJoinClick");
+        Assert.Equal(WelFareStatus.NotJoined, XCPlayerManager.instance.mWelfareDataList[0].mStatus);
+        Assert.Equal(60, me.Gem);
+
+        lock (GameServer.Sync)
+        {
+            me.Gem = 100;
+            me.Welfares[fundId] = new[] { 1, 10, 0 };
+        }
+        ui = OpenWelfare();
+        Click(ui, "OnResetClick");
+        Assert.Equal(WelFareStatus.Joined, XCPlayerManager.instance.mWelfareDataList[0].mStatus);
+        Assert.Equal(COCLocalization.L.WM_OTHERERROR, EFGlobal.instance.popupTips.m_Label.text);
+
+        Click(ui, "OnClaimClick");
+        Click(ui, "OnClaimClick");
+        Assert.Equal(120, me.Gem);
+        Assert.Equal(120, Player.GetGem());
     }
 
     [Fact]
@@ -366,22 +452,22 @@ public class EventsTests
         lock (GameServer.Sync)
             GameServer.Lanterns.Add(new GameServer.Lantern { Id = 3, Answer = 2, Gem = 15 });
         Home();
-        LanternUI ui = Host.CreateSceneObject("LanternUI", typeof(LanternUI)).GetComponent<LanternUI>();
-        // The window's four answer buttons, as its prefab holds them.
-        ui.objBtn = new GameObject[4];
-        ui.lblAnswer = new UILabelEx[4];
-        for (int i = 0; i < 4; i++)
-        {
-            ui.objBtn[i] = Host.CreateSceneObject("Answer", typeof(UILabelEx));
-            ui.lblAnswer[i] = ui.objBtn[i].GetComponent<UILabelEx>();
-        }
-        ui.Init(3, "What glows but never burns?", new[] { "The sun", "A lantern", "A forge" });
+        LanternUI ui = Lantern(3);
         Assert.False(ui.objBtn[3].activeSelf);
         Assert.Equal("A lantern", ui.lblAnswer[1].text);
         int gem = Player.GetGem();
         ui.SendMessage("OnClick02");
         Assert.True(Host.RunUntil(() => !ui.gameObject.activeSelf, 3000));
         Assert.Equal(gem + 15, Player.GetGem());
+        Assert.Equal(COCLocalization.L.ITEM_Lantern_AnswerOK, EFGlobal.instance.popupTips.m_Label.text);
+    }
+
+    // The riddle's window from its prefab (with its four answer buttons), as its opener (not in this client) shows it.
+    static LanternUI Lantern(int id)
+    {
+        LanternUI ui = CocUIUtility.CreateUI<LanternUI>("LanternUI");
+        ui.Init(id, "What glows but never burns?", new[] { "The sun", "A lantern", "A forge" });
+        return ui;
     }
 
     [Fact]
@@ -394,7 +480,7 @@ public class EventsTests
             me.OnlineDay = GameServer.Now / 86400;
         }
         Home();
-        OnlineBonusClick bonus = Host.CreateSceneObject("OnlineBonus", typeof(OnlineBonusClick)).GetComponent<OnlineBonusClick>();
+        OnlineBonusClick bonus = GameObject.Find("/OnlineBonus").GetComponent<OnlineBonusClick>();
         // Step 1 comes at 900 s online: 300 s to go (give or take the second the replies straddle).
         Host.Frame();
         string[] near = { EFUtility.ConvertToStringShort2(301), EFUtility.ConvertToStringShort2(300), EFUtility.ConvertToStringShort2(299), EFUtility.ConvertToStringShort2(298) };
@@ -407,63 +493,23 @@ public class EventsTests
     }
 
     [Fact]
-    public void WelfareRefusesAJoinShortOfGemsAResetWithScoreUnclaimedAndAClaimTwice()
-    {
-        int fundId = (int)EFObjectID.WEL_ReputFund;
-        lock (GameServer.Sync)
-        {
-            GameServer.Welfares.Add(new GameServer.Welfare { Id = fundId, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 86400, JoinGem = 100, GemPerScore = 2 });
-            me.Gem = 60;
-        }
-        Home();
-        EvtGetWelfares list = new EvtGetWelfares();
-        list.setData(true);
-        Send(list);
-        WelfareData fund = XCPlayerManager.instance.mWelfareDataList[0];
-        EvtJoinWelfare join = new EvtJoinWelfare();
-        join.setData(EFObjectID.WEL_ReputFund);
-        Send(join);
-        Assert.Equal(WelFareStatus.NotJoined, fund.mStatus);
-        Assert.Equal(60, me.Gem);
-
-        lock (GameServer.Sync)
-        {
-            me.Gem = 100;
-            me.Welfares[fundId] = new[] { 1, 10, 0 };
-        }
-        fund.mStatus = WelFareStatus.Joined;
-        EvtResetWelfare reset = new EvtResetWelfare(EFObjectID.WEL_ReputFund);
-        Assert.True(Host.RunUntil(() => reset.RecvData != null, 3000));
-        Assert.Equal(WelFareStatus.Joined, fund.mStatus);
-        Assert.Equal(COCLocalization.L.WM_OTHERERROR, EFGlobal.instance.popupTips.m_Label.text);
-
-        for (int i = 0; i < 2; i++)
-        {
-            EvtGetWelfareReward reward = new EvtGetWelfareReward();
-            reward.setData(EFObjectID.WEL_ReputFund);
-            Assert.Equal(i == 0, Send(reward).getData());
-        }
-        Assert.Equal(120, me.Gem);
-    }
-
-    [Fact]
     public void AWrongLanternAnswerBringsNothingAndARiddleIsAnsweredOnce()
     {
         lock (GameServer.Sync)
             GameServer.Lanterns.Add(new GameServer.Lantern { Id = 4, Answer = 1, Gem = 15 });
         Home();
         int gem = me.Gem;
-        int[] answers = { 2, 1 };
-        int[] codes = new int[2];
+        string[] answers = { "OnClick02", "OnClick01" };
+        string[] tips = new string[2];
         for (int i = 0; i < 2; i++)
         {
-            bool closed = false;
-            EvtAnswerLantern answer = new EvtAnswerLantern(4, answers[i], () => closed = true);
-            Assert.True(Host.RunUntil(() => closed, 3000));
-            codes[i] = answer.GetInteger("code");
+            LanternUI ui = Lantern(4);
+            ui.SendMessage(answers[i]);
+            Assert.True(Host.RunUntil(() => !ui.gameObject.activeSelf, 3000));
+            tips[i] = EFGlobal.instance.popupTips.m_Label.text;
+            Host.RunSeconds(EFGlobal.instance.popupTips.m_ShowTime + 1f);
         }
-        Assert.NotEqual(0, codes[0]);
-        Assert.NotEqual(0, codes[1]);
+        Assert.Equal(new[] { COCLocalization.L.ITEM_Lantern_AnswerWrong, COCLocalization.L.ITEM_Lantern_AnswerFail }, tips);
         Assert.Equal(gem, me.Gem);
     }
 
@@ -479,21 +525,19 @@ public class EventsTests
             me.Gem = 300;
         }
         Home();
-        // The gift window open (the scene holds it closed; nothing in the tree opens it yet).
-        Host.CreateSceneObject("SendGiftUI", typeof(SendGiftUI));
-        EvtSendGift send = new EvtSendGift();
-        send.setData(friend.Uid, EFObjectID.IID_SHIELD_DAY);
-        Send(send);
-        Assert.Equal("180", SendGiftUI.instance.m_Gem.text);
+        // The gift window opened for the friend and the gift (its opener is not in this client); its send button.
+        SendGiftUI ui = SendGiftUI.instance;
+        ui.Open(friend.Uid, EFObjectID.IID_SHIELD_DAY);
+        Assert.Equal("300", ui.m_Gem.text);
+        Click(ui, "OnSendClick");
+        Assert.Equal("180", ui.m_Gem.text);
         lock (GameServer.Sync)
         {
             Assert.Equal(180, me.Gem);
             Assert.Equal(me.Uid, Assert.Single(friend.Messages)["send_id"]);
             friend.Town = 5;
         }
-        EvtSendGift refused = new EvtSendGift();
-        refused.setData(friend.Uid, EFObjectID.IID_SHIELD_DAY);
-        Send(refused);
+        Click(ui, "OnSendClick");
         Assert.Equal(180, Player.GetGem());
         Assert.Single(friend.Messages);
     }

@@ -227,7 +227,8 @@ public class HomeTests
         {
             gift.m_Input.text = " HOME-GIFT ";
             Assert.Equal(COCLocalization.CN.OM_SuccessGiftCode, Submit(gift));
-            Assert.Equal(gem + 40, ServerPlayer().Gem);
+            Assert.Equal(gem, ServerPlayer().Gem);
+            Assert.Single(ServerPlayer().Messages);
 
             // A code once used, an unknown code and an empty box each say why nothing was given.
             Assert.Equal(COCLocalization.CN.OM_UsedGiftCode, Submit(gift));
@@ -235,7 +236,8 @@ public class HomeTests
             Assert.Equal(COCLocalization.CN.OM_InvaildGiftCode, Submit(gift));
             gift.m_Input.text = "  ";
             Assert.Equal(COCLocalization.CN.OM_InvaildGiftCode, Submit(gift));
-            Assert.Equal(gem + 40, ServerPlayer().Gem);
+            Assert.Equal(gem, ServerPlayer().Gem);
+            Assert.Single(ServerPlayer().Messages);
         }
         finally
         {
@@ -404,10 +406,13 @@ public class HomeTests
     [Fact]
     public void SpeedUp_CostsTheGemsOfTheTimeLeftAndTheServerKeepsTheSpending()
     {
+        // A daily activity running that scores the gems spent.
+        GameServer.Activity spending = new GameServer.Activity { Id = 12002, Start = GameServer.Now - 60, End = GameServer.Now + 3600, Counts = "gem" };
         XCBuildSceneManager scene = Home(p =>
         {
             SmallBase(p, GameServer.Now + 600);
             p.Gem = 9;
+            GameServer.Activities.Add(spending);
         });
         EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
         BuildSpeedUpUI speed = Screen<BuildSpeedUpUI>();
@@ -428,6 +433,11 @@ public class HomeTests
         Assert.Equal(2, mine.level);
         Assert.Equal(0, XCPlayerManager.instance.Player.GetGem());
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) { return ServerPlayer().Gem == 0; } }, 3000));
+        lock (GameServer.Sync)
+        {
+            Assert.Equal(9, ServerPlayer().ActivityScores[spending.Id]);
+            GameServer.Activities.Remove(spending);
+        }
     }
 
     [Fact]

@@ -87,7 +87,9 @@ public class NetworkAgentTests
         Host.RunUntil(() => unknown.RecvData != null, 3000);
         Assert.Equal(0, known.getData());
         Assert.NotEqual(0, unknown.getData());
-        Assert.Equal(50, GameServer.FindByDevice("gift-device").Gem);
+        // The gems wait in the player's mail.
+        Dictionary<string, object> mail = Assert.Single(GameServer.FindByDevice("gift-device").Messages);
+        Assert.Equal(50, ((List<Dictionary<string, object>>)mail["attach"])[0]["num"]);
     }
 
     [Fact]
