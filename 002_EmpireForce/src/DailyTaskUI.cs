@@ -78,20 +78,20 @@ public class DailyTaskUI : MonoBehaviour
 
     void OnRankClick()
     {
-        if (Picked() == null)
+        if (PickedId() == null)
             return;
         EvtGetActivitiesRange range = new EvtGetActivitiesRange();
-        range.setData(Picked());
+        range.setData(PickedId());
         WorseAgent.PushMessage(range);
     }
 
     void OnRewardClick()
     {
-        if (Picked() == null)
+        if (PickedId() == null)
             return;
         ProcessingMask.Show();
         EvtGetActivitieConfig config = new EvtGetActivitieConfig();
-        config.setData(Picked());
+        config.setData(PickedId());
         WorseAgent.PushMessage(config);
     }
 
@@ -100,28 +100,28 @@ public class DailyTaskUI : MonoBehaviour
     /// </summary>
     void OnChestClick()
     {
-        if (Picked() == null)
+        if (PickedId() == null)
             return;
         ProcessingMask.Show();
         EvtGetActivitiesTaskReward chest = new EvtGetActivitiesTaskReward();
-        chest.setData(Picked());
+        chest.setData(PickedId());
         WorseAgent.PushMessage(chest);
     }
 
     void OnRankRewardClick()
     {
-        if (Picked() == null)
+        if (PickedId() == null)
             return;
         ProcessingMask.Show();
         EvtGetActivitiesRankReward rank = new EvtGetActivitiesRankReward();
-        rank.setData(Picked());
+        rank.setData(PickedId());
         WorseAgent.PushMessage(rank);
     }
 
     /// <summary>
     /// The id of the event picked, null while none runs.
     /// </summary>
-    string Picked()
+    string PickedId()
     {
         List<DailyTaskPreData> tasks = XCPlayerManager.instance.mDailyTaskList;
         return tasks.Count > 0 ? ((int)tasks[mPicked % tasks.Count].taskID).ToString() : null;

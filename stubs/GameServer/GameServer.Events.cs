@@ -19,7 +19,7 @@ public static partial class GameServer
         public int[] ChestGems = new int[0];
         /// <summary>Rank bands: {first rank, last rank, gems}.</summary>
         public List<int[]> RankGems = new List<int[]>();
-        /// <summary>What the game's saves report that scores, while it runs: "gem" (gems spent) or "achieve_point" (honour won).</summary>
+        /// <summary>What the game's saves report that scores, while it runs: "gem" (the gems spent).</summary>
         public string Counts;
     }
 

@@ -307,9 +307,7 @@ public static partial class GameServer
                 bought.Add(code);
             }
         }
-        int honour = Has(req, "achieve_point") ? Int(req, "achieve_point") - player.AchievePoint : 0;
         SetRole(req, player);
-        CountActivity(player, "achieve_point", honour);
         JsonElement tr;
         if (req.TryGetProperty("tr", out tr))
             ApplyTraining(tr, player, res);

@@ -268,6 +268,7 @@ public class EventsTests
             rival.ActivityScores[12001] = 300;
             GameServer.Players[rival.Uid] = rival;
             GameServer.Activities.Add(act);
+            GameServer.Activities.Add(new GameServer.Activity { Id = 12002, Start = GameServer.Now - 60, End = GameServer.Now + 3600 });
             me.ActivityScores[12001] = 150;
             me.Nickname = "Me";
         }
@@ -276,7 +277,8 @@ public class EventsTests
         DailyTaskUI ui = DailyTaskUI.instance;
         ui.gameObject.SetActive(true);
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mDailyTaskList.Count > 0 && !ProcessingMask.IsActive, 3000));
-        DailyTaskPreData task = Assert.Single(XCPlayerManager.instance.mDailyTaskList);
+        Assert.Equal(2, XCPlayerManager.instance.mDailyTaskList.Count);
+        DailyTaskPreData task = XCPlayerManager.instance.mDailyTaskList[0];
         Assert.Equal(2, (int)task.rank);
         Assert.Equal(50, (int)task.rewardData.gem);
         Assert.Equal(2, task.rewardChest.Count);
@@ -289,6 +291,9 @@ public class EventsTests
         ui.SendMessage("OnRewardClick");
         Assert.True(Host.RunUntil(() => ui.m_RewardList.text.Length > 0, 3000));
         Assert.StartsWith("1-1: 200 ", ui.m_RewardList.text);
+        ui.SendMessage("OnTaskClick");
+        Assert.True(ui.m_TaskPanel.activeSelf);
+        Assert.False(ui.m_RewardPanel.activeSelf);
 
         // The chest of 100 points is open, the one of 500 left.
         Click(ui, "OnChestClick");
@@ -305,6 +310,11 @@ public class EventsTests
         Click(ui, "OnRankRewardClick");
         Assert.Equal(gem + 50, me.Gem);
         Assert.Equal(-1, (int)task.status);
+
+        // The tabs and buttons act on the event picked: the next one now.
+        Assert.StartsWith("> ", ui.m_TaskList.text);
+        ui.SendMessage("OnNextClick");
+        Assert.StartsWith("> ", ui.m_TaskList.text.Split('\n')[1]);
     }
 
     // A button whose request shows the processing mask until its reply.
@@ -403,6 +413,7 @@ public class EventsTests
         lock (GameServer.Sync)
         {
             GameServer.Welfares.Add(new GameServer.Welfare { Id = loginId, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 86400 });
+            GameServer.Welfares.Add(new GameServer.Welfare { Id = (int)EFObjectID.WEL_ReputFund, End = GameServer.Now + 86400, RewardEnd = GameServer.Now + 86400, JoinGem = 100 });
             me.Welfares[loginId] = new[] { 1, 2, 2 };
             me.SignInDay = GameServer.Now / 86400 - 1;
         }
@@ -411,8 +422,16 @@ public class EventsTests
         Host.Reset(true);
         Home();
         WelfareUI ui = OpenWelfare();
-        Assert.Contains("Joined  2/3", ui.m_List.text);
-        Assert.Equal("10", ui.m_RewardGrid.GetComponentInChildren<WelfareItemCard>().giftResource.m_Count.text);
+        string[] lines = ui.m_List.text.Split('\n');
+        Assert.StartsWith("> ", lines[0]);
+        Assert.Contains("Joined  2/3", lines[0]);
+        Assert.Contains("NotJoined  0/0", lines[1]);
+        WelfareItemCard[] cards = ui.m_RewardGrid.GetComponentsInChildren<WelfareItemCard>();
+        Assert.Equal(new[] { "10", "0" }, Array.ConvertAll(cards, c => c.giftResource.m_Count.text));
+
+        // The buttons act on the event picked: the fund now.
+        ui.SendMessage("OnNextClick");
+        Assert.StartsWith("> ", ui.m_List.text.Split('\n')[1]);
     }
 
     [Fact]
