@@ -105,7 +105,6 @@ public class EventsTests
     static MailCardUI InboxMail()
     {
         EmpireAndRankUI.instance.gameObject.SetActive(true);
-        EFGameManager.instance.UpdateAllMails();
         MailCardUI card = null;
         Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
         return card;
