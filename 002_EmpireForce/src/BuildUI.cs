@@ -34,6 +34,14 @@ public class BuildUI : MonoBehaviour
             bagWindow.SetActive(true);
     }
 
+    /// <summary>
+    /// The army button: the army window, with its overview of troops, spells and heroes.
+    /// </summary>
+    void OnArmyClick()
+    {
+        ArmyUI.instance.Open(true);
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

@@ -134,6 +134,8 @@ public class EFGlobal : MonoBehaviour
         }
         else if (mLoginRepliesPending > 0 && evt is EvtGetRoleVar)
         {
+            // The bag the server holds comes with the role data, which looks the heroes' worn items up in it.
+            XCItemDataManager.Instance.SelfData.items = XCItemDataManager.Instance.deserializeItems(((EvtGetRoleVar)evt).RecvData["items"]);
             ((EvtGetRoleVar)evt).getData();
             LoginReplyArrived();
         }

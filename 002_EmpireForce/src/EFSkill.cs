@@ -77,6 +77,12 @@ public class EFSkill : MonoBehaviour
         {
             return;
         }
+        // A hero with no target has nothing to cast at: the trigger starts over.
+        if (mHero.target == null)
+        {
+            Reset();
+            return;
+        }
         if (mHero.State == EFStateID.STATE_Attack)
         {
             mHero.useSkill = true;

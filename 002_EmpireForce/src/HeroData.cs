@@ -16,8 +16,19 @@ public class HeroData : AvatarData
     public int defencePos = -1;
     // The position being edited in the layout editor, sent with api.setLayout.
     public int defenceEditPos = -1;
-    public int PvPPos = -1;
-    public int PvPFormID;
+    // The hero's place and formation in the PvP line-up: a change marks the hero to be saved.
+    private int mPvPPos = -1;
+    private int mPvPFormID;
+    public int PvPPos
+    {
+        get { return mPvPPos; }
+        set { IsDirty |= value != mPvPPos; mPvPPos = value; }
+    }
+    public int PvPFormID
+    {
+        get { return mPvPFormID; }
+        set { IsDirty |= value != mPvPFormID; mPvPFormID = value; }
+    }
     public bool IsDirty;
     public List<EmpireForce.Item> equipment_list = new List<EmpireForce.Item>();
 

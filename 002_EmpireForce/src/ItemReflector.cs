@@ -8,6 +8,9 @@ public static class ItemReflector
 {
     public static Hashtable getJsonDataFromObject(EmpireForce.Item item)
     {
+        // A worn item the bag did not hold stands as null in the hero's list, and goes as null.
+        if (item == null)
+            return null;
         Hashtable h = new Hashtable();
         h["item_guid"] = item.item_guid;
         h["item_code"] = item.item_code;

@@ -12,11 +12,27 @@ public class UIEnhancement : MonoBehaviour
     // Wired in the prefab.
     public UILabel m_HeroName;
     public UILabel m_Equipment;
+    public HeroEnhanceSlot[] m_HeroSlots;
 
 
     void Awake()
     {
         sInstance = this;
+    }
+
+    /// <summary>
+    /// Opened, the slots take the player's heroes in hero order; the slots left stay empty.
+    /// </summary>
+    void OnEnable()
+    {
+        int n = 0;
+        foreach (EFObjectID id in EFUtility.GetHeroPreData().GetDict().Keys)
+        {
+            if (n < m_HeroSlots.Length && XCPlayerManager.instance.Player.heroDict.ContainsKey(id))
+                m_HeroSlots[n++].Init(id);
+        }
+        for (; n < m_HeroSlots.Length; n++)
+            m_HeroSlots[n].Init(EFObjectID.ID_None);
     }
 
     /// <summary>

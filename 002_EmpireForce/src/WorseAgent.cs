@@ -234,7 +234,20 @@ public class WorseAgent : MonoBehaviour
 	/// </summary>
 	private IEnumerator Exchange(WWWObject msg, bool sequenced)
 	{
-		msg.encode();
+		try
+		{
+			msg.encode();
+		}
+		catch (Exception e)
+		{
+			// A message that cannot be put together is dropped; the queue goes on with the next.
+			Debug.LogException(e);
+			if (sequenced)
+			{
+				mSequencedInFlight = false;
+			}
+			yield break;
+		}
 		string body = msg.Body;
 		int retries = msg.RetryTimes;
 		bool signedInAgain = false;

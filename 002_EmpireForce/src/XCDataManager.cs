@@ -111,8 +111,9 @@ public class XCDataManager
     }
 
     /// <summary>
-    /// The formation editor shows the layout fetched into Player.BuildEditData; the home city's
-    /// buildings it leaves out wait, unplaced, to be put in.
+    /// The formation editor shows the layout fetched into Player.BuildEditData, with the defending
+    /// heroes at their places in it (defenceEditPos); the home city's buildings it leaves out wait,
+    /// unplaced, to be put in.
     /// </summary>
     public void InitEditBuildData()
     {
@@ -132,6 +133,14 @@ public class XCDataManager
                 mEditUnBuildingData.Add((BuildingData)home[i]);
         }
         EFCamera.instance.activeSceneManager.OnCreate(placed);
+        foreach (HeroData hero in XCPlayerManager.instance.Player.heroDict.Values)
+        {
+            if (hero.slotIndex <= 0 || hero.defenceEditPos < 0)
+                continue;
+            HeroData data = new HeroData(hero);
+            data.leftTopPos = hero.defenceEditPos;
+            EFCamera.instance.activeSceneManager.OnCreate(data);
+        }
     }
 
     /// <summary>

@@ -151,6 +151,9 @@ public class XCGameManager : MonoBehaviour
 
     public void BattleToBuild()
     {
+        // Leaving the formation editor saves its layout with the heroes' places (api.setLayout).
+        if (currentMode == GameMode.MODE_FORMEDIT)
+            new EmpireForce.EvtSetLayout(delegate { }, FormMapNo);
         ChangeMode(GameMode.MODE_Build);
     }
 

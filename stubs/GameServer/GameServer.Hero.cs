@@ -1,4 +1,4 @@
-// Game server stand-in: heroes (unlocking one with its soul items). The unlock price is the game's own hero table
+// Game server stand-in: heroes (unlocking one with its soul items, healing one with potions). The unlock price is the game's own hero table
 // (Resources/Data/Hero.json beside the program): the hero's soul item code and the first count of its itemNum.
 using System;
 using System.Collections.Generic;
@@ -96,6 +96,41 @@ public partial class GameServer
         res["code"] = 0;
         res["star"] = 1;
         res["hp"] = hp;
+        res["stack"] = stack;
+    }
+
+    /// <summary>
+    /// hero.recover (EvtRecoverHero) — hero_id, item_guid, num → code (0; -1 no such hero or item; -2 fewer than num
+    /// held), stack (left). The potions are taken from the bag; the hero's healed state comes with the next cmdsCall.
+    /// </summary>
+    [Api("hero.recover")]
+    private static void ApiHeroRecover(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        string guid = Str(req, "item_guid");
+        int num = Int(req, "num");
+        Dictionary<string, object> potion = null;
+        foreach (Dictionary<string, object> item in player.Items)
+        {
+            if (Convert.ToString(item["item_guid"], CultureInfo.InvariantCulture) == guid)
+                potion = item;
+        }
+        if (potion == null || FindHero(player, Int(req, "hero_id")) == null || num <= 0)
+        {
+            res["code"] = -1;
+            return;
+        }
+        int stack = Convert.ToInt32(potion["stack"], CultureInfo.InvariantCulture);
+        if (stack < num)
+        {
+            res["code"] = -2;
+            return;
+        }
+        stack -= num;
+        if (stack > 0)
+            potion["stack"] = stack;
+        else
+            player.Items.Remove(potion);
+        res["code"] = 0;
         res["stack"] = stack;
     }
 }

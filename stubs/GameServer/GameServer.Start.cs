@@ -82,6 +82,9 @@ public static partial class GameServer
                 player.CountOnline(Now, true);
                 res["online"] = new long[] { player.OnlineStep, player.OnlineSeconds, Now };
             }
+            // One's own bag comes with one's role data: the heroes' worn items are found in it.
+            if (target == player)
+                res["items"] = new List<Dictionary<string, object>>(player.Items);
         }
         else
         {

@@ -100,9 +100,6 @@ public static class Scenes
         // The hero prefabs' parts, from the hero data.
         foreach (HeroBasePredefinedData hero in EFUtility.GetHeroPreData().heroes)
             HeroPrefab(hero);
-        // The heroes window's recovery panel holds its potion button.
-        HeroRecoverUI recover = ((HeroUI)Resources.Load("UI/HeroUI", typeof(HeroUI))).recoverUI;
-        recover.btnSpeedUps = new HeroRecoverButton[] { Prefabs.AddPart(recover.gameObject, "Potion", typeof(HeroRecoverButton)).GetComponent<HeroRecoverButton>() };
 
         // The hero fight's result screen shows three stars, each coming up in half a second.
         CW2ResultUI result = (CW2ResultUI)Resources.Load("UI/CW2ResultUIRoot", typeof(CW2ResultUI));
@@ -126,6 +123,68 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+
+        HeroScreens();
+    }
+
+    // The heroes' screens: the heroes window (hidden) with its recovery panel (switched off, with its
+    // potion button) and the model of its hero page, dressed; the army window's overview; the bag (the
+    // enhancement window with a slot per hero) that the home screen opens; the PvP line-up window's
+    // places and check area.
+    static void HeroScreens()
+    {
+        HeroUI heroes = Host.CreateSceneObject("HeroUI", typeof(HeroUI)).GetComponent<HeroUI>();
+        heroes.recoverUI.gameObject.SetActive(false);
+        GameObject potion = Host.CreateSceneObject("Potion", typeof(HeroRecoverButton));
+        potion.transform.SetParent(heroes.recoverUI.transform, false);
+        heroes.recoverUI.btnSpeedUps = new HeroRecoverButton[] { potion.GetComponent<HeroRecoverButton>() };
+        Object.Destroy(heroes.m_HeroModel.gameObject);
+        heroes.m_HeroModel = Host.CreateSceneObject("HeroModel").transform;
+        heroes.m_HeroModel.SetParent(heroes.transform, false);
+        Dress(heroes.m_HeroModel.gameObject, "");
+        heroes.gameObject.SetActive(false);
+
+        GameObject view = Host.CreateSceneObject("ViewUI", false, typeof(ViewUI));
+        view.transform.SetParent(ArmyUI.instance.transform, false);
+        view.SetActive(true);
+
+        BuildUI home = XCGameManager.instance.buildUI;
+        Object.Destroy(home.bagWindow);
+        UIEnhancement bag = Host.CreateSceneObject("UIEnhancement", false, typeof(UIEnhancement)).GetComponent<UIEnhancement>();
+        bag.transform.SetParent(home.transform, false);
+        home.bagWindow = bag.gameObject;
+        bag.m_HeroSlots = new HeroEnhanceSlot[EFUtility.GetHeroPreData().heroes.Length];
+        for (int i = 0; i < bag.m_HeroSlots.Length; i++)
+        {
+            bag.m_HeroSlots[i] = Host.CreateSceneObject("HeroSlot" + i, typeof(HeroEnhanceSlot)).GetComponent<HeroEnhanceSlot>();
+            bag.m_HeroSlots[i].transform.SetParent(bag.transform, false);
+        }
+
+        PvPArrangeUI lineUp = PvPArrangeUI.instance;
+        lineUp.m_Places = new HeroPvPArrange[3];
+        for (int i = 0; i < lineUp.m_Places.Length; i++)
+        {
+            lineUp.m_Places[i] = Host.CreateSceneObject("Place" + i, typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
+            lineUp.m_Places[i].transform.SetParent(lineUp.m_Arrange.transform, false);
+        }
+        Host.CreateSceneObject("CheckArea", typeof(HeroPvPCheckArea)).transform.SetParent(lineUp.transform, false);
+    }
+
+    // A hero model's dress: its DressSystem, and under avatar a mesh for each piece of equipment the data
+    // has, named c_<part>_<piece> as DressSystem finds them (body pieces dress the shoulders too, neck
+    // pieces coded 2 are wings), and a default mesh for each part.
+    static void Dress(GameObject model, string avatar)
+    {
+        Prefabs.AddPart(model, "", typeof(DressSystem));
+        foreach (EquipmentConfig e in ItemConfigAssets.Instance.equipments)
+        {
+            string part = e.part == EConfig.Parts.neck && e.item_code[3] == '2' ? "wing" : e.part.ToString();
+            foreach (string slot in e.part == EConfig.Parts.body ? new string[] { part, "shoulder" } : new string[] { part })
+            {
+                Prefabs.AddPart(model, avatar + "c_" + slot + "_" + e.equipName, typeof(Renderer));
+                Prefabs.AddPart(model, avatar + "c_" + slot + "_default", typeof(Renderer));
+            }
+        }
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)
@@ -150,19 +209,7 @@ public static class Scenes
         Type type = data.skillID == EFSkillID.Aurora ? typeof(Panda) : data.skillID == EFSkillID.FireStorm ? typeof(Spartacus) : typeof(Hero);
         Hero prefab = (Hero)Resources.Load(XCSceneManager.OBJECT_PREFAB_PATH + data.id, type);
         Prefabs.AddPart(prefab.gameObject, "Root/Avatar", typeof(Animator), typeof(AnimControl)).GetComponent<AnimControl>().Control3D = true;
-        // Its dress: a mesh for each piece of equipment the data has, named c_<part>_<piece> as
-        // DressSystem finds them (body pieces dress the shoulders too, neck pieces coded 2 are wings),
-        // and a default mesh for each part.
-        Prefabs.AddPart(prefab.gameObject, "", typeof(DressSystem));
-        foreach (EquipmentConfig e in ItemConfigAssets.Instance.equipments)
-        {
-            string part = e.part == EConfig.Parts.neck && e.item_code[3] == '2' ? "wing" : e.part.ToString();
-            foreach (string slot in e.part == EConfig.Parts.body ? new string[] { part, "shoulder" } : new string[] { part })
-            {
-                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_" + e.equipName, typeof(Renderer));
-                Prefabs.AddPart(prefab.gameObject, "Root/Avatar/c_" + slot + "_default", typeof(Renderer));
-            }
-        }
+        Dress(prefab.gameObject, "Root/Avatar/");
         Type skill = data.skillID == EFSkillID.ShockWave ? typeof(ShockWave) : data.skillID == EFSkillID.ChainLightning ? typeof(ChainLighting)
             : data.skillID == EFSkillID.IceBall ? typeof(ThunderBolt) : null;
         EFSkill bare = prefab.GetComponent<EFSkill>();

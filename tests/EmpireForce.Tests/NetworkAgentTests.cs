@@ -103,6 +103,8 @@ public class NetworkAgentTests
         first.setData();
         WorseAgent.PushMessage(first);
         GiftEvent gift = new GiftEvent("NOSUCHCODE");
+        // Outside a battle this one cannot be put together (its encode throws): it is dropped, the queue goes on.
+        WorseAgent.PushMessage(new EvtSetBeAttackedShield());
         EvtGetServerTS last = new EvtGetServerTS();
         last.setData();
         WorseAgent.PushMessage(last);
