@@ -137,7 +137,9 @@ public class XCDataManager
         {
             if (hero.slotIndex <= 0 || hero.defenceEditPos < 0)
                 continue;
+            // They stand as the layout's defenders, as in a fight on it.
             HeroData data = new HeroData(hero);
+            data.friend = false;
             data.leftTopPos = hero.defenceEditPos;
             EFCamera.instance.activeSceneManager.OnCreate(data);
         }

@@ -168,6 +168,10 @@ public static class Scenes
             lineUp.m_Places[i].transform.SetParent(lineUp.m_Arrange.transform, false);
         }
         Host.CreateSceneObject("CheckArea", typeof(HeroPvPCheckArea)).transform.SetParent(lineUp.transform, false);
+        // Its hero card template holds the card alone (a drag is told from a place by its parts).
+        Object.Destroy(lineUp.m_CardPrefab.gameObject);
+        lineUp.m_CardPrefab = Host.CreateSceneObject("HeroCard", false, typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
+        lineUp.m_CardPrefab.transform.SetParent(lineUp.transform, false);
     }
 
     // A hero model's dress: its DressSystem, and under avatar a mesh for each piece of equipment the data

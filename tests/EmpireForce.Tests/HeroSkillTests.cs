@@ -179,14 +179,6 @@ public class HeroSkillTests
                 { "equipment_list", new List<object> { card } } });
         }
         Own();
-        // The start loads no bag, so the worn card is not found at first (equipment_list holds null): the
-        // card comes into the bag as a reply's loot brings it, and the heroes are read again.
-        XCItemDataManager.CollectLoots(new System.Collections.ArrayList { new System.Collections.Hashtable { { "item_guid", "card-1" }, { "item_code", "2000202" }, { "stack", 1 }, { "level", 3 }, { "position", 4 } } });
-        EvtGetRoleVar role = new EvtGetRoleVar();
-        role.setData(0);
-        WorseAgent.PushMessage(role);
-        Assert.True(Host.RunUntil(() => role.RecvData != null, 3000));
-        role.getData();
         Hero hero = Assert.Single(AttackWith(601));
         Assert.NotNull(hero.mRecallConfig);
         Host.Frame();

@@ -42,6 +42,21 @@ public class HeroTests
 
     static MePlayerData Player { get { return XCPlayerManager.instance.Player; } }
 
+    // The home screen's army button opens the army overview (the scene's ViewUI in the army window).
+    static ViewUI ArmyOverview()
+    {
+        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        Assert.True(ArmyUI.instance.gameObject.activeSelf);
+        return ArmyUI.instance.GetComponentInChildren<ViewUI>();
+    }
+
+    // The overview's hero button opens the heroes window (a shrine stands in the base).
+    static void OpenHeroes()
+    {
+        ArmyOverview().SendMessage("OnHeroConfigClick");
+        Assert.True(HeroUI.instance.gameObject.activeSelf);
+    }
+
     // Soul items as a reply's loot brings them: at the server and in the bag.
     void GiveSouls(string guid, string code, int stack)
     {
@@ -73,7 +88,7 @@ public class HeroTests
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 450 }, { "recover_start_time", GameServer.Now } });
         }
         Home();
-        HeroUI.Init(EFObjectID.ID_None);
+        OpenHeroes();
         HeroIcon icon = Icon(Hero1);
         Host.Frame();
         HeroState state = HeroUI.GetHeroState(Player.heroDict[Hero1]);
@@ -93,21 +108,26 @@ public class HeroTests
         Assert.Equal("", Icon(Hero1).lblTime.text);
     }
 
-    // With recovery potions in the bag a wounded hero's card opens the recovery panel: its button shows the
-    // potions the wound takes and those held, its time counts down; the gems button goes on to the gem prompt.
+    // With recovery potions in the bag (the server's, from the start) a wounded hero's card opens the recovery
+    // panel: its button shows the potions the wound takes and those held, its time counts down; the gems button
+    // goes on to the gem prompt. The potion button spends the potions the wound takes: the hero is healed, the
+    // server takes them from the bag and keeps the healed hero.
     [Fact]
-    public void AWoundedHeroWithPotionsOpensTheRecoveryPanelWhichCountsDown()
+    public void AWoundedHeroWithPotionsOpensTheRecoveryPanelWhichCountsDownAndSpendsThem()
     {
         lock (GameServer.Sync)
+        {
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 450 }, { "recover_start_time", GameServer.Now } });
+            me.Items.Add(new Dictionary<string, object> { { "item_guid", "potion" }, { "item_code", "5000001" }, { "stack", 20 }, { "level", 1 }, { "position", -1 } });
+        }
         Home();
-        GiveSouls("potion", "5000001", 3);
-        HeroUI.Init(EFObjectID.ID_None);
-        Icon(Hero1).SendMessage("Press");
+        OpenHeroes();
         HeroRecoverUI panel = HeroUI.instance.recoverUI;
+        Assert.False(panel.gameObject.activeSelf);
+        Icon(Hero1).SendMessage("Press");
         Assert.True(panel.gameObject.activeSelf);
         HeroRecoverButton button = Assert.Single(panel.btnSpeedUps);
-        Assert.Equal("3", button.m_Have.text);
+        Assert.Equal("20", button.m_Have.text);
         Assert.Equal(EFUtility.ConvertTrainTimeToGem(HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime).ToString(), button.m_Need.text);
         Host.RunSeconds(1.5f);
         string first = panel.mLeftTime.text;
@@ -119,12 +139,24 @@ public class HeroTests
         panel.SendMessage("OnClickUseDiamond");
         Assert.False(panel.gameObject.activeSelf);
         Assert.True(XCGameManager.instance.gemPrompUI.gameObject.activeSelf);
+
+        Icon(Hero1).SendMessage("Press");
+        int need = EFUtility.ConvertTrainTimeToGem(HeroUI.GetHeroState(Player.heroDict[Hero1]).recoverTime);
+        button.SendMessage("OnClick");
+        Assert.True(Host.RunUntil(() => !panel.gameObject.activeSelf, 3000));
+        Assert.True(HeroUI.GetHeroState(Player.heroDict[Hero1]).isHealth);
+        Assert.Equal(900, (int)Player.heroDict[Hero1].hp);
+        Assert.Equal(20 - need, XCItemDataManager.Instance.GetBloodItemAllCount());
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return Convert.ToInt32(me.Heroes[0]["hp"]) == 900; }, 600));
+        lock (GameServer.Sync)
+            Assert.Equal(20 - need, Convert.ToInt32(me.Items[0]["stack"]));
     }
 
-    // What a hero wears: its enhancement slot selects it and the window lists its equipment; in battle
-    // the hero is dressed in it.
+    // What a hero wears, as the server holds it from the start: the hero page (from the army overview) adds it to
+    // the hero's values on a model dressed in it; the home screen's bag (the enhancement window) has a slot for the
+    // hero, which lists its equipment; in battle the hero is dressed in it, and the battle ends into its result.
     [Fact]
-    public void AHerosEquipmentShowsInTheEnhancementWindowAndOnItInBattle()
+    public void AHerosEquipmentShowsOnItsPageInTheBagAndOnItInBattle()
     {
         Dictionary<string, object> helmet = new Dictionary<string, object> { { "item_guid", "helmet" }, { "item_code", "1010001" }, { "stack", 1 }, { "level", 10 }, { "position", 0 } };
         lock (GameServer.Sync)
@@ -133,18 +165,21 @@ public class HeroTests
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 2 }, { "hp", 900 }, { "slot_attack_index", 1 }, { "equipment_list", new List<object> { helmet } } });
         }
         Home();
-        // The start loads no bag: the helmet comes in as loot, and the heroes are read again.
-        XCItemDataManager.CollectLoots(new ArrayList { new Hashtable(helmet) });
-        EvtGetRoleVar role = new EvtGetRoleVar();
-        role.setData(0);
-        Send(role).getData();
+        OpenHeroes();
+        Icon(Hero1).SendMessage("Press");
+        Assert.Equal("+240", HeroUI.instance.m_InfoUI.hpAppend.text);
+        Assert.True(HeroUI.instance.m_HeroModel.Find("c_head_IceHelmet").gameObject.activeSelf);
+        Assert.False(HeroUI.instance.m_HeroModel.Find("c_head_default").gameObject.activeSelf);
 
-        UIEnhancement window = Host.CreateSceneObject("UIEnhancement", typeof(UIEnhancement)).GetComponent<UIEnhancement>();
-        HeroEnhanceSlot slot = Host.CreateSceneObject("HeroSlot", typeof(HeroEnhanceSlot)).GetComponent<HeroEnhanceSlot>();
-        slot.Init(Hero1);
+        XCGameManager.instance.buildUI.SendMessage("OnBagClick");
+        UIEnhancement window = UIEnhancement.sInstance;
+        Assert.True(window.gameObject.activeInHierarchy);
+        HeroEnhanceSlot slot = window.m_HeroSlots[0];
+        Assert.Equal(Hero1, slot.mObjectID);
         Assert.Equal("601F", slot.icon.spriteName);
         Assert.Equal(EFUtility.GetHeroColor(2), slot.heroBG.spriteName);
         Assert.True(slot.fightRoot.activeSelf);
+        Assert.Equal(EFObjectID.ID_None, window.m_HeroSlots[1].mObjectID);
         slot.SendMessage("OnHeroSelectClick");
         Assert.Equal(COCLocalization.L.GetString("ITEM_IceHelmet") + " +10", window.m_Equipment.text);
 
@@ -153,6 +188,11 @@ public class HeroTests
         Assert.False(avatar.Find("c_head_default").gameObject.activeSelf);
         Assert.True(avatar.Find("c_body_default").gameObject.activeSelf);
         Assert.False(avatar.Find("c_body_IceArmor").gameObject.activeSelf);
+        XCGameManager.instance.battleUI.OnBattleEndClick();
+        EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
+        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
     }
 
     [Fact]
@@ -160,7 +200,7 @@ public class HeroTests
     {
         Home();
         GiveSouls("soul-1", "4000601", 12);
-        HeroUI.Init(EFObjectID.ID_None);
+        OpenHeroes();
         HeroIcon icon = Icon(Hero1);
         Assert.True(icon.lblLevelRequireOk.gameObject.activeSelf);
         icon.SendMessage("Press");
@@ -206,8 +246,8 @@ public class HeroTests
         {
             me.SkillExp["5000101"] = 30;
             me.SkillExp["5000102"] = 0;
-            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
-            me.HeroLayouts[2] = new Dictionary<string, int> { { "601", 1234 } };
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
+            me.HeroLayouts[2] = new Dictionary<string, int> { { "602", 1234 } };
         }
         Home();
         Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
@@ -223,19 +263,19 @@ public class HeroTests
         set.setData();
         Assert.Equal(-1, Send(set).getData());
 
-        // The formation editor (map 2) reads the heroes' positions; a hero moved there is saved with the
-        // layout (api.setLayout, as the editor's save sends it), then back home.
+        // The formation editor (map 2) places the defending hero where the server keeps it in that layout; with
+        // nothing to fight there its timed skill (every 2 s) waits and the hero stands. A hero moved there (as the
+        // editor's drag sets it) is saved with the layout (api.setLayout) on leaving.
         EFGameManager.instance.OnFormEditClick(2);
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_FORMEDIT && !EFGameManager.instance.isLock, 3000));
-        Assert.Equal(1234, Player.heroDict[Hero1].defenceEditPos);
-        Player.heroDict[Hero1].defenceEditPos = 1300;
-        bool saved = false;
-        new EmpireForce.EvtSetLayout(() => saved = true, XCGameManager.instance.FormMapNo);
-        Assert.True(Host.RunUntil(() => saved, 3000));
-        lock (GameServer.Sync)
-            Assert.Equal(1300, me.HeroLayouts[2]["601"]);
+        Hero hero = Assert.Single(Heroes());
+        Assert.Equal(1234, hero.data.leftTopPos);
+        Host.RunSeconds(3f);
+        Assert.Equal(EFStateID.STATE_Idle, hero.State);
+        Player.heroDict[(EFObjectID)602].defenceEditPos = 1300;
         XCGameManager.instance.BattleToBuild();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 1300; }, 3000));
     }
 
     static XCBattleSceneManager Battle()
@@ -322,15 +362,21 @@ public class HeroTests
         }
         Home();
         HeroData ann = Player.heroDict[Hero1], bob = Player.heroDict[(EFObjectID)602];
-        PvPHeroArrange panel = Host.CreateSceneObject("PvPHeroArrange", typeof(PvPHeroArrange)).GetComponent<PvPHeroArrange>();
-        HeroPvPArrange first = Host.CreateSceneObject("Place0", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
-        HeroPvPArrange second = Host.CreateSceneObject("Place1", typeof(HeroPvPArrange)).GetComponent<HeroPvPArrange>();
-        first.Init(0, panel);
-        second.Init(1, panel);
-        HeroPvPSlot annCard = Host.CreateSceneObject("AnnCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
-        HeroPvPSlot bobCard = Host.CreateSceneObject("BobCard", typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
-        annCard.mHero = ann;
-        bobCard.mHero = bob;
+        // The army overview's line-up button opens the window: its places, and a card for each hero.
+        ArmyOverview().SendMessage("OnTriConfigClick");
+        PvPArrangeUI window = PvPArrangeUI.instance;
+        Assert.True(window.gameObject.activeSelf);
+        PvPHeroArrange panel = window.m_Arrange;
+        HeroPvPArrange first = window.m_Places[0], second = window.m_Places[1];
+        Assert.Equal("0", panel.m_PlacedCount.text);
+        HeroPvPSlot annCard = null, bobCard = null;
+        foreach (HeroPvPSlot card in window.m_CardGrid.GetComponentsInChildren<HeroPvPSlot>())
+        {
+            if (card.mHero == ann)
+                annCard = card;
+            else if (card.mHero == bob)
+                bobCard = card;
+        }
 
         first.SendMessage("OnDrop", annCard.gameObject);
         Assert.Equal(0, ann.PvPPos);
@@ -353,11 +399,15 @@ public class HeroTests
         Assert.Equal(0, ann.PvPFormID);
         Assert.Equal(COCLocalization.L.IBT_LifeUp + Mathf.RoundToInt((Shrine.GetPvpAddtionalEffect() + 0.1f) * 100f) + "%", second.lblFormDesp.text);
 
-        HeroPvPCheckArea area = Host.CreateSceneObject("CheckArea", typeof(HeroPvPCheckArea)).GetComponent<HeroPvPCheckArea>();
-        area.SendMessage("OnDrop", second.gameObject);
+        window.GetComponentInChildren<HeroPvPCheckArea>().SendMessage("OnDrop", second.gameObject);
         Assert.Equal(-1, ann.PvPPos);
         Assert.Null(second.mHero);
         Assert.Equal("1", panel.m_PlacedCount.text);
+        // The changed heroes are saved with the next command call.
+        object annPos = null, bobPos = null;
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.Heroes[0].TryGetValue("pvp_pos", out annPos) & me.Heroes[1].TryGetValue("pvp_pos", out bobPos); }, 600));
+        Assert.Equal(-1, Convert.ToInt32(annPos));
+        Assert.Equal(0, Convert.ToInt32(bobPos));
 
         // The PvP battle takes the line-up: only the placed hero enters the hero fight, on its side.
         EFGameManager.instance.OnPvPBattleClick();
@@ -440,7 +490,7 @@ public class HeroTests
         lock (GameServer.Sync)
             Assert.Equal(3, me.Heroes.Count);
 
-        HeroUI.Init(EFObjectID.ID_None);
+        OpenHeroes();
         Icon(Hero1).SendMessage("Press");
         AssertTip(string.Format(COCLocalization.L.HM_SoulLimit, 10));
         Icon((EFObjectID)604).SendMessage("OnClickAttack");

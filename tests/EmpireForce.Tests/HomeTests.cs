@@ -333,7 +333,9 @@ public class HomeTests
         // What training put in store (the training line's own storage).
         XCPlayerManager.instance.mArmyData.AddStorage(EFObjectID.AID_Archer, 4);
         XCPlayerManager.instance.mMagicData.AddStorage(EFObjectID.TMID_Ice, 1);
-        ViewUI view = Screen<ViewUI>();
+        // The home screen's army button opens the army window with its overview.
+        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        ViewUI view = ArmyUI.instance.GetComponentInChildren<ViewUI>();
         Assert.Equal(1, view.troopCardRoot.transform.childCount);
         SoldierCard_View archer = view.troopCardRoot.transform.GetChild(0).GetComponent<SoldierCard_View>();
         Assert.Equal("x4", archer.m_Count.text);

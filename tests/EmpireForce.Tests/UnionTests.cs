@@ -235,7 +235,8 @@ public class UnionTests
         Assert.Equal(sun.Name, guild.GuildName);
         EmpireCastle castle = EFCamera.instance.buildSceneManager.empireCastle;
         Assert.True(castle.housingSpace > 0);
-        GameObject view = Host.CreateSceneObject("ViewUI", typeof(ViewUI));
+        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        ViewUI view = ArmyUI.instance.GetComponentInChildren<ViewUI>();
         view.SendMessage("OnRequestArmyClick");
         Assert.True(Host.RunUntil(() => me.SoldierVolTotal == castle.housingSpace, 3000));
         Assert.Equal(castle.curHoursed, me.SoldierVolCur);
