@@ -13,6 +13,11 @@ public class EFSkill : MonoBehaviour
     protected WorseFloat mTriggerTime = 0f;
     protected WorseFloat mTotalTime = 1f;
 
+    // The area a worn skill item of type Cure (the hero's SkillConfig) lays down, and the time since
+    // the last one.
+    public CureAvater curePrefab;
+    protected float mCureTime;
+
     public float triggerTime
     {
         get { return mTriggerTime; }
@@ -66,6 +71,38 @@ public class EFSkill : MonoBehaviour
         {
             mTrigger.UpdateLogic();
         }
+        UpdateCure();
+    }
+
+    /// <summary>
+    /// A hero of the player wearing a Cure skill item heals the player's side around him: every
+    /// TriggerTime seconds (a timed Cure) the area comes where he stands, at the item's level, and
+    /// heals for its time.
+    /// </summary>
+    void UpdateCure()
+    {
+        CurePredefinedData cure = mHero != null && mHero.mSkillConfig != null ? mHero.mSkillConfig.cure : null;
+        if (cure == null || cure.SkillType != EConfig.SkillType.Cure || cure.TrigType != EConfig.SkillTrigType.Time
+            || !mHero.friend || mHero.State == EFStateID.STATE_Destroy)
+        {
+            return;
+        }
+        mCureTime += Time.deltaTime;
+        if (mCureTime <= (float)cure.TriggerTime)
+        {
+            return;
+        }
+        mCureTime = 0f;
+        int level = 0;
+        foreach (EmpireForce.Item item in mHero.heroData.equipment_list)
+        {
+            if (item != null && item.ItCf == mHero.mSkillConfig)
+            {
+                level = item.level;
+            }
+        }
+        CureAvater area = (CureAvater)Instantiate(curePrefab, mHero.transform.position, Quaternion.identity);
+        area.Init(cure, level);
     }
 
     /// <summary>

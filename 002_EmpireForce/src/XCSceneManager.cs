@@ -609,16 +609,16 @@ public class XCSceneManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The living units within range of pos: the attacking player's own (friend true) or the
-    /// city's defenders (friend false).
+    /// The living units within range of pos: those against the player (enemy true) or the player's
+    /// own (enemy false, whom a cure heals).
     /// </summary>
-    public List<EFObject> GetAvaterSkillTargetList(Vector3 pos, float range, bool friend)
+    public List<EFObject> GetAvaterSkillTargetList(Vector3 pos, float range, bool enemy)
     {
         List<EFObject> list = new List<EFObject>();
         foreach (EFObject obj in SortedObjects())
         {
             EFAvatar avatar = obj as EFAvatar;
-            if (avatar == null || avatar.State == EFStateID.STATE_Destroy || avatar.friend != friend)
+            if (avatar == null || avatar.State == EFStateID.STATE_Destroy || avatar.friend == enemy)
             {
                 continue;
             }

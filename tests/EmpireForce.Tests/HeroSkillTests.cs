@@ -191,4 +191,29 @@ public class HeroSkillTests
         Assert.Equal(8, called);
         EndBattle();
     }
+
+    // A wounded hero wearing a Cure skill item lays its area (CureAvater) where it stands every few seconds: the
+    // area heals the player's side in it, the hero gets hit points back.
+    [Fact]
+    public void ACureSkillItemHealsTheHerosSide()
+    {
+        lock (GameServer.Sync)
+        {
+            Dictionary<string, object> cure = new Dictionary<string, object> { { "item_guid", "cure-1" }, { "item_code", "3000002" }, { "stack", 1 }, { "level", 3 }, { "position", 5 } };
+            me.Items.Add(cure);
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 300 }, { "slot_index", -1 }, { "slot_attack_index", 1 },
+                { "equipment_list", new List<object> { cure } } });
+        }
+        Own();
+        Hero hero = Assert.Single(AttackWith(601));
+        float last = hero.GetHpPercent();
+        Assert.True(Host.RunUntil(() =>
+        {
+            float now = hero.GetHpPercent();
+            bool healed = now > last;
+            last = now;
+            return healed;
+        }, 3000));
+        EndBattle();
+    }
 }
