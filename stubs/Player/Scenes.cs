@@ -133,7 +133,8 @@ public static class Scenes
     // places and check area.
     static void HeroScreens()
     {
-        HeroUI heroes = Host.CreateSceneObject("HeroUI", typeof(HeroUI)).GetComponent<HeroUI>();
+        HeroUI heroes = Host.CreateSceneObject("HeroUI", false, typeof(HeroUI)).GetComponent<HeroUI>();
+        heroes.m_InfoUI.gameObject.SetActive(false);
         heroes.recoverUI.gameObject.SetActive(false);
         GameObject potion = Host.CreateSceneObject("Potion", typeof(HeroRecoverButton));
         potion.transform.SetParent(heroes.recoverUI.transform, false);
@@ -142,6 +143,7 @@ public static class Scenes
         heroes.m_HeroModel = Host.CreateSceneObject("HeroModel").transform;
         heroes.m_HeroModel.SetParent(heroes.transform, false);
         Dress(heroes.m_HeroModel.gameObject, "");
+        heroes.gameObject.SetActive(true);
         heroes.gameObject.SetActive(false);
 
         GameObject view = Host.CreateSceneObject("ViewUI", false, typeof(ViewUI));
