@@ -42,6 +42,14 @@ public class BuildUI : MonoBehaviour
         BattleChooseUI.instance.Init();
     }
 
+    /// <summary>
+    /// The army button: the army window, with its overview of troops, spells and heroes.
+    /// </summary>
+    void OnArmyClick()
+    {
+        ArmyUI.instance.Open(true);
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

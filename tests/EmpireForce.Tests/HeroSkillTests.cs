@@ -179,14 +179,6 @@ public class HeroSkillTests
                 { "equipment_list", new List<object> { card } } });
         }
         Own();
-        // The start loads no bag, so the worn card is not found at first (equipment_list holds null): the
-        // card comes into the bag as a reply's loot brings it, and the heroes are read again.
-        XCItemDataManager.CollectLoots(new System.Collections.ArrayList { new System.Collections.Hashtable { { "item_guid", "card-1" }, { "item_code", "2000202" }, { "stack", 1 }, { "level", 3 }, { "position", 4 } } });
-        EvtGetRoleVar role = new EvtGetRoleVar();
-        role.setData(0);
-        WorseAgent.PushMessage(role);
-        Assert.True(Host.RunUntil(() => role.RecvData != null, 3000));
-        role.getData();
         Hero hero = Assert.Single(AttackWith(601));
         Assert.NotNull(hero.mRecallConfig);
         Host.Frame();
@@ -197,6 +189,31 @@ public class HeroSkillTests
                 called++;
         }
         Assert.Equal(8, called);
+        EndBattle();
+    }
+
+    // A wounded hero wearing a Cure skill item lays its area (CureAvater) where it stands every few seconds: the
+    // area heals the player's side in it, the hero gets hit points back.
+    [Fact]
+    public void ACureSkillItemHealsTheHerosSide()
+    {
+        lock (GameServer.Sync)
+        {
+            Dictionary<string, object> cure = new Dictionary<string, object> { { "item_guid", "cure-1" }, { "item_code", "3000002" }, { "stack", 1 }, { "level", 3 }, { "position", 5 } };
+            me.Items.Add(cure);
+            me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 300 }, { "slot_index", -1 }, { "slot_attack_index", 1 },
+                { "equipment_list", new List<object> { cure } } });
+        }
+        Own();
+        Hero hero = Assert.Single(AttackWith(601));
+        float last = hero.GetHpPercent();
+        Assert.True(Host.RunUntil(() =>
+        {
+            float now = hero.GetHpPercent();
+            bool healed = now > last;
+            last = now;
+            return healed;
+        }, 3000));
         EndBattle();
     }
 }
