@@ -158,6 +158,8 @@ public static class Scenes
         ResultUI.instance.m_Stars = Array.ConvertAll(Stars(ResultUI.instance), s => s.gameObject);
         EmpireAndRankUI inbox = EmpireAndRankUI.instance;
         inbox.m_BattleLogCardPrefab.stars = Array.ConvertAll(Stars(inbox.m_BattleLogCardPrefab), s => s.gameObject);
+        // The report card drags its list.
+        inbox.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
         inbox.m_ChallengeLogCardPrefab.mStar = Stars(inbox.m_ChallengeLogCardPrefab);
     }
 
@@ -174,9 +176,13 @@ public static class Scenes
     }
 
     // The building prefabs' animation parts: the gold mine's work sprite, the archer tower's timing,
-    // the ballista's animation control (its clips) and its fireballs (two points, two balls).
+    // the ballista's animation control (its clips) and its fireballs (two points, two balls); the
+    // spells' prefabs hold the falling stone ("M") and the frost overlay ("GEff").
     static void BuildingAnimations()
     {
+        XCBattleSceneManager battle = EFCamera.instance.battleSceneManager;
+        Prefabs.AddPart(battle.m_Meteor.gameObject, "M");
+        Prefabs.AddPart(battle.m_Frozen.gameObject, "GEff", typeof(Renderer));
         Prefabs.AddPart(((Component)Resources.Load("Objects/BID_GoldMine", typeof(ResourceCollector))).gameObject, "Anim", typeof(MineAnim));
         Prefabs.AddPart(((Component)Resources.Load("Objects/14", typeof(EFBuilding))).gameObject, "Anim", typeof(TowerAnim));
         GameObject ballista = ((Component)Resources.Load("Objects/15", typeof(EFBuilding))).gameObject;
@@ -206,7 +212,7 @@ public static class Scenes
     }
 
     // The home base's view and HUD: the camera looks straight down on the middle of the map; the
-    // HUD holds the resource bar with the gem count; the tutorial's root (its tips) and the
+    // HUD holds the resource bar with the gem count, the bars over buildings their parts; the tutorial's root (its tips) and the
     // windows the game opens itself wait hidden; the options window shows a flag per language.
     static void HomeBase(XCGameManager gm)
     {
@@ -217,6 +223,10 @@ public static class Scenes
         EFCamera.instance.transform.position = new Vector3(MapPos.MACRO_SIZE * 0.5f, 20f, MapPos.MACRO_SIZE * 0.5f);
         EFCamera.instance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         Prefabs.AddPart(gm.commomUI.gameObject, "ResourceBar", typeof(UpdateResource));
+        // The bars over buildings: an upgrade's progress and time, a store's count.
+        Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
+        Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
+        Prefabs.AddPart("ObjectUI/ResourceCount", "Label", typeof(UILabel));
         gm.tutorialRoot.SetActive(false);
         Prefabs.AddPart(gm.tutorialRoot, "", typeof(EmpireForce.TutRoot));
         gm.gemPrompUI.gameObject.SetActive(false);

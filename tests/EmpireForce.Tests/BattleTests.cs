@@ -240,12 +240,6 @@ public class BattleTests : IDisposable
         Assert.Equal(ann.Buildings.Count, ((ArrayList)XCPlayerManager.instance.Opponent.BuildData["map"]).Count);
     }
 
-    static void PrefabPart(Component prefab, string name, params Type[] components)
-    {
-        if (prefab.transform.Find(name) == null)
-            new GameObject(name, components).transform.SetParent(prefab.transform, false);
-    }
-
     static string Tip()
     {
         return EFGlobal.instance.popupTips.m_Label.text;
@@ -260,7 +254,6 @@ public class BattleTests : IDisposable
     static BattleLogCardUI ReportCard()
     {
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
-        EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
         // Opened, the inbox asks for the mails and reports and fills when they come.
         EmpireAndRankUI.instance.gameObject.SetActive(true);
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_InboxGrid.transform.childCount == 1, 3000));
@@ -327,9 +320,6 @@ public class BattleTests : IDisposable
         Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
-        // The spells' prefabs hold the falling stone ("M") and the frost overlay ("GEff").
-        PrefabPart(Battle().m_Meteor, "M");
-        PrefabPart(Battle().m_Frozen, "GEff", typeof(Renderer));
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Metro);
         PressAt(21, 21);
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 300));

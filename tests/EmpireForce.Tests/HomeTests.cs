@@ -54,25 +54,7 @@ public class HomeTests
             SystemInfo.deviceUniqueIdentifier = "home-phone-" + (++sPhones);
         }
         Scenes.Boot();
-        Action<string> loaded = Host.SceneLoaded;
-        Host.SceneLoaded = name =>
-        {
-            loaded(name);
-            if (name == EFGlobal.GameSceneName)
-                Prefabs();
-        };
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-    }
-
-    /// <summary>
-    /// What the prefabs hold that the code looks up: the parts of the bars over buildings, the
-    /// options' language flags.
-    /// </summary>
-    static void Prefabs()
-    {
-        UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
-        UnityEngine.Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
-        UnityEngine.Prefabs.AddPart("ObjectUI/ResourceCount", "Label", typeof(UILabel));
     }
 
     /// <summary>

@@ -128,9 +128,6 @@ public class ReplayTests : IDisposable
     // The guard, signed in, presses Replay on the card of that battle in his defence reports.
     static void ReplayReport(string battleId)
     {
-        // The card prefab is dragged with its list (the scene's prefab holds this part).
-        if (EmpireAndRankUI.instance.m_BattleLogCardPrefab.GetComponent<UIDragPanelContents>() == null)
-            EmpireAndRankUI.instance.m_BattleLogCardPrefab.gameObject.AddComponent<UIDragPanelContents>();
         // Opened, the inbox asks for the reports and fills when they come.
         EmpireAndRankUI.instance.gameObject.SetActive(true);
         List<BattleLogData> logs = XCPlayerManager.instance.battleLog;
