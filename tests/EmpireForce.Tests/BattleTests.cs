@@ -102,17 +102,6 @@ public class BattleTests : IDisposable
         BattleChooseUI.instance.SendMessage(entry);
     }
 
-    // A touch on the map's building grid cell x, y: the finger put on the screen over it (the
-    // camera looks straight down, the screen's height twice its orthographic size), then lifted.
-    static void PressAt(int x, int y)
-    {
-        float unit = 2f * EFCamera.instance.orthographicSize / Screen.height;
-        Vector3 d = EFUtility.MapPosToWorldPos(new MapPos(x, y), ObjectType.OT_Building) - EFCamera.instance.transform.position;
-        Host.SetInput(1, false, new Vector3(Screen.width / 2 + d.x / unit, Screen.height / 2 + d.z / unit, 0f));
-        Host.Frame();
-        Host.SetInput(0, false);
-    }
-
     [Fact]
     public void OpponentIsFoundAndNextSearchesAgain()
     {
@@ -164,10 +153,7 @@ public class BattleTests : IDisposable
     static void Fight(int num)
     {
         for (int i = 0; i < num; i++)
-        {
-            PressAt(29 + i % 3, 17);
-            Host.Frame();
-        }
+            Touches.TapCell(29 + i % 3, 17);
     }
 
     [Fact]
@@ -331,13 +317,13 @@ public class BattleTests : IDisposable
         PrefabPart(Battle().m_Meteor, "M");
         PrefabPart(Battle().m_Frozen, "GEff", typeof(Renderer));
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Metro);
-        PressAt(21, 21);
+        Touches.TapCell(21, 21);
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 300));
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.Empty(XCPlayerManager.instance.mMagicData.storageList.FindAll(a => a.avatar_id == (int)EFObjectID.TMID_Metro && a.num > 0));
 
         XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
-        PressAt(21, 21);
+        Touches.TapCell(21, 21);
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
         // The freeze wears off; both spells are gone from the server's stock.
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() == null, 3000));

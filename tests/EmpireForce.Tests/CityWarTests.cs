@@ -488,10 +488,7 @@ public class CityWarTests : IDisposable
         Assert.Equal(defense / 2000f, XCGameManager.instance.cityBattleUI.HPBar.sliderValue);
         XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         for (int i = 0; i < 10; i++)
-        {
-            battle.OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29 + i % 3, 17), ObjectType.OT_Building));
-            Host.Frame();
-        }
+            Touches.TapCell(29 + i % 3, 17);
         return battle;
     }
 

@@ -77,8 +77,7 @@ public class HeroSkillTests
                     hud.OnSoldierCardSelected(card);
             }
             Assert.Equal((EFObjectID)ids[i], Battle().curArmyID);
-            Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17 + i), ObjectType.OT_Building));
-            Host.Frame();
+            Touches.TapCell(29, 17 + i);
         }
         for (int uid = XCSceneManager.AVATAR_UID_MIN; uid < XCSceneManager.AVATAR_UID_MIN + 50; uid++)
         {

@@ -309,8 +309,7 @@ public class HeroTests
                 hud.OnSoldierCardSelected(card);
         }
         Assert.Equal(Hero1, Battle().curArmyID);
-        Battle().OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
-        Host.Frame();
+        Touches.TapCell(29, 17);
         List<Hero> heroes = Heroes();
         return heroes.Count > 0 ? heroes[0] : null;
     }

@@ -263,7 +263,7 @@ public class HomeTests
 
         // A touch on the town centre: the ray from the camera meets its cells.
         EFBuilding center = scene.townCenter;
-        Touch(center.transform.position + new Vector3(1f, 0f, 1f));
+        Touches.Tap(center.transform.position + new Vector3(1f, 0f, 1f));
         Host.RunSeconds(2f);
         string name = COCLocalization.L.GetString(EFUtility.GetBuildingPredefinedData().GetData(center.objectID).name);
         Assert.StartsWith(name + " (", hud.m_SelectionName.text);
@@ -272,39 +272,21 @@ public class HomeTests
         Assert.Equal(new string[] { "OPERATE_Info", "OPERATE_Upgrade" }, Shown(hud));
         // A second building tapped straight after: the first one's buttons fly out, its own in.
         EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
-        scene.OnPress(mine.gameObject, mine.transform.position);
+        Touches.Tap(mine.transform.position);
         Host.RunSeconds(2f);
         Assert.Equal(new string[] { "OPERATE_Info", "OPERATE_Upgrade", "OPERATE_Collect" }, Shown(hud));
 
         // A touch on open ground unselects it; a drag there moves the view with the finger.
         Vector3 ground = new Vector3(35f, 0f, 14f);
-        Touch(ground);
+        Touches.Tap(ground);
         Host.RunSeconds(2f);
         Assert.Empty(Shown(hud));
         Assert.False(hud.m_SelectionName.gameObject.activeSelf);
         Vector3 view = EFCamera.instance.transform.position;
-        Host.SetInput(1, false, ScreenPointOf(ground));
+        Host.SetInput(1, false, Touches.ScreenPointOf(ground));
         Host.Frame();
-        Touch(ground + new Vector3(-3f, 0f, 2f));
+        Touches.Tap(ground + new Vector3(-3f, 0f, 2f));
         Assert.Equal(view + new Vector3(3f, 0f, -2f), EFCamera.instance.transform.position);
-    }
-
-    // A finger put on the screen over a ground point, then lifted.
-    static void Touch(Vector3 ground)
-    {
-        Host.SetInput(1, false, ScreenPointOf(ground));
-        Host.Frame();
-        Host.SetInput(0, false);
-        Host.Frame();
-    }
-
-    // The screen point over a ground point: the camera looks straight down, the screen's height
-    // twice its orthographic size.
-    static Vector3 ScreenPointOf(Vector3 ground)
-    {
-        float unit = 2f * EFCamera.instance.orthographicSize / UnityEngine.Screen.height;
-        Vector3 d = ground - EFCamera.instance.transform.position;
-        return new Vector3(UnityEngine.Screen.width / 2 + d.x / unit, UnityEngine.Screen.height / 2 + d.z / unit, 0f);
     }
 
     static BuildingOperate Operate(CommomUI hud, string type)
@@ -404,7 +386,7 @@ public class HomeTests
 
         // The menu of a building under upgrade offers to speed it up.
         CommomUI hud = XCGameManager.instance.commomUI;
-        Touch(mine.transform.position);
+        Touches.Tap(mine.transform.position);
         Host.RunSeconds(2f);
         Assert.Contains("OPERATE_SpeedUp", Shown(hud));
         Assert.DoesNotContain("OPERATE_Upgrade", Shown(hud));
@@ -583,7 +565,7 @@ public class HomeTests
         EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
         int gold = XCPlayerManager.instance.Player.GetGold();
         int hour = ((ResourceCollector)mine).productionPerHour;
-        Touch(mine.transform.position);
+        Touches.Tap(mine.transform.position);
         Host.RunSeconds(2f);
         Operate(XCGameManager.instance.commomUI, "OPERATE_Collect").SendMessage("OnClick");
         Assert.Equal(gold + hour, XCPlayerManager.instance.Player.GetGold());

@@ -112,8 +112,7 @@ public class ReplayTests : IDisposable
         {
             MapPos q = p;
             q.x = Mathf.Clamp(p.x - 3 - i % 3, 0, 43);
-            Battle().OnPress(null, EFUtility.MapPosToWorldPos(q, ObjectType.OT_Building));
-            Host.Frame();
+            Touches.TapCell(q.x, q.y);
         }
         // The fight is over (all dropped units fallen): results, then home.
         Assert.True(Host.RunUntil(() => Track(Battle(), ResultUI.instance.gameObject.activeSelf), 20000));

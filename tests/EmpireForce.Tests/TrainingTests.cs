@@ -83,7 +83,7 @@ public class TrainingTests : IDisposable
     {
         XCBuildSceneManager scene = EFCamera.instance.buildSceneManager;
         EFObject b = scene.GetBuilding(building)[0];
-        scene.OnPress(b.gameObject, b.transform.position);
+        Touches.Tap(b.transform.position);
         Host.RunSeconds(1f);
         foreach (BuildingOperate button in XCGameManager.instance.commomUI.m_OperateGrid.GetComponentsInChildren<BuildingOperate>())
         {

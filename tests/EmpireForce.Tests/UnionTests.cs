@@ -272,10 +272,7 @@ public class UnionTests
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && !EFGameManager.instance.isLock, 3000));
         for (int i = 0; i < 4; i++)
-        {
-            (EFCamera.instance.activeSceneManager as XCBattleSceneManager).OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29, 17), ObjectType.OT_Building));
-            Host.Frame();
-        }
+            Touches.TapCell(29, 17);
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.CastleTroops.Count == 0; }, 3000));
     }
 
@@ -429,10 +426,7 @@ public class UnionTests
         // Her base falls to the footmen: the battle's save carries the honour won, the end counts it no second time.
         XCBattleSceneManager battle = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         for (int i = 0; i < 40; i++)
-        {
-            battle.OnPress(null, EFUtility.MapPosToWorldPos(new MapPos(29 + i % 3, 17), ObjectType.OT_Building));
-            Host.Frame();
-        }
+            Touches.TapCell(29 + i % 3, 17);
         Assert.True(Host.RunUntil(() => me.ChallengeBattleId == null, 20000));
         Assert.Equal(3, battle.star);
         Assert.Equal((3 * GameServer.ChallengeStarPoint).ToString(), ResultUI.instance.m_Points.text);
