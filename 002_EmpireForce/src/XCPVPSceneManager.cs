@@ -169,6 +169,52 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
         return full > 0 ? left * 100f / full : 0f;
     }
 
+    #region Formation editor
+    // The hero the finger took in the formation editor.
+    Hero mDraggedHero;
+
+    /// <summary>
+    /// In the formation editor (MODE_FORMEDIT) a press takes the hero standing in the building cell
+    /// under the finger.
+    /// </summary>
+    public override void OnPress(GameObject obj, Vector3 hitPos)
+    {
+        base.OnPress(obj, hitPos);
+        mDraggedHero = null;
+        if (XCGameManager.instance.currentMode != GameMode.MODE_FORMEDIT)
+            return;
+        MapPos cell = EFUtility.WorldPosToMapPos(hitPos, ObjectType.OT_Building);
+        foreach (EFAvatar avatar in mDictAvatar.Values)
+        {
+            if (avatar is Hero && cell.Equals(EFUtility.ConvertMicroToMacro(avatar.mapPos)))
+                mDraggedHero = (Hero)avatar;
+        }
+    }
+
+    /// <summary>
+    /// The hero taken moves with the finger, onto the avatar cell under it (the grid its place is kept on).
+    /// </summary>
+    public override bool OnDrag(GameObject obj, Vector3 hitPos)
+    {
+        if (mDraggedHero == null)
+            return false;
+        mDraggedHero.SetPosition(EFUtility.TwoDimenToOneDimen(EFUtility.WorldPosToMapPos(hitPos, ObjectType.OT_Avatar), ObjectType.OT_Avatar));
+        return true;
+    }
+
+    /// <summary>
+    /// The hero let go keeps its cell as its place in the layout (defenceEditPos), which leaving the
+    /// editor saves.
+    /// </summary>
+    public override void OnRelease()
+    {
+        base.OnRelease();
+        if (mDraggedHero != null)
+            XCPlayerManager.instance.Player.heroDict[mDraggedHero.objectID].defenceEditPos = EFUtility.TwoDimenToOneDimen(mDraggedHero.mapPos, ObjectType.OT_Avatar);
+        mDraggedHero = null;
+    }
+    #endregion
+
     static bool AnyAlive(List<Hero> heroes)
     {
         foreach (Hero hero in heroes)

@@ -19,6 +19,18 @@ static class Touches
         Tap(EFUtility.MapPosToWorldPos(new MapPos(x, y), ObjectType.OT_Building));
     }
 
+    // A finger put on the screen over a ground point, moved over a few frames to another, then lifted.
+    public static void Drag(Vector3 from, Vector3 to)
+    {
+        for (int i = 0; i <= 4; i++)
+        {
+            Host.SetInput(1, false, ScreenPointOf(Vector3.Lerp(from, to, i / 4f)));
+            Host.Frame();
+        }
+        Host.SetInput(0, false);
+        Host.Frame();
+    }
+
     // The screen point over a ground point: the camera looks straight down, the screen's height
     // twice its orthographic size.
     public static Vector3 ScreenPointOf(Vector3 ground)
