@@ -260,7 +260,8 @@ public static partial class GameServer
         SortedDictionary<int, int> castle = new SortedDictionary<int, int>();
         foreach (object[] troop in player.CastleTroops)
         {
-            castle[(int)troop[2] - kFirstSoldierId] = CastleTroopCount(player, (int)troop[2] - kFirstSoldierId);
+            int id = (int)troop[2] - kFirstSoldierId;
+            castle[id] = (castle.ContainsKey(id) ? castle[id] : 0) + (int)troop[4];
         }
         List<int> pairs = new List<int>();
         foreach (KeyValuePair<int, int> kv in castle)
