@@ -50,6 +50,38 @@ public class BuildUI : MonoBehaviour
         ArmyUI.instance.Open(true);
     }
 
+    /// <summary>
+    /// The options button.
+    /// </summary>
+    void OnOptionClick()
+    {
+        OptionUI.instance.Display();
+    }
+
+    /// <summary>
+    /// The mail button: the inbox with the reports, mail, rankings and achievements.
+    /// </summary>
+    void OnMailClick()
+    {
+        EmpireAndRankUI.instance.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The welfare button.
+    /// </summary>
+    void OnWelfareClick()
+    {
+        WelfareUI.instance.gameObject.SetActive(true);
+    }
+
+    /// <summary>
+    /// The daily events button.
+    /// </summary>
+    void OnDailyTaskClick()
+    {
+        DailyTaskUI.instance.gameObject.SetActive(true);
+    }
+
     public void UpdateAchievementAndTaskClaimable()
     {
         int count = AchievementPreData.sClaimableCount;

@@ -212,7 +212,8 @@ public static class Scenes
     }
 
     // The home base's view and HUD: the camera looks straight down on the middle of the map; the
-    // HUD holds the resource bar with the gem count, the bars over buildings their parts; the tutorial's root (its tips) and the
+    // HUD holds its buttons (army, battle, options, mail, welfare, daily events) and the resource bar
+    // with the gem count, the bars over buildings their parts; the tutorial's root (its tips) and the
     // windows the game opens itself wait hidden; the options window shows a flag per language.
     static void HomeBase(XCGameManager gm)
     {
@@ -223,6 +224,9 @@ public static class Scenes
         EFCamera.instance.transform.position = new Vector3(MapPos.MACRO_SIZE * 0.5f, 20f, MapPos.MACRO_SIZE * 0.5f);
         EFCamera.instance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         Prefabs.AddPart(gm.commomUI.gameObject, "ResourceBar", typeof(UpdateResource));
+        // The HUD's buttons that open the home screens.
+        foreach (string name in new string[] { "Army", "Battle", "Option", "Mail", "Welfare", "DailyTask" })
+            Button(gm.buildUI, name + "Button", gm.buildUI, "On" + name + "Click");
         // The bars over buildings: an upgrade's progress and time, a store's count.
         Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
         Prefabs.AddPart("ObjectUI/UpgradeBar", "Time", typeof(UILabel));
@@ -369,6 +373,15 @@ public static class Scenes
                 Prefabs.AddPart(model, avatar + "c_" + slot + "_default", typeof(Renderer));
             }
         }
+    }
+
+    // A button under holder (a HUD, a window or a card) whose click sends function to target.
+    static GameObject Button(Component holder, string name, Component target, string function)
+    {
+        UIButtonMessage button = Prefabs.AddPart(holder.gameObject, name, typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+        button.target = target.gameObject;
+        button.functionName = function;
+        return button.gameObject;
     }
 
     static UITweener CutInTween(CutScreenUI cut, UISprite banner)

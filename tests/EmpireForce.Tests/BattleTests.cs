@@ -98,7 +98,7 @@ public class BattleTests : IDisposable
     // The home HUD's battle button, then an entry of the battle choice window.
     static void Choose(string entry)
     {
-        XCGameManager.instance.buildUI.OnBattleClick();
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
         BattleChooseUI.instance.SendMessage(entry);
     }
 
@@ -241,7 +241,7 @@ public class BattleTests : IDisposable
     {
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.battleLog.Count == 1, 3000));
         // Opened, the inbox asks for the mails and reports and fills when they come.
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_InboxGrid.transform.childCount == 1, 3000));
         return EmpireAndRankUI.instance.m_InboxGrid.transform.GetChild(0).GetComponent<BattleLogCardUI>();
     }

@@ -168,7 +168,7 @@ public class CityWarTests : IDisposable
     // The home HUD's battle button opens the battle choice window on its list; its city war entry asks for the war.
     static CW2CityManager OpenCityWar()
     {
-        XCGameManager.instance.buildUI.OnBattleClick();
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
         BattleChooseUI.instance.SendMessage("OnCityWarClick");
         return Map();
     }

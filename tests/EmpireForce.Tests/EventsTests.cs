@@ -104,7 +104,7 @@ public class EventsTests
     // The inbox opened (as the game asks for the mails then) and its first mail card.
     static MailCardUI InboxMail()
     {
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         MailCardUI card = null;
         Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
         return card;
@@ -222,7 +222,7 @@ public class EventsTests
 
         // The inbox's achievements tab: one card per achievement, the one to claim first.
         EmpireAndRankUI inbox = EmpireAndRankUI.instance;
-        inbox.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         inbox.SendMessage("OnAchievementClick");
         AchievementCardUI[] cards = null;
         Assert.True(Host.RunUntil(() => (cards = inbox.m_AchievementGrid.GetComponentsInChildren<AchievementCardUI>()).Length > 0, 3000));
@@ -274,7 +274,7 @@ public class EventsTests
         Home();
         // Opened, the window asks for the events running.
         DailyTaskUI ui = DailyTaskUI.instance;
-        ui.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "DailyTaskButton");
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mDailyTaskList.Count > 0 && !ProcessingMask.IsActive, 3000));
         Assert.Equal(2, XCPlayerManager.instance.mDailyTaskList.Count);
         DailyTaskPreData task = XCPlayerManager.instance.mDailyTaskList[0];
@@ -341,7 +341,7 @@ public class EventsTests
         Home();
         // Opened, the daily events window asks for them (they come with the achievements).
         DailyEventCard card = DailyTaskUI.instance.m_DiscountEvents;
-        DailyTaskUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "DailyTaskButton");
         DailyEventSubCard sub = null;
         Assert.True(Host.RunUntil(() => (sub = card.contextRoot.GetComponentInChildren<DailyEventSubCard>()) != null, 3000));
         DailyEventSubCardS next = card.contextRoot.GetComponentInChildren<DailyEventSubCardS>();
@@ -377,6 +377,8 @@ public class EventsTests
         // 30 points made: opened again, its reward card shows the 60 gems (the welfare data's 2 a point) a claim brings.
         lock (GameServer.Sync)
             me.Welfares[(int)EFObjectID.WEL_ReputFund][1] = 30;
+        Host.Reset(true);
+        Home();
         ui = OpenWelfare();
         fund = XCPlayerManager.instance.mWelfareDataList[0];
         WelfareItemCard card = ui.m_RewardGrid.GetComponentInChildren<WelfareItemCard>();
@@ -391,15 +393,14 @@ public class EventsTests
         Assert.Equal(WelFareStatus.NotJoined, fund.mStatus);
     }
 
-    // The welfare window opened: it asks for the events and lists them anew (the home base's own fetch
-    // waits for the fast battle log, left open).
+    // The welfare window opened by the HUD's button: it asks for the events and lists them anew (the
+    // home base's own fetch waits for the fast battle log, left open).
     static WelfareUI OpenWelfare()
     {
         List<WelfareData> list = XCPlayerManager.instance.mWelfareDataList;
         WelfareData before = list.Count > 0 ? list[0] : null;
         WelfareUI ui = WelfareUI.instance;
-        ui.gameObject.SetActive(false);
-        ui.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "WelfareButton");
         Assert.True(Host.RunUntil(() => list.Count > 0 && list[0] != before, 3000));
         Host.Frame();
         return ui;
@@ -453,6 +454,8 @@ public class EventsTests
             me.Gem = 100;
             me.Welfares[fundId] = new[] { 1, 10, 0 };
         }
+        Host.Reset(true);
+        Home();
         ui = OpenWelfare();
         Click(ui, "OnResetClick");
         Assert.Equal(WelFareStatus.Joined, XCPlayerManager.instance.mWelfareDataList[0].mStatus);

@@ -45,7 +45,7 @@ public class HeroTests
     // The home screen's army button opens the army overview (the scene's ViewUI in the army window).
     static ViewUI ArmyOverview()
     {
-        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        Touches.Press(XCGameManager.instance.buildUI, "ArmyButton");
         Assert.True(ArmyUI.instance.gameObject.activeSelf);
         return ArmyUI.instance.GetComponentInChildren<ViewUI>();
     }

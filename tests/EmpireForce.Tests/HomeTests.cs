@@ -103,9 +103,8 @@ public class HomeTests
     public void Options_SwitchesAreAppliedAndSaved()
     {
         Home();
+        Touches.Press(XCGameManager.instance.buildUI, "OptionButton");
         OptionUI ui = OptionUI.instance;
-        ui.Display();
-        Host.Frame();
         ConfigData config = XCSaveDataManager.instance.configData;
         Assert.Equal("flag_en", ui.languageIcon.spriteName);
         Assert.Equal(XCPlayerManager.instance.Player.DT_ID, ui.lblUserID.text);
@@ -179,9 +178,8 @@ public class HomeTests
             GameServer.GiftCodes["HOME-GIFT"] = 40;
         }
         int gem = ServerPlayer().Gem;
+        Touches.Press(XCGameManager.instance.buildUI, "OptionButton");
         OptionUI ui = OptionUI.instance;
-        ui.Display();
-        Host.Frame();
         GiftCodeUI gift = ui.mGiftCodeUI;
         // In English the answers given and used read blank: the player picks Chinese.
         ui.SendMessage("OnClickChina");
@@ -312,7 +310,7 @@ public class HomeTests
         XCPlayerManager.instance.mArmyData.AddStorage(EFObjectID.AID_Archer, 4);
         XCPlayerManager.instance.mMagicData.AddStorage(EFObjectID.TMID_Ice, 1);
         // The home screen's army button opens the army window with its overview.
-        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        Touches.Press(XCGameManager.instance.buildUI, "ArmyButton");
         ViewUI view = ArmyUI.instance.GetComponentInChildren<ViewUI>();
         Assert.Equal(1, view.troopCardRoot.transform.childCount);
         SoldierCard_View archer = view.troopCardRoot.transform.GetChild(0).GetComponent<SoldierCard_View>();

@@ -103,7 +103,7 @@ public class ReplayTests : IDisposable
         lock (GameServer.Sync)
             raider.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = Troops;
         Home(raider);
-        XCGameManager.instance.buildUI.OnBattleClick();
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
         BattleChooseUI.instance.SendMessage("OnMatchClick");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
         Assert.Equal(guard.Uid, XCPlayerManager.instance.Opponent.GUID);
@@ -128,7 +128,7 @@ public class ReplayTests : IDisposable
     static void ReplayReport(string battleId)
     {
         // Opened, the inbox asks for the reports and fills when they come.
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         List<BattleLogData> logs = XCPlayerManager.instance.battleLog;
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_InboxGrid.transform.childCount == logs.Count, 3000));
         BattleLogCardUI[] cards = EmpireAndRankUI.instance.m_InboxGrid.GetComponentsInChildren<BattleLogCardUI>();

@@ -1,6 +1,7 @@
 // A finger on the game's world, as a user puts it there: Host.SetInput at the screen point over a ground
 // point, which the game's camera (EFCamera) hands to the active scene.
 using UnityEngine;
+using Xunit;
 
 static class Touches
 {
@@ -38,5 +39,14 @@ static class Touches
         float unit = 2f * EFCamera.instance.orthographicSize / Screen.height;
         Vector3 d = ground - EFCamera.instance.transform.position;
         return new Vector3(Screen.width / 2 + d.x / unit, Screen.height / 2 + d.z / unit, 0f);
+    }
+
+    // A press on the button that the scene holds under holder at path (as NGUI's click reaches it).
+    public static void Press(Component holder, string path)
+    {
+        Transform button = holder.transform.Find(path);
+        Assert.True(button != null && button.gameObject.activeInHierarchy);
+        button.gameObject.SendMessage("OnClick");
+        Host.Frame();
     }
 }

@@ -243,7 +243,7 @@ public class UnionTests
         Assert.Equal(sun.Name, guild.GuildName);
         EmpireCastle castle = EFCamera.instance.buildSceneManager.empireCastle;
         Assert.True(castle.housingSpace > 0);
-        XCGameManager.instance.buildUI.SendMessage("OnArmyClick");
+        Touches.Press(XCGameManager.instance.buildUI, "ArmyButton");
         ViewUI view = ArmyUI.instance.GetComponentInChildren<ViewUI>();
         view.SendMessage("OnRequestArmyClick");
         Assert.True(Host.RunUntil(() => me.SoldierVolTotal == castle.housingSpace, 3000));
@@ -295,7 +295,7 @@ public class UnionTests
         }
         EvtGetTopUnionsAwardsDetail.Clear();
 
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         EmpireAndRankUI.instance.SendMessage("OnRankClick");
         XCPlayerManager pm = XCPlayerManager.instance;
         // Under the honour the league's join tip names, the league shows the tip instead.
@@ -432,7 +432,9 @@ public class UnionTests
         Assert.Equal((3 * GameServer.ChallengeStarPoint).ToString(), ResultUI.instance.m_Points.text);
         Assert.Equal(3 * GameServer.ChallengeStarPoint, me.AchievePoint);
 
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        ResultUI.instance.OnReturnHomeClick();
+        Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build, 3000));
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 1, 3000));
         ChallengeLogCardUI row = EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.GetChild(0).GetComponent<ChallengeLogCardUI>();
@@ -550,7 +552,7 @@ public class UnionTests
         {
             GameServer.ChallengeLogs.Add(new object[] { ann.Uid, ann.Nickname, 1, sun.Name, sun.Flag, bob.Uid, bob.Nickname, 2, "", -1, 3, GameServer.Now - 90 });
         }
-        EmpireAndRankUI.instance.gameObject.SetActive(true);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", true);
         Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeLogGrid.transform.childCount == 0 && XCPlayerManager.instance.challengeLog.Count == 0, 3000));
         EmpireAndRankUI.instance.SendMessage("OnChallengeLogClick", false);
