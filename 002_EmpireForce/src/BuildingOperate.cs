@@ -29,9 +29,10 @@ public class BuildingOperate : MonoBehaviour
     public float m_FlyTime = 0.15f;
     public float m_FlyDistance = 0.2f;
 
-    // The windows the train and research buttons open, made from their prefabs at the first press.
+    // The windows the train, research and speed-up buttons open, made from their prefabs at the first press.
     private static TrainingUI sTrainingUI;
     private static ResearchUI sResearchUI;
+    private static BuildSpeedUpUI sBuildSpeedUpUI;
 
     private EFBuilding mBuilding;
     private Vector3 mHome;
@@ -74,7 +75,7 @@ public class BuildingOperate : MonoBehaviour
     /// <summary>
     /// The button pressed: a mine's or farm's collect button takes in what it produced; train opens
     /// the training window on the barracks' troops or the temple's spells, research the
-    /// laboratory's window.
+    /// laboratory's window, speed-up the speed-up window on the building's upgrade.
     /// </summary>
     void OnClick()
     {
@@ -96,6 +97,13 @@ public class BuildingOperate : MonoBehaviour
                 sResearchUI = CocUIUtility.CreateUI<ResearchUI>("ResearchUI");
             sResearchUI.Init(mBuilding as Laboratory);
             sResearchUI.gameObject.SetActive(true);
+        }
+        else if (type == "OPERATE_SpeedUp")
+        {
+            if (sBuildSpeedUpUI == null)
+                sBuildSpeedUpUI = CocUIUtility.CreateUI<BuildSpeedUpUI>("BuildSpeedUpUI");
+            sBuildSpeedUpUI.gameObject.SetActive(true);
+            sBuildSpeedUpUI.Init(mBuilding);
         }
     }
 

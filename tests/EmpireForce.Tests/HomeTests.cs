@@ -391,21 +391,24 @@ public class HomeTests
             GameServer.Activities.Add(spending);
         });
         EFBuilding mine = Building(scene, EFObjectID.BID_GoldMine);
-        BuildSpeedUpUI speed = Screen<BuildSpeedUpUI>();
-        BuildSpeedButton button = Screen<BuildSpeedButton>();
-        speed.btnSpeedUps = new BuildSpeedButton[] { button };
-        speed.Init(mine);
+        // The mine's menu's speed-up button opens the speed-up window on it.
+        CommomUI hud = XCGameManager.instance.commomUI;
+        Touches.Tap(mine.transform.position);
+        Host.RunSeconds(2f);
+        Touches.Press(hud.m_OperateGrid, Operate(hud, "OPERATE_SpeedUp").name);
+        BuildSpeedUpUI speed = GameObject.Find("BuildSpeedUpUI(Clone)").GetComponent<BuildSpeedUpUI>();
+        BuildSpeedButton button = speed.btnSpeedUps[0];
         Assert.Equal("10", button.m_Cost.text);
-        button.SendMessage("OnClick");
+        Touches.Press(speed, button.name);
         Assert.Equal(EFGlobal.instance.popupTips.m_Label.text, COCLocalization.L.SCM_NOTENOUGHDIOMAND);
         Assert.Equal(1, mine.level);
         Assert.Equal(9, XCPlayerManager.instance.Player.GetGem());
 
         // A minute later it costs one gem less.
         Host.RunSeconds(60f);
-        speed.Init(mine);
+        Touches.Press(hud.m_OperateGrid, Operate(hud, "OPERATE_SpeedUp").name);
         Assert.Equal("9", button.m_Cost.text);
-        button.SendMessage("OnClick");
+        Touches.Press(speed, button.name);
         Assert.Equal(2, mine.level);
         Assert.Equal(0, XCPlayerManager.instance.Player.GetGem());
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) { return ServerPlayer().Gem == 0; } }, 3000));
