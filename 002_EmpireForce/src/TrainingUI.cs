@@ -64,6 +64,7 @@ public class TrainingUI : MonoBehaviour {
 	// Misc.
 	public UIDisabled2			m_FinishNowButton;
 	
+	protected EFObjectID		mBuilding;
 	protected float				mLastUpdateTime = 0.0f;
 	protected float				mLastContinuesTapCheckTime = 0.0f;
 	protected bool				mCanFinishNow = false;
@@ -75,6 +76,7 @@ public class TrainingUI : MonoBehaviour {
 	// The window opened on the temple holds a card per spell the temple's level offers, on the
 	// barracks one per troop the barracks' level offers.
 	public void Init(EFObjectID building) {
+		mBuilding = building;
 		ClearSoldierCards();
 		EFObjectID last = EFObjectID.ID_None;
 		if(building == EFObjectID.BID_Temple) {
@@ -293,6 +295,12 @@ public class TrainingUI : MonoBehaviour {
 		if(mCanFinishNow && sceneManager != null) {
 			sceneManager.FinishNow_Train();
 		}
+	}
+	
+	// Speed up: buys the two hours of four times faster training, of the spells in the temple's
+	// window, of the troops in the barracks'.
+	void OnSpeedUp() {
+		EFGameManager.instance.TrainSpeedUp(mBuilding == EFObjectID.BID_Temple ? EvtSpeedup.SpeedUpType.Magic : EvtSpeedup.SpeedUpType.Army);
 	}
 	
 	// Misc.

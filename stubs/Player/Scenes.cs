@@ -277,6 +277,8 @@ public static class Scenes
         training.m_UpdateInterval = 0.2f;
         training.m_ContinuesTapInterval = 0.1f;
         training.m_ContinuesTapStartInterval = 0.5f;
+        // The training window's button that buys the training boost.
+        Button(training, "SpeedUpButton", training, "OnSpeedUp");
         // The building speed-up window (the speed-up button opens it) holds one button, paying gems.
         BuildSpeedUpUI speedUp = (BuildSpeedUpUI)Resources.Load("UI/BuildSpeedUpUI", typeof(BuildSpeedUpUI));
         speedUp.btnSpeedUps = new BuildSpeedButton[] { Prefabs.AddPart(speedUp.gameObject, "GemButton", typeof(BuildSpeedButton)).GetComponent<BuildSpeedButton>() };

@@ -256,23 +256,29 @@ public class TrainingTests : IDisposable
     [Fact]
     public void ABoughtBoostTrainsFourTimesFasterAndNeedsTheGems()
     {
-        SignIn(30);
+        SignIn(35);
         MePlayerData me = XCPlayerManager.instance.Player;
-        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.Army);
+        // the barracks' window's speed-up button buys the troops' boost
+        Touches.Press(mUI, "SpeedUpButton");
         Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
-        Assert.Equal(10, me.GetGem());
+        Assert.Equal(15, me.GetGem());
         lock (GameServer.Sync)
-            Assert.Equal(10, mServer.Gem);
+            Assert.Equal(15, mServer.Gem);
         Tap(Card(mUI, EFObjectID.AID_Footman));
         Host.RunSeconds(5.5f);
         Assert.Equal(1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
 
-        // the spells' boost costs 10, both 25: short of gems the server refuses, nothing is taken
-        EFGameManager.instance.TrainSpeedUp(EvtSpeedup.SpeedUpType.All);
+        // the temple's buys the spells' boost for 10; short of gems for another the server refuses it
+        mUI = OpenTraining(EFObjectID.BID_Temple);
+        Touches.Press(mUI, "SpeedUpButton");
         Assert.True(Host.RunUntil(() => !ProcessingMask.IsActive, 600));
-        Assert.Equal(COCLocalization.L.ITT_SpeedUpFailure, Tip());
-        Assert.Equal(10, me.GetGem());
-        Assert.Equal(0, EFGameManager.instance.magicTrain.speedUpEndTime);
+        Assert.Equal(5, me.GetGem());
+        long end = EFGameManager.instance.magicTrain.speedUpEndTime;
+        Assert.True(end > EFGlobal.ServerTimeStamp);
+        Touches.Press(mUI, "SpeedUpButton");
+        Assert.True(Host.RunUntil(() => Tip() == COCLocalization.L.ITT_SpeedUpFailure, 600));
+        Assert.Equal(5, me.GetGem());
+        Assert.Equal(end, EFGameManager.instance.magicTrain.speedUpEndTime);
     }
 
     [Fact]
