@@ -1103,6 +1103,7 @@ public class CW2CityManager : MonoBehaviour
             if (isFirstInit)
             {
                 mLeftBattleTime = 0;
+                btnLeftBattle.SetEnable(false);
                 if (CityWar2Data.Instance.mPlayerData.isAttackForce)
                 {
                     if (CityWar2Data.Instance.mPlayerData.mDefenceCardList.Count > 0)

@@ -400,6 +400,33 @@ public class CityWarTests : IDisposable
         NoExceptions();
     }
 
+    // Joined in the wait after his own attack, health all lost: the map, which regained health while
+    // open, shows the server's (none in the wait), and the leave button stays locked through the
+    // wait though the city's reply came after a tick of the map.
+    [Fact]
+    public void JoinInTheWaitAfterAnAttackKeepsTheServersHealthAndTheLeaveLocked()
+    {
+        Hold(5, 1);
+        lock (GameServer.Sync) { Me().CwHp = 0; Me().CwAtkTs = GameServer.Now; }
+        CW2CityManager map = OpenAsMember(2, 5);
+        Wait(6f);
+        Assert.InRange(CityWar2Data.Instance.mPlayerData.mCurHP, 250, 350);
+        Select(map, 5).SendMessage("OnJoinClick");
+        // The join is answered; the server holds the city's reply back for a tick of the map.
+        Until(() => { lock (GameServer.Sync) return Me().CwJoined == 5; });
+        lock (GameServer.Sync)
+        {
+            Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Choice);
+            Host.RunSeconds(1.5f);
+        }
+        Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.FightWaiting);
+        Wait(2f);
+        Assert.Equal(0, CityWar2Data.Instance.mPlayerData.mCurHP);
+        map.btnLeftBattle.SendMessage("OnClick");
+        Assert.False(EFGlobal.instance.dialogUI.gameObject.activeSelf);
+        NoExceptions();
+    }
+
     // A foe without a hero placed has lost the war fight before it begins: all the strength kept, three stars.
     [Fact]
     public void WarFightOnAFoeWithoutHeroesIsWonAtOnce()

@@ -32,6 +32,7 @@ namespace EmpireForce
             CW2PlayerData mine = CityWar2Data.Instance.mPlayerData;
             mine.isAttackForce = GetBoolean("attack");
             mine.mLastRecoverHP = GetInteger("hp");
+            mine.mCurHP = mine.mLastRecoverHP;
             mine.mLastRecoverTime = GetLongInteger("recover_ts");
             mine.mLastAttackTime = GetLongInteger("atk_ts");
             ReadWaiting(GetArrayList("attackers"), mine.mAttackCardList);
