@@ -92,8 +92,9 @@ public class EFGlobal : MonoBehaviour
     #region Login
 
     /// <summary>
-    /// The platform has signed the player in as uid (session checked): sign in to the game server
-    /// with it, then fetch the clock, the player's state and base, and open the game scene.
+    /// The platform has signed the player in as uid (session checked): ask for the server list, sign
+    /// in to the game server last played on, then fetch the clock, the player's state and base, and
+    /// open the game scene.
     /// </summary>
     public void Get91PassPort(string uid)
     {
@@ -101,9 +102,9 @@ public class EFGlobal : MonoBehaviour
         player.SNS_ID = uid;
         player.DT_ID = uid;
         ProcessingMask.Show();
-        EvtDTLogin login = new EvtDTLogin();
-        login.setData(uid);
-        WorseAgent.SendMessage(login);
+        EvtGetVirtualServers servers = new EvtGetVirtualServers();
+        servers.setData();
+        WorseAgent.SendMessage(servers);
     }
 
     /// <summary>
@@ -121,7 +122,18 @@ public class EFGlobal : MonoBehaviour
 
     bool OnServerReply(WWWObject evt)
     {
-        if (evt is EvtDTLogin)
+        if (evt is EvtGetVirtualServers)
+        {
+            EvtGetVirtualServers servers = (EvtGetVirtualServers)evt;
+            servers.getData();
+            MePlayerData player = XCPlayerManager.instance.Player;
+            player.SERVER_ID = servers.lastPlay;
+            player.SERVER_NAME = EFUtility.GetServerName(servers.lastPlay);
+            EvtDTLogin login = new EvtDTLogin();
+            login.setData();
+            WorseAgent.SendMessage(login);
+        }
+        else if (evt is EvtDTLogin)
         {
             OnLoginReply((EvtDTLogin)evt);
         }

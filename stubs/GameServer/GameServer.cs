@@ -22,6 +22,8 @@ public static partial class GameServer
     public static readonly Dictionary<string, GameServerPlayer> Players = new Dictionary<string, GameServerPlayer>();
     /// <summary>Gift codes and the gems each sends by mail; a player may redeem a code once.</summary>
     public static readonly Dictionary<string, int> GiftCodes = new Dictionary<string, int>();
+    /// <summary>The game servers by id: "label#number"; a player new to the list plays on server 0.</summary>
+    public static readonly Dictionary<int, string> Servers = new Dictionary<int, string> { { 0, "Empire#1" } };
     /// <summary>Accepted client md5 per client version.</summary>
     public static readonly Dictionary<string, string> ClientMd5 = new Dictionary<string, string>();
     /// <summary>Union ranking rewards: first tier, and the tier that counts ten times.</summary>
@@ -219,7 +221,7 @@ public static partial class GameServer
 
     private static bool NeedsNoPlayer(string api)
     {
-        return api == "api.loginDevice" || api == "api.getServerTS" || api == "api.checkClientFile";
+        return api == "api.loginDevice" || api == "api.getVirtualServers" || api == "api.getServerTS" || api == "api.checkClientFile";
     }
 
     private static GameServerPlayer BySession(string session, string sessionNo)
@@ -305,6 +307,29 @@ public static partial class GameServer
         res["dz1"] = DiscountGift;
         res["dz2"] = DiscountRed;
         res["dz3"] = DiscountMedal;
+    }
+
+    [Api("api.getVirtualServers")]
+    private static void ApiGetVirtualServers(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
+    {
+        // Asked before the sign-in: the device's player, if any, tells the server last played on.
+        player = FindByDevice(Str(req, "device_id"));
+        List<Dictionary<string, object>> servers = new List<Dictionary<string, object>>();
+        foreach (KeyValuePair<int, string> s in Servers)
+        {
+            int players = 0, online = 0;
+            foreach (GameServerPlayer p in Players.Values)
+            {
+                if (p.ServerId == s.Key)
+                {
+                    players++;
+                    online += p.Online ? 1 : 0;
+                }
+            }
+            servers.Add(new Dictionary<string, object> { { "name", s.Value }, { "players", players }, { "online", online }, { "server_id", s.Key } });
+        }
+        res["last_play"] = player != null ? player.ServerId : 0;
+        res["servers"] = servers;
     }
 
     [Api("api.getServerTS")]

@@ -75,6 +75,20 @@ public class StartTests
         int beats = ServerPlayer().Heartbeats;
         Host.RunSeconds(WorseAgent.kHeartBeatInterval + 1f);
         Assert.True(ServerPlayer().Heartbeats > beats);
+        Touches.Press(XCGameManager.instance.buildUI, "OptionButton");
+        Assert.Equal("Empire 1", OptionUI.instance.serverName.text);
+
+        // Moved to another server of the list: the next start signs in there and Options names it.
+        lock (GameServer.Sync)
+        {
+            GameServer.Servers[7] = "Frontier#7";
+            ServerPlayer().ServerId = 7;
+        }
+        Boot(true);
+        Assert.True(Host.RunUntil(Scenes.InHomeBase, 3000));
+        Touches.Press(XCGameManager.instance.buildUI, "OptionButton");
+        Assert.Equal("Frontier 7", OptionUI.instance.serverName.text);
+        Assert.Equal(7, ServerPlayer().ServerId);
     }
 
     [Fact]
