@@ -140,7 +140,8 @@ public static partial class GameServer
             return;
         }
         player.ActivityRankTaken.Add(a.Id);
-        player.Gem += band[2];
+        // The gems wait in the mail, as the game's tip (DAILY_GetRankRewardTips) says.
+        player.Messages.Add(GiftMail("activity_rank", "", 5003, band[2]));
         res["code"] = 0;
         res["id"] = a.Id;
     }

@@ -300,20 +300,23 @@ public class EventsTests
         Assert.Equal(150, (int)task.lastScore);
         Assert.Equal(1, (int)task.status);
 
-        // The rank reward only once the activity is over.
+        // The rank reward only once the activity is over, by mail as its tip says.
         int gem = me.Gem;
         Click(ui, "OnRankRewardClick");
-        Assert.Equal(gem, me.Gem);
         lock (GameServer.Sync)
             act.End = GameServer.Now - 1;
         Click(ui, "OnRankRewardClick");
-        Assert.Equal(gem + 50, me.Gem);
+        Assert.Equal(gem, me.Gem);
         Assert.Equal(-1, (int)task.status);
 
         // The tabs and buttons act on the event picked: the next one now.
         Assert.StartsWith("> ", ui.m_TaskList.text);
         ui.SendMessage("OnNextClick");
         Assert.StartsWith("> ", ui.m_TaskList.text.Split('\n')[1]);
+        // The rank reward's mail, read in the inbox, brings its gems.
+        InboxMail().SendMessage("OnReadClick");
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == 0, 3000));
+        Assert.Equal(gem + 50, Player.GetGem());
     }
 
     // A button whose request shows the processing mask until its reply.
