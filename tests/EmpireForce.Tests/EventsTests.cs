@@ -91,6 +91,9 @@ public class EventsTests
         // The inbox lists it on a card; its read button collects the gems and the inbox is asked for again.
         MailCardUI card = InboxMail();
         Assert.Equal("Sorry for the downtime", card.m_Message.text);
+        Assert.Equal("", card.m_Gifts.text);
+        Assert.Equal("30", card.m_Gift.m_Count.text);
+        Assert.Equal(new[] { "GID_DIAMOND", "Frame_orange" }, new[] { card.m_Gift.m_Icon.spriteName, card.m_Gift.m_Frame.spriteName });
         int gem = Player.GetGem();
         card.SendMessage("OnReadClick");
         Assert.True(ProcessingMask.IsActive);
