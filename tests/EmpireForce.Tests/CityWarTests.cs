@@ -226,7 +226,7 @@ public class CityWarTests : IDisposable
         // The socket server tells the open map that a battle began in Leo (the player joined it).
         Assert.Equal(ExitGames.Client.Photon.PeerStateValue.Connected, XCSocketMessageCenter.instance.GetSocketStatus());
         Assert.False(map.GetCityData(6).m_Battle.activeSelf);
-        map.JoinCity(6);
+        Select(map, 6).SendMessage("OnJoinClick");
         Until(() => map.GetCityData(6).m_Battle.activeSelf);
         NoExceptions();
     }
@@ -249,7 +249,7 @@ public class CityWarTests : IDisposable
         }
         Boot(true);
         CW2CityManager map = OpenAsMember(2, 5);
-        map.JoinCity(5);
+        Select(map, 5).SendMessage("OnJoinClick");
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
         Assert.Equal(5, Me().CwJoined);
         Assert.True(CityWar2Data.Instance.mPlayerData.isAttackForce);
@@ -285,7 +285,7 @@ public class CityWarTests : IDisposable
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Until(() => Me().CwJoined == 0 && !map.m_BattleSelect.gameObject.activeSelf);
 
-        map.JoinCity(5);
+        Select(map, 5).SendMessage("OnJoinClick");
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
         ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
         Until(() => map.mLocalAvaterStatus == CW2CityManager.LocalAvaterStatus.Fight);
@@ -381,7 +381,7 @@ public class CityWarTests : IDisposable
     {
         Hold(5, 1);
         CW2CityManager map = OpenAsMember(2, 5);
-        map.JoinCity(5);
+        Select(map, 5).SendMessage("OnJoinClick");
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
         Assert.False(Select(map, 2).m_BtnMove.activeSelf);
 
@@ -441,7 +441,7 @@ public class CityWarTests : IDisposable
         }
         Boot(true);
         CW2CityManager map = OpenAsMember(2, 5);
-        map.JoinCity(5);
+        Select(map, 5).SendMessage("OnJoinClick");
         Until(() => map.m_BattleSelect.gameObject.activeSelf);
         ChoiceCard(bob.Nickname).SendMessage("CW2ClickAttack");
         Until(() => XCGameManager.instance.currentMode == GameMode.MODE_WAR && CW2ResultUI.instance.m_LblNormalGotGold.text == "300");
