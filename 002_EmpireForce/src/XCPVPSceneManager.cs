@@ -192,13 +192,17 @@ public class XCPVPSceneManager : XCHighLimitSceneManger
     }
 
     /// <summary>
-    /// The hero taken moves with the finger, onto the avatar cell under it (the grid its place is kept on).
+    /// The hero taken moves with the finger, onto the avatar cell under it (the grid its place is kept on),
+    /// kept on the map (0 to 131 on both axes).
     /// </summary>
     public override bool OnDrag(GameObject obj, Vector3 hitPos)
     {
         if (mDraggedHero == null)
             return false;
-        mDraggedHero.SetPosition(EFUtility.TwoDimenToOneDimen(EFUtility.WorldPosToMapPos(hitPos, ObjectType.OT_Avatar), ObjectType.OT_Avatar));
+        MapPos pos = EFUtility.WorldPosToMapPos(hitPos, ObjectType.OT_Avatar);
+        pos.x = Mathf.Clamp(pos.x, 0, 131);
+        pos.y = Mathf.Clamp(pos.y, 0, 131);
+        mDraggedHero.SetPosition(EFUtility.TwoDimenToOneDimen(pos, ObjectType.OT_Avatar));
         return true;
     }
 

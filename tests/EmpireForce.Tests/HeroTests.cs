@@ -264,18 +264,18 @@ public class HeroTests
         Assert.Equal(-1, Send(set).getData());
 
         // The formation editor (map 2) places the defending hero where the server keeps it in that layout; with
-        // nothing to fight there its timed skill (every 2 s) waits and the hero stands. A hero dragged there by the
-        // finger is saved at its new cell with the layout (api.setLayout) on leaving.
+        // nothing to fight there its timed skill (every 2 s) waits and the hero stands. A hero dragged by the finger
+        // past the map's right edge stays on its last column and is saved there with the layout (api.setLayout) on leaving.
         EFGameManager.instance.OnFormEditClick(2);
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_FORMEDIT && !EFGameManager.instance.isLock, 3000));
         Hero hero = Assert.Single(Heroes());
         Assert.Equal(1234, hero.data.leftTopPos);
         Host.RunSeconds(3f);
         Assert.Equal(EFStateID.STATE_Idle, hero.State);
-        Touches.Drag(hero.transform.position, EFUtility.MapPosToWorldPos(EFUtility.OneDimenToTwoDimen(1300, ObjectType.OT_Avatar), ObjectType.OT_Avatar));
+        Touches.Drag(hero.transform.position, EFUtility.MapPosToWorldPos(new MapPos(140, 9), ObjectType.OT_Avatar));
         XCGameManager.instance.BattleToBuild();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
-        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 1300; }, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 9 * 132 + 131; }, 3000));
     }
 
     static XCBattleSceneManager Battle()
