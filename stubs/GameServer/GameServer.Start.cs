@@ -766,7 +766,22 @@ public static partial class GameServer
                 Dictionary<string, object> item = i as Dictionary<string, object>;
                 if (item == null)
                     continue;
-                player.Items.Add(new Dictionary<string, object>(item));
+                // An item the player holds already joins her (first) stack of it; the reply names that
+                // stack, as the bag adds by guid.
+                Dictionary<string, object> held = null;
+                foreach (Dictionary<string, object> h in player.Items)
+                {
+                    if (held == null && Convert.ToString(h["item_code"]) == Convert.ToString(item["item_code"]))
+                        held = h;
+                }
+                if (held == null)
+                    player.Items.Add(new Dictionary<string, object>(item));
+                else
+                {
+                    held["stack"] = Convert.ToInt32(held["stack"]) + Convert.ToInt32(item["stack"]);
+                    item = new Dictionary<string, object>(item);
+                    item["item_guid"] = held["item_guid"];
+                }
                 items.Add(item);
             }
         }

@@ -195,11 +195,29 @@ public class HeroTests
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
     }
 
+    // The souls come in two mails, read in the inbox: they join one stack, which the unlock spends.
     [Fact]
     public void HeroScreensUnlockAHeroWithSoulsAssignItAndShowItsPage()
     {
+        lock (GameServer.Sync)
+        {
+            for (int i = 1; i <= 2; i++)
+                me.Messages.Add(new Dictionary<string, object>
+                {
+                    { "msg_type", 2 }, { "msg_guid", "m" + i }, { "sent_ts", GameServer.Now - i }, { "content", "Souls" },
+                    { "items", new List<object> { new Dictionary<string, object> { { "item_guid", "soul-" + i }, { "item_code", "4000601" }, { "stack", 6 }, { "level", 1 }, { "position", -1 } } } },
+                });
+        }
         Home();
-        GiveSouls("soul-1", "4000601", 12);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
+        for (int left = 1; left >= 0; left--)
+        {
+            MailCardUI card = null;
+            Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
+            card.SendMessage("OnReadClick");
+            Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == left, 3000));
+        }
+        Assert.Equal(12, XCItemDataManager.Instance.GetItemCount("4000601"));
         OpenHeroes();
         HeroIcon icon = Icon(Hero1);
         Assert.True(icon.lblLevelRequireOk.gameObject.activeSelf);
