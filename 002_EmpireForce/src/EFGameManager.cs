@@ -920,6 +920,10 @@ public class EFGameManager : MonoBehaviour
             {
                 ((EmpireForce.EvtGetHeroPos)evt).getData();
                 XCDataManager.instance.InitEditBuildData();
+                if (changeModeCompleteDelegate != null)
+                {
+                    changeModeCompleteDelegate(GameMode.MODE_FORMEDIT);
+                }
                 isLock = false;
             }
         }

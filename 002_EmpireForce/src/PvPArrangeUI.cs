@@ -45,4 +45,12 @@ public class PvPArrangeUI : CocUIBase
         }
         m_CardGrid.Reposition();
     }
+
+    /// <summary>
+    /// The edit button: the formation editor on the layout the player's matches are fought on.
+    /// </summary>
+    void OnFormEditClick()
+    {
+        EFGameManager.instance.OnFormEditClick(XCPlayerManager.instance.Player.mCurMatchMapNo);
+    }
 }

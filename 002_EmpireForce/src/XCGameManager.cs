@@ -28,6 +28,8 @@ public class XCGameManager : MonoBehaviour
     // The hero fight's cut-in (a hero's skill or fall), hidden until the fight shows it.
     public CutScreenUI cutScreenUI;
     public GameObject FastLogUI;
+    // The formation editor's screen (its return button), shown in MODE_FORMEDIT only.
+    public GameObject formEditUI;
     public GameObject tutorialRoot;
     public GameObject snowEffect;
     public GameObject rainEffect;
@@ -206,6 +208,8 @@ public class XCGameManager : MonoBehaviour
         SetActive(ReplayUI, mode == GameMode.MODE_Replay);
         if (!home && FastLogUI != null)
             FastLogUI.SetActive(false);
+        if (formEditUI != null)
+            formEditUI.SetActive(mode == GameMode.MODE_FORMEDIT);
     }
 
     /// <summary>

@@ -312,7 +312,7 @@ public static class Scenes
     // The heroes' screens: the heroes window (hidden) with its recovery panel (switched off, with its
     // potion button) and the model of its hero page, dressed; the army window's overview; the bag (the
     // enhancement window with a slot per hero) that the home screen opens; the PvP line-up window's
-    // places and check area.
+    // places, check area and edit button; the formation editor's return button.
     static void HeroScreens()
     {
         HeroUI heroes = Host.CreateSceneObject("HeroUI", false, typeof(HeroUI)).GetComponent<HeroUI>();
@@ -356,6 +356,9 @@ public static class Scenes
         Object.Destroy(lineUp.m_CardPrefab.gameObject);
         lineUp.m_CardPrefab = Host.CreateSceneObject("HeroCard", false, typeof(HeroPvPSlot)).GetComponent<HeroPvPSlot>();
         lineUp.m_CardPrefab.transform.SetParent(lineUp.transform, false);
+        // The line-up's edit button opens the formation editor, whose screen's return button leaves it.
+        Button(lineUp, "FormEditButton", lineUp, "OnFormEditClick");
+        Button(XCGameManager.instance.formEditUI.transform, "ReturnButton", XCGameManager.instance, "BattleToBuild");
     }
 
     // A hero model's dress: its DressSystem, and under avatar a mesh for each piece of equipment the data

@@ -265,7 +265,7 @@ public class HeroTests
             me.SkillExp["5000101"] = 30;
             me.SkillExp["5000102"] = 0;
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
-            me.HeroLayouts[2] = new Dictionary<string, int> { { "602", 1234 } };
+            me.HeroLayouts[0] = new Dictionary<string, int> { { "602", 1234 } };
         }
         Home();
         Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
@@ -281,19 +281,22 @@ public class HeroTests
         set.setData();
         Assert.Equal(-1, Send(set).getData());
 
-        // The formation editor (map 2) places the defending hero where the server keeps it in that layout; with
-        // nothing to fight there its timed skill (every 2 s) waits and the hero stands. A hero dragged by the finger
-        // past the map's right edge stays on its last column and is saved there with the layout (api.setLayout) on leaving.
-        EFGameManager.instance.OnFormEditClick(2);
+        // The line-up window's edit button opens the formation editor on the match layout (0): it places the
+        // defending hero where the server keeps it in that layout; with nothing to fight there its timed skill
+        // (every 2 s) waits and the hero stands. A hero dragged by the finger past the map's right edge stays on
+        // its last column and is saved there with the layout (api.setLayout) on leaving.
+        ArmyOverview().SendMessage("OnTriConfigClick");
+        Touches.Press(PvPArrangeUI.instance, "FormEditButton");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_FORMEDIT && !EFGameManager.instance.isLock, 3000));
         Hero hero = Assert.Single(Heroes());
         Assert.Equal(1234, hero.data.leftTopPos);
         Host.RunSeconds(3f);
         Assert.Equal(EFStateID.STATE_Idle, hero.State);
         Touches.Drag(hero.transform.position, EFUtility.MapPosToWorldPos(new MapPos(140, 9), ObjectType.OT_Avatar));
-        XCGameManager.instance.BattleToBuild();
+        // The editor's screen holds its return button.
+        Touches.Press(XCGameManager.instance.formEditUI.transform, "ReturnButton");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
-        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 9 * 132 + 131; }, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[0]["602"] == 9 * 132 + 131; }, 3000));
     }
 
     static XCBattleSceneManager Battle()
