@@ -195,11 +195,29 @@ public class HeroTests
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
     }
 
+    // The souls come in two mails, read in the inbox: they join one stack, which the unlock spends.
     [Fact]
     public void HeroScreensUnlockAHeroWithSoulsAssignItAndShowItsPage()
     {
+        lock (GameServer.Sync)
+        {
+            for (int i = 1; i <= 2; i++)
+                me.Messages.Add(new Dictionary<string, object>
+                {
+                    { "msg_type", 2 }, { "msg_guid", "m" + i }, { "sent_ts", GameServer.Now - i }, { "content", "Souls" },
+                    { "items", new List<object> { new Dictionary<string, object> { { "item_guid", "soul-" + i }, { "item_code", "4000601" }, { "stack", 6 }, { "level", 1 }, { "position", -1 } } } },
+                });
+        }
         Home();
-        GiveSouls("soul-1", "4000601", 12);
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
+        for (int left = 1; left >= 0; left--)
+        {
+            MailCardUI card = null;
+            Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
+            card.SendMessage("OnReadClick");
+            Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == left, 3000));
+        }
+        Assert.Equal(12, XCItemDataManager.Instance.GetItemCount("4000601"));
         OpenHeroes();
         HeroIcon icon = Icon(Hero1);
         Assert.True(icon.lblLevelRequireOk.gameObject.activeSelf);
@@ -247,7 +265,7 @@ public class HeroTests
             me.SkillExp["5000101"] = 30;
             me.SkillExp["5000102"] = 0;
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
-            me.HeroLayouts[2] = new Dictionary<string, int> { { "602", 1234 } };
+            me.HeroLayouts[0] = new Dictionary<string, int> { { "602", 1234 } };
         }
         Home();
         Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
@@ -263,19 +281,22 @@ public class HeroTests
         set.setData();
         Assert.Equal(-1, Send(set).getData());
 
-        // The formation editor (map 2) places the defending hero where the server keeps it in that layout; with
-        // nothing to fight there its timed skill (every 2 s) waits and the hero stands. A hero dragged there by the
-        // finger is saved at its new cell with the layout (api.setLayout) on leaving.
-        EFGameManager.instance.OnFormEditClick(2);
+        // The line-up window's edit button opens the formation editor on the match layout (0): it places the
+        // defending hero where the server keeps it in that layout; with nothing to fight there its timed skill
+        // (every 2 s) waits and the hero stands. A hero dragged by the finger past the map's right edge stays on
+        // its last column and is saved there with the layout (api.setLayout) on leaving.
+        ArmyOverview().SendMessage("OnTriConfigClick");
+        Touches.Press(PvPArrangeUI.instance, "FormEditButton");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_FORMEDIT && !EFGameManager.instance.isLock, 3000));
         Hero hero = Assert.Single(Heroes());
         Assert.Equal(1234, hero.data.leftTopPos);
         Host.RunSeconds(3f);
         Assert.Equal(EFStateID.STATE_Idle, hero.State);
-        Touches.Drag(hero.transform.position, EFUtility.MapPosToWorldPos(EFUtility.OneDimenToTwoDimen(1300, ObjectType.OT_Avatar), ObjectType.OT_Avatar));
-        XCGameManager.instance.BattleToBuild();
+        Touches.Drag(hero.transform.position, EFUtility.MapPosToWorldPos(new MapPos(140, 9), ObjectType.OT_Avatar));
+        // The editor's screen holds its return button.
+        Touches.Press(XCGameManager.instance.formEditUI.transform, "ReturnButton");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
-        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 1300; }, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[0]["602"] == 9 * 132 + 131; }, 3000));
     }
 
     static XCBattleSceneManager Battle()
