@@ -411,9 +411,8 @@ public static partial class GameServer
                     {
                         player.Army.Storage.Remove(serverId);
                     }
-                    receiver.CastleTroops.Add(new object[] { player.Uid, Str(req, "message_id"), row[0].GetInt32(), row[1].GetInt32(), row[2].GetInt32() });
+                    receiver.CastleTroops.Add(new object[] { player.Uid, Str(req, "message_id"), row[0].GetInt32(), row[1].GetInt32(), row[2].GetInt32(), row[3].GetInt32() / row[2].GetInt32() });
                 }
-                receiver.SoldierVolCur += space;
                 receiver.ReceivedSoldiers += num;
                 player.SentSoldiers += num;
             }
@@ -443,7 +442,6 @@ public static partial class GameServer
     [Api("union.updateSoldierVol")]
     private static void UnionUpdateSoldierVol(JsonElement req, GameServerPlayer player, Dictionary<string, object> res)
     {
-        player.SoldierVolCur = Int(req, "cur_vol");
         player.SoldierVolTotal = Int(req, "total_vol");
         res["code"] = 0;
     }

@@ -9,7 +9,7 @@ public partial class GameServerPlayer
     public long UnionLeftTs;
     public int SentSoldiers;
     public int ReceivedSoldiers;
-    /// <summary>Troops members sent into this player's castle: [sender uid, message id, avatar_id, level, num].</summary>
+    /// <summary>Troops members sent into this player's castle: [sender uid, message id, avatar_id, level, num, room each takes].</summary>
     public readonly List<object[]> CastleTroops = new List<object[]>();
 
     // Rank each board showed this player last time (-1 never shown).

@@ -14,7 +14,17 @@ public partial class GameServerPlayer
     public int Heartbeats;
     public int Level = 1;
     public int Gem;
-    public int SoldierVolCur;
+    // The castle's room used: what the troops members sent there fill (the client's count is not taken).
+    public int SoldierVolCur
+    {
+        get
+        {
+            int n = 0;
+            foreach (object[] troop in CastleTroops)
+                n += (int)troop[4] * (int)troop[5];
+            return n;
+        }
+    }
     public int SoldierVolTotal;
     public string UnionId = "-1";
     public int UnionRole;

@@ -206,8 +206,7 @@ public class UnionTests
         {
             me.UnionId = sun.Id;
             me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)] = 6;
-            ann.SoldierVolCur = 5;
-            ann.SoldierVolTotal = 20;
+            ann.SoldierVolTotal = 18;
         }
         ArmyMessage request = new ArmyMessage();
         request.c0_player_id = ann.Uid;
@@ -222,10 +221,10 @@ public class UnionTests
         new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
         Assert.True(Host.RunUntil(() => sent != null, 3000));
         Assert.True(sent);
-        Assert.Equal(5 + 4 * 2, ann.SoldierVolCur);
+        Assert.Equal(4 * 2, ann.SoldierVolCur);
         Assert.Equal(4, ann.ReceivedSoldiers);
         Assert.Equal(4, me.SentSoldiers);
-        Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4 }, ann.CastleTroops[0]);
+        Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4, 2 }, ann.CastleTroops[0]);
         Assert.Equal(2, me.Army.Stored(EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)));
 
         // More than the room left is refused whole.
@@ -234,7 +233,7 @@ public class UnionTests
         new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
         Assert.True(Host.RunUntil(() => sent != null, 3000));
         Assert.False(sent);
-        Assert.Equal(13, ann.SoldierVolCur);
+        Assert.Equal(8, ann.SoldierVolCur);
 
         // The army view's request button tells the members the castle's room, then waits out the interval.
         StartAgainWithCastle();
@@ -268,12 +267,18 @@ public class UnionTests
         ArmyData troops = Assert.Single(XCPlayerManager.instance.mArmyData.storageList);
         Assert.Equal((int)EFObjectID.AID_BombTrojans, troops.avatar_id);
         Assert.Equal(4, troops.num);
-        // Sent into battle, they leave her castle at the server.
+        // So her castle's room reads empty to her request; the server still counts the 8 it holds.
+        Touches.Press(XCGameManager.instance.buildUI, "ArmyButton");
+        ArmyUI.instance.GetComponentInChildren<ViewUI>().SendMessage("OnRequestArmyClick");
+        Assert.True(Host.RunUntil(() => ann.SoldierVolTotal == EFCamera.instance.buildSceneManager.empireCastle.housingSpace, 3000));
+        Assert.Equal(8, ann.SoldierVolCur);
+        // Sent into battle, they leave her castle at the server, and its room with them.
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && !EFGameManager.instance.isLock, 3000));
         for (int i = 0; i < 4; i++)
             Touches.TapCell(29, 17);
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.CastleTroops.Count == 0; }, 3000));
+        Assert.Equal(0, ann.SoldierVolCur);
     }
 
     [Fact]
