@@ -55,6 +55,14 @@ public class BattleChooseUI : CocUIBase
         StartBattle(EFGameManager.BattleType.LocalBattle);
     }
 
+    /// <summary>
+    /// The arena entry: the colosseum window over the list (its fight closes the list).
+    /// </summary>
+    void OnArenaClick()
+    {
+        EmpireForce.FALeaderboard.Show(true);
+    }
+
     void StartBattle(EFGameManager.BattleType type)
     {
         EFGameManager.instance.battleType = type;

@@ -123,6 +123,8 @@ public static class Scenes
         // Its map is a clipped panel that can be dragged.
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIPanel>();
         choose.m_CityWar2Root.m_CityWarPanel.gameObject.AddComponent<UIDraggablePanel>();
+        // Its list's arena entry.
+        Button(choose.m_ChoosePanel.transform, "ArenaButton", choose, "OnArenaClick");
 
         BattleStars(XCGameManager.instance);
         BuildingAnimations();

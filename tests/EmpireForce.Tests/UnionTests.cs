@@ -352,7 +352,7 @@ public class UnionTests
         Host.Reset(true);
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-        FALeaderboard.Show(true);
+        OpenArena();
         Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0, 3000));
         Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
         Assert.Equal(GameServer.ColosseoEnergyMax, FAData.sChallengeCount);
@@ -398,12 +398,19 @@ public class UnionTests
         FAData.sOpponentsData = null; // a new process has found no opponents yet
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-        FALeaderboard.Show(true);
+        OpenArena();
         window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
         Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Length > 0) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
         window.Challenge(0);
         Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == "-5", 6000));
         Assert.Equal(0, me.ColosseoScore);
+    }
+
+    // The HUD's battle button, then the arena entry of the battle choice window.
+    static void OpenArena()
+    {
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
+        Touches.Press(BattleChooseUI.instance.m_ChoosePanel.transform, "ArenaButton");
     }
 
     [Fact]
