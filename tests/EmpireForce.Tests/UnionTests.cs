@@ -402,7 +402,10 @@ public class UnionTests
         window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
         Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Length > 0) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
         window.Challenge(0);
-        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == "-5", 6000));
+        // Read once the count up is done (it lasts 2 s without a star), not on its way.
+        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.UIState == CocUIBase.State.Opened, 6000));
+        Host.RunSeconds(2f);
+        Assert.Equal("-5", CW2ResultUI.instance.m_LblNormalGotGold.text);
         Assert.Equal(0, me.ColosseoScore);
     }
 
