@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// The inbox and rankings window. Its inbox lists the battles fought against the player
 /// (BattleLogCardUI); a card's menu opens in the pop-up. The rankings tab asks for the player,
-/// union, active-union and cross-server boards (the league board goes to TournamentUI), and the
+/// union, active-union and cross-server boards (the league board goes to TournamentUI; the
+/// cross-server one is listed in rows, ChallengeRankCardUI, whose press challenges), and the
 /// challenge log tab lists the cross-server challenge fights (ChallengeLogCardUI). The inbox also
 /// lists the gift mails (MailCardUI), whose read button collects them; the achievements tab lists
 /// one card per achievement (AchievementCardUI), those to claim first.
@@ -20,6 +21,8 @@ public class EmpireAndRankUI : MonoBehaviour
     public UILabel m_RankList;
     public UIGrid m_ChallengeLogGrid;
     public ChallengeLogCardUI m_ChallengeLogCardPrefab;
+    public UIGrid m_ChallengeRankGrid;
+    public ChallengeRankCardUI m_ChallengeRankCardPrefab;
     public MailCardUI m_MailCardPrefab;
     public UIGrid m_AchievementGrid;
     public AchievementCardUI m_AchievementCardPrefab;
@@ -31,6 +34,7 @@ public class EmpireAndRankUI : MonoBehaviour
     // The battle whose menu is open.
     private BattleLogData mPopupData;
     private List<ChallengeLogCardUI> mLogCards = new List<ChallengeLogCardUI>();
+    private List<ChallengeRankCardUI> mRankCards = new List<ChallengeRankCardUI>();
     private List<AchievementCardUI> mAchievementCards = new List<AchievementCardUI>();
     private bool mListening;
 
@@ -164,6 +168,7 @@ public class EmpireAndRankUI : MonoBehaviour
         else if (evt is EvtLBGetChallenge)
         {
             ((EvtLBGetChallenge)evt).getData();
+            ChallengeRanksRefreshed();
         }
         else if (evt is EvtLBGetChallengeLog)
         {
@@ -240,6 +245,24 @@ public class EmpireAndRankUI : MonoBehaviour
             sb.Append("  ").Append(ranks[i].ReputationPoint);
         }
         m_RankList.text = sb.ToString();
+    }
+
+    void ChallengeRanksRefreshed()
+    {
+        for (int i = 0; i < mRankCards.Count; i++)
+        {
+            if (mRankCards[i] != null)
+                Destroy(mRankCards[i].gameObject);
+        }
+        mRankCards.Clear();
+        List<ChallengeRankData> ranks = XCPlayerManager.instance.challengeRank;
+        for (int i = 0; i < ranks.Count; i++)
+        {
+            ChallengeRankCardUI card = CocUIUtility.CreateInstance(m_ChallengeRankCardPrefab, m_ChallengeRankGrid.transform);
+            card.Init(ranks[i], i);
+            mRankCards.Add(card);
+        }
+        m_ChallengeRankGrid.Reposition();
     }
 
     void ChallengeLogRefreshed()

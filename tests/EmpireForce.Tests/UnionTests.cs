@@ -320,6 +320,7 @@ public class UnionTests
         Assert.Equal(moon.Id, pm.actieveRank[0].GuildID);
         Assert.Equal(1000000, pm.actieveRank[0].ReputationPoint);
         Assert.Equal(ann.Uid, pm.challengeRank[0].UID);
+        Assert.Equal("900000000", ChallengeRow(ann).lblPoint.text);
 
         Assert.True(Host.RunUntil(() => EvtGetTopUnionsAwardsDetail.mTotalCount == 5 + 3 + 10 * 2, 3000));
         Assert.Equal(GameServer.Players.Count, EvtGetTopUnionsAwardsDetail.sEffectPlayerCount);
@@ -409,6 +410,23 @@ public class UnionTests
         Assert.Equal(0, me.ColosseoScore);
     }
 
+    // The inbox (the HUD's mail button) on its rankings tab, with the challenge board come.
+    static void OpenChallengeBoard()
+    {
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeRankGrid.transform.childCount > 0, 3000));
+    }
+
+    // p's row on the challenge board (its rows stand in the board's order).
+    static ChallengeRankCardUI ChallengeRow(GameServerPlayer p)
+    {
+        int i = XCPlayerManager.instance.challengeRank.FindIndex(r => r.UID == p.Uid);
+        ChallengeRankCardUI row = EmpireAndRankUI.instance.m_ChallengeRankGrid.transform.GetChild(i).GetComponent<ChallengeRankCardUI>();
+        Assert.Equal(p.Nickname, row.lblName.text);
+        return row;
+    }
+
     // The HUD's battle button, then the arena entry of the battle choice window.
     static void OpenArena()
     {
@@ -427,13 +445,17 @@ public class UnionTests
             me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = 40;
         }
         StartAgainWithCastle();
-        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint);
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint + 100);
+        // A press on her row of the challenge board challenges her; with her points fallen since, the server refuses.
+        OpenChallengeBoard();
+        ChallengeRankCardUI her = ChallengeRow(ann);
+        lock (GameServer.Sync) { ann.AchievePoint = GameServer.ChallengeMinAchievePoint; }
+        Touches.Press(her, "");
         AssertTip(COCLocalization.L.IBT_ChallengeTips11);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
 
         lock (GameServer.Sync) { ann.AchievePoint = GameServer.ChallengeMinAchievePoint + 100; }
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        Touches.Press(her, "");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle, 3000));
         Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
         Assert.Equal(GameServer.ChallengeTimes - 1, me.ChallengeLeft);
@@ -544,19 +566,23 @@ public class UnionTests
     }
 
     [Fact]
-    public void ChallengeRefusesSelfUnionMatesAndSpentTriesAndTheLogFiltersMine()
+    public void ChallengeBoardLeavesUnionMatesAloneRefusesSpentTriesAndTheLogFiltersMine()
     {
         GameServerPlayer me = Me();
         GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint + 1);
         GameServerPlayer bob = Other("Bob", GameServer.ChallengeMinAchievePoint + 1);
-        EFGameManager.instance.StartChallengeBattle(me.Uid, true);
-        AssertTip(COCLocalization.L.IBT_ChallengeTips10);
         GameServerUnion sun = UnionOf(ann, "Sun Riders");
         lock (GameServer.Sync) { me.UnionId = sun.Id; }
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, true);
-        AssertTip(COCLocalization.L.IBT_ChallengeTips7);
+        // A union mate's row is not to be challenged: a press asks nothing, though the player has left
+        // since (the board asked again, in queue after it, shows her to be challenged).
+        OpenChallengeBoard();
+        lock (GameServer.Sync) { me.UnionId = "-1"; }
+        Touches.Press(ChallengeRow(ann), "");
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.challengeRank.Find(r => r.UID == ann.Uid).CanBeAttacked, 3000));
+        Assert.Null(me.ChallengeBattleId);
         lock (GameServer.Sync) { me.ChallengeLeft = 0; }
-        EFGameManager.instance.StartChallengeBattle(bob.Uid, true);
+        Touches.Press(ChallengeRow(bob), "");
         AssertTip(COCLocalization.L.IBT_ChallengeTips4);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Null(bob.ChallengeOpponent);
