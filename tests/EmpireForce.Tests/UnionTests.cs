@@ -206,8 +206,7 @@ public class UnionTests
         {
             me.UnionId = sun.Id;
             me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)] = 6;
-            ann.SoldierVolCur = 5;
-            ann.SoldierVolTotal = 20;
+            ann.SoldierVolTotal = 18;
         }
         ArmyMessage request = new ArmyMessage();
         request.c0_player_id = ann.Uid;
@@ -222,10 +221,10 @@ public class UnionTests
         new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
         Assert.True(Host.RunUntil(() => sent != null, 3000));
         Assert.True(sent);
-        Assert.Equal(5 + 4 * 2, ann.SoldierVolCur);
+        Assert.Equal(4 * 2, ann.SoldierVolCur);
         Assert.Equal(4, ann.ReceivedSoldiers);
         Assert.Equal(4, me.SentSoldiers);
-        Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4 }, ann.CastleTroops[0]);
+        Assert.Equal(new object[] { me.Uid, "ask-1", (int)EFObjectID.AID_BombTrojans, 2, 4, 2 }, ann.CastleTroops[0]);
         Assert.Equal(2, me.Army.Stored(EFUtility.TID_C2S(EFObjectID.AID_BombTrojans)));
 
         // More than the room left is refused whole.
@@ -234,7 +233,7 @@ public class UnionTests
         new EvtSendSoldier(new MsgSendSoldier(request), card, ok => sent = ok);
         Assert.True(Host.RunUntil(() => sent != null, 3000));
         Assert.False(sent);
-        Assert.Equal(13, ann.SoldierVolCur);
+        Assert.Equal(8, ann.SoldierVolCur);
 
         // The army view's request button tells the members the castle's room, then waits out the interval.
         StartAgainWithCastle();
@@ -268,12 +267,18 @@ public class UnionTests
         ArmyData troops = Assert.Single(XCPlayerManager.instance.mArmyData.storageList);
         Assert.Equal((int)EFObjectID.AID_BombTrojans, troops.avatar_id);
         Assert.Equal(4, troops.num);
-        // Sent into battle, they leave her castle at the server.
+        // So her castle's room reads empty to her request; the server still counts the 8 it holds.
+        Touches.Press(XCGameManager.instance.buildUI, "ArmyButton");
+        ArmyUI.instance.GetComponentInChildren<ViewUI>().SendMessage("OnRequestArmyClick");
+        Assert.True(Host.RunUntil(() => ann.SoldierVolTotal == EFCamera.instance.buildSceneManager.empireCastle.housingSpace, 3000));
+        Assert.Equal(8, ann.SoldierVolCur);
+        // Sent into battle, they leave her castle at the server, and its room with them.
         XCGameManager.instance.BuildToBattle();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && !EFGameManager.instance.isLock, 3000));
         for (int i = 0; i < 4; i++)
             Touches.TapCell(29, 17);
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return ann.CastleTroops.Count == 0; }, 3000));
+        Assert.Equal(0, ann.SoldierVolCur);
     }
 
     [Fact]
@@ -315,6 +320,7 @@ public class UnionTests
         Assert.Equal(moon.Id, pm.actieveRank[0].GuildID);
         Assert.Equal(1000000, pm.actieveRank[0].ReputationPoint);
         Assert.Equal(ann.Uid, pm.challengeRank[0].UID);
+        Assert.Equal("900000000", ChallengeRow(ann).lblPoint.text);
 
         Assert.True(Host.RunUntil(() => EvtGetTopUnionsAwardsDetail.mTotalCount == 5 + 3 + 10 * 2, 3000));
         Assert.Equal(GameServer.Players.Count, EvtGetTopUnionsAwardsDetail.sEffectPlayerCount);
@@ -347,7 +353,7 @@ public class UnionTests
         Host.Reset(true);
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-        FALeaderboard.Show(true);
+        OpenArena();
         Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0, 3000));
         Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
         Assert.Equal(GameServer.ColosseoEnergyMax, FAData.sChallengeCount);
@@ -393,12 +399,39 @@ public class UnionTests
         FAData.sOpponentsData = null; // a new process has found no opponents yet
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
-        FALeaderboard.Show(true);
+        OpenArena();
         window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
         Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Length > 0) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
         window.Challenge(0);
-        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == "-5", 6000));
+        // Read once the count up is done (it lasts 2 s without a star), not on its way.
+        Assert.True(Host.RunUntil(() => CW2ResultUI.instance.UIState == CocUIBase.State.Opened, 6000));
+        Host.RunSeconds(2f);
+        Assert.Equal("-5", CW2ResultUI.instance.m_LblNormalGotGold.text);
         Assert.Equal(0, me.ColosseoScore);
+    }
+
+    // The inbox (the HUD's mail button) on its rankings tab, with the challenge board come.
+    static void OpenChallengeBoard()
+    {
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => EmpireAndRankUI.instance.m_ChallengeRankGrid.transform.childCount > 0, 3000));
+    }
+
+    // p's row on the challenge board (its rows stand in the board's order).
+    static ChallengeRankCardUI ChallengeRow(GameServerPlayer p)
+    {
+        int i = XCPlayerManager.instance.challengeRank.FindIndex(r => r.UID == p.Uid);
+        ChallengeRankCardUI row = EmpireAndRankUI.instance.m_ChallengeRankGrid.transform.GetChild(i).GetComponent<ChallengeRankCardUI>();
+        Assert.Equal(p.Nickname, row.lblName.text);
+        return row;
+    }
+
+    // The HUD's battle button, then the arena entry of the battle choice window.
+    static void OpenArena()
+    {
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
+        Touches.Press(BattleChooseUI.instance.m_ChoosePanel.transform, "ArenaButton");
     }
 
     [Fact]
@@ -412,13 +445,17 @@ public class UnionTests
             me.Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = 40;
         }
         StartAgainWithCastle();
-        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint);
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint + 100);
+        // A press on her row of the challenge board challenges her; with her points fallen since, the server refuses.
+        OpenChallengeBoard();
+        ChallengeRankCardUI her = ChallengeRow(ann);
+        lock (GameServer.Sync) { ann.AchievePoint = GameServer.ChallengeMinAchievePoint; }
+        Touches.Press(her, "");
         AssertTip(COCLocalization.L.IBT_ChallengeTips11);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
 
         lock (GameServer.Sync) { ann.AchievePoint = GameServer.ChallengeMinAchievePoint + 100; }
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, false);
+        Touches.Press(her, "");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle, 3000));
         Assert.Equal(ann.Uid, XCPlayerManager.instance.Opponent.GUID);
         Assert.Equal(GameServer.ChallengeTimes - 1, me.ChallengeLeft);
@@ -529,19 +566,23 @@ public class UnionTests
     }
 
     [Fact]
-    public void ChallengeRefusesSelfUnionMatesAndSpentTriesAndTheLogFiltersMine()
+    public void ChallengeBoardLeavesUnionMatesAloneRefusesSpentTriesAndTheLogFiltersMine()
     {
         GameServerPlayer me = Me();
         GameServerPlayer ann = Other("Ann", GameServer.ChallengeMinAchievePoint + 1);
         GameServerPlayer bob = Other("Bob", GameServer.ChallengeMinAchievePoint + 1);
-        EFGameManager.instance.StartChallengeBattle(me.Uid, true);
-        AssertTip(COCLocalization.L.IBT_ChallengeTips10);
         GameServerUnion sun = UnionOf(ann, "Sun Riders");
         lock (GameServer.Sync) { me.UnionId = sun.Id; }
-        EFGameManager.instance.StartChallengeBattle(ann.Uid, true);
-        AssertTip(COCLocalization.L.IBT_ChallengeTips7);
+        // A union mate's row is not to be challenged: a press asks nothing, though the player has left
+        // since (the board asked again, in queue after it, shows her to be challenged).
+        OpenChallengeBoard();
+        lock (GameServer.Sync) { me.UnionId = "-1"; }
+        Touches.Press(ChallengeRow(ann), "");
+        EmpireAndRankUI.instance.SendMessage("OnRankClick");
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.challengeRank.Find(r => r.UID == ann.Uid).CanBeAttacked, 3000));
+        Assert.Null(me.ChallengeBattleId);
         lock (GameServer.Sync) { me.ChallengeLeft = 0; }
-        EFGameManager.instance.StartChallengeBattle(bob.Uid, true);
+        Touches.Press(ChallengeRow(bob), "");
         AssertTip(COCLocalization.L.IBT_ChallengeTips4);
         Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Null(bob.ChallengeOpponent);
