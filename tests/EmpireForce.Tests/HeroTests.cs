@@ -430,7 +430,7 @@ public class HeroTests
         Assert.Equal(0, Convert.ToInt32(bobPos));
 
         // The PvP battle takes the line-up: only the placed hero enters the hero fight, on its side.
-        EFGameManager.instance.OnPvPBattleClick();
+        FightInArena();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && !EFGameManager.instance.isLock, 3000));
         Assert.True(Host.RunUntil(() => Heroes().Count > 0, 3000));
         Hero fighter = Assert.Single(Heroes());
@@ -448,15 +448,9 @@ public class HeroTests
         lock (GameServer.Sync)
         {
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "star", 1 }, { "hp", 2000 }, { "pvp_pos", 0 } });
-            GameServerPlayer foe = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones };
-            foe.AddStartingBase(GameServer.Now);
-            foe.Heroes.Add(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "pvp_pos", 0 } });
-            GameServer.Players[foe.Uid] = foe;
         }
         Home();
-        // The foe as the colosseum sets it (its challenge runs in UnionTests).
-        XCPlayerManager.instance.Opponent.GUID = "hero-foe-" + sPhones;
-        EFGameManager.instance.OnPvPBattleClick();
+        FightInArena(new Dictionary<string, object> { { "hero_id", 601 }, { "level", 1 }, { "star", 1 }, { "hp", 900 }, { "pvp_pos", 0 } });
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP && Heroes().Count == 2, 3000));
         CutScreenUI cut = XCGameManager.instance.cutScreenUI;
         Assert.True(Host.RunUntil(() => cut.inCutInEffect, 3000));
@@ -474,6 +468,22 @@ public class HeroTests
         Assert.Equal("601F", cut.heroR.spriteName);
         Assert.Equal("CS_Defeat", cut.skillR.spriteName);
         Assert.True(Host.RunUntil(() => !cut.gameObject.activeSelf && Time.timeScale == 1f, 200));
+    }
+
+    // The fight against a foe with these heroes, started in the arena: the foe ranked next to the player
+    // (the challenge finds the players ranked nearest), his row among the opponents pressed.
+    void FightInArena(params Dictionary<string, object>[] heroes)
+    {
+        GameServerPlayer foe = new GameServerPlayer { Uid = "hero-foe-" + sPhones, Nickname = "Foe" + sPhones, ColosseoScore = 2 };
+        lock (GameServer.Sync)
+        {
+            foe.AddStartingBase(GameServer.Now);
+            foe.Heroes.AddRange(heroes);
+            GameServer.Players[foe.Uid] = foe;
+            me.ColosseoScore = 1;
+        }
+        UnionTests.OpenArena();
+        UnionTests.PressOpponent(foe.Uid);
     }
 
     static void AssertTip(string text)

@@ -358,14 +358,13 @@ public class UnionTests
         Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
         Assert.Equal(GameServer.ColosseoEnergyMax, FAData.sChallengeCount);
 
-        // No energy left: the prompt offers a pack for gems, and confirming buys it on the server.
+        // The challenge button finds Ann; with no energy left, a press on her row brings the prompt: it
+        // offers a pack for gems, and confirming buys it on the server.
         lock (GameServer.Sync) { me.ColosseoEnergy = 0; }
-        bool? started = null;
-        new EvtColosseoChallenge(ok => started = ok);
-        Assert.True(Host.RunUntil(() => started != null, 3000));
-        Assert.False(started);
+        PressOpponent(ann.Uid);
         GemPromptBox prompt = XCGameManager.instance.gemPrompUI;
-        Assert.True(prompt.gameObject.activeSelf);
+        Assert.True(Host.RunUntil(() => prompt.gameObject.activeSelf, 3000));
+        Assert.Equal(GameMode.MODE_Build, XCGameManager.instance.currentMode);
         Assert.Equal("50", prompt.m_GemCount.text);
         SyncGems(80);
         prompt.SendMessage("OnClickConfirm");
@@ -374,12 +373,9 @@ public class UnionTests
         Assert.Equal(5, me.ColosseoEnergy);
         Assert.Equal(5, FAData.sChallengeCount);
 
-        // The challenge button finds Ann; fighting her spends energy, her hero falls to the player's
-        // and the fight's end reports the win: the result screen shows the score it got.
-        FALeaderboard window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
-        // Taps while the window waits for the standings are ignored.
-        Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Contains(ann.Nickname)) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
-        window.Challenge(Array.FindIndex(FAData.sOpponentsData, o => o.mPlayerGUID == ann.Uid));
+        // Fighting her spends energy, her hero falls to the player's and the fight's end reports the
+        // win: the result screen shows the score it got.
+        PressOpponent(ann.Uid);
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_PVP, 3000));
         Assert.Equal(4, me.ColosseoEnergy);
         Assert.True(Host.RunUntil(() => CW2ResultUI.instance.m_LblNormalGotGold.text == PvPPredefinedData.Instance.pvpWin.ToString(), 6000));
@@ -396,13 +392,10 @@ public class UnionTests
             me.Heroes[0]["pvp_pos"] = -1;
         }
         Host.Reset(true);
-        FAData.sOpponentsData = null; // a new process has found no opponents yet
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
         OpenArena();
-        window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
-        Assert.True(Host.RunUntil(() => { if (window.m_Opponents.text.Length > 0) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
-        window.Challenge(0);
+        PressOpponent(null);
         // Read once the count up is done (it lasts 2 s without a star), not on its way.
         Assert.True(Host.RunUntil(() => CW2ResultUI.instance.UIState == CocUIBase.State.Opened, 6000));
         Host.RunSeconds(2f);
@@ -428,10 +421,20 @@ public class UnionTests
     }
 
     // The HUD's battle button, then the arena entry of the battle choice window.
-    static void OpenArena()
+    internal static void OpenArena()
     {
         Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
         Touches.Press(BattleChooseUI.instance.m_ChoosePanel.transform, "ArenaButton");
+    }
+
+    // The colosseum window's challenge button, pressed till the opponents it finds come (presses while the
+    // window waits for a reply are ignored), then a press on the row of the one with uid (null: the first).
+    internal static void PressOpponent(string uid)
+    {
+        FALeaderboard window = GameObject.Find("FALeaderboard(Clone)").GetComponent<FALeaderboard>();
+        FALeaderboardData[] found = FAData.sOpponentsData;
+        Assert.True(Host.RunUntil(() => { if (FAData.sOpponentsData != found) return true; window.SendMessage("OnChallengeClick"); return false; }, 3000));
+        Touches.Press(window.m_OpponentGrid.transform.GetChild(Array.FindIndex(FAData.sOpponentsData, o => uid == null || o.mPlayerGUID == uid)), "");
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
@@ -5,8 +6,9 @@ namespace EmpireForce
 {
     /// <summary>
     /// The colosseum window: the top players, the player's energy (challenges left), the
-    /// challenge button and the opponents it finds, each of whom can be fought. One request at a
-    /// time: the window locks while a colosseum request is out and every reply unlocks it.
+    /// challenge button and the opponents it finds, a row each (FAOpponentRow) whose press fights
+    /// him. One request at a time: the window locks while a colosseum request is out and every
+    /// reply unlocks it.
     /// </summary>
     public class FALeaderboard : MonoBehaviour
     {
@@ -16,7 +18,10 @@ namespace EmpireForce
         // Wired in the prefab.
         public UILabel m_List;
         public UILabel m_Energy;
-        public UILabel m_Opponents;
+        public UIGrid m_OpponentGrid;
+        public FAOpponentRow m_OpponentRowPrefab;
+
+        List<FAOpponentRow> mRows = new List<FAOpponentRow>();
 
         void Awake()
         {
@@ -110,17 +115,22 @@ namespace EmpireForce
                 }
             }
             m_List.text = sb.ToString();
-            sb.Length = 0;
+            for (int i = 0; i < mRows.Count; i++)
+            {
+                if (mRows[i] != null)
+                    Destroy(mRows[i].gameObject);
+            }
+            mRows.Clear();
             if (FAData.sOpponentsData != null)
             {
                 for (int i = 0; i < FAData.sOpponentsData.Length; i++)
                 {
-                    if (sb.Length > 0)
-                        sb.Append('\n');
-                    sb.Append(FAData.sOpponentsData[i].mRank).Append(". ").Append(FAData.sOpponentsData[i].mPlayerName).Append("  ").Append(FAData.sOpponentsData[i].mScore);
+                    FAOpponentRow row = CocUIUtility.CreateInstance(m_OpponentRowPrefab, m_OpponentGrid.transform);
+                    row.Init(this, i);
+                    mRows.Add(row);
                 }
             }
-            m_Opponents.text = sb.ToString();
+            m_OpponentGrid.Reposition();
         }
 
         void OnCloseClick()
