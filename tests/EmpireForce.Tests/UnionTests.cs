@@ -354,8 +354,8 @@ public class UnionTests
         Scenes.Boot();
         Assert.True(Host.RunUntil(() => EFGameManager.instance != null && EFGameManager.instance.IsLoadDataComplete, 3000));
         OpenArena();
-        Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0, 3000));
-        Assert.Equal(ann.Uid, FAData.sLeaderboardData[0].mPlayerGUID);
+        // The standings come (an earlier window's stay until then): Ann leads.
+        Assert.True(Host.RunUntil(() => FAData.sLeaderboardData != null && FAData.sLeaderboardData.Length > 0 && FAData.sLeaderboardData[0].mPlayerGUID == ann.Uid, 3000));
         Assert.Equal(GameServer.ColosseoEnergyMax, FAData.sChallengeCount);
 
         // The challenge button finds Ann; with no energy left, a press on her row brings the prompt: it
