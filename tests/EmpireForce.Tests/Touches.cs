@@ -45,7 +45,8 @@ static class Touches
     public static void Press(Component holder, string path)
     {
         Transform button = holder.transform.Find(path);
-        Assert.True(button != null && button.gameObject.activeInHierarchy);
+        // A blank part made up for a name the scene does not hold would take the press silently.
+        Assert.True(button != null && button.gameObject.activeInHierarchy && button.GetComponents<MonoBehaviour>().Length > 0);
         button.gameObject.SendMessage("OnClick");
         Host.Frame();
     }
