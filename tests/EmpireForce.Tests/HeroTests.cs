@@ -319,7 +319,8 @@ public class HeroTests
             });
             GameServer.Players[other.Uid] = other;
         }
-        XCGameManager.instance.BuildToBattle();
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
+        BattleChooseUI.instance.SendMessage("OnMatchClick");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && Battle() != null && !EFGameManager.instance.isLock, 3000));
         // The battle's seed is the server's clock: a fixed one makes the hits' chance rolls repeat.
         RandomManager.instance.seed = 7;

@@ -273,7 +273,8 @@ public class UnionTests
         Assert.True(Host.RunUntil(() => ann.SoldierVolTotal == EFCamera.instance.buildSceneManager.empireCastle.housingSpace, 3000));
         Assert.Equal(8, ann.SoldierVolCur);
         // Sent into battle, they leave her castle at the server, and its room with them.
-        XCGameManager.instance.BuildToBattle();
+        Touches.Press(XCGameManager.instance.buildUI, "BattleButton");
+        BattleChooseUI.instance.SendMessage("OnMatchClick");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Battle && !EFGameManager.instance.isLock, 3000));
         for (int i = 0; i < 4; i++)
             Touches.TapCell(29, 17);
