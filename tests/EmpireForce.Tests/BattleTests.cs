@@ -95,6 +95,12 @@ public class BattleTests : IDisposable
         return XCGameManager.instance.battleUI;
     }
 
+    // The battle HUD's card of a troop or spell.
+    static SoldierCard_Camp Card(EFObjectID id)
+    {
+        return Array.Find(XCGameManager.instance.battleUI.GetComponentsInChildren<SoldierCard_Camp>(), c => c.Id == id);
+    }
+
     // The home HUD's battle button, then an entry of the battle choice window.
     static void Choose(string entry)
     {
@@ -306,13 +312,13 @@ public class BattleTests : IDisposable
         Choose("OnMatchClick");
         Assert.True(Host.RunUntil(BattleReady, 3000));
         EFBuilding town = Battle().townCenter;
-        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Metro);
+        Card(EFObjectID.TMID_Metro).SendMessage("OnClick");
         Touches.TapCell(21, 21);
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 300));
         Assert.True(EFGameManager.instance.IsRealBattle);
         Assert.Empty(XCPlayerManager.instance.mMagicData.storageList.FindAll(a => a.avatar_id == (int)EFObjectID.TMID_Metro && a.num > 0));
 
-        XCGameManager.instance.CreateAvatar(EFObjectID.TMID_Ice);
+        Card(EFObjectID.TMID_Ice).SendMessage("OnClick");
         Touches.TapCell(21, 21);
         Assert.True(Host.RunUntil(() => town.GetComponent<FrozenEffect>() != null, 600));
         // The freeze wears off; both spells are gone from the server's stock.
