@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The home city's main screen. Only what the game calls from outside is here: the badge that
-/// counts achievement rewards waiting to be claimed.
+/// The home city's main screen: its buttons (bag, battle, army, options, mail, welfare, daily
+/// events) and the badge that counts achievement rewards waiting to be claimed.
 /// </summary>
 public class BuildUI : MonoBehaviour
 {
