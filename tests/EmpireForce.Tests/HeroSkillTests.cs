@@ -13,22 +13,7 @@ public class HeroSkillTests
 
     public HeroSkillTests()
     {
-        Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
-        Android.BaseProxy.LoginErr = 0;
-        Android.BaseProxy.PayErr = 1;
-        Host.Reset(false);
-        XCPlayerManager.instance.Reset();
-        SystemInfo.deviceUniqueIdentifier = "skill-phone-" + (++sPhones);
-        lock (GameServer.Sync)
-        {
-            me = new GameServerPlayer { Uid = "skill-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = "Skill" + sPhones };
-            me.AddStartingBase(GameServer.Now - 86400);
-            me.Buildings.Add(new Dictionary<string, object>
-            {
-                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", 3 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
-            });
-            GameServer.Players[me.Uid] = me;
-        }
+        me = HeroTests.NewPlayer("Skill", ++sPhones, 3);
     }
 
     static XCBattleSceneManager Battle()

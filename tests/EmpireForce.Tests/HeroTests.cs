@@ -13,24 +13,31 @@ public class HeroTests
     readonly GameServerPlayer me;
     const EFObjectID Hero1 = (EFObjectID)601;
 
-    // A returning player past the tutorial whose base holds a shrine (heroes need one), on a phone of its own.
     public HeroTests()
+    {
+        me = NewPlayer("Hero", ++sPhones, 2);
+    }
+
+    // A returning player past the tutorial whose base holds a shrine of that level (heroes need one), on a
+    // phone of its own.
+    internal static GameServerPlayer NewPlayer(string name, int phone, int shrine)
     {
         Environment.SetEnvironmentVariable("EF_SERVER_URL", GameServer.Start());
         Android.BaseProxy.LoginErr = 0;
         Android.BaseProxy.PayErr = 1;
         Host.Reset(false);
         XCPlayerManager.instance.Reset();
-        SystemInfo.deviceUniqueIdentifier = "hero-phone-" + (++sPhones);
+        SystemInfo.deviceUniqueIdentifier = name.ToLower() + "-phone-" + phone;
         lock (GameServer.Sync)
         {
-            me = new GameServerPlayer { Uid = "hero-" + sPhones, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = "Hero" + sPhones };
-            me.AddStartingBase(GameServer.Now - 86400);
-            me.Buildings.Add(new Dictionary<string, object>
+            GameServerPlayer p = new GameServerPlayer { Uid = name.ToLower() + "-" + phone, DeviceId = "sdk" + SystemInfo.deviceUniqueIdentifier, Tutorial = -1, Nickname = name + phone };
+            p.AddStartingBase(GameServer.Now - 86400);
+            p.Buildings.Add(new Dictionary<string, object>
             {
-                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", 2 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", shrine }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
             });
-            GameServer.Players[me.Uid] = me;
+            GameServer.Players[p.Uid] = p;
+            return p;
         }
     }
 
