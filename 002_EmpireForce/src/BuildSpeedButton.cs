@@ -23,7 +23,9 @@ public class BuildSpeedButton : MonoBehaviour
 
     void OnClick()
     {
-        if (mBuilding == null)
+        // Nothing left to speed up once the upgrade is done (paid, or its time ran out).
+        BuildingData data = mBuilding != null ? mBuilding.data as BuildingData : null;
+        if (data == null || data.upgradeEndTime <= EFGlobal.ServerTimeStamp)
             return;
         MePlayerData player = XCPlayerManager.instance.Player;
         if (player.GetGem() < mGem)

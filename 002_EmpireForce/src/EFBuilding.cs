@@ -269,6 +269,7 @@ public class EFBuilding : EFObject
         if (home != null)
         {
             home.RefreshStorages();
+            home.RefreshSelection(this);
         }
     }
 }

@@ -442,6 +442,17 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     }
 
     /// <summary>
+    /// A building's upgrade completed: if it is the one selected, its menu shows what it offers now.
+    /// </summary>
+    public void RefreshSelection(EFBuilding building)
+    {
+        if (building == mSelectedBuilding)
+        {
+            XCGameManager.instance.commomUI.OnSelect(GetOperates(building), building);
+        }
+    }
+
+    /// <summary>
     /// The buttons a building gets (bits of BuildingOperate.Type): obstacles can only be removed;
     /// an upgrade under way can be sped up or cancelled, otherwise a building below its top level
     /// can be upgraded; collectors collect, barracks and the temple train, the laboratory researches.

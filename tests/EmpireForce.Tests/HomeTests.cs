@@ -370,11 +370,21 @@ public class HomeTests
         Host.RunSeconds(2f);
         Assert.Contains("OPERATE_SpeedUp", Shown(hud));
         Assert.DoesNotContain("OPERATE_Upgrade", Shown(hud));
+        // Its speed-up window is left open while the time runs out.
+        Touches.Press(hud.m_OperateGrid, Operate(hud, "OPERATE_SpeedUp").name);
+        BuildSpeedUpUI speed = GameObject.Find("BuildSpeedUpUI(Clone)").GetComponent<BuildSpeedUpUI>();
 
         Host.RunSeconds(80f);
         Assert.Equal(2, mine.level);
         Assert.Null(mine.GetComponent<UpgradeBar>().active ? "bar still shown" : null);
         Assert.True(GameObject.Find("UpgradeBar") == null);
+        // The finished upgrade's menu offers the next level, and the gem button sells no second one.
+        Assert.Contains("OPERATE_Upgrade", Shown(hud));
+        Assert.DoesNotContain("OPERATE_SpeedUp", Shown(hud));
+        int gem = XCPlayerManager.instance.Player.GetGem();
+        Touches.Press(speed, speed.btnSpeedUps[0].name);
+        Assert.Equal(2, mine.level);
+        Assert.Equal(gem, XCPlayerManager.instance.Player.GetGem());
         // The new level reaches the server with the next save of the base.
         Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) { return Convert.ToInt32(ServerPlayer().Buildings[1]["level"]) == 2; } }, 3000));
     }
