@@ -282,8 +282,8 @@ public class EvtGetRoleVar : WWWMessage
 
                 Hashtable tr = RecvData["tr"] as Hashtable;
 
-                soldierData.Init(tr, "a", "ar", "at", "as");
-                magicData.Init(tr, "b", "br", "bt", "bs");
+                soldierData.Init(tr, "a", "ar", "at", "as", "ae");
+                magicData.Init(tr, "b", "br", "bt", "bs", "be");
 
                 // extra storage
                 if (tr.ContainsKey("c"))

@@ -42,11 +42,13 @@ public abstract class Training
 
     /// <summary>
     /// A new queue (the game scene's) starts from what the server keeps (getRoleVar's "tr"): its
-    /// units queue again, the head having trained since the line's start time.
+    /// units queue again, the head having trained since the line's start time, and a bought boost
+    /// runs on.
     /// </summary>
     protected Training()
     {
         TrainingData data = Storage;
+        speedUpEndTime = data.speedUpEndTime;
         foreach (ArmyData queued in data.trainList)
         {
             List<Slot> list = mTrainList.Count < TRAIN_SLOTS ? mTrainList : mBufferList;

@@ -6,8 +6,8 @@ using EZProtocol;
 /// <summary>
 /// The server's view of one training line (troops or spells): the queue, the levels of its
 /// buildings, when the head of the queue started and what is stored ready for battle. The server
-/// sends it in "tr" as flat id/count pairs under four keys (queue, building levels, start time,
-/// storage).
+/// sends it in "tr" as flat id/count pairs under five keys (queue, building levels, start time,
+/// storage, the end of a bought boost).
 /// </summary>
 public class TrainingData
 {
@@ -16,6 +16,8 @@ public class TrainingData
     public List<int> buildingLevels = new List<int>();
     // Server time the head of the queue started training.
     public long startTime;
+    // Server time a bought boost (api.speedUp) ends.
+    public long speedUpEndTime;
 
     private bool mIsMagic;
 
@@ -24,12 +26,13 @@ public class TrainingData
         mIsMagic = isMagic;
     }
 
-    public void Init(Hashtable tr, string queueKey, string levelKey, string timeKey, string storageKey)
+    public void Init(Hashtable tr, string queueKey, string levelKey, string timeKey, string storageKey, string speedUpKey)
     {
         trainList.Clear();
         storageList.Clear();
         buildingLevels.Clear();
         startTime = 0;
+        speedUpEndTime = 0;
         if (tr == null)
             return;
         ReadPairs(tr[queueKey] as ArrayList, trainList);
@@ -42,6 +45,8 @@ public class TrainingData
         }
         if (tr.ContainsKey(timeKey))
             startTime = Convert.ToInt64(tr[timeKey]);
+        if (tr.ContainsKey(speedUpKey))
+            speedUpEndTime = Convert.ToInt64(tr[speedUpKey]);
     }
 
     void ReadPairs(ArrayList pairs, List<ArmyData> into)

@@ -249,7 +249,8 @@ public static partial class GameServer
 
     /// <summary>
     /// The "tr" of getRoleVar $p: queue (a/b), the levels of the barracks and temples (ar/br),
-    /// when the head of the queue started (at/bt), what is stored (as/bs) and the troops members
+    /// when the head of the queue started (at/bt), what is stored (as/bs), when a bought boost ends
+    /// (ae/be) and the troops members
     /// sent into the castle (c), as flat id/count pairs.
     /// </summary>
     public static Dictionary<string, object> TrainingRoleVar(GameServerPlayer player)
@@ -292,6 +293,7 @@ public static partial class GameServer
         tr[key] = queue;
         tr[key + "t"] = line.StartTime;
         tr[key + "s"] = storage;
+        tr[key + "e"] = line.SpeedUpEnd;
     }
 
     static List<int> BuildingLevels(GameServerPlayer player, int objectId)

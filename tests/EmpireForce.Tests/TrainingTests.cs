@@ -279,6 +279,14 @@ public class TrainingTests : IDisposable
         Assert.True(Host.RunUntil(() => Tip() == COCLocalization.L.ITT_SpeedUpFailure, 600));
         Assert.Equal(5, me.GetGem());
         Assert.Equal(end, EFGameManager.instance.magicTrain.speedUpEndTime);
+
+        // after a restart the troops' boost runs on: a footman still trains in a quarter of its 20 s
+        Restart();
+        mUI = OpenTraining(EFObjectID.BID_Barracks);
+        int footmen = Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman);
+        Tap(Card(mUI, EFObjectID.AID_Footman));
+        Host.RunSeconds(5.5f);
+        Assert.Equal(footmen + 1, Stored(XCPlayerManager.instance.mArmyData, EFObjectID.AID_Footman));
     }
 
     [Fact]
