@@ -35,12 +35,13 @@ public class ResultUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The result of a local (single-play) battle: the resources are shown as what the player had
-    /// when the battle started plus the loot.
+    /// The result of a local (single-play) battle: the resources are shown as what the player holds
+    /// after the loot, which the storages may have capped.
     /// </summary>
     public void Init(string title, float damageRatio, int star, int gold, int food, int startGold, int startFood, SoldierCard_Camp[] troops)
     {
-        Show(title, damageRatio, star, startGold + gold, startFood + food, troops);
+        MePlayerData player = XCPlayerManager.instance.Player;
+        Show(title, damageRatio, star, player.GetGold(), player.GetFood(), troops);
         m_Points.text = string.Empty;
     }
 

@@ -329,7 +329,7 @@ public class BattleTests : IDisposable
     [Fact]
     public void LocalBattlePaysTheLevelsLoot()
     {
-        lock (GameServer.Sync) Me().Gold = 100;
+        lock (GameServer.Sync) Me().Gold = 300;
         Stock(EFObjectID.AID_Footman, 40);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         Choose("OnLocalBattleClick");
@@ -337,13 +337,14 @@ public class BattleTests : IDisposable
         Assert.Equal("3000", Hud().m_EnemyGold.text);
         Assert.Equal("2500", Hud().m_EnemyFood.text);
         Fight(10);
-        Assert.True(Host.RunUntil(() => Battle().goldPlundered > 0, 3000));
+        // More than the storages' room is taken.
+        Assert.True(Host.RunUntil(() => Battle().goldPlundered == 3000, 6000));
         Hud().OnBattleEndClick();
         EFGlobal.instance.dialogUI.SendMessage("OnOkClick");
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
-        // The loot went into the purse as it was taken; the result shows the purse.
+        // The loot went into the purse as it was taken, up to the storages' room; the result shows the purse.
         int gold = XCPlayerManager.instance.Player.GetGold();
-        Assert.Equal(100 + Battle().goldPlundered, gold);
+        Assert.Equal(1000, gold);
         Assert.Equal(gold.ToString(), ResultUI.instance.m_Gold.text);
         Assert.Equal(string.Empty, ResultUI.instance.m_Points.text);
         int star = Battle().star;
