@@ -20,11 +20,15 @@ public class MailCardUI : InboxCardUI
         mMessageReceiver = root;
         mData = data;
         m_Message.text = data.Message;
-        // A gift mail holds one resource (its attach), shown framed as the welfare rewards are.
-        bool gift = data.GiftId != null && data.GiftId.Length > 0;
-        m_Gift.gameObject.SetActive(gift);
-        if (gift)
-            m_Gift.Init(data.GiftId[0], (int)data.GiftCount[0], data.GiftId[0] == EFObjectID.GID_DIAMOND ? EConfig.QType.orange : data.GiftId[0] == EFObjectID.GID_RED ? EConfig.QType.purple : EConfig.QType.blue);
+        // Each resource a gift mail holds (its attach) is shown framed as the welfare rewards are: the
+        // first in the prefab's block, the others in copies of it beside it.
+        int gifts = data.GiftId != null ? data.GiftId.Length : 0;
+        m_Gift.gameObject.SetActive(gifts > 0);
+        for (int i = 0; i < gifts; i++)
+        {
+            SystemGiftBlockUI block = i == 0 ? m_Gift : Instantiate(m_Gift, m_Gift.transform.parent);
+            block.Init(data.GiftId[i], (int)data.GiftCount[i], data.GiftId[i] == EFObjectID.GID_DIAMOND ? EConfig.QType.orange : data.GiftId[i] == EFObjectID.GID_RED ? EConfig.QType.purple : EConfig.QType.blue);
+        }
         StringBuilder sb = new StringBuilder();
         for (int i = 0; i < data.Items.Length; i++)
             sb.Append(data.Items[i].item_code).Append(" x").Append(data.Items[i].stack).Append('\n');

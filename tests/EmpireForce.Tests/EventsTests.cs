@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using EZProtocol;
 using UnityEngine;
 using Xunit;
@@ -72,7 +73,7 @@ public class EventsTests
     }
 
     [Fact]
-    public void MailListsTheMessagesAndReadingOneCollectsItsGems()
+    public void MailListsTheMessagesAndReadingOneCollectsItsGifts()
     {
         lock (GameServer.Sync)
         {
@@ -80,7 +81,8 @@ public class EventsTests
             {
                 { "msg_type", 2 }, { "reward_reason", "compensation" }, { "msg_guid", "m1" }, { "sent_ts", GameServer.Now - 5 },
                 { "content", "Sorry for the downtime" }, { "items", new List<object>() },
-                { "attach", new List<object> { new Dictionary<string, object> { { "id", (int)EFObjectID.GID_DIAMOND }, { "num", 30 } } } },
+                { "attach", new List<object> { new Dictionary<string, object> { { "id", (int)EFObjectID.GID_DIAMOND }, { "num", 30 } },
+                    new Dictionary<string, object> { { "id", (int)EFObjectID.GID_RED }, { "num", 40 } } } },
             });
         }
         Home();
@@ -88,17 +90,19 @@ public class EventsTests
         Assert.Equal("Sorry for the downtime", mail.Message);
         Assert.Equal(EFObjectID.GID_DIAMOND, mail.GiftId[0]);
 
-        // The inbox lists it on a card; its read button collects the gems and the inbox is asked for again.
+        // The inbox lists it on a card, a block for each gift; its read button collects both and the inbox is asked for again.
         MailCardUI card = InboxMail();
         Assert.Equal("Sorry for the downtime", card.m_Message.text);
         Assert.Equal("", card.m_Gifts.text);
-        Assert.Equal("30", card.m_Gift.m_Count.text);
-        Assert.Equal(new[] { "GID_DIAMOND", "Frame_orange" }, new[] { card.m_Gift.m_Icon.spriteName, card.m_Gift.m_Frame.spriteName });
+        SystemGiftBlockUI[] gifts = card.GetComponentsInChildren<SystemGiftBlockUI>();
+        Assert.Equal(new[] { "30 GID_DIAMOND Frame_orange", "40 GID_RED Frame_purple" }, gifts.Select(g => g.m_Count.text + " " + g.m_Icon.spriteName + " " + g.m_Frame.spriteName));
         int gem = Player.GetGem();
+        int red = EmpireTaskExtraData.Instance.EventScore;
         card.SendMessage("OnReadClick");
         Assert.True(ProcessingMask.IsActive);
         Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == 0, 3000));
         Assert.Equal(gem + 30, Player.GetGem());
+        Assert.Equal(red + 40, EmpireTaskExtraData.Instance.EventScore);
         Assert.False(ProcessingMask.IsActive);
         Host.Frame();
         Assert.Null(EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>());
