@@ -766,12 +766,13 @@ public static partial class GameServer
                 Dictionary<string, object> item = i as Dictionary<string, object>;
                 if (item == null)
                     continue;
-                // An item the player holds already joins her (first) stack of it; the reply names that
-                // stack, as the bag adds by guid.
+                // An item the player holds already joins her (first) stack of the same code and level
+                // that no hero wears; the reply names that stack, as the bag adds by guid.
                 Dictionary<string, object> held = null;
                 foreach (Dictionary<string, object> h in player.Items)
                 {
-                    if (held == null && Convert.ToString(h["item_code"]) == Convert.ToString(item["item_code"]))
+                    if (held == null && Convert.ToString(h["item_code"]) == Convert.ToString(item["item_code"])
+                        && Convert.ToString(Field(h, "level")) == Convert.ToString(Field(item, "level")) && !Worn(player, h))
                         held = h;
                 }
                 if (held == null)
@@ -785,6 +786,23 @@ public static partial class GameServer
                 items.Add(item);
             }
         }
+    }
+
+    static bool Worn(GameServerPlayer player, Dictionary<string, object> item)
+    {
+        foreach (Dictionary<string, object> hero in player.Heroes)
+        {
+            System.Collections.IEnumerable worn = Field(hero, "equipment_list") as System.Collections.IEnumerable;
+            if (worn == null)
+                continue;
+            foreach (object e in worn)
+            {
+                Dictionary<string, object> equipment = e as Dictionary<string, object>;
+                if (equipment != null && Convert.ToString(Field(equipment, "item_guid")) == Convert.ToString(item["item_guid"]))
+                    return true;
+            }
+        }
+        return false;
     }
 
     [Api("shop.getItems")]

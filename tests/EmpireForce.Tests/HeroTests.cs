@@ -200,6 +200,22 @@ public class HeroTests
         Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 3000));
         ResultUI.instance.OnReturnHomeClick();
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
+
+        // A level-5 helmet read from a mail is a stack of its own: it does not join the one the hero wears.
+        lock (GameServer.Sync)
+            me.Messages.Add(new Dictionary<string, object>
+            {
+                { "msg_type", 2 }, { "msg_guid", "m1" }, { "sent_ts", GameServer.Now }, { "content", "Helmet" },
+                { "items", new List<object> { new Dictionary<string, object> { { "item_guid", "helmet-2" }, { "item_code", "1010001" }, { "stack", 1 }, { "level", 5 }, { "position", -1 } } } },
+            });
+        Touches.Press(XCGameManager.instance.buildUI, "MailButton");
+        MailCardUI card = null;
+        Assert.True(Host.RunUntil(() => (card = EmpireAndRankUI.instance.m_InboxGrid.GetComponentInChildren<MailCardUI>()) != null, 3000));
+        card.SendMessage("OnReadClick");
+        Assert.True(Host.RunUntil(() => XCPlayerManager.instance.mails.Count == 0, 3000));
+        Assert.Equal(new[] { "helmet 1 10", "helmet-2 1 5" }, XCItemDataManager.Instance.SelfData.items.ConvertAll(i => i.item_guid + " " + i.stack + " " + i.level));
+        lock (GameServer.Sync)
+            Assert.Equal(1, Convert.ToInt32(me.Items[0]["stack"]));
     }
 
     // The souls come in two mails, read in the inbox: they join one stack, which the unlock spends.
