@@ -65,6 +65,11 @@ public class DailyTaskUI : MonoBehaviour
             WorseAgent.RemoveListener(this);
     }
 
+    void OnCloseClick()
+    {
+        gameObject.SetActive(false);
+    }
+
     void OnNextClick()
     {
         mPicked++;

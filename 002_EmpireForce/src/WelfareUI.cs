@@ -38,6 +38,11 @@ public class WelfareUI : MonoBehaviour
         WorseAgent.PushMessage(list);
     }
 
+    void OnCloseClick()
+    {
+        gameObject.SetActive(false);
+    }
+
     /// <summary>
     /// The next event is picked for the buttons.
     /// </summary>

@@ -288,8 +288,9 @@ public static class Scenes
 
     // The events screens' card templates (prefabs) and parts: the news card (with its collider),
     // the inbox's mail card, the achievement card with its three stars in a sorted grid, the
-    // welfare reward card, the discount event card's two sub-cards, the lantern riddle's four
-    // answer buttons, and the home screen's online bonus.
+    // welfare reward card, the discount event card's two sub-cards, the welfare and daily events
+    // windows' close buttons, the lantern riddle's four answer buttons, and the home screen's
+    // online bonus.
     static void EventScreens()
     {
         AnnounceLog.instance.m_CardPrefab = (AnnounceCardUI)Resources.Load("UI/AnnounceCard", typeof(AnnounceCardUI));
@@ -302,6 +303,8 @@ public static class Scenes
             inbox.m_AchievementCardPrefab.m_Stars[i] = Prefabs.AddPart(inbox.m_AchievementCardPrefab.gameObject, "Star" + i, typeof(UISprite), typeof(AchievementStarAnimation));
         inbox.m_AchievementGrid.sorted = true;
         WelfareUI.instance.m_RewardCardPrefab = (WelfareItemCard)Resources.Load("UI/WelfareItemCard", typeof(WelfareItemCard));
+        Button(WelfareUI.instance, "CloseButton", WelfareUI.instance, "OnCloseClick");
+        Button(DailyTaskUI.instance, "CloseButton", DailyTaskUI.instance, "OnCloseClick");
         DailyEventCard discounts = DailyTaskUI.instance.m_DiscountEvents;
         discounts.PrefabCurrent = ((Component)Resources.Load("UI/DailyEventSubCard", typeof(DailyEventSubCard))).gameObject;
         discounts.PrefabNext = ((Component)Resources.Load("UI/DailyEventSubCardS", typeof(DailyEventSubCardS))).gameObject;

@@ -361,6 +361,8 @@ public class EventsTests
         Assert.Equal("5%", next.m_Value.text);
         Assert.True(card.lblTitleCurrent.gameObject.activeSelf);
         Assert.True(card.lblTitleNext.gameObject.activeSelf);
+        Touches.Press(DailyTaskUI.instance, "CloseButton");
+        Assert.False(DailyTaskUI.instance.gameObject.activeSelf);
     }
 
     [Fact]
@@ -384,11 +386,11 @@ public class EventsTests
         Assert.Equal(400, Player.GetGem());
         Assert.Equal(WelFareStatus.Joined, fund.mStatus);
 
-        // 30 points made: opened again, its reward card shows the 60 gems (the welfare data's 2 a point) a claim brings.
+        // 30 points made: closed and opened again, its reward card shows the 60 gems (the welfare data's 2 a point) a claim brings.
         lock (GameServer.Sync)
             me.Welfares[(int)EFObjectID.WEL_ReputFund][1] = 30;
-        Host.Reset(true);
-        Home();
+        Touches.Press(ui, "CloseButton");
+        Assert.False(ui.gameObject.activeSelf);
         ui = OpenWelfare();
         fund = XCPlayerManager.instance.mWelfareDataList[0];
         WelfareItemCard card = ui.m_RewardGrid.GetComponentInChildren<WelfareItemCard>();
@@ -464,8 +466,7 @@ public class EventsTests
             me.Gem = 100;
             me.Welfares[fundId] = new[] { 1, 10, 0 };
         }
-        Host.Reset(true);
-        Home();
+        Touches.Press(ui, "CloseButton");
         ui = OpenWelfare();
         Click(ui, "OnResetClick");
         Assert.Equal(WelFareStatus.Joined, XCPlayerManager.instance.mWelfareDataList[0].mStatus);
