@@ -47,10 +47,14 @@ public class PvPArrangeUI : CocUIBase
     }
 
     /// <summary>
-    /// The edit button: the formation editor on the layout the player's matches are fought on.
+    /// The edit button: the formation editor on the layout the player's matches are fought on, which
+    /// the server is asked for first.
     /// </summary>
     void OnFormEditClick()
     {
-        EFGameManager.instance.OnFormEditClick(XCPlayerManager.instance.Player.mCurMatchMapNo);
+        WorseAgent.PushMessage(new EmpireForce.EvtGetCurMapNo(delegate
+        {
+            EFGameManager.instance.OnFormEditClick(XCPlayerManager.instance.Player.mCurMatchMapNo);
+        }));
     }
 }

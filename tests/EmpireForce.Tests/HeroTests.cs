@@ -288,7 +288,8 @@ public class HeroTests
             me.SkillExp["5000101"] = 30;
             me.SkillExp["5000102"] = 0;
             me.Heroes.Add(new Dictionary<string, object> { { "hero_id", 602 }, { "level", 3 }, { "slot_index", 1 }, { "slot_attack_index", 0 } });
-            me.HeroLayouts[0] = new Dictionary<string, int> { { "602", 1234 } };
+            me.HeroLayouts[2] = new Dictionary<string, int> { { "602", 1234 } };
+            me.MatchMapNo = 2;
         }
         Home();
         Assert.Equal(2, Player.mSkillAvaterData.mSkillAvaterList.Count);
@@ -304,7 +305,7 @@ public class HeroTests
         set.setData();
         Assert.Equal(-1, Send(set).getData());
 
-        // The line-up window's edit button opens the formation editor on the match layout (0): it places the
+        // The line-up window's edit button opens the formation editor on the match layout the server names (2): it places the
         // defending hero where the server keeps it in that layout; with nothing to fight there its timed skill
         // (every 2 s) waits and the hero stands. A hero dragged by the finger past the map's right edge stays on
         // its last column and is saved there with the layout (api.setLayout) on leaving.
@@ -319,7 +320,7 @@ public class HeroTests
         // The editor's screen holds its return button.
         Touches.Press(XCGameManager.instance.formEditUI.transform, "ReturnButton");
         Assert.True(Host.RunUntil(() => XCGameManager.instance.currentMode == GameMode.MODE_Build && !EFGameManager.instance.isLock, 3000));
-        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[0]["602"] == 9 * 132 + 131; }, 3000));
+        Assert.True(Host.RunUntil(() => { lock (GameServer.Sync) return me.HeroLayouts[2]["602"] == 9 * 132 + 131; }, 3000));
     }
 
     static XCBattleSceneManager Battle()
