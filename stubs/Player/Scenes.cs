@@ -214,9 +214,10 @@ public static class Scenes
     }
 
     // The home base's view and HUD: the camera looks straight down on the middle of the map; the
-    // HUD holds its buttons (army, battle, options, mail, welfare, daily events) and the resource bar
-    // with the gem count, the bars over buildings their parts; the tutorial's root (its tips) and the
-    // windows the game opens itself wait hidden; the options window shows a flag per language.
+    // HUD holds its buttons (army, battle, options, mail, welfare, daily events, bag) and the
+    // resource bar with the gem count, the bars over buildings their parts; the tutorial's root (its
+    // tips) and the windows the game opens itself wait hidden; the options window shows a flag per
+    // language.
     static void HomeBase(XCGameManager gm)
     {
         // The worlds the camera shows are roots of the scene, not parts that move with the camera.
@@ -227,7 +228,7 @@ public static class Scenes
         EFCamera.instance.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
         Prefabs.AddPart(gm.commomUI.gameObject, "ResourceBar", typeof(UpdateResource));
         // The HUD's buttons that open the home screens.
-        foreach (string name in new string[] { "Army", "Battle", "Option", "Mail", "Welfare", "DailyTask" })
+        foreach (string name in new string[] { "Army", "Battle", "Option", "Mail", "Welfare", "DailyTask", "Bag" })
             Button(gm.buildUI, name + "Button", gm.buildUI, "On" + name + "Click");
         // The bars over buildings: an upgrade's progress and time, a store's count.
         Prefabs.AddPart("ObjectUI/UpgradeBar", "Progress Bar", typeof(UISlider));
@@ -287,7 +288,7 @@ public static class Scenes
     }
 
     // The events screens' card templates (prefabs) and parts: the news card (with its collider),
-    // the inbox's mail card, the achievement card with its three stars in a sorted grid, the
+    // the inbox's mail card and card menu, the achievement card with its three stars in a sorted grid, the
     // welfare reward card, the discount event card's two sub-cards, the welfare and daily events
     // windows' close buttons, the lantern riddle's four answer buttons, and the home screen's
     // online bonus.
@@ -302,6 +303,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++)
             inbox.m_AchievementCardPrefab.m_Stars[i] = Prefabs.AddPart(inbox.m_AchievementCardPrefab.gameObject, "Star" + i, typeof(UISprite), typeof(AchievementStarAnimation));
         inbox.m_AchievementGrid.sorted = true;
+        Prefabs.AddPart(inbox.m_Popup, "", typeof(EmpirePopupUI));
         WelfareUI.instance.m_RewardCardPrefab = (WelfareItemCard)Resources.Load("UI/WelfareItemCard", typeof(WelfareItemCard));
         Button(WelfareUI.instance, "CloseButton", WelfareUI.instance, "OnCloseClick");
         Button(DailyTaskUI.instance, "CloseButton", DailyTaskUI.instance, "OnCloseClick");

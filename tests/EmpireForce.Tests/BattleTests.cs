@@ -269,6 +269,10 @@ public class BattleTests : IDisposable
         Stock(EFObjectID.AID_Archer, 5);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         BattleLogCardUI card = ReportCard();
+        // A press on the card opens its menu beside it.
+        Touches.Press(EmpireAndRankUI.instance.m_InboxGrid, card.name);
+        Assert.True(EmpireAndRankUI.instance.m_Popup.activeSelf);
+        Assert.Equal(card.transform.position + new Vector3(0.1f, 0f, 0f), EmpireAndRankUI.instance.m_Popup.transform.position);
         lock (GameServer.Sync) zed.Online = true;
         card.SendMessage("OnRevengeClick");
         AssertTip(COCLocalization.L.GetString("SCM_NOATTACKFORONLINE"));

@@ -178,7 +178,7 @@ public class HeroTests
         Assert.True(HeroUI.instance.m_HeroModel.Find("c_head_IceHelmet").gameObject.activeSelf);
         Assert.False(HeroUI.instance.m_HeroModel.Find("c_head_default").gameObject.activeSelf);
 
-        XCGameManager.instance.buildUI.SendMessage("OnBagClick");
+        Touches.Press(XCGameManager.instance.buildUI, "BagButton");
         UIEnhancement window = UIEnhancement.sInstance;
         Assert.True(window.gameObject.activeInHierarchy);
         HeroEnhanceSlot slot = window.m_HeroSlots[0];
