@@ -250,8 +250,7 @@ public static partial class GameServer
     /// <summary>
     /// The "tr" of getRoleVar $p: queue (a/b), the levels of the barracks and temples (ar/br),
     /// when the head of the queue started (at/bt), what is stored (as/bs), when a bought boost ends
-    /// (ae/be) and the troops members
-    /// sent into the castle (c), as flat id/count pairs.
+    /// (ae/be) and the troops members sent into the castle (c), as flat id/count pairs.
     /// </summary>
     public static Dictionary<string, object> TrainingRoleVar(GameServerPlayer player)
     {

@@ -288,10 +288,10 @@ public static class Scenes
     }
 
     // The events screens' card templates (prefabs) and parts: the news card (with its collider),
-    // the inbox's mail card and card menu, the achievement card with its three stars in a sorted grid, the
-    // welfare reward card, the discount event card's two sub-cards, the welfare and daily events
-    // windows' close buttons, the lantern riddle's four answer buttons, and the home screen's
-    // online bonus.
+    // the inbox's mail card and card menu, the achievement card with its three stars in a sorted
+    // grid, the welfare reward card, the discount event card's two sub-cards, the welfare and daily
+    // events windows' close buttons, the lantern riddle's four answer buttons, and the home
+    // screen's online bonus.
     static void EventScreens()
     {
         AnnounceLog.instance.m_CardPrefab = (AnnounceCardUI)Resources.Load("UI/AnnounceCard", typeof(AnnounceCardUI));
