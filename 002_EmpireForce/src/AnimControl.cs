@@ -644,7 +644,21 @@ public class AnimControl : MonoBehaviour
             angle = 360 - angle;
         }
 
-        // This always uses the 8-direction table, and it also overwrites the idle clock arrays.
+        // A 16-direction unit picks its idle clip from the 16-slot clock that GetClipIds16 fills.
+        if (IsDirect16)
+        {
+            GetClipIds16(AnimationType.Idle, UpgradeLevel);
+            NeedOnceForCompleteEvent = true;
+            int index = ((Mathf.RoundToInt((angle - 315) / 22.5f) % 16) + 16) % 16;
+            animSprite.Play(actClockIds[index]);
+            if ((index < 9) == (animSprite.scale.x < 0))
+            {
+                animSprite.FlipX();
+            }
+            return;
+        }
+
+        // The 8-direction table also overwrites the idle clock arrays.
         AnimationDirectClipIds stat = GetClipIds(AnimationType.Idle, UpgradeLevel);
 
         NeedOnceForCompleteEvent = true;
