@@ -63,6 +63,8 @@ public class BattleStarAnimation : MonoBehaviour {
         mTsfStar.localScale = new Vector3(0.01f, 0.01f, 1);
         m_Shine.alpha = 0;
         m_Shine2.alpha = 0;
+        m_Star.alpha = m_FadeCurve.Evaluate(0);
+        m_Star.brightness = m_ShineCurve.Evaluate(0);
         mTargetStarScale = tsfParent.localScale;
         transform.localPosition = tsfParent.localPosition;
         // A small non-zero start marks the animation as running, because mTime > 0 is the busy

@@ -180,8 +180,22 @@ public class BattleTests : IDisposable
         Assert.True(Host.RunUntil(() => Battle().overallDamageRatio > 0, 3000));
         Assert.True(Host.RunUntil(() => town.curHP < town.totalHP, 3000));
         Assert.True(Host.RunUntil(() => town.curHP <= 0 && Battle().star >= 1, 3000));
-        // All buildings down: three stars shown one after another, then the result.
-        Assert.True(Host.RunUntil(() => ResultUI.instance.gameObject.activeSelf, 20000));
+        // All buildings down: three stars shown one after another, then the result. Each star zooms in
+        // unfaded, though the one before faded out at its end.
+        BattleStarAnimation flying = Hud().m_BattleStarAnimation;
+        int zooms = 0, fadedZooms = 0;
+        Assert.True(Host.RunUntil(() =>
+        {
+            if (flying.gameObject.activeSelf && flying.m_Star.transform.localScale.x < 0.5f)
+            {
+                zooms++;
+                if (flying.m_Star.alpha < 1f)
+                    fadedZooms++;
+            }
+            return ResultUI.instance.gameObject.activeSelf;
+        }, 20000));
+        Assert.True(zooms > 0);
+        Assert.Equal(0, fadedZooms);
         Assert.Equal(3, Battle().star);
         Assert.Equal("100%", Hud().m_OverallDamagePercent.text);
         // Lit on the HUD (its grey cleared as each star's animation ends) and on the result screen.
