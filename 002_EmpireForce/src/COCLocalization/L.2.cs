@@ -2370,7 +2370,7 @@ namespace COCLocalization
             OM_LogoUnLockFail = string.Empty;
             OM_LogoUnLockMsg = string.Empty;
             OM_LogoUnLockSuccess = "Unlock success";
-            OM_LogoUnLockTips = "Current Progress:{1]/{0}";
+            OM_LogoUnLockTips = "Current Progress:{1}/{0}";
             OM_LOGOUT = "Logout";
             OM_LOGOUT_MSG = "Logout? you need relaunch this app to select another server";
             OM_MODIFYINFO = "Modify";
