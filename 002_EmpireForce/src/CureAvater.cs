@@ -43,10 +43,9 @@ public class CureAvater : MonoBehaviour
 	// Update is called once per frame
 	void Update () {
 		if(mHasTrig) {
-			// Uses the fixed time step even in Update, so timing follows the fixed step rather
-			// than the real frame time.
-			mLastTime+=Time.fixedDeltaTime;
-			mTrigTime+=Time.fixedDeltaTime;
+			// Uses the scaled frame time, so timing follows game time and stops while paused.
+			mLastTime+=Time.deltaTime;
+			mTrigTime+=Time.deltaTime;
 			
 			if (mLastTime > (int)mCureLastSecond) {
 				mHasTrig = false;
