@@ -254,8 +254,9 @@ namespace EmpireForce
 						}
                         FAData.sOpponentsData[i++] = data;
 					}
-                    // Sorted by rank ascending. A skipped malformed row would leave a null here,
-                    // and the comparer would then throw.
+                    // Skipped malformed rows are trimmed off, so no null reaches the comparer.
+                    System.Array.Resize(ref FAData.sOpponentsData, i);
+                    // Sorted by rank ascending.
                     System.Array.Sort(FAData.sOpponentsData,
                         (FALeaderboardData a, FALeaderboardData b) =>
                         {
