@@ -241,17 +241,20 @@ public class EvtCmdCall: WWWMessage
 		{
 			trList.Add((int)ArmyDataEx2.DataType.ChangeTrainLevel);
 			EFGameManager.instance.mNeedUpdateTrainLevel = false;
+			needPost = true;
 		}
 
 		if (EFGameManager.instance.mNeedUpdateFinishArmy)
 		{
 			trList.Add((int)ArmyDataEx2.DataType.FinishArmy);
 			EFGameManager.instance.mNeedUpdateFinishArmy = false;
+			needPost = true;
 		}
 		if (EFGameManager.instance.mNeedUpdateFinishMagic)
 		{
 			trList.Add((int)ArmyDataEx2.DataType.FinishMagic);
 			EFGameManager.instance.mNeedUpdateFinishMagic = false;
+			needPost = true;
 		}
 
 
