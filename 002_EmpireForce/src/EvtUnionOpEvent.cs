@@ -150,6 +150,9 @@ public class EvtUnionOpEvent: WWWMessage
 						
 						u.APc = temp + count;
 						temp = 0;
+						for (int j = index + 1; j < membersCount; j++) {
+							detailMemberList [j].APc = 0;
+						}
 						break;
 					} else {
 						u.APc = count;
