@@ -613,8 +613,8 @@ public class Hero : Army
 		{
 			// Returns to the previous state unless it was an attack whose living target is now out
 			// of range.
-			Vector3 destination = mTarget.GetAttackPosition(this, MapPos.Null);
-			if(mLastState == EFStateID.STATE_Attack && 
+			Vector3 destination = mTarget != null ? mTarget.GetAttackPosition(this, MapPos.Null) : Vector3.zero;
+			if(mLastState == EFStateID.STATE_Attack && mTarget != null &&
 			   !EFUtility.InAttackRange(transform.position, destination, mAttackComponent.range) &&
 			   mTarget.State != EFStateID.STATE_Destroy)
 			{
