@@ -86,7 +86,7 @@ public class HeroPvPArrange : MonoBehaviour
             mLevel = 0;
             foreach (EmpireForce.Item item in mHero.equipment_list)
             {
-                if (item.ItCf is RecallConfig)
+                if (item != null && item.ItCf is RecallConfig)
                 {
                     mConfig = item.ItCf as RecallConfig;
                     mLevel = (int)item.level;
