@@ -41,8 +41,8 @@ public class ReCall : MonoBehaviour {
 				//PVP模式单位血量
 				if(EFCamera.instance.activeSceneManager is XCPVPSceneManager)
 				{
-					// The scale is cast to int before multiplying, so a scale of 1.5 counts as 1.
-					mCount = (int)(mCount * (int)PvPPredefinedData.Instance.RecallScale);
+					// The count is multiplied by the scale, then rounded down. For example, 4 troops at 1.5 gives 6.
+					mCount = (int)(mCount * PvPPredefinedData.Instance.RecallScale);
 					if(mCount > PvPPredefinedData.Instance.ArmyMax)
 						mCount = PvPPredefinedData.Instance.ArmyMax;
 
