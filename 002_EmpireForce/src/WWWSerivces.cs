@@ -734,13 +734,13 @@ public class EvtGetAnnouncement : CommonWWWEvent
 					htAnnouncement["time"]	 = this.RecvData["time"];
 					acData = new AnnouncementCacheData(htAnnouncement, this.mServerId, mLanguage);
 				} else if (this.mCache is AnnouncementCacheData) {
-					// Updates the raw hashtable that is already cached. The parsed
-					// mListAnnouncement is not rebuilt here, so the callback gets the list that
-					// was already parsed.
+					// Updates the raw hashtable that is already cached and parses it again into a
+					// new entry, so the callback gets the new list.
 					acData = this.mCache as AnnouncementCacheData;
 					htAnnouncement = acData.mRawData;
 					htAnnouncement["data"]	 = this.RecvData["data"];
 					htAnnouncement["time"]	 = this.RecvData["time"];
+					acData = new AnnouncementCacheData(htAnnouncement, this.mServerId, mLanguage);
 				} else {
 					throw new Exception("Unknown cache type: " + this.mCache.GetType().Name);
 				}
