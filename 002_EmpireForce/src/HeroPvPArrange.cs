@@ -94,10 +94,10 @@ public class HeroPvPArrange : MonoBehaviour
             }
             if (mConfig != null)
             {
-                // Troop count = (val + upgradeVal * level), truncated, times RecallScale, capped
-                // at ArmyMax; 5 + 1 * 3 with scale 2 gives 16. If several recall items are
+                // Troop count = (val + upgradeVal * level), truncated, times RecallScale, truncated,
+                // capped at ArmyMax; 5 + 1 * 3 with scale 2 gives 16. If several recall items are
                 // equipped, the last one wins.
-                int count = (int)((float)mConfig.enhance_cfgs[0].val + (float)mConfig.enhance_cfgs[0].upgradeVal * mLevel) * (int)PvPPredefinedData.Instance.RecallScale;
+                int count = (int)((int)((float)mConfig.enhance_cfgs[0].val + (float)mConfig.enhance_cfgs[0].upgradeVal * mLevel) * PvPPredefinedData.Instance.RecallScale);
                 if (count > PvPPredefinedData.Instance.ArmyMax)
                 {
                     count = PvPPredefinedData.Instance.ArmyMax;
