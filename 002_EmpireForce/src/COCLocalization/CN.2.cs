@@ -2650,7 +2650,7 @@ namespace COCLocalization
 			WM_NOOPTITLE = "你还在吗?";
 			WM_LOGIN_SERVER_ERROR = "登录服务器失败, 你需要重新启动本游戏来选择其他服务器";
 			WM_CLOSEERROR = "亲,服务器正在维护哦.请联系QQ群：100000002";
-			WM_LOGINWAIT = "你的城市正在被攻击，请等待约{0}秒.";
+			WM_LOGINWAIT = "你的城市正在被攻击，请等待约｛0｝秒.";
 			WM_RESET_ACCWEL = "是否重置累计数据（将保留未领取的积分）";
 			WM_TOPPLAYERREWARD = "前{0}名玩家将获丰厚奖励";
 			WM_GAMECENTERBINDINGA = "[FF0000]如果您不是自行取消，可以在iOS的设置菜单>GameCenter中登出当前账号再重新登录来解决这个问题[-]";
