@@ -6,7 +6,7 @@ using EZProtocol;
 using UnityEngine;
 using Xunit;
 
-// Issue 6 from the Player's start (signed in, in the home base): battle reports, mail, news, gift
+// Events from the Player's start (signed in, in the home base): battle reports, mail, news, gift
 // codes, shop and achievements, daily activities, welfare, lantern riddles and the online bonus.
 public class EventsTests
 {

@@ -4,7 +4,7 @@ using EZProtocol;
 using UnityEngine;
 using Xunit;
 
-// Issue 11, the heroes' skills in battle, from the Player's start (its Game scene declares the hero
+// The heroes' skills in battle, from the Player's start (its Game scene declares the hero
 // prefabs' parts: AnimControl, skill and trigger).
 public class HeroSkillTests
 {

@@ -5,7 +5,7 @@ using EZProtocol;
 using UnityEngine;
 using Xunit;
 
-// Issue 11 from the Player's start (signed in, in the home base): the hero screens, heroes and their
+// Heroes from the Player's start (signed in, in the home base): the hero screens, heroes and their
 // skills in battle, the PvP line-up, skills and hero positions kept at the server.
 public class HeroTests
 {

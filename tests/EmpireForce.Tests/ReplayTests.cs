@@ -4,7 +4,7 @@ using EZProtocol;
 using UnityEngine;
 using Xunit;
 
-// Issue 12 from the Player's start: a defence watched again from the defence reports.
+// Replays from the Player's start: a defence watched again from the defence reports.
 public class ReplayTests : IDisposable
 {
     static int sRuns;
