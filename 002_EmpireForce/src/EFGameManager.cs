@@ -939,9 +939,9 @@ public class EFGameManager : MonoBehaviour
     #region Welfare
     void GetPreWelfares()
     {
-        EvtGetWelfares événe = new EvtGetWelfares();
-        événe.setData(true);
-        WorseAgent.PushMessage(événe);
+        EvtGetWelfares eGetWelfares = new EvtGetWelfares();
+        eGetWelfares.setData(true);
+        WorseAgent.PushMessage(eGetWelfares);
     }
     #endregion
 
