@@ -90,7 +90,7 @@ public class BattleLogCardUI : InboxCardUI
             
             ArmyData army = data.EnemyArmy[i];
             EZProtocol.EFObjectID id = (EZProtocol.EFObjectID)army.avatar_id;
-            // Ids in the open ranges 601..606 and 801..807 take their sprites from other sources:
+            // Ids in the ranges 601..606 and 801..806 take their sprites from other sources:
             // the enum name without "HID_", or the temple icon. The small castle uses its level as
             // a banner index.
             if (id == EZProtocol.EFObjectID.BID_SmallCastle)
