@@ -98,12 +98,12 @@ public class BattleLogCardUI : InboxCardUI
                 string spriteName = "ES" + army.level.ToString();
                 card.Init(null, id, army.num, 0, spriteName);
             }
-            else if ((int)id > 600 && (int)id < 607)
+            else if ((int)id > (int)EZProtocol.EFObjectID.HID_Watchtower1 && (int)id < (int)EZProtocol.EFObjectID.HID_Barbarian2)
             {
                 string spriteName = id.ToString().Replace("HID_", string.Empty);
                 card.Init(null, id, army.num, 0, spriteName);
             }
-            else if ((int)id > 800 && (int)id < 807)
+            else if ((int)id > (int)EZProtocol.EFObjectID.BID_Temple_Barbarian && (int)id < (int)EZProtocol.EFObjectID.BID_Temple_Count)
             {
                 card.Init(null, id, army.num, (int)army.level, EFUtility.GetTemplePreData().GetData(id).iconName);
             }

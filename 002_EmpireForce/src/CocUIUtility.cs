@@ -121,7 +121,7 @@ public static class CocUIUtility
             return ConvertSoldierName(EFUtility.GetAvatarPredefinedData().GetData(id).name);
         if (EFUtility.IsHero(id))
             return COCLocalization.L.GetString(id.ToString().Replace("HID_", "HM_"));
-        if ((int)id > 800 && (int)id < 807)
+        if ((int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count)
             return COCLocalization.L.GetString(EFUtility.GetTemplePreData().GetData(id).iconName);
         BuildingBasePredefinedData b = EFUtility.GetBuildingPredefinedData().GetData(id);
         return b != null ? COCLocalization.L.GetString(b.name) : id.ToString();

@@ -101,7 +101,7 @@ public class EvtGetBattleLog : WWWMessage
             EFObjectID id = (EFObjectID)Convert.ToInt32(readRecord["oid"]);
             
             // hero data
-            if ((int)id > (int)600 && (int)id < (int)607)
+            if ((int)id > (int)EFObjectID.HID_Watchtower1 && (int)id < (int)EFObjectID.HID_Barbarian2)
             {
                 newData = new HeroData();
 

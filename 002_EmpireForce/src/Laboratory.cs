@@ -95,7 +95,7 @@ public class Laboratory : EFBuilding
         }
 
         PlayerData player = XCPlayerManager.instance.Player;
-        if ((int)mResearchID > 800 && (int)mResearchID < 807)
+        if ((int)mResearchID > (int)EFObjectID.BID_Temple_Barbarian && (int)mResearchID < (int)EFObjectID.BID_Temple_Count)
         {
             player.AddMagicLevel(mResearchID, 1);
         }

@@ -50,7 +50,7 @@ public class ResearchInfoUI : MonoBehaviour {
         // Ids strictly between 800 and 807 (801 to 806) are read as spells; every other id goes
         // down the troop path. The same range test appears in ResearchUI.Init, so both places must
         // change together.
-        if( ( int )id > 800 && ( int )id < 807 ) {
+        if( ( int )id > (int)EFObjectID.BID_Temple_Barbarian && ( int )id < (int)EFObjectID.BID_Temple_Count ) {
             TemplePreData data = EFUtility.GetTemplePreData();
             TemplePre pre = data.GetData( id );
             int curLevel = XCPlayerManager.instance.Player.GetMagicLevel( id );
@@ -468,7 +468,7 @@ public class ResearchUI : MonoBehaviour {
             genNeed.text = EFUtility.ConvertTimeToGem( mLab.researchLeftTime ).ToString();
 
             int curLevel = 0;
-            if( ( int )mLab.researchID > 800 && ( int )mLab.researchID < 807 ) {
+            if( ( int )mLab.researchID > (int)EFObjectID.BID_Temple_Barbarian && ( int )mLab.researchID < (int)EFObjectID.BID_Temple_Count ) {
                 curLevel = XCPlayerManager.instance.Player.GetMagicLevel( mLab.researchID );
             } else {
                 curLevel = XCPlayerManager.instance.Player.GetSoldierLevel( mLab.researchID );
@@ -476,7 +476,7 @@ public class ResearchUI : MonoBehaviour {
 
             // This shows the level being researched, one above the current level.
             whatInResearch.text = string.Format( COCLocalization.L.ITT_ResearchInfo, CocUIUtility.ConvertToObjectName( mLab.researchID ), ( curLevel + 1 ) );
-            if( ( int )mLab.researchID > 800 && ( int )mLab.researchID < 807 ) {
+            if( ( int )mLab.researchID > (int)EFObjectID.BID_Temple_Barbarian && ( int )mLab.researchID < (int)EFObjectID.BID_Temple_Count ) {
                 isResearchIcon.spriteName = EFUtility.GetTemplePreData().GetData( mLab.researchID ).iconName;
             } else {
                 isResearchIcon.spriteName = EFUtility.GetAvatarPredefinedData().GetData( mLab.researchID ).name;

@@ -132,7 +132,7 @@ public class TrainingUI : MonoBehaviour {
 		int leftTrainCapacity = 0;
 		// Ids strictly between 800 and 807 (801 to 806) are checked against spell training
 		// capacity; every other id is checked against army training capacity.
-		if((int)id > 800 && (int)id < 807)
+		if((int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count)
 		{
 			leftTrainCapacity = EFGameManager.instance.magicTrain.GetLeftTrainCapacity();
 			// Every card is refreshed with the same remaining capacity, not just the tapped one.
@@ -265,7 +265,7 @@ public class TrainingUI : MonoBehaviour {
 	}
 	
 	static string IconOf(EFObjectID id) {
-		if((int)id > 800 && (int)id < 807) {
+		if((int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count) {
 			return EFUtility.GetTemplePreData().GetData(id).iconName;
 		}
 		return EFUtility.GetAvatarPredefinedData().GetData(id).name;

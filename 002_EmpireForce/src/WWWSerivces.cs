@@ -552,7 +552,7 @@ public class EvtGetAllMissions : WWWMessage
 					data.targetID = EFUtility.TID_S2C((int)target);
 					// Converted ids 801 to 806 are treated as magic; every other id counts as an
 					// army discount.
-					if((int)data.targetID > 800 && (int)data.targetID < 807){
+					if((int)data.targetID > (int)EFObjectID.BID_Temple_Barbarian && (int)data.targetID < (int)EFObjectID.BID_Temple_Count){
 						data.eventType = DiscountEventType.MagicCostDiscount;
 					}else{
 						data.eventType = DiscountEventType.ArmyCostDiscount;

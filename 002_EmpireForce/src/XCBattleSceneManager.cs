@@ -254,7 +254,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
 
         // Ids strictly between 800 and 807 are handled as spells: they are checked with
         // CanCastMagic against the tap point, and building occupancy is not checked for them.
-        if ((int)mCurArmyID > 800 && (int)mCurArmyID < 807)
+        if ((int)mCurArmyID > (int)EFObjectID.BID_Temple_Barbarian && (int)mCurArmyID < (int)EFObjectID.BID_Temple_Count)
         {
             if (!CanCastMagic(mCurArmyID, hitPos, pos))
             {
@@ -448,7 +448,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
             // left is the stock after this deploy, and the battle UI shows it.
             left = (int)(--mDictMilitary[army.id]);
 
-            if ((int)army.id > 800 && (int)army.id < 807)
+            if ((int)army.id > (int)EFObjectID.BID_Temple_Barbarian && (int)army.id < (int)EFObjectID.BID_Temple_Count)
             {
                 // Spells count as alive and are taken off the total in the same way as troops.
                 // CheckAliveArmy is not called here.
@@ -485,7 +485,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
                     data.level = mPlayerData.GuildInfo.BannerId;
                     mHasFriendAlied = false;
                 }
-                else if ((int)army.id > 600 && (int)army.id < 607)
+                else if ((int)army.id > (int)EFObjectID.HID_Watchtower1 && (int)army.id < (int)EFObjectID.HID_Barbarian2)
                 {
                     data = XCPlayerManager.instance.Player.heroDict[army.id];
                     data.leftTopPos = EFUtility.TwoDimenToOneDimen(army.pos, ObjectType.OT_Avatar);

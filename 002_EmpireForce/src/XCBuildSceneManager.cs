@@ -74,7 +74,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     /// </summary>
     public void Train(EFObjectID id)
     {
-        bool magic = (int)id > 800 && (int)id < 807;
+        bool magic = (int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count;
         Training train = magic ? EFGameManager.instance.magicTrain : EFGameManager.instance.armyTrain;
         Resource resource;
         int cost;
@@ -146,7 +146,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     /// </summary>
     public void CancelTrain(TrainingSoldierCard card)
     {
-        bool magic = (int)card.mId > 800 && (int)card.mId < 807;
+        bool magic = (int)card.mId > (int)EFObjectID.BID_Temple_Barbarian && (int)card.mId < (int)EFObjectID.BID_Temple_Count;
         Training train = magic ? EFGameManager.instance.magicTrain : EFGameManager.instance.armyTrain;
         Resource resource;
         int cost;
@@ -164,7 +164,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
     {
         resource = Resource.RESOURCE_Gold;
         cost = 0;
-        if ((int)id > 800 && (int)id < 807)
+        if ((int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count)
         {
             TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
             if (pre == null)
@@ -240,7 +240,7 @@ public class XCBuildSceneManager : XCLowLimitSceneManager
         int seconds;
         int labLevel;
         PlayerData player = XCPlayerManager.instance.Player;
-        if ((int)id > 800 && (int)id < 807)
+        if ((int)id > (int)EFObjectID.BID_Temple_Barbarian && (int)id < (int)EFObjectID.BID_Temple_Count)
         {
             TemplePre pre = EFUtility.GetTemplePreData().GetData(id);
             int level = player.GetMagicLevel(id);

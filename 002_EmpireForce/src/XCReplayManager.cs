@@ -91,7 +91,7 @@ public class XCReplayManager : MonoBehaviour
                     EFObjectID objectID = (EFObjectID)temp.data.objectID;
                     // Ids from 801 to 806 are replayed as spells cast at the mapped position.
                     // Every other id is replayed as a spawned object.
-                    if ((int)objectID > 800 && (int)objectID < 807)
+                    if ((int)objectID > (int)EFObjectID.BID_Temple_Barbarian && (int)objectID < (int)EFObjectID.BID_Temple_Count)
                     {
                         (EFCamera.instance.activeSceneManager as XCReplaySceneManager).ReplayCastMagic(
                             (EFObjectID)temp.data.objectID, 
