@@ -1129,7 +1129,7 @@ public class AnimControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Alternates Animator ActionType between 6 and 2 on each completed attack, starting with 6
+    /// Alternates Animator ActionType between Attack2 and Attack1 on each completed attack, starting with Attack2
     /// when attackCount is even.
     /// </summary>
     void RandomAttackAction()
@@ -1138,11 +1138,11 @@ public class AnimControl : MonoBehaviour
         {
             if (attackCount % 2 == 0)
             {
-                animControl.SetInteger("ActionType", 6);
+                animControl.SetInteger("ActionType", (int)AttackChange.Attack2);
             }
             else
             {
-                animControl.SetInteger("ActionType", 2);
+                animControl.SetInteger("ActionType", (int)AttackChange.Attack1);
             }
         }
     }

@@ -86,7 +86,7 @@ public class CW2TaskMain : MonoBehaviour
                 card.transform.parent = rankGrid.transform;
                 card.transform.localScale = Vector3.one;
                 card.transform.localPosition = Vector3.zero;
-                card.Init((EFObjectID)(10001 + i));
+                card.Init((EFObjectID)((int)EFObjectID.FCID_ONE + i));
                 mRankCardList.Add(card);
             }
             rankGrid.repositionNow = true;

@@ -7,9 +7,9 @@ public class EvtCmdCall: WWWMessage
 	private string api_name = "api.cmdsCall";
 
 	private const int kSoldierCount = 10;
-	private const int kSoldierIdBase = 202;
+	private const int kSoldierIdBase = (int)EFObjectID.AID_Footman;
 	private const int kMagicCount = 2;
-	private const int kMagicIdBase = 801;
+	private const int kMagicIdBase = (int)EFObjectID.TMID_Metro;
 	private const int kCodeTimeError = -10000;
 	private const int kCodeGemCheckError = 3001;
 
@@ -270,7 +270,7 @@ public class EvtCmdCall: WWWMessage
 					ArmyDataEx2 t2 = EFGameManager.instance.mTrainDataList[j];
 					if (t1.mDateType == t2.mDateType)
 					{
-						if ((int)t1.mDateType >= 12 && (int)t1.mDateType <= 15)
+						if (t1.mDateType >= ArmyDataEx2.DataType.RemoveFromTemple && t1.mDateType <= ArmyDataEx2.DataType.RemoveFromTrainBuf)
 						{
 							if (t2.mDateType == ArmyDataEx2.DataType.RemoveFromTemple)
 							{

@@ -132,7 +132,7 @@ public class EvtGetRoleVar : WWWMessage
         data.PreInitSoldierLevel();
         for (int j = 0; j < soldierLevelArray.Length; ++j)
         {
-            data.InitSoldierLevel((EFObjectID)(202 + j), int.Parse(soldierLevelArray[j]));
+            data.InitSoldierLevel((EFObjectID)((int)EFObjectID.AID_Footman + j), int.Parse(soldierLevelArray[j]));
         }
         //parse magic level
         data.PreInitMagicLevel();
@@ -144,7 +144,7 @@ public class EvtGetRoleVar : WWWMessage
                 string[] magicLevelArray = strMagicLevel.Split(';');
                 for (int j = 0; j < magicLevelArray.Length; ++j)
                 {
-                    data.InitMagicLevel((EFObjectID)(801 + j), int.Parse(magicLevelArray[j]));
+                    data.InitMagicLevel((EFObjectID)((int)EFObjectID.TMID_Metro + j), int.Parse(magicLevelArray[j]));
                 }
             }
         }
@@ -295,7 +295,7 @@ public class EvtGetRoleVar : WWWMessage
                         EFObjectID objectID = EFUtility.TID_S2C(serverID);
                         int count = Convert.ToInt32(array[i + 1]);
 
-                        if (serverID >= 0x80)
+                        if (serverID >= EFUtility.ServerMagicBase)
                         {
                             magicData.AddStorage(objectID, count);
                         }

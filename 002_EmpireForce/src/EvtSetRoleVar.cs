@@ -86,11 +86,11 @@ public class EvtSetRoleVar: WWWMessage
 			string solider_levels = string.Empty;
 			// Packs the levels of ids 202 to 211 into one string split by ';' with no trailing
 			// separator, for example "1;1;2;1;1;1;1;1;1;3".
-			for (int i = 0; i < 10; i++) {
-				if (i == 9) {
-					solider_levels += player.GetSoldierLevel ((EFObjectID)(202 + i));
+			for (int i = 0; i < PlayerData.SoliderTypeCount; i++) {
+				if (i == PlayerData.SoliderTypeCount - 1) {
+					solider_levels += player.GetSoldierLevel ((EFObjectID)((int)EFObjectID.AID_Footman + i));
 				} else {
-					solider_levels += player.GetSoldierLevel ((EFObjectID)(202 + i)) + ";";
+					solider_levels += player.GetSoldierLevel ((EFObjectID)((int)EFObjectID.AID_Footman + i)) + ";";
 				}
 			}
 			AddData ("solider_levels", solider_levels);

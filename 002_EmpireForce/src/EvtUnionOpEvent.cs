@@ -68,7 +68,7 @@ public class EvtUnionOpEvent: WWWMessage
 				detail.ReputationPoint = temp;
 				detail.Level = Convert.ToInt32 (msgTable ["level"]);
 				detail.Stars = Convert.ToInt32 (msgTable ["star"]);
-                detail.ForceID = (EFObjectID)(10000 + Convert.ToInt32(msgTable["power_id"]));
+                detail.ForceID = (EFObjectID)((int)EFObjectID.FCID_NONE + Convert.ToInt32(msgTable["power_id"]));
                 detail.ForceMedalNum = (WorseInt)Convert.ToInt32(msgTable["power_score"]);
 				ArrayList members = msgTable ["members"] as ArrayList;
 				int membersCount = members.Count;
@@ -91,7 +91,7 @@ public class EvtUnionOpEvent: WWWMessage
 					data.TroopsReceived = WWWMessage.GetInteger (member ["receive_solider_num"]);
 					data.Pep = Convert.ToInt32 (member ["star"]);
 					data.LastLeftTime = (int)left;
-					data.LogoID = (EFObjectID)WWWMessage.GetIntegerOrDefault (member ["head"], 3001);
+					data.LogoID = (EFObjectID)WWWMessage.GetIntegerOrDefault (member ["head"], (int)EFObjectID.AVT_Normal01);
 					data.Medal = Convert.ToInt32 (member ["power_score"]);
                     data.Donate = WWWMessage.GetIntegerOrDefault(member["contribute"], 0);
 

@@ -409,7 +409,7 @@ public class PlayerData
             return 0;
 
         // Slots hold their default until PreInitSoldierLevel sets every slot to 1.
-        int StateIndex = (int)soliderType - 202;
+        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
         if (StateIndex < SoliderTypeCount && StateIndex >= 0)
             return SoldierLevel[StateIndex];
         return 1;
@@ -428,7 +428,7 @@ public class PlayerData
     /// </summary>
     public void InitSoldierLevel(EFObjectID soliderType, int level)
     {
-        int StateIndex = (int)soliderType - 202;
+        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
         if (StateIndex < SoliderTypeCount && StateIndex >= 0)
         {
             SoldierLevel[StateIndex] = level;
@@ -437,7 +437,7 @@ public class PlayerData
 
     public void AddSoldierLevel(EFObjectID soliderType, int level)
     {
-        int StateIndex = (int)soliderType - 202;
+        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
         if (StateIndex < SoliderTypeCount && StateIndex >= 0)
         {
             SoldierLevel[StateIndex] += level;
@@ -451,7 +451,7 @@ public class PlayerData
     /// </summary>
     public int GetMagicLevel(EFObjectID magicID)
     {
-        int StateIndex = (int)magicID - 800 - 1;
+        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
         if (StateIndex < MagicTypeCount && StateIndex >= 0)
         {
             if (MagicLevel[StateIndex] < 1)
@@ -464,7 +464,7 @@ public class PlayerData
 
     public void InitMagicLevel(EFObjectID magicID, int level)
     {
-        int StateIndex = (int)magicID - 800 - 1;
+        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
         if (StateIndex < MagicTypeCount && StateIndex >= 0)
             MagicLevel[StateIndex] = level;
     }
@@ -479,7 +479,7 @@ public class PlayerData
 
     public void AddMagicLevel(EFObjectID magicID, int level)
     {
-        int StateIndex = (int)magicID - 800 - 1;
+        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
         if (StateIndex < MagicTypeCount && StateIndex >= 0)
         {
             MagicLevel[StateIndex] += level;

@@ -529,7 +529,7 @@ public class EvtGetAllMissions : WWWMessage
 					}
 				}
 			}
-			AchievementPreData.UpdateAchievementMax(10, XCPlayerManager.instance.Player.GetAcheivePoint());
+			AchievementPreData.UpdateAchievementMax((int)AchievementPreData.Key.MAX_REPUTATION, XCPlayerManager.instance.Player.GetAcheivePoint());
 		}
 			
 		/* 促销数据 */

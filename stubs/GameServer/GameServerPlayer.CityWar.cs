@@ -7,7 +7,7 @@ public partial class GameServerPlayer
     public int CwPower;
     public int CwCity;
     /// <summary>Health 0..10000 at CwRecoverTs; it regains from there.</summary>
-    public int CwHp = 10000;
+    public int CwHp = GameServer.CwFullHp;
     public long CwRecoverTs;
     public long CwAtkTs;
     /// <summary>The war fights the player began.</summary>

@@ -28,8 +28,8 @@ public partial class GameServerPlayer
     /// <summary>The layouts chosen for matches and for the city war (0: the home base itself).</summary>
     public int MatchMapNo;
     public int CityWarMapNo;
-    /// <summary>The head shown (3001, the default head, is always allowed) and the heads unlocked.</summary>
-    public int Head = 3001;
+    /// <summary>The head shown (GameServer.DefaultHead is always allowed) and the heads unlocked.</summary>
+    public int Head = GameServer.DefaultHead;
     public readonly List<int> Heads = new List<int>();
     /// <summary>Friends brought in; heads of GameServer.HeadNeeds unlock with enough of them.</summary>
     public int Invites;

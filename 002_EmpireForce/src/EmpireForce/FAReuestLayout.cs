@@ -46,12 +46,12 @@ namespace EmpireForce
             foreach (BuildingData data in XCDataManager.instance.mEditBuildingData) {
                 // Ids 100 to 113 and id 97 are left out of the layout. Duplicate unique ids keep
                 // their first position.
-                if ((data.objectID < 100 || data.objectID > 113) && data.objectID != 97 && !_data.ContainsKey(data.uniqueID)) {
+                if ((data.objectID < 100 || data.objectID > 113) && data.objectID != (int)EFObjectID.BID_GemBox && !_data.ContainsKey(data.uniqueID)) {
                     _data.Add(data.uniqueID, data.leftTopPos);
                 }
             }
             foreach (BuildingData data in XCDataManager.instance.mEditUnBuildingData) {
-                if ((data.objectID < 100 || data.objectID > 113) && data.objectID != 97 && !_data.ContainsKey(data.uniqueID)) {
+                if ((data.objectID < 100 || data.objectID > 113) && data.objectID != (int)EFObjectID.BID_GemBox && !_data.ContainsKey(data.uniqueID)) {
                     // Unplaced buildings are sent with position -1.
                     _data.Add(data.uniqueID, -1);
                 }
