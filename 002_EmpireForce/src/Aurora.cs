@@ -43,7 +43,7 @@ public class Aurora : EFSkill
 		
 		mAttackRange = dataUpgrade.attackRange;
 		// Chance = base + (level - 1) * gain, e.g. 10 + 4 * 2 = 18 at level 5.
-		mProbability = (float)dataUpgrade.probability + level * (float)dataUpgrade.upProbability;
+		mProbability = dataUpgrade.probability + level * dataUpgrade.upProbability;
 		if (EFCamera.instance.activeSceneManager as XCPVPSceneManager) {
 			mAttackValue = (int)((int)mAttackValue * PvPPredefinedData.Instance.skillAttackReduce);
 		} 

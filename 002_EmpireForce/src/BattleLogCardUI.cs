@@ -105,11 +105,11 @@ public class BattleLogCardUI : InboxCardUI
             }
             else if ((int)id > (int)EZProtocol.EFObjectID.BID_Temple_Barbarian && (int)id < (int)EZProtocol.EFObjectID.BID_Temple_Count)
             {
-                card.Init(null, id, army.num, (int)army.level, EFUtility.GetTemplePreData().GetData(id).iconName);
+                card.Init(null, id, army.num, army.level, EFUtility.GetTemplePreData().GetData(id).iconName);
             }
             else
             {
-                card.Init(null, id, army.num, (int)army.level, avatarData.GetData(id).name);
+                card.Init(null, id, army.num, army.level, avatarData.GetData(id).name);
             }
         }
         

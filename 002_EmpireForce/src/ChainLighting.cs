@@ -30,7 +30,7 @@ public class ChainLighting : EFSkill
 		
 		mLightCount = dataUpgrade.lightCount;
 		// Chance = base + gain * (level - 1), e.g. 10 + 4 * 2 = 18 at level 5.
-		mProbability = (float)dataUpgrade.probability + (float)dataUpgrade.upProbability * level;
+		mProbability = dataUpgrade.probability + dataUpgrade.upProbability * level;
 				
 		if (EFCamera.instance.activeSceneManager as XCPVPSceneManager) {
 			mAttackValue = (int)((int)mAttackValue * PvPPredefinedData.Instance.skillAttackReduce);

@@ -186,7 +186,7 @@ public class DressSystem : MonoBehaviour
 					Material[] mtrls = renderer.sharedMaterials;
 					if(mtrls.Length>0)
 					{
-						int level = (int)equip.level;
+						int level = equip.level;
 						// Brightness rises with item level and is capped at 20. For example, level
 						// 10 gives 0.5.
 						float f = Mathf.Clamp01( level / 20f );

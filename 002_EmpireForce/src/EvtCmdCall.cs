@@ -220,7 +220,7 @@ public class EvtCmdCall: WWWMessage
 				ht["slot_index"] = heroData.slotIndex;
 				ht["slot_attack_index"] = heroData.slotAttackIndex;
 				ht["hp"] = (int)heroData.hp;
-				ht["exp"] = (int)heroData.exp;
+				ht["exp"] = heroData.exp;
 				ht["recover_start_time"] = (int)heroData.recoverStartTime;
 				ht["position"] = heroData.defencePos;
 				ht["pvp_pos"] = heroData.PvPPos;

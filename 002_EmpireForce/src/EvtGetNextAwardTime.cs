@@ -18,7 +18,7 @@ public class EvtGetNextAwardTime : WWWMessage
        
         XCPlayerManager.instance.PlayerRankAwardTime = Convert.ToInt32(RecvData["player"]);
         XCPlayerManager.instance.EmpireRankAwardTime = Convert.ToInt32(RecvData["union"]);
-        FAData.sAwardTime = (long)GetLongInteger("hero");
+        FAData.sAwardTime = GetLongInteger("hero");
         
         if (curTime > XCPlayerManager.instance.PlayerRankAwardTime)
             XCPlayerManager.instance.PlayerRankAwardTime = -1;

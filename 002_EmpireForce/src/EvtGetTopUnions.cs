@@ -31,8 +31,8 @@ public class EvtGetTopUnions : WWWMessage
                     Hashtable data = guilds[i] as Hashtable;
                     GuildRankData guildData = new GuildRankData();
                     guildData.GuildID = (string)data["union_id"];
-                    guildData.Rank = Convert.ToInt32(Convert.ToInt32(data["rank"]));
-                    int oldRank = Convert.ToInt32(Convert.ToInt32(data["s_rank"]));
+                    guildData.Rank = Convert.ToInt32(data["rank"]);
+                    int oldRank = Convert.ToInt32(data["s_rank"]);
                     if (oldRank == -1)
                     {
                         guildData.OldRank = oldRank;

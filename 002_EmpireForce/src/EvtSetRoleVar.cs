@@ -124,7 +124,7 @@ public class EvtSetRoleVar: WWWMessage
 				data ["slot_index"] = heroData.slotIndex;
 				data ["slot_attack_index"] = heroData.slotAttackIndex;
 				data ["hp"] = (int)heroData.hp;
-				data ["exp"] = (int)heroData.exp;
+				data ["exp"] = heroData.exp;
 				data ["recover_start_time"] = (int)heroData.recoverStartTime;
 				data ["position"] = heroData.defencePos;
 				

@@ -99,7 +99,7 @@ public class GemPromptBox : CocUIBase
         HeroBasePredefinedData pre = EFUtility.GetHeroPreData().GetData(id);
         HeroUpgradePredefinedData up = pre.GetUpgradeData((int)hero.level - 1, hero.starValue);
         player.AddGem(-mGemNum, 0);
-        hero.hp = (int)((int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints);
+        hero.hp = (int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints;
         hero.recoverStartTime = 0;
         hero.IsDirty = true;
         // The heroes window, if open, shows the hero healed.

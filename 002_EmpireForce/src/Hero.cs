@@ -254,7 +254,7 @@ public class Hero : Army
 
 		mHeroData = (data as HeroData);
 		// Set before base.Init, which is expected to run InitWithPredefinedData using mHeroData.
-		mInitCurHP = (WorseInt)mHeroData.hp;
+		mInitCurHP = mHeroData.hp;
 		
 		base.Init(data);
 
@@ -392,8 +392,8 @@ public class Hero : Army
 		mTotalHP = (int) ((int) mInitTotalHP + hp);
 		// Keeps the HP ratio when total HP changes, e.g. 50 of 100 with total raised to 150 gives
 		// 75.
-		mCurHP = (int) (Mathf.RoundToInt(((int)mInitCurHP * 1.0f) / ((int)mInitTotalHP * 1.0f) * (int) mTotalHP));
-		mMovementSpeed = (float) mInitMovementSpeed + speed;
+		mCurHP = Mathf.RoundToInt(((int)mInitCurHP * 1.0f) / ((int)mInitTotalHP * 1.0f) * (int) mTotalHP);
+		mMovementSpeed = mInitMovementSpeed + speed;
 		
 		mAttackComponent.skillValue = (int) ((int) mInitSkill + (int) skill);
 		mAttackComponent.hitRate = (int) ((int) mInitHitRate + (int) hit_rate);
@@ -512,7 +512,7 @@ public class Hero : Army
                 // Stored hp is the current fraction of the boosted total mapped back onto the
                 // unequipped total, so equipment bonuses are not saved.
                 float percent = (float)(int)mCurHP / (int)mTotalHP;
-				mHeroData.hp = (int) Mathf.RoundToInt((int)mInitTotalHP * percent);
+				mHeroData.hp = Mathf.RoundToInt((int)mInitTotalHP * percent);
 				mHeroData.recoverStartTime = (WorseInt)(int)EFGlobal.ServerTimeStamp;
 				mHeroData.IsDirty = true;
 			}

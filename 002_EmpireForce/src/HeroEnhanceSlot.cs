@@ -29,7 +29,7 @@ public class HeroEnhanceSlot : MonoBehaviour
 
             // Assumes the hero is present in the player's hero dictionary; a missing key throws.
             HeroData data = XCPlayerManager.instance.Player.heroDict[mObjectID];
-            heroBG.spriteName = EFUtility.GetHeroColor((int)XCPlayerManager.instance.Player.heroDict[mObjectID].starValue);
+            heroBG.spriteName = EFUtility.GetHeroColor(XCPlayerManager.instance.Player.heroDict[mObjectID].starValue);
             
             // A non-zero attack slot index means the hero is assigned to attack.
             if(data.slotAttackIndex != 0)

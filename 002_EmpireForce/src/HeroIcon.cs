@@ -107,7 +107,7 @@ public class HeroIcon : MonoBehaviour
         {
             // Unlocked branch reads the hero from heroDict by key, so an unlocked flag for a hero
             // not in the dictionary throws.
-            int star = (int)XCPlayerManager.instance.Player.heroDict[mObjectID].starValue;
+            int star = XCPlayerManager.instance.Player.heroDict[mObjectID].starValue;
 
             icon.gameObject.SetActive(true);
             icon.grayScale = 0;

@@ -106,7 +106,7 @@ public class HeroInfoUI : MonoBehaviour
         HeroBasePredefinedData heroPreData = predefinedData.GetData(objectID);
 
         // Upgrade data is looked up by a zero-based level index and the star value.
-        HeroUpgradePredefinedData upgradeData = heroPreData.GetUpgradeData((int)heroData.level - 1, (int)heroData.starValue);
+        HeroUpgradePredefinedData upgradeData = heroPreData.GetUpgradeData((int)heroData.level - 1, heroData.starValue);
 
         movementPrefix.text = COCLocalization.L.ITT_MOVEMENT + ":";
         movementValue.text = heroPreData.movementSpeed.ToString();
@@ -220,12 +220,12 @@ public class HeroInfoUI : MonoBehaviour
                 benefits.AddRange(item.Benefits);
             }
             benefits.AddRange(XCItemDataManager.Instance.GetSuitBenefitConfig(heroData.equipment_list));
-            benefits.AddRange(EFUtility.GetHeroStarBenefit((int)mHeroData.starValue));
+            benefits.AddRange(EFUtility.GetHeroStarBenefit(mHeroData.starValue));
             foreach (EmpireForce.Item.Benefit item in benefits)
             {
                 // Each bonus adds its base and enhance values; attribute "hit" counts toward
                 // damage, not hit rate.
-                attri = (float)item.val + (float)item.enhanceVal;
+                attri = item.val + item.enhanceVal;
                 switch (item.att)
                 {
                     case EConfig.Attrs.defense:

@@ -74,7 +74,7 @@ public class HeroPvPArrange : MonoBehaviour
         {
             mHeroObject.SetActive(true);
 			icon.spriteName = ((EFObjectID)mHero.objectID).ToString().Replace("HID_", string.Empty) + "F";
-			heroBG.spriteName = EFUtility.GetHeroColor ((int)mHero.starValue);
+			heroBG.spriteName = EFUtility.GetHeroColor (mHero.starValue);
 
             mHero.PvPPos = mArrangePos;
             mArrangeUI.UpdateFightStatus();
@@ -89,7 +89,7 @@ public class HeroPvPArrange : MonoBehaviour
                 if (item != null && item.ItCf is RecallConfig)
                 {
                     mConfig = item.ItCf as RecallConfig;
-                    mLevel = (int)item.level;
+                    mLevel = item.level;
                 }
             }
             if (mConfig != null)
@@ -97,7 +97,7 @@ public class HeroPvPArrange : MonoBehaviour
                 // Troop count = (val + upgradeVal * level), truncated, times RecallScale, truncated,
                 // capped at ArmyMax; 5 + 1 * 3 with scale 2 gives 16. If several recall items are
                 // equipped, the last one wins.
-                int count = (int)((int)((float)mConfig.enhance_cfgs[0].val + (float)mConfig.enhance_cfgs[0].upgradeVal * mLevel) * PvPPredefinedData.Instance.RecallScale);
+                int count = (int)((int)(mConfig.enhance_cfgs[0].val + mConfig.enhance_cfgs[0].upgradeVal * mLevel) * PvPPredefinedData.Instance.RecallScale);
                 if (count > PvPPredefinedData.Instance.ArmyMax)
                 {
                     count = PvPPredefinedData.Instance.ArmyMax;

@@ -334,7 +334,7 @@ public class OptionUI : CocUIBase
     private void OnClickSnow()
     {
         var on = chkSnow.isChecked;
-        XCSaveDataManager.instance.configData.snowFlag = on ? (int)1 : (int)0;
+        XCSaveDataManager.instance.configData.snowFlag = on ? 1 : 0;
         XCGameManager.instance.SetSnowEffect(on);
         _SetLabelAndSave(lblSnowChecked, on);
     }
@@ -342,7 +342,7 @@ public class OptionUI : CocUIBase
     private void OnClickRain()
     {
         var on = chkRain.isChecked;
-        XCSaveDataManager.instance.configData.rainFlag = on ? (int)1 : (int)0;
+        XCSaveDataManager.instance.configData.rainFlag = on ? 1 : 0;
         XCGameManager.instance.SetRainEffect(on);
         _SetLabelAndSave(lblRainChecked, on);
     }

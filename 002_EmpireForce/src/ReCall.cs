@@ -118,7 +118,7 @@ public class ReCall : MonoBehaviour {
 				{
 					army.source = ArmySource.Hero;
 					// The damage factor is 1 + itemLevel/100. For example, level 20 gives 1.2.
-					float _damageReduce = (int)mHero.mRecallConfig.itemLevel / 100f + 1;
+					float _damageReduce = mHero.mRecallConfig.itemLevel / 100f + 1;
 					army.DamageReduce(_damageReduce);
 				}
 			}

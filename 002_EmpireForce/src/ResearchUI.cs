@@ -430,7 +430,7 @@ public class ResearchUI : MonoBehaviour {
         foreach( AvatarBasePredefinedData pre in EFUtility.GetAvatarPredefinedData().GetData().Values ) {
             if( pre.isOpen ) {
                 ResearchItemCard card = CocUIUtility.CreateInstance<ResearchItemCard>( itemCardPrefab, itemGrid.transform );
-                if((int)barrackLevel >= (int)pre.barrackLevel)
+                if(barrackLevel >= (int)pre.barrackLevel)
                     card.Init( this, pre.id, mLab.level, ResearchItemCard.ResearchType.Army );
                 else
                     card.InitDisabled(this,pre.id,ResearchItemCard.ResearchType.Army);
@@ -446,7 +446,7 @@ public class ResearchUI : MonoBehaviour {
             if (pre.isOpen)
             {
                 ResearchItemCard card = CocUIUtility.CreateInstance<ResearchItemCard>( itemCardPrefab, itemGrid.transform );
-                if( (int)barrackLevel >= (int)pre.templeLevel )
+                if( barrackLevel >= (int)pre.templeLevel )
                     card.Init( this, pre.magicID, mLab.level, ResearchItemCard.ResearchType.Magic );
                 else
                     card.InitDisabled( this, pre.magicID, ResearchItemCard.ResearchType.Magic );

@@ -48,7 +48,7 @@ public class ShockWave : EFSkill
 		if(EFCamera.instance.activeSceneManager is XCPVPSceneManager)
 		{
 			// In PvP the skill damage is scaled down, and the result is truncated to int.
-			mAttackValue = (int)(mAttackValue * (float)PvPPredefinedData.Instance.skillAttackReduce);
+			mAttackValue = (int)(mAttackValue * PvPPredefinedData.Instance.skillAttackReduce);
 		}
 	}
 

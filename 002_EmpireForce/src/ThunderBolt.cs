@@ -65,7 +65,7 @@ public class ThunderBolt : EFSkill
 		//PVP模式SkillScale
 		if(EFCamera.instance.activeSceneManager is XCPVPSceneManager)
 		{
-			mAttackValue = (int)(mAttackValue * (float)PvPPredefinedData.Instance.skillAttackReduce);
+			mAttackValue = (int)(mAttackValue * PvPPredefinedData.Instance.skillAttackReduce);
 		}
 		
 		mleftCount= 0;

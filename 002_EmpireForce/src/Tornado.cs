@@ -66,7 +66,7 @@ public class Tornado : EFSkill
 		//PVP模式SkillScale
 		if(EFCamera.instance.activeSceneManager is XCPVPSceneManager)
 		{
-			mAttackValue = (int)(mAttackValue * (float)PvPPredefinedData.Instance.skillAttackReduce);
+			mAttackValue = (int)(mAttackValue * PvPPredefinedData.Instance.skillAttackReduce);
 		}
 	}
 	

@@ -316,7 +316,7 @@ public class EvtGetAllBuildData : WWWMessage
 					campList[campIndex++].militaryList.Add(new ArmyData()
 					                                {
 					                                	avatar_id = (int)soldierAvatarId,
-					                                	level = (int)player.GetSoldierLevel(soldierAvatarId),
+					                                	level = player.GetSoldierLevel(soldierAvatarId),
 					                                	num = (soldierNum > each) ? each : soldierNum
 					                                });
 					// Wrap back to the first camp so more shares than camps still land in range.

@@ -86,7 +86,7 @@ public class XCReplayManager : MonoBehaviour
                 {
                     if (currentRecordNo == 0)
                     {
-                        ((EFCamera.instance.activeSceneManager as XCReplaySceneManager) as XCReplaySceneManager).StartBattle();
+                        (EFCamera.instance.activeSceneManager as XCReplaySceneManager).StartBattle();
                     }
                     EFObjectID objectID = (EFObjectID)temp.data.objectID;
                     // Ids from 801 to 806 are replayed as spells cast at the mapped position.

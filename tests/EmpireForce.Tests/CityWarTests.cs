@@ -603,7 +603,7 @@ public class CityWarTests : IDisposable
         foreach (int[] path in refused)
         {
             CityWar2Data.Instance.mPlayerData.mPathList = new List<int>(path);
-            Assert.Equal(-1, ((CommonWWWEvent)Send(new EvtCityWar2Move(r => { }))).GetInteger("code"));
+            Assert.Equal(-1, Send(new EvtCityWar2Move(r => { })).GetInteger("code"));
         }
         Assert.Equal(-1, Send(new EvtCityWar2Reach(5, r => { })).GetInteger("code"));
         Assert.Equal(2, Me().CwCity);

@@ -41,7 +41,7 @@ namespace EmpireForce
                 {
                     HeroBasePredefinedData pre = EFUtility.GetHeroPreData().GetData(mHeroID);
                     HeroUpgradePredefinedData up = pre.GetUpgradeData((int)hero.level - 1, hero.starValue);
-                    hero.hp = (int)((int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints);
+                    hero.hp = (int)up.hitPoints + ((int)hero.level - 1) * (int)up.upHitPoints;
                     hero.recoverStartTime = 0;
                 }
                 else
