@@ -519,8 +519,7 @@ public class BattleUI : MonoBehaviour {
         if (!XCSaveDataManager.instance.configData.autoSelectNextSoldier) {
             return;
         }
-        var c = _selected;
-        if (card != c) {
+        if (card != _selected) {
             return;
         }
         var battleSceneManager = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
@@ -543,9 +542,8 @@ public class BattleUI : MonoBehaviour {
 
     private bool SelectCardAtIndex(int i, WorseDictionary<EFObjectID, WorseInt> military) {
         var item = mTroopsGridTransform.GetChild(i).GetComponent<SoldierCard_Camp>();
-        var d = item.Id;
-        WorseInt a;
-        if (military.TryGetValue(d, out a) && (int)a > 0) {
+        WorseInt count;
+        if (military.TryGetValue(item.Id, out count) && (int)count > 0) {
             OnSoldierCardSelected(item);
             return true;
         }

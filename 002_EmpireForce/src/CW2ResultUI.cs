@@ -286,13 +286,11 @@ public class CW2ResultUI : CocUIBase
     float LerpFloat(float org, float to, float t)
     {
         float v = to - org;
-        float c = v * t + org;
-        return c;
+        return v * t + org;
     }
     float LerpFloat(float to, float t)
     {
-        float v =  to * t;
-        return v;        
+        return to * t;
     }
     /// <summary>
     /// Text is picked by margin. On a loss, a margin over 50 or under 5 gets its own text. On a

@@ -21,8 +21,7 @@ public class EvtGetBattleResult : WWWMessage
 
         for (int i = 0; i < battleIDList.Count; ++i)
         {
-            string id = battleIDList[i];
-            AddData(battle_ids, id);
+            AddData(battle_ids, battleIDList[i]);
         }
 
     }

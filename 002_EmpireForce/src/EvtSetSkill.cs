@@ -33,8 +33,7 @@ public class EvtSetSkill: WWWMessage
 
     public int getData()
     {
-        int code = Convert.ToInt32(RecvData["code"]);
-		return code;
+        return Convert.ToInt32(RecvData["code"]);
 			
 	}
 

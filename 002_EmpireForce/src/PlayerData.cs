@@ -610,8 +610,7 @@ public class PlayerData
 
     public int GetTownCenterLevel()
     {
-        int nCenter = EFCamera.instance.buildSceneManager.townCenter.level;
-        return nCenter;
+        return EFCamera.instance.buildSceneManager.townCenter.level;
     }
 
     public int GetTutorial()

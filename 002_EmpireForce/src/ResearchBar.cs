@@ -92,8 +92,7 @@ public class ResearchBar : EFObjectUI
         int time = leftTime;
         // Progress fills as time runs out, e.g. total 600 with 150 left gives 0.75.
         mSlider.sliderValue = 1 - (float)time / mTotalTime;
-        string str = EFUtility.ConvertToString(time);
-        mTime.text = str;
+        mTime.text = EFUtility.ConvertToString(time);
 
         // CompleteResearch is called on every Update while the time stays at 0 and the bar is
         // alive.

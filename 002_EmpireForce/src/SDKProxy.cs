@@ -89,8 +89,7 @@ public abstract class SDKProxy : MonoBehaviour {
 	{
 		using (AndroidJavaClass cls = new AndroidJavaClass("com.lanvenor.sdkproxy3.BaseProxy"))
 		{
-			string tmp = cls.CallStatic<string>("GetMetaData", (object)names);
-			return Json.Decode(tmp) as Hashtable;
+			return Json.Decode(cls.CallStatic<string>("GetMetaData", (object)names)) as Hashtable;
 		}
 	}
 	

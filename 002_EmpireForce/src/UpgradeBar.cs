@@ -55,8 +55,7 @@ public class UpgradeBar : EFObjectUI
         int time = leftTime;
         // Progress fills as time runs out, e.g. total 300 with 60 left gives 0.8.
         mSlider.sliderValue = 1 - (float)time / mTotalTime;
-        string str = EFUtility.ConvertToString(time);
-        mTime.text = str;
+        mTime.text = EFUtility.ConvertToString(time);
 
         // Sent on every Update while the time is 0. Unity's default SendMessage logs an error if
         // no component handles CompleteUpgrade.

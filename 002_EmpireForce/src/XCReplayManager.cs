@@ -94,7 +94,7 @@ public class XCReplayManager : MonoBehaviour
                     if ((int)objectID > (int)EFObjectID.BID_Temple_Barbarian && (int)objectID < (int)EFObjectID.BID_Temple_Count)
                     {
                         (EFCamera.instance.activeSceneManager as XCReplaySceneManager).ReplayCastMagic(
-                            (EFObjectID)temp.data.objectID, 
+                            objectID, 
                             EFUtility.MapPosToWorldPos(
                                 EFUtility.OneDimenToTwoDimen(temp.data.leftTopPos, ObjectType.OT_Avatar), 
                                 ObjectType.OT_Avatar)

@@ -19,8 +19,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            object r = Engine.Invoke(this, methodName, value, true);
-            IEnumerator routine = r as IEnumerator;
+            IEnumerator routine = Engine.Invoke(this, methodName, value, true) as IEnumerator;
             if (routine == null)
             {
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
