@@ -31,21 +31,21 @@ public class EvtAttackAppointPlayer: WWWMessage
     {
         if ((bool)RecvData["ret"])
         {
-            Hashtable hashtable = RecvData["data"] as Hashtable;
-            battle_id = (string)hashtable["battle_id"];
+            Hashtable data = RecvData["data"] as Hashtable;
+            battle_id = (string)data["battle_id"];
 
-            Hashtable hashtable2 = hashtable["attack"] as Hashtable;
-            attackPoints = new int[hashtable2.Count];
+            Hashtable points = data["attack"] as Hashtable;
+            attackPoints = new int[points.Count];
             for (int i = 0; i < attackPoints.Length; i++)
             {
-                attackPoints[i] = System.Convert.ToInt32(hashtable2["star_" + i]);
+                attackPoints[i] = System.Convert.ToInt32(points["star_" + i]);
             }
 
-            hashtable2 = hashtable["beattack"] as Hashtable;
-            beAttackPoints = new int[hashtable2.Count];
+            points = data["beattack"] as Hashtable;
+            beAttackPoints = new int[points.Count];
             for (int i = 0; i < beAttackPoints.Length; i++)
             {
-                beAttackPoints[i] = System.Convert.ToInt32(hashtable2["star_" + i]);
+                beAttackPoints[i] = System.Convert.ToInt32(points["star_" + i]);
             }
 			
 			

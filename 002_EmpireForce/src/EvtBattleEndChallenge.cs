@@ -27,26 +27,26 @@ public class EvtBattleEndChallenge: WWWMessage
     public bool getData()
     {
         retCode = System.Convert.ToInt32(RecvData["code"]);
-        Hashtable taskHt = (Hashtable)RecvData["data"];
+        Hashtable data = (Hashtable)RecvData["data"];
         if (retCode == 0)
         {
-            battle_id = (string)taskHt["battle_id"];
+            battle_id = (string)data["battle_id"];
 
-            Hashtable hashtable2 = taskHt["attack"] as Hashtable;
-            attackPoints = new int[hashtable2.Count];
+            Hashtable points = data["attack"] as Hashtable;
+            attackPoints = new int[points.Count];
             for (int i = 0; i < attackPoints.Length; i++)
             {
-                attackPoints[i] = System.Convert.ToInt32(hashtable2["star_" + i]);
+                attackPoints[i] = System.Convert.ToInt32(points["star_" + i]);
             }
 
-            hashtable2 = taskHt["beattack"] as Hashtable;
-            beAttackPoints = new int[hashtable2.Count];
+            points = data["beattack"] as Hashtable;
+            beAttackPoints = new int[points.Count];
             for (int i = 0; i < beAttackPoints.Length; i++)
             {
-                beAttackPoints[i] = System.Convert.ToInt32(hashtable2["star_" + i]);
+                beAttackPoints[i] = System.Convert.ToInt32(points["star_" + i]);
             }
             
-            int gems= System.Convert.ToInt32(taskHt["gem"]);
+            int gems= System.Convert.ToInt32(data["gem"]);
 			XCPlayerManager.instance.Player.InitGem(gems);
 			
             return true;

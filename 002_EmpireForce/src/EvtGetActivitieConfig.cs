@@ -34,12 +34,12 @@ public class EvtGetActivitieConfig:WWWMessage
                 for (int i = 0; i < dataList.Count; i++)
                 {
                     DailyTaskRewardList RewardList = new DailyTaskRewardList();
-                    Hashtable hashtable1 = dataList[i] as Hashtable;
-                    RewardList.startRank = System.Convert.ToInt32(hashtable1["start"]);
-                    RewardList.endRank = System.Convert.ToInt32(hashtable1["end"]);
-                    RewardList.rewardData.gem = System.Convert.ToInt32(hashtable1["gem"]);
-                    RewardList.rewardData.red = System.Convert.ToInt32(hashtable1["event_score"]);
-                    Hashtable reward = hashtable1["item"] as Hashtable;
+                    Hashtable entry = dataList[i] as Hashtable;
+                    RewardList.startRank = System.Convert.ToInt32(entry["start"]);
+                    RewardList.endRank = System.Convert.ToInt32(entry["end"]);
+                    RewardList.rewardData.gem = System.Convert.ToInt32(entry["gem"]);
+                    RewardList.rewardData.red = System.Convert.ToInt32(entry["event_score"]);
+                    Hashtable reward = entry["item"] as Hashtable;
                     if (null != reward)
                     {
                         string[] itemCodes = (reward["item_code"] as string).Split(',');

@@ -25,23 +25,23 @@ public class EvtGetLeagueLeadboard : WWWMessage
 	        for (int i = 0; i < players.Count; i++) 
 	        {
 		        Hashtable data = players [i] as Hashtable;
-		        TournamentRankData guildData = new TournamentRankData ();
-		        guildData.uid = data ["uid"] as string;
-		        guildData.nickName = data ["nickname"] as string;
-                guildData.headIcon = (EFObjectID)Convert.ToInt32(data ["head"]);
-		        guildData.exp = Convert.ToInt32 (data ["exp"]);
-		        guildData.curRank = Convert.ToInt32 (data ["rank"]);
-		        guildData.lastRank = Convert.ToInt32 (data ["l_rank"]);
-                guildData.repution = Convert.ToInt32(data ["achieve_point"]);
+		        TournamentRankData entry = new TournamentRankData ();
+		        entry.uid = data ["uid"] as string;
+		        entry.nickName = data ["nickname"] as string;
+                entry.headIcon = (EFObjectID)Convert.ToInt32(data ["head"]);
+		        entry.exp = Convert.ToInt32 (data ["exp"]);
+		        entry.curRank = Convert.ToInt32 (data ["rank"]);
+		        entry.lastRank = Convert.ToInt32 (data ["l_rank"]);
+                entry.repution = Convert.ToInt32(data ["achieve_point"]);
 		        if (data.ContainsKey ("union_id")) 
 		        {
-		            guildData.unionID = data ["union_id"] as string;
-                    guildData.unionName = data["name"] as string;
-                    guildData.unionFlag = Convert.ToInt32(data["flag"]);
+		            entry.unionID = data ["union_id"] as string;
+                    entry.unionName = data["name"] as string;
+                    entry.unionFlag = Convert.ToInt32(data["flag"]);
 		        } else {
-			        guildData.unionID = string.Empty;
+			        entry.unionID = string.Empty;
 		        }
-				tournamentRankData.Add (guildData);
+				tournamentRankData.Add (entry);
 	        }
             if(RecvData.ContainsKey("lv"))
             {

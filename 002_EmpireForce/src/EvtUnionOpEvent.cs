@@ -61,11 +61,11 @@ public class EvtUnionOpEvent: WWWMessage
 			long time = EFGlobal.ServerTimeStamp;
 			if (msgTable != null) {
 				GuildDetailData detail = XCPlayerManager.instance.guildDetail;
-				int temp = Convert.ToInt32 (msgTable ["repute"]);
+				int reputePool = Convert.ToInt32 (msgTable ["repute"]);
 				detail.MaxCount = Convert.ToInt32 (msgTable ["max_num"]);
 				detail.Description = (string)msgTable ["slogan"];
 				detail.RequirementId = Convert.ToInt32 (msgTable ["restriction"]);
-				detail.ReputationPoint = temp;
+				detail.ReputationPoint = reputePool;
 				detail.Level = Convert.ToInt32 (msgTable ["level"]);
 				detail.Stars = Convert.ToInt32 (msgTable ["star"]);
                 detail.ForceID = (EFObjectID)((int)EFObjectID.FCID_NONE + Convert.ToInt32(msgTable["power_id"]));
@@ -100,7 +100,7 @@ public class EvtUnionOpEvent: WWWMessage
 					detail.guildMemberDetail.Add (data);
 					
 					// A union reputation of zero gives every member an APc of zero.
-					if (temp == 0) {
+					if (reputePool == 0) {
 						data.APc = 0;
 						continue;
 					}
@@ -109,12 +109,12 @@ public class EvtUnionOpEvent: WWWMessage
 					// away the share drops by one-eighth per extra day, and from 14 days it is
 					// zero. For example, 9 days away with 800 points gives 800 * 5 * 0.125 = 500.
 					if (left > 1) {
-						int lost_days = (int)(time - left);
-						if (lost_days >= 14 * 86400) {
+						int awaySeconds = (int)(time - left);
+						if (awaySeconds >= 14 * 86400) {
 							data.APc = 0;
 							continue;
-						} else if (lost_days >= 7 * 86400) {
-							data.APc = (int)Math.Round (data.APc * (14 - lost_days / 86400) * 0.125);
+						} else if (awaySeconds >= 7 * 86400) {
+							data.APc = (int)Math.Round (data.APc * (14 - awaySeconds / 86400) * 0.125);
 						}
 					}
 				}
@@ -145,11 +145,11 @@ public class EvtUnionOpEvent: WWWMessage
 					
 					// If the pool would go negative, this member gets only what was left and the
 					// pool is then empty.
-					if (((temp = temp - count))
+					if (((reputePool = reputePool - count))
 					< 0) {
 						
-						u.APc = temp + count;
-						temp = 0;
+						u.APc = reputePool + count;
+						reputePool = 0;
 						for (int j = index + 1; j < membersCount; j++) {
 							detailMemberList [j].APc = 0;
 						}
@@ -160,8 +160,8 @@ public class EvtUnionOpEvent: WWWMessage
 				}
 				// Any leftover pool goes to the last member who received a share, but only when
 				// more than one member received one.
-				if (temp > 0 && index > 1) {
-					detailMemberList [index - 1].APc += temp;
+				if (reputePool > 0 && index > 1) {
+					detailMemberList [index - 1].APc += reputePool;
 				}
 				// The final order is whatever default comparison GuildMemberDetailData defines.
 				detailMemberList.Sort ();

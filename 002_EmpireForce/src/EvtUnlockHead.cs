@@ -45,11 +45,11 @@ public class EvtUnlockHead : WWWMessage
 				if (RecvData.ContainsKey ("max")) {
 					max = Convert.ToInt32 (RecvData ["max"]);
 				}
-				int price = 0;
+				int progress = 0;
 				if (RecvData.ContainsKey ("now")) {
-					price = Convert.ToInt32 (RecvData ["now"]);
+					progress = Convert.ToInt32 (RecvData ["now"]);
 				}
-				EFGlobal.instance.popupTips.PushTip (string.Format (COCLocalization.L.OM_LogoUnLockTips, max, price), Color.red);
+				EFGlobal.instance.popupTips.PushTip (string.Format (COCLocalization.L.OM_LogoUnLockTips, max, progress), Color.red);
 			}
 		}
 		ProcessingMask.Hide ();

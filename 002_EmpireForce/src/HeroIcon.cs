@@ -277,7 +277,7 @@ public class HeroIcon : MonoBehaviour
                         // The remaining recovery time is converted to a gem cost, then the
                         // player's discount is applied.
                         int itemCount = EFUtility.ConvertTrainTimeToGem(mState.recoverTime);
-                        int gemDiscount = XCPlayerManager.instance.GetHeroDiscoverDiscount(mObjectID, itemCount);
+                        int gemDiscount = XCPlayerManager.instance.GetHeroRecoverDiscount(mObjectID, itemCount);
                         XCGameManager.instance.gemPrompUI.RecoverHeroHP(mObjectID, gemDiscount, itemCount);
                         return;
                     }
@@ -290,7 +290,7 @@ public class HeroIcon : MonoBehaviour
                     else
                     {
                         int itemCount = EFUtility.ConvertTrainTimeToGem(mState.recoverTime);
-                        int gemDiscount = XCPlayerManager.instance.GetHeroDiscoverDiscount(mObjectID, itemCount);
+                        int gemDiscount = XCPlayerManager.instance.GetHeroRecoverDiscount(mObjectID, itemCount);
                         XCGameManager.instance.gemPrompUI.RecoverHeroHP(mObjectID, gemDiscount, itemCount);
                     }
                 }

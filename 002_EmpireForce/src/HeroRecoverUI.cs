@@ -45,9 +45,9 @@ public class HeroRecoverUI : MonoBehaviour
     void OnClickUseDiamond()
     {
         gameObject.SetActive(false);
-        int iTime = EFUtility.ConvertTrainTimeToGem(mState.recoverTime);
-        int iNeedGem = XCPlayerManager.instance.GetHeroDiscoverDiscount(mHeroID, iTime);
-        XCGameManager.instance.gemPrompUI.RecoverHeroHP(mHeroID, iNeedGem, iTime);
+        int itemCount = EFUtility.ConvertTrainTimeToGem(mState.recoverTime);
+        int iNeedGem = XCPlayerManager.instance.GetHeroRecoverDiscount(mHeroID, itemCount);
+        XCGameManager.instance.gemPrompUI.RecoverHeroHP(mHeroID, iNeedGem, itemCount);
     }
 
     // Update is called once per frame

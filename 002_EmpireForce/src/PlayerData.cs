@@ -409,9 +409,9 @@ public class PlayerData
             return 0;
 
         // Slots hold their default until PreInitSoldierLevel sets every slot to 1.
-        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
-        if (StateIndex < SoliderTypeCount && StateIndex >= 0)
-            return SoldierLevel[StateIndex];
+        int slot = (int)soliderType - (int)EFObjectID.AID_Footman;
+        if (slot < SoliderTypeCount && slot >= 0)
+            return SoldierLevel[slot];
         return 1;
     }
 
@@ -428,19 +428,19 @@ public class PlayerData
     /// </summary>
     public void InitSoldierLevel(EFObjectID soliderType, int level)
     {
-        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
-        if (StateIndex < SoliderTypeCount && StateIndex >= 0)
+        int slot = (int)soliderType - (int)EFObjectID.AID_Footman;
+        if (slot < SoliderTypeCount && slot >= 0)
         {
-            SoldierLevel[StateIndex] = level;
+            SoldierLevel[slot] = level;
         }
     }
 
     public void AddSoldierLevel(EFObjectID soliderType, int level)
     {
-        int StateIndex = (int)soliderType - (int)EFObjectID.AID_Footman;
-        if (StateIndex < SoliderTypeCount && StateIndex >= 0)
+        int slot = (int)soliderType - (int)EFObjectID.AID_Footman;
+        if (slot < SoliderTypeCount && slot >= 0)
         {
-            SoldierLevel[StateIndex] += level;
+            SoldierLevel[slot] += level;
             NeedUpdateSoldierLevel = true;
         }
     }
@@ -451,22 +451,22 @@ public class PlayerData
     /// </summary>
     public int GetMagicLevel(EFObjectID magicID)
     {
-        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
-        if (StateIndex < MagicTypeCount && StateIndex >= 0)
+        int slot = (int)magicID - (int)EFObjectID.TMID_Metro;
+        if (slot < MagicTypeCount && slot >= 0)
         {
-            if (MagicLevel[StateIndex] < 1)
+            if (MagicLevel[slot] < 1)
                 return 1;
             else
-                return MagicLevel[StateIndex];
+                return MagicLevel[slot];
         }
         return 1;
     }
 
     public void InitMagicLevel(EFObjectID magicID, int level)
     {
-        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
-        if (StateIndex < MagicTypeCount && StateIndex >= 0)
-            MagicLevel[StateIndex] = level;
+        int slot = (int)magicID - (int)EFObjectID.TMID_Metro;
+        if (slot < MagicTypeCount && slot >= 0)
+            MagicLevel[slot] = level;
     }
 
     public void PreInitMagicLevel()
@@ -479,10 +479,10 @@ public class PlayerData
 
     public void AddMagicLevel(EFObjectID magicID, int level)
     {
-        int StateIndex = (int)magicID - (int)EFObjectID.TMID_Metro;
-        if (StateIndex < MagicTypeCount && StateIndex >= 0)
+        int slot = (int)magicID - (int)EFObjectID.TMID_Metro;
+        if (slot < MagicTypeCount && slot >= 0)
         {
-            MagicLevel[StateIndex] += level;
+            MagicLevel[slot] += level;
             NeedUpdateMagicLevel = true;
         }
     }

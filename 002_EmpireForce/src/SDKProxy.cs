@@ -220,39 +220,39 @@ public abstract class SDKProxy : MonoBehaviour {
 
 	public static void Exit(bool withUI = true)
 	{
-		SDKProxy gameobj = _GetInstance();
-		if (gameobj != null)
-			gameobj.DoExit(withUI);
+		SDKProxy proxy = _GetInstance();
+		if (proxy != null)
+			proxy.DoExit(withUI);
 	}
 	
 	public static void Pay(ShopItemDatabase.ItemTreasure item)
 	{
-		SDKProxy gameobj = _GetInstance();
-		if (gameobj != null)
-			gameobj.DoPay(item);
+		SDKProxy proxy = _GetInstance();
+		if (proxy != null)
+			proxy.DoPay(item);
 	}
 	
 	public static void Login()
 	{
-		SDKProxy gameobj = _GetInstance();
-		if (gameobj != null)
-			gameobj.DoLogin();
+		SDKProxy proxy = _GetInstance();
+		if (proxy != null)
+			proxy.DoLogin();
 	}
 	
 	public static void ExtraData(string type)
 	{
-		SDKProxy gameobj = _GetInstance();
-		if (gameobj != null)
-			gameobj.DoExtraData(type);
+		SDKProxy proxy = _GetInstance();
+		if (proxy != null)
+			proxy.DoExtraData(type);
 	}
 	
 	public static void Init()
 	{
 		Type t = GetImplType();
-		SDKProxy gameobj = _GetInstance(t);
+		SDKProxy proxy = _GetInstance(t);
 		
 		// Assumes _GetInstance returns a component; the object is created with type t, which
 		// derives from SDKProxy.
-		gameobj.DoInit(0);
+		proxy.DoInit(0);
 	}
 }

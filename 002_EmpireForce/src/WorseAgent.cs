@@ -139,10 +139,10 @@ public class WorseAgent : MonoBehaviour
 	/// <summary>
 	/// The session the login reply gave (t, u); it goes with every later request.
 	/// </summary>
-	public static void Register(int t, string u)
+	public static void Register(int sessionNo, string session)
 	{
-		instance.mSessionNo = t;
-		instance.mSession = u;
+		instance.mSessionNo = sessionNo;
+		instance.mSession = session;
 	}
 
 	public static void RegisterHeartBeat(bool on)

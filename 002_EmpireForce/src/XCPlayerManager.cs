@@ -113,7 +113,7 @@ public class XCPlayerManager
     /// Gems a hero's recovery costs (full price gems): lowered by a running hero recovery
     /// discount event, whose value is the percent taken off.
     /// </summary>
-    public int GetHeroDiscoverDiscount(EFObjectID heroID, int gems)
+    public int GetHeroRecoverDiscount(EFObjectID heroID, int gems)
     {
         for (int i = 0; i < eventDataList.Count; i++)
         {
