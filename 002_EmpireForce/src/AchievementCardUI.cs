@@ -173,13 +173,13 @@ public class AchievementCardUI : InboxCardUI
     {
         // The step just claimed. Out-of-range values return early, and in that case the processing
         // mask stays up.
-        int rank = (int)mData.CompletedStep - 1;
-        if (0 > rank || rank >= 3) return;
+        int claimedStep = (int)mData.CompletedStep - 1;
+        if (0 > claimedStep || claimedStep >= 3) return;
 
-        XCPlayerManager.instance.Player.AddExp((int)mData.rewardExp[rank]);
+        XCPlayerManager.instance.Player.AddExp((int)mData.rewardExp[claimedStep]);
         Refresh(true);
         ProcessingMask.Hide();
-        int gem = (int)mData.rewardGem[rank];
+        int gem = (int)mData.rewardGem[claimedStep];
         if (gem > 0)
         {
             EFGlobal.instance.popupItems.pushResource(EFObjectID.GID_DIAMOND, gem, COCLocalization.L.DAILY_MailGet, 2.0f);

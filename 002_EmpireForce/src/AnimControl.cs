@@ -83,9 +83,9 @@ public class AnimControl : MonoBehaviour
     int moveFrame;
 
     float waitTime = 2F;
-    float waitFrame = 0F;
+    float waitElapsed = 0F;
 
-    bool isSClock = false;
+    bool clockwise = false;
     bool inWait = false;
 
     public static readonly int frameRate = 8;
@@ -733,62 +733,62 @@ public class AnimControl : MonoBehaviour
 
     /// <summary>
     /// Sector boundaries sit halfway between the 45-degree facings. Left-facing sectors (157.5 to
-    /// 337.5, except up) mirror a right clip. greaterZeroFlip is true when the current flip state
+    /// 337.5, except up) mirror a right clip. needFlip is true when the current flip state
     /// is wrong.
     /// </summary>
     void CalcDirect8(float angle)
     {
         int targetId;
         float targetAngle;
-        bool greaterZeroFlip;
+        bool needFlip;
 
         if (angle > 337.5F || angle <= 22.5F)
         {
             targetId = Act.mRightUp;
             targetAngle = 0;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 292.5F)
         {
             targetId = Act.mUp;
             targetAngle = 315;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 247.5f)
         {
             targetId = Act.mRightUp;
             targetAngle = 270;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 202.5)
         {
             targetId = Act.mRight;
             targetAngle = 225;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 157.5)
         {
             targetId = Act.mRightDown;
             targetAngle = 180;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 112.5)
         {
             targetId = Act.mDown;
             targetAngle = 135;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 67.5)
         {
             targetId = Act.mRightDown;
             targetAngle = 90;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else
         {
             targetId = Act.mRight;
             targetAngle = 45;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
 
         // A clip id of -1 means the clip name was not found, so the current clip stays.
@@ -798,7 +798,7 @@ public class AnimControl : MonoBehaviour
         }
 
         // FlipX toggles the mirror, so it is only called when the current sign is wrong.
-        if (greaterZeroFlip)
+        if (needFlip)
         {
             animSprite.FlipX();
         }
@@ -814,104 +814,104 @@ public class AnimControl : MonoBehaviour
     {
         int targetId;
         float targetAngle;
-        bool greaterZeroFlip;
+        bool needFlip;
 
         if (angle > 348.75f || angle < 11.25f)
         {
             targetId = Act16.mRightUp2;
             targetAngle = 0;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 326.25f)
         {
             targetId = Act16.mRightUp3;
             targetAngle = 337.5f;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 303.75f)
         {
             targetId = Act16.mUp;
             targetAngle = 315;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 281.25f)
         {
             targetId = Act16.mRightUp3;
             targetAngle = 292.5f;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 258.75)
         {
             targetId = Act16.mRightUp2;
             targetAngle = 270;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
 
         }
         else if (angle > 236.25)
         {
             targetId = Act16.mRightUp;
             targetAngle = 247.5F;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 213.75)
         {
             targetId = Act16.mRight;
             targetAngle = 225F;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 191.25)
         {
             targetId = Act16.mRightDown3;
             targetAngle = 202.5F;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 168.75)
         {
             targetId = Act16.mRightDown2;
             targetAngle = 180F;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 146.25)
         {
             targetId = Act16.mRightDown;
             targetAngle = 157.5F;
-            greaterZeroFlip = animSprite.scale.x > 0;
+            needFlip = animSprite.scale.x > 0;
         }
         else if (angle > 123.75)
         {
             targetId = Act16.mDown;
             targetAngle = 135F;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 101.25)
         {
             targetId = Act16.mRightDown;
             targetAngle = 112.5F;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 78.75)
         {
             targetId = Act16.mRightDown2;
             targetAngle = 90F;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 56.25)
         {
             targetId = Act16.mRightDown3;
             targetAngle = 67.5F;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else if (angle > 33.75)
         {
             targetId = Act16.mRight;
             targetAngle = 45F;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
         else
         {
             targetId = Act16.mRightUp;
             targetAngle = 22.5f;
-            greaterZeroFlip = animSprite.scale.x < 0;
+            needFlip = animSprite.scale.x < 0;
         }
 
         if (animSprite.clipId != targetId && targetId != -1)
@@ -919,7 +919,7 @@ public class AnimControl : MonoBehaviour
             SetAnimation(targetId);
         }
 
-        if (greaterZeroFlip)
+        if (needFlip)
         {
             animSprite.FlipX();
         }
@@ -936,24 +936,24 @@ public class AnimControl : MonoBehaviour
     {
         if (!inWait)
         {
-            waitFrame += Time.deltaTime;
-            if (waitFrame > RandomIdleTime)
+            waitElapsed += Time.deltaTime;
+            if (waitElapsed > RandomIdleTime)
             {
-                waitFrame = 0;
+                waitElapsed = 0;
 
                 if (actAnimFrameCount == 0)
                 {
                     if (RandomManager.instance.Get(mUID).value > 0.5F)
                     {
-                        isSClock = true;
+                        clockwise = true;
                     }
                     else
                     {
-                        isSClock = false;
+                        clockwise = false;
                     }
                 }
 
-                if (isSClock)
+                if (clockwise)
                 {
                     actClockIndex++;
                 }
@@ -1038,12 +1038,12 @@ public class AnimControl : MonoBehaviour
         }
         else
         {
-            waitFrame += Time.deltaTime;
+            waitElapsed += Time.deltaTime;
 
-            if (waitFrame > waitTime)
+            if (waitElapsed > waitTime)
             {
                 inWait = false;
-                waitFrame = 0;
+                waitElapsed = 0;
                 waitTime = RandomManager.instance.Get(mUID).Rand(2, 5);
                 if (IsDirect16)
                 {

@@ -18,21 +18,21 @@ public class AnnounceCardUI : MonoBehaviour
 
       
 
-        Vector3 height = backGround.transform.localScale;
+        Vector3 bgScale = backGround.transform.localScale;
         // The background grows with the wrapped title height, plus 20 units of padding. The
         // collider is resized to match and its centre shifted down by half, so it hangs from the
         // top edge.
-        height.y =  20 + Mathf.Abs(txtTitle.transform.localScale.y) * txtTitle.relativeSize.y;
-        backGround.transform.localScale = height;
+        bgScale.y =  20 + Mathf.Abs(txtTitle.transform.localScale.y) * txtTitle.relativeSize.y;
+        backGround.transform.localScale = bgScale;
         
-        (GetComponent<Collider>() as BoxCollider).size = new Vector3((GetComponent<Collider>() as BoxCollider).size.x, height.y, (GetComponent<Collider>() as BoxCollider).size.z);
-        (GetComponent<Collider>() as BoxCollider).center = new Vector3(0,-height.y / 2, 0);
+        (GetComponent<Collider>() as BoxCollider).size = new Vector3((GetComponent<Collider>() as BoxCollider).size.x, bgScale.y, (GetComponent<Collider>() as BoxCollider).size.z);
+        (GetComponent<Collider>() as BoxCollider).center = new Vector3(0,-bgScale.y / 2, 0);
 
         mAnnBorad = annBoard;
         mAnnounce = announce;
         mLog = log;
         // The stored height lets the owning list stack cards.
-        Height = height.y;
+        Height = bgScale.y;
         ID = announce.ID;
     }
 

@@ -215,17 +215,17 @@ public class BattleLogCardUI : InboxCardUI
     }
 	
 	// 比对子版本
-    bool CompareSubversion(string vc, string vb)
+    bool CompareSubversion(string current, string logged)
     {
-        string[] curvc = vc.Split('.');
-        string[] bevb = vb.Split('.');
-        if (curvc.Length < 3 || bevb.Length < 3)
+        string[] currentParts = current.Split('.');
+        string[] loggedParts = logged.Split('.');
+        if (currentParts.Length < 3 || loggedParts.Length < 3)
         {
             return false;
         }
         for (int i = 0; i < 3; i ++)
         {
-            if (curvc[i] != bevb[i])
+            if (currentParts[i] != loggedParts[i])
             {
                 return false;
             }

@@ -728,15 +728,15 @@ public class CW2CityManager : MonoBehaviour
             // The map is sized for a view 640 units high, with width following the aspect ratio.
             // For example, 16:9 gives 1137.8 wide and a mapScale of about 1.11 against a 1024
             // base.
-            float d = (float)Screen.width / (float)Screen.height;
-            float scene = 640 * d;
-            mapScale = scene / 1024;
+            float aspect = (float)Screen.width / (float)Screen.height;
+            float viewWidth = 640 * aspect;
+            mapScale = viewWidth / 1024;
             m_TexMap.mainTexture = Resources.Load<Texture2D>("UI/Map/MapCityWar");
             {
                 m_TexMap.cachedTransform.localScale =
                     new Vector3(
-                                scene * CityWar2PredefinedData.Instance.m_MapRatio,
-                                scene * CityWar2PredefinedData.Instance.m_MapRatio,
+                                viewWidth * CityWar2PredefinedData.Instance.m_MapRatio,
+                                viewWidth * CityWar2PredefinedData.Instance.m_MapRatio,
                                 1);
 
                 m_TexMap.uvRect = new Rect(0, 0, CityWar2PredefinedData.Instance.m_MapRatio, CityWar2PredefinedData.Instance.m_MapRatio);
@@ -816,8 +816,8 @@ public class CW2CityManager : MonoBehaviour
     //--process
     private void FocusCity(int cityID)
     {
-        float d = (float)Screen.width / (float)Screen.height;
-        float scene = 640 * d;
+        float aspect = (float)Screen.width / (float)Screen.height;
+        float viewWidth = 640 * aspect;
 
 
         CW2City city = GetCityData(cityID);
@@ -829,7 +829,7 @@ public class CW2CityManager : MonoBehaviour
             float y = city.mCachedTransform.localPosition.y;
             float x = city.mCachedTransform.localPosition.x;
             m_CityWarPanel.localPosition = new Vector3(-x, -y, 0);
-            panel.clipRange = new Vector4(x, y, scene, 640);
+            panel.clipRange = new Vector4(x, y, viewWidth, 640);
             panel.Refresh();
 
         }
@@ -1196,7 +1196,7 @@ public class CW2CityManager : MonoBehaviour
                 if (_viewed.Contains(next))
                     continue;
 
-                bool m = false;
+                bool movable = false;
                 Queue<CW2City> queue = _unmove;
                 if (check)
                 {
@@ -1204,7 +1204,7 @@ public class CW2CityManager : MonoBehaviour
                     // A path is green when the neighbour is of the player's force, or when the
                     // walk began in one of the player's cities and the neighbour's tier is not
                     // zero.
-                    m = my || (startFromMyForceCity && next.m_Data.mTier != 0);
+                    movable = my || (startFromMyForceCity && next.m_Data.mTier != 0);
                     queue = my ? _ready : _unmove;
                 }
                 queue.Enqueue(next);
@@ -1216,7 +1216,7 @@ public class CW2CityManager : MonoBehaviour
                     new ConnectPath(city.m_Data.mPredefinedData.m_Id, next.m_Data.mPredefinedData.m_Id),
                     out sprite))
                 {
-                    sprite.color = m ? new Color(0, 1, 0, 0.8f) : new Color(0.34f, 0.28f, 0.21f, 0.8f);
+                    sprite.color = movable ? new Color(0, 1, 0, 0.8f) : new Color(0.34f, 0.28f, 0.21f, 0.8f);
                 }
             }
         }

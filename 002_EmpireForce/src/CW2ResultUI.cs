@@ -193,20 +193,20 @@ public class CW2ResultUI : CocUIBase
             }
 
             // animated resource values
-            float quadT = mTime / mTotalTime;
+            float progress = mTime / mTotalTime;
             // Values count up linearly from 0 to their target over mTotalTime.
             for (int i = 0; i != mResourceGots.Length; ++i)
             {
-                mResourceGotLabels[i].text = LerpInt(mResourceGots[i], quadT);
+                mResourceGotLabels[i].text = LerpInt(mResourceGots[i], progress);
             }
             // With zero stars the enemy percentage is shown, otherwise the friendly one.
             if (mStartCount == 0)
             {
-                m_LblScoreNum.text = string.Format(COCLocalization.L.IBT_PVPResultScoreEnemy, LerpFloat(mEnemyPercent, quadT).ToString("F2"));
+                m_LblScoreNum.text = string.Format(COCLocalization.L.IBT_PVPResultScoreEnemy, LerpFloat(mEnemyPercent, progress).ToString("F2"));
             }
             else
             {
-                m_LblScoreNum.text = string.Format(COCLocalization.L.IBT_PVPResultScoreFriend, LerpFloat(mFriendPercent, quadT).ToString("F2"));
+                m_LblScoreNum.text = string.Format(COCLocalization.L.IBT_PVPResultScoreFriend, LerpFloat(mFriendPercent, progress).ToString("F2"));
             }
         }
         else

@@ -113,7 +113,7 @@ public class ChainLighting : EFSkill
 			ChainLighting sk = _sk;
 			Hero h = sk.mHero;
 			List<EFObject> array = EFCamera.instance.activeSceneManager.GetAreaAttackTargetList(h, _p0, range);
-			EFObject efto = null;
+			EFObject hitTarget = null;
 			foreach (EFObject army in array) {
 				// Destroyed targets are skipped; only the first valid one is hit per step.
 				if (army.State == EFStateID.STATE_Destroy) {
@@ -123,7 +123,7 @@ public class ChainLighting : EFSkill
 				if (_filter.Contains(aid)) {
 					continue;
 				}
-				efto = army;
+				hitTarget = army;
 				
 				MessageRouter.instance.SendAttackMessage(sk.mAttackValue, aid, h.uID, false, h.objectID, 0, 0, 0, false);
 				
@@ -133,23 +133,23 @@ public class ChainLighting : EFSkill
 			}
 			
 			// With no valid target the chain ends early.
-			if (efto == null) {
+			if (hitTarget == null) {
 				_aCount = 0;
 				return;
 			}
 			
 			_aCount--;
 
-			Vector3 p = efto.transform.position;
+			Vector3 p = hitTarget.transform.position;
 			p.y += 1;
 
-			var rs = sk.transform;
+			var parent = sk.transform;
 			
-			LineRenderer lr = ((GameObject)Instantiate(sk.lightObject, Vector3.zero, Quaternion.identity, rs)).GetComponent<LineRenderer>();
+			LineRenderer lr = ((GameObject)Instantiate(sk.lightObject, Vector3.zero, Quaternion.identity, parent)).GetComponent<LineRenderer>();
 			lr.SetPosition(0, _p0);
 			lr.SetPosition(1, p);
 
-			Instantiate(sk.hitObject, p, Quaternion.identity, rs);
+			Instantiate(sk.hitObject, p, Quaternion.identity, parent);
 
 			_p0 = p;
 			_t = 0.3f;

@@ -185,12 +185,12 @@ public class CityBattleUI : BattleUI
             m_OverallDamageStars[i].grayScale = 1f;
         }
 
-        AvatarPredefinedData apre = EFUtility.GetAvatarPredefinedData();
+        AvatarPredefinedData avatarPre = EFUtility.GetAvatarPredefinedData();
         XCBattleSceneManager manager = EFCamera.instance.activeSceneManager as XCBattleSceneManager;
         PlayerData player = XCPlayerManager.instance.Player;
-        int LegacyUIMask = LayerMask.NameToLayer("LegacyUI");
+        int legacyUILayer = LayerMask.NameToLayer("LegacyUI");
 
-        SoldierCard_Camp tmpCard = null;
+        SoldierCard_Camp firstCard = null;
         // The draggable panel sits two levels above the grid.
         var drag = mTroopsGridTransform.parent.parent.GetComponent<UIDraggablePanel>();
         foreach (var pair in manager.military)
@@ -217,28 +217,28 @@ public class CityBattleUI : BattleUI
             }
             else
             {
-                AvatarBasePredefinedData aiApre = apre.GetData(pair.Key);
+                AvatarBasePredefinedData avatarData = avatarPre.GetData(pair.Key);
                 // Only regular troops use the player's soldier level. Other cards get level 0.
-                card.Init(this, pair.Key, pair.Value, player.GetSoldierLevel(pair.Key), aiApre.name);
+                card.Init(this, pair.Key, pair.Value, player.GetSoldierLevel(pair.Key), avatarData.name);
             }
-            card.SetLayer(LegacyUIMask);
+            card.SetLayer(legacyUILayer);
 
 			CocUIUtility.SetDraggablePanel(card, drag);
 
             // The first card created is selected, except in tutorial mode.
-            if (tmpCard == null)
+            if (firstCard == null)
             {
-                tmpCard = card;
+                firstCard = card;
             }
         }
 
         // Repositioned once, after all cards exist.
         m_TroopsGrid.Reposition();
-        if (tmpCard != null)
+        if (firstCard != null)
         {
 			if(!TutRoot.sTutorialMode)
 			{
-            	OnSoldierCardSelected(tmpCard);
+            	OnSoldierCardSelected(firstCard);
 			}
         }
         m_BattleStarAnimation.Init();

@@ -84,8 +84,7 @@ public class DressSystem : MonoBehaviour
 		bool neckforwing = false;
 		var nowTime = EFGlobal.ServerTimeStamp;
 		Shader whiteShader = null;
-		// The name is inverted: the flag is true when the config does not hide the enhance effect.
-		bool hideEffect = !XCSaveDataManager.instance.configData.hideItemEnchanceEffect;
+		bool showEnhanceEffect = !XCSaveDataManager.instance.configData.hideItemEnchanceEffect;
 		
 		Dictionary<string, Item> dict = new Dictionary<string, Item>();
 
@@ -147,11 +146,11 @@ public class DressSystem : MonoBehaviour
 			Transform transform = null;
 			
 			
-			string oldy;
+			string oldName;
 			// The previous mesh of the part is hidden before the new one is chosen.
-			if(mEquipedList.TryGetValue(partStr, out oldy) )
+			if(mEquipedList.TryGetValue(partStr, out oldName) )
 			{
-				if( partDict.TryGetValue(oldy, out transform ) )
+				if( partDict.TryGetValue(oldName, out transform ) )
 				{
 					transform.gameObject.SetActive(false);
 				}
@@ -193,7 +192,7 @@ public class DressSystem : MonoBehaviour
 						mtrls[0].SetFloat("_Bright" , f );
 						// At level 25 or more, with rif later than server time, a second pass
 						// material is added that is built from the mask texture.
-						if(hideEffect && level >= 25 && (equip as Equipment).rif > nowTime)
+						if(showEnhanceEffect && level >= 25 && (equip as Equipment).rif > nowTime)
 						{
 							if(mtrls.Length == 1)
 							{

@@ -550,9 +550,9 @@ public class Hero : Army
 			return false;
 		}
 		
-		int hitPercent = mAttackComponent.crtRate;
+		int critPercent = mAttackComponent.crtRate;
 		int percent = RandomManager.instance.Get(uID).Rand(0,100);
-		if (percent <= hitPercent) {
+		if (percent <= critPercent) {
 			return true;
 		}
 		return false;

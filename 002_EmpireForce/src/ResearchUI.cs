@@ -80,22 +80,22 @@ public class ResearchInfoUI : MonoBehaviour {
 
             float curValue = ( float )curUpgradeData.effectValue;
             float deltaValue = ( float )nextUpgradeData.effectValue - curValue;
-            string getName;
-            string getValueName;
+            string effectLabel;
+            string effectText;
             // Only the ice spell shows its effect value as a formatted whole number under a
             // freeze-time label. All other spells show the raw float as damage.
             switch( id ) {
                 case EFObjectID.TMID_Ice:
-                    getName = COCLocalization.L.IBI_FreezeTime;
-                    getValueName = EFUtility.ConvertToString( ( int )curValue ) + "+" + EFUtility.ConvertToString( ( int )deltaValue );
+                    effectLabel = COCLocalization.L.IBI_FreezeTime;
+                    effectText = EFUtility.ConvertToString( ( int )curValue ) + "+" + EFUtility.ConvertToString( ( int )deltaValue );
                     break;
                 default:
-                    getName = COCLocalization.L.ITT_DAMAGE;
-                    getValueName = curValue.ToString() + "+" + deltaValue.ToString();
+                    effectLabel = COCLocalization.L.ITT_DAMAGE;
+                    effectText = curValue.ToString() + "+" + deltaValue.ToString();
                     break;
             }
 
-            m_Damage.text = getName + ":" + getValueName;
+            m_Damage.text = effectLabel + ":" + effectText;
             m_DamageProgress.fillAmount = ( float )curUpgradeData.effectValue / ( float )maxUpgradeData.effectValue;
             m_ImproveDamageProgress.fillAmount = ( float )nextUpgradeData.effectValue / ( float )maxUpgradeData.effectValue;
 
@@ -425,12 +425,12 @@ public class ResearchUI : MonoBehaviour {
 
         // Troop cards are unlocked by the highest building level in the army data, compared with
         // each troop's barrackLevel.
-        int barrackLevel = XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel();
+        int buildingLevel = XCPlayerManager.instance.mArmyData.GetMaxBuildingLevel();
 
         foreach( AvatarBasePredefinedData pre in EFUtility.GetAvatarPredefinedData().GetData().Values ) {
             if( pre.isOpen ) {
                 ResearchItemCard card = CocUIUtility.CreateInstance<ResearchItemCard>( itemCardPrefab, itemGrid.transform );
-                if(barrackLevel >= (int)pre.barrackLevel)
+                if(buildingLevel >= (int)pre.barrackLevel)
                     card.Init( this, pre.id, mLab.level, ResearchItemCard.ResearchType.Army );
                 else
                     card.InitDisabled(this,pre.id,ResearchItemCard.ResearchType.Army);
@@ -441,12 +441,12 @@ public class ResearchUI : MonoBehaviour {
 
         // The same variable is reused for the magic building level, which is compared with each
         // spell's templeLevel.
-        barrackLevel = XCPlayerManager.instance.mMagicData.GetMaxBuildingLevel();
+        buildingLevel = XCPlayerManager.instance.mMagicData.GetMaxBuildingLevel();
         foreach( TemplePre pre in EFUtility.GetTemplePreData().GetDict().Values ) {
             if (pre.isOpen)
             {
                 ResearchItemCard card = CocUIUtility.CreateInstance<ResearchItemCard>( itemCardPrefab, itemGrid.transform );
-                if( barrackLevel >= (int)pre.templeLevel )
+                if( buildingLevel >= (int)pre.templeLevel )
                     card.Init( this, pre.magicID, mLab.level, ResearchItemCard.ResearchType.Magic );
                 else
                     card.InitDisabled( this, pre.magicID, ResearchItemCard.ResearchType.Magic );

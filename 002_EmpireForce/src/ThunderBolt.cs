@@ -81,17 +81,17 @@ public class ThunderBolt : EFSkill
 			time+=Time.deltaTime;
 			if(time>0.5f)
 			{
-				int one = mleftCount;
+				int waveCount = mleftCount;
 				// More than 6 left fires a wave of 5; 6 or fewer fires all of them at once. For
 				// example, 12 gives 5, then 5, then 2.
 				if(mleftCount>6)
 				{
-					one = 5;
+					waveCount = 5;
 				}
 				
-				effectMaker.CreateWayMotion(mHero,this, mHero.localEulerAngles, one);
+				effectMaker.CreateWayMotion(mHero,this, mHero.localEulerAngles, waveCount);
 				
-				mleftCount -= one;
+				mleftCount -= waveCount;
 				time=0;
 			}
 		}

@@ -25,7 +25,7 @@ public class Tornado : EFSkill
 	
 	protected ProbTrigger mProbTrigger;
 	
-	private TornadoBall mBallPrefab;
+	private TornadoBall mLastBall;
 	
 	public int attackValue
 	{
@@ -96,7 +96,7 @@ public class Tornado : EFSkill
 		ball.Init( mHero, this );
 		EFCamera.instance.activeSceneManager.AddLogicObject(ball);
 		// Only the most recent ball is kept here.
-		mBallPrefab = ball;
+		mLastBall = ball;
 	}
 	
 }

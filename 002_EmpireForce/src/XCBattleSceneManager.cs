@@ -315,10 +315,10 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
                 }
             }
 
-            int index = list.Count;
-            if (index > 0)
+            int count = list.Count;
+            if (count > 0)
             {
-                pos = list[UnityEngine.Random.Range(0, index)];
+                pos = list[UnityEngine.Random.Range(0, count)];
             }
         }
 
@@ -843,9 +843,9 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
         }
 
         float garageStealableNum = 0;
-        float garageCurStorage = 0;
+        float garageTotalCapacity = 0;
         float collectorStealableNum = 0;
-        float collectorCurStorage = 0;
+        float collectorTotalCapacity = 0;
 
         float limit, ratio, capLimit, capRatio;
 
@@ -933,7 +933,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
             // between garages uses total capacity instead, so a fuller garage does not get a
             // bigger share.
             garageStealableNum += garage.curStorageCapacity * ratio;
-            garageCurStorage += garage.totalStorageCapacity;
+            garageTotalCapacity += garage.totalStorageCapacity;
         }
 
         foreach (var collector in collectors)
@@ -948,7 +948,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
             collector.robComponent = comp;
 
             collectorStealableNum += collector.curCapacity * capRatio;
-            collectorCurStorage += collector.totalCapacity;
+            collectorTotalCapacity += collector.totalCapacity;
         }
 
         // Garage loot is capped by the per-level limit, and collector loot by the flat capLimit.
@@ -972,7 +972,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
             // Each garage gets a share of the capped pool in proportion to its total capacity,
             // rounded down. Example: capacities 30000 and 10000 with a pool of 8000 give 6000 and
             // 2000.
-            int robNum = Mathf.FloorToInt(garage.totalStorageCapacity / garageCurStorage * garageStealableNum);
+            int robNum = Mathf.FloorToInt(garage.totalStorageCapacity / garageTotalCapacity * garageStealableNum);
 
             garage.robComponent.Init(garage, robNum);
 
@@ -981,7 +981,7 @@ public class XCBattleSceneManager : XCHighLimitSceneManger
 
         foreach (var collector in collectors)
         {
-            int robNum = Mathf.FloorToInt(collector.totalCapacity / collectorCurStorage * collectorStealableNum);
+            int robNum = Mathf.FloorToInt(collector.totalCapacity / collectorTotalCapacity * collectorStealableNum);
 
             collector.robComponent.Init(collector, robNum);
 

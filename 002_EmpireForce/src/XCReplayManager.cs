@@ -75,20 +75,20 @@ public class XCReplayManager : MonoBehaviour
             {
                 // Remaining frames are clamped to between 0 and the total, then converted to
                 // seconds using deltaTime.
-                int leftTime = Mathf.Clamp(mReplayFrameCountTotal - mFixedUpdateCount, 0, mReplayFrameCountTotal);
-                replayUpdate(Mathf.CeilToInt(leftTime * Time.deltaTime));
+                int leftFrames = Mathf.Clamp(mReplayFrameCountTotal - mFixedUpdateCount, 0, mReplayFrameCountTotal);
+                replayUpdate(Mathf.CeilToInt(leftFrames * Time.deltaTime));
             }
 
             while (currentRecordNo < ptrBattleData.BattleReplayData.Count)
             {
-                RecordData temp = ptrBattleData.BattleReplayData[currentRecordNo] as RecordData;
-                if (mFixedUpdateCount == temp.ReleaseTime)
+                RecordData record = ptrBattleData.BattleReplayData[currentRecordNo] as RecordData;
+                if (mFixedUpdateCount == record.ReleaseTime)
                 {
                     if (currentRecordNo == 0)
                     {
                         (EFCamera.instance.activeSceneManager as XCReplaySceneManager).StartBattle();
                     }
-                    EFObjectID objectID = (EFObjectID)temp.data.objectID;
+                    EFObjectID objectID = (EFObjectID)record.data.objectID;
                     // Ids from 801 to 806 are replayed as spells cast at the mapped position.
                     // Every other id is replayed as a spawned object.
                     if ((int)objectID > (int)EFObjectID.BID_Temple_Barbarian && (int)objectID < (int)EFObjectID.BID_Temple_Count)
@@ -96,13 +96,13 @@ public class XCReplayManager : MonoBehaviour
                         (EFCamera.instance.activeSceneManager as XCReplaySceneManager).ReplayCastMagic(
                             objectID, 
                             EFUtility.MapPosToWorldPos(
-                                EFUtility.OneDimenToTwoDimen(temp.data.leftTopPos, ObjectType.OT_Avatar), 
+                                EFUtility.OneDimenToTwoDimen(record.data.leftTopPos, ObjectType.OT_Avatar), 
                                 ObjectType.OT_Avatar)
                             );
                     }
                     else
                     {
-                        EFCamera.instance.activeSceneManager.OnCreate(temp.data);
+                        EFCamera.instance.activeSceneManager.OnCreate(record.data);
                         (EFCamera.instance.activeSceneManager as XCReplaySceneManager).UpdateAI();
                     }
                     currentRecordNo++;
