@@ -57,7 +57,7 @@ public class BattleTests : IDisposable
         lock (GameServer.Sync)
         {
             GameServerPlayer p = new GameServerPlayer();
-            p.Uid = "u10-" + (++sNames);
+            p.Uid = "battle-foe-" + (++sNames);
             p.Nickname = name + sNames;
             p.AchievePoint = 500;
             p.Gold = gold;
@@ -389,7 +389,7 @@ public class BattleTests : IDisposable
         // Home: the base with a ballista of its own.
         lock (GameServer.Sync)
         {
-            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * 44 + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+            Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 20 }, { "object_id", 15 }, { "pos", 30 * MapPos.MACRO_SIZE + 30 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
         Stock(EFObjectID.AID_Footman, 40);
         lock (Host.Log) mLogFrom = Host.Log.Count;
@@ -460,7 +460,7 @@ public class BattleTests : IDisposable
         // Ann's ballista stands over the landing place: one footman falls, none is left, defeat.
         GameServerPlayer ann = Other("Ann", 800);
         lock (GameServer.Sync)
-            ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+            ann.Buildings.Add(new Dictionary<string, object> { { "build_id", 6 }, { "object_id", 15 }, { "pos", 12 * MapPos.MACRO_SIZE + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         Stock(EFObjectID.AID_Footman, 2);
         SignInOn(SystemInfo.deviceUniqueIdentifier);
         Choose("OnMatchClick");

@@ -77,7 +77,7 @@ public class CityWarTests : IDisposable
         lock (GameServer.Sync)
         {
             GameServerPlayer p = new GameServerPlayer();
-            p.Uid = "u13-" + (++sNames);
+            p.Uid = "citywar-player-" + (++sNames);
             p.Nickname = name + sNames;
             p.ServerId = Me().ServerId;
             p.CwPower = power;
@@ -499,7 +499,7 @@ public class CityWarTests : IDisposable
             GameServer.CwCities[5].Defense = defense;
             Me().Tutorial = -1;
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 90 }, { "object_id", (int)EFObjectID.BID_SmallCastle },
-                { "pos", 26 * 44 + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+                { "pos", 26 * MapPos.MACRO_SIZE + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
             Me().Army.Storage[EFUtility.TID_C2S(EFObjectID.AID_Footman)] = 10;
         }
         Boot(true);
@@ -627,7 +627,7 @@ public class CityWarTests : IDisposable
         Assert.Equal(-5, Send(new EvtCityWar2BeginAttack(5, dan.Uid, r => { })).GetInteger("code"));
         lock (GameServer.Sync) Me().CwHp = 2500;
         Assert.Equal(-2, Send(new EvtCityWar2BeginAttack(5, bob.Uid, r => { })).GetInteger("code"));
-        lock (GameServer.Sync) Me().CwHp = 10000;
+        lock (GameServer.Sync) Me().CwHp = GameServer.CwFullHp;
         Assert.Equal(0, Send(new EvtCityWar2BeginAttack(5, bob.Uid, r => { })).GetInteger("code"));
         Assert.Equal(-2, Send(new EvtCityWar2LeftCity(5, r => { })).GetInteger("code"));
         lock (GameServer.Sync) { Me().CwFightWith = bob.CwFightWith = null; dan.CwFightWith = null; }

@@ -55,7 +55,7 @@ public class EventsTests
                 { "attack_uid", "424242" }, { "nickname", "Raider" }, { "attack_achieve_point", 900 }, { "exp", 3300 },
                 { "loot_gold", 350 }, { "loot_oil", 120 }, { "union_id", "-1" }, { "name", "" }, { "flag", 0 }, { "version", Config.Version },
                 { "star", 2 }, { "destroy_percent", 64 },
-                { "attack_spend", new List<object> { new Dictionary<string, object> { { "avatar_id", 203 }, { "level", 2 }, { "num", 15 } } } },
+                { "attack_spend", new List<object> { new Dictionary<string, object> { { "avatar_id", (int)EFObjectID.AID_Archer }, { "level", 2 }, { "num", 15 } } } },
             });
         }
         Home();
@@ -270,7 +270,7 @@ public class EventsTests
         };
         lock (GameServer.Sync)
         {
-            GameServerPlayer rival = new GameServerPlayer { Uid = "i6-rival", Nickname = "Rival" };
+            GameServerPlayer rival = new GameServerPlayer { Uid = "events-rival", Nickname = "Rival" };
             rival.ActivityScores[12001] = 300;
             GameServer.Players[rival.Uid] = rival;
             GameServer.Activities.Add(act);

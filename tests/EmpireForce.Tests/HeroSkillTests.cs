@@ -44,7 +44,7 @@ public class HeroSkillTests
             if (Array.IndexOf(ids, 603) >= 0)
                 other.Buildings.Add(new Dictionary<string, object>
                 {
-                    { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+                    { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * MapPos.MACRO_SIZE + 29 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
                 });
             GameServer.Players[other.Uid] = other;
         }
@@ -170,7 +170,7 @@ public class HeroSkillTests
         int called = 0;
         foreach (EFObject army in hero.mRecall.mCallArmyList)
         {
-            if (army != null && army.objectID == (EFObjectID)202 && ((EFAvatar)army).friend)
+            if (army != null && army.objectID == EFObjectID.AID_Footman && ((EFAvatar)army).friend)
                 called++;
         }
         Assert.Equal(8, called);

@@ -34,7 +34,7 @@ public class HeroTests
             p.AddStartingBase(GameServer.Now - 86400);
             p.Buildings.Add(new Dictionary<string, object>
             {
-                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * 44 + 28 }, { "level", shrine }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+                { "build_id", 9 }, { "object_id", 16 }, { "pos", 28 * MapPos.MACRO_SIZE + 28 }, { "level", shrine }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
             });
             GameServer.Players[p.Uid] = p;
             return p;
@@ -339,7 +339,7 @@ public class HeroTests
             other.AddStartingBase(GameServer.Now);
             other.Buildings.Add(new Dictionary<string, object>
             {
-                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * 44 + 31 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
+                { "build_id", 9 }, { "object_id", 14 }, { "pos", 21 * MapPos.MACRO_SIZE + 31 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now },
             });
             GameServer.Players[other.Uid] = other;
         }

@@ -74,9 +74,9 @@ public class HomeTests
             e["object_id"] = b[i, 1];
             e["pos"] = b[i, 2];
             e["level"] = b[i, 3];
-            e["upgrade_end"] = b[i, 1] == 2 ? mineUpgradeEnd : 0L;
+            e["upgrade_end"] = b[i, 1] == (int)EFObjectID.BID_GoldMine ? mineUpgradeEnd : 0L;
             // The mine has produced for an hour.
-            e["collect_time"] = b[i, 1] == 2 ? GameServer.Now - 3600 : 0L;
+            e["collect_time"] = b[i, 1] == (int)EFObjectID.BID_GoldMine ? GameServer.Now - 3600 : 0L;
             p.Buildings.Add(e);
         }
     }

@@ -75,7 +75,7 @@ public class ReplayTests : IDisposable
 
     static GameServerPlayer Stored(string id)
     {
-        GameServerPlayer p = new GameServerPlayer { Uid = "r12-" + id, DeviceId = "sdk" + id, Nickname = id, Tutorial = -1, AchievePoint = 500 };
+        GameServerPlayer p = new GameServerPlayer { Uid = "replay-" + id, DeviceId = "sdk" + id, Nickname = id, Tutorial = -1, AchievePoint = 500 };
         p.AddStartingBase(GameServer.Now - 86400);
         GameServer.Players[p.Uid] = p;
         return p;

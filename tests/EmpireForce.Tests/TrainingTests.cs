@@ -34,7 +34,7 @@ public class TrainingTests : IDisposable
         Dictionary<string, object> b = new Dictionary<string, object>();
         b["build_id"] = p.Buildings.Count + 1;
         b["object_id"] = objectId;
-        b["pos"] = y * 44 + x;
+        b["pos"] = y * MapPos.MACRO_SIZE + x;
         b["level"] = level;
         b["upgrade_end"] = 0L;
         b["collect_time"] = GameServer.Now;
@@ -57,12 +57,12 @@ public class TrainingTests : IDisposable
             mServer.Nickname = "Trainer";
             mServer.Buildings[0]["level"] = 5;
             mServer.Town = 5;
-            AddBuilding(mServer, 6, 2, 10, 26);
-            AddBuilding(mServer, 10, 1, 20, 28);
-            AddBuilding(mServer, 8, 1, 26, 26);
-            AddBuilding(mServer, 7, 1, 26, 12);
-            AddBuilding(mServer, 4, 5, 8, 12);
-            AddBuilding(mServer, 5, 5, 12, 12);
+            AddBuilding(mServer, (int)EFObjectID.BID_Barracks, 2, 10, 26);
+            AddBuilding(mServer, (int)EFObjectID.BID_RallyPoint, 1, 20, 28);
+            AddBuilding(mServer, (int)EFObjectID.BID_Temple, 1, 26, 26);
+            AddBuilding(mServer, (int)EFObjectID.BID_Laboratory, 1, 26, 12);
+            AddBuilding(mServer, (int)EFObjectID.BID_GoldStorage, 5, 8, 12);
+            AddBuilding(mServer, (int)EFObjectID.BID_Barn, 5, 12, 12);
             mServer.Gold = gold;
             mServer.Oil = 20000;
             mServer.Gem = gems;
@@ -250,7 +250,7 @@ public class TrainingTests : IDisposable
         Host.RunSeconds(601f);
         Host.SetInput(0, false);
         Assert.Equal(1, Stored(XCPlayerManager.instance.mMagicData, EFObjectID.TMID_Metro));
-        Assert.True(Saved(() => mServer.Magic.Stored(0x80) == 1 && mServer.Magic.Queue.Count == 0 && mServer.Gold == 16000));
+        Assert.True(Saved(() => mServer.Magic.Stored(EFUtility.ServerMagicBase) == 1 && mServer.Magic.Queue.Count == 0 && mServer.Gold == 16000));
     }
 
     [Fact]

@@ -34,7 +34,7 @@ public class UnionTests
         lock (GameServer.Sync)
         {
             GameServerPlayer p = new GameServerPlayer();
-            p.Uid = "u7-" + (++sNames);
+            p.Uid = "union-player-" + (++sNames);
             p.Nickname = name + sNames;
             p.AchievePoint = achievePoint;
             p.ServerId = Me().ServerId;
@@ -49,7 +49,7 @@ public class UnionTests
         lock (GameServer.Sync)
         {
             GameServerUnion u = new GameServerUnion();
-            u.Id = "g7-" + (++sNames);
+            u.Id = "union-" + (++sNames);
             u.Name = name + " " + sNames;
             u.Slogan = "Ride at dawn";
             u.Flag = 4;
@@ -66,7 +66,7 @@ public class UnionTests
         lock (GameServer.Sync)
         {
             Me().Buildings.Add(new Dictionary<string, object> { { "build_id", 90 }, { "object_id", (int)EFObjectID.BID_SmallCastle },
-                { "pos", 26 * 44 + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
+                { "pos", 26 * MapPos.MACRO_SIZE + 26 }, { "level", 1 }, { "upgrade_end", 0L }, { "collect_time", GameServer.Now } });
         }
         Host.Reset(true);
         Scenes.Boot();
