@@ -13,7 +13,7 @@ public class EvtLBGetTopActive : CommonWWWEvent
     /// </summary>
     public EvtLBGetTopActive() : base("leaderboard.getList") 
     {
-        AddData("start", 100);
+        AddData("start", 0);
         AddData("end", 50);
         AddData("type", 4);
     }

@@ -151,8 +151,9 @@ public static partial class GameServer
                 return c != 0 ? c : string.CompareOrdinal(a.Id, b.Id);
             });
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
-            foreach (GameServerUnion u in unions)
+            for (int i = start; i < unions.Count && i <= end; i++)
             {
+                GameServerUnion u = unions[i];
                 Dictionary<string, object> row = new Dictionary<string, object>();
                 row["id"] = u.Id;
                 row["name"] = u.Name;
