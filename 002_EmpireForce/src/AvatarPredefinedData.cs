@@ -164,13 +164,13 @@ public class AvatarPredefinedData : ScriptableObject
 	}
 	
     /// <summary>
-    /// Returns 0 until a GetData call has built the map, even for valid ids.
+    /// Builds the id map on first use, as GetData does; unknown ids give 0.
     /// </summary>
     public int GetMaxLevel(EFObjectID objectID)
     {
         if (this.mDict == null)
         {
-            return 0;
+            GetData();
         }
         if (!this.mDict.ContainsKey(objectID))
         {
